@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Currently has no behaviour.
+/// </summary>
+public class AoEAbilityReceiver_Drag : MonoBehaviour {
+	
+	
+}

@@ -1,0 +1,84 @@
+/// <summary>
+/// Buff_Energy_Reduction reduces the total 
+/// energy consumption of the affected actor
+/// by 50%. This affects all active ability
+/// energy use.
+/// </summary>
+public class Buff_Energy_Reduction : Buff
+{
+	/// <summary>
+	/// Passed as a percentage modifier, so 50 halves energy use when the stat applies it that way.
+	/// </summary>
+	public const float ENERGY_REDUCTION_PERCENT = 50f;
+
+	public Buff_Energy_Reduction(CombatActor affected, string particleReference)
+	{
+		_name = "Second Wind";
+		_buffType = Buff.BuffType.ENERGY_REDUCTION;
+		// A second application is ignored, so the reduction never exceeds one buff's power.
+		_duplicateResponse = DuplicateEffectResponse.IGNORE;
+		_affectedActor = affected;
+		_affectedActorName = _affectedActor.name;
+		// This constructor sets no duration; the buff stays until something cancels it.
+		_lastsUntilCancelled = true;
+		
+		_particleReference = particleReference;
+		
+		_power = ENERGY_REDUCTION_PERCENT;
+	}
+	
+	public Buff_Energy_Reduction(CombatActor affected, float duration, string particleReference)
+	{
+		_name = "Second Wind";
+		_buffType = Buff.BuffType.ENERGY_REDUCTION;
+		_duplicateResponse = DuplicateEffectResponse.IGNORE;
+		_affectedActor = affected;
+		_affectedActorName = _affectedActor.name;
+		_originalDuration = duration;
+		_duration = duration;
+		
+		_particleReference = particleReference;
+		
+		_power = ENERGY_REDUCTION_PERCENT;
+	}
+	
+	public Buff_Energy_Reduction(CombatActor affected
+	                             , float duration
+	                             , float power
+	                             , string particleReference)
+	{
+		_name = "Second Wind";
+		_buffType = Buff.BuffType.ENERGY_REDUCTION;
+		_duplicateResponse = DuplicateEffectResponse.IGNORE;
+		_affectedActor = affected;
+		_affectedActorName = _affectedActor.name;
+		_originalDuration = duration;
+		_duration = duration;
+		
+		_particleReference = particleReference;
+		
+		_power = power;
+	}
+
+	public override void OnAdd ()
+	{
+		base.OnAdd();
+		
+		if (_affectedActor)
+		{
+			// Percentage modifier; OnRemove subtracts the same power, so power must stay fixed
+			// while active.
+			_affectedActor.Stats.ModifyStat(LootManager.AffixType.Energy_Reduction, _power, true);
+		}
+	}
+	
+	public override void OnRemove ()
+	{
+		base.OnRemove();
+		
+		if (_affectedActor)
+		{
+			_affectedActor.Stats.ModifyStat(LootManager.AffixType.Energy_Reduction, -_power, true);
+		}
+	}
+}

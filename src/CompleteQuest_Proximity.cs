@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members, so adding it to an object does nothing.
+/// </summary>
+public class CompleteQuest_Proximity : MonoBehaviour {
+}

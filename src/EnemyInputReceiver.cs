@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no handlers.
+/// </summary>
+public class EnemyInputReceiver : MonoBehaviour {
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class RefillStaminaMenu : BaseMenu 
+{
+	public UILabel costLabel;
+	
+	public override HeadsUpDisplay.HudPiece[] hudPiecesToShowWhileOpen 
+	{ 
+		get { return new HeadsUpDisplay.HudPiece[] { HeadsUpDisplay.HudPiece.TreasureChests, HeadsUpDisplay.HudPiece.Currency }; } 
+	}
+	
+	public override void Open()
+	{
+		// The displayed cost of 1 must stay in step with the hard-coded 1u below.
+		costLabel.text = "x " + 1.ToString("N0");
+		
+		base.Open();
+	}
+	
+	void RefillStamina()
+	{
+		// Coins are removed before the refill. When the player is short, the in-app header is set
+		// before that menu is pushed.
+		if( ActorManager.Player.HasEnoughRoyalCoins(1u) )
+		{
+			ActorManager.Player.RemoveRoyalCoins(1u);
+			ActorManager.Player.RefillStamina();
+			InterfaceManager.GetInstance().PopMenu();
+		}
+		else
+		{
+			InterfaceManager.GetInstance().inAppMenu_dynamic.headerLabel.text = Localization.instance.Get("refillStamina_inAppHeader");
+			InterfaceManager.GetInstance().PushMenu(InterfaceManager.MenuType.InApp_Dynamic, null, null);
+		}
+	}
+	void CloseMenu()
+	{
+		InterfaceManager.GetInstance().PopMenu();
+	}
+}
