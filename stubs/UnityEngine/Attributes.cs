@@ -1,0 +1,28 @@
+// Stand-in for Unity's script attributes. RequireComponent is honoured by AddComponent; the others are
+// editor hints with no effect here.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		internal readonly List<Type> types = new List<Type>();
+
+		public RequireComponent(Type requiredComponent) { types.Add(requiredComponent); }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { types.Add(requiredComponent2); }
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AddComponentMenu : Attribute
+	{
+		public AddComponentMenu(string menuName) { }
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class ExecuteInEditMode : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class HideInInspector : Attribute { }
+}

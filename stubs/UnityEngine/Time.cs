@@ -1,0 +1,43 @@
+// Stand-in for UnityEngine.Time: simulated frame time, advanced by the frame loop (EngineLoop).
+namespace UnityEngine
+{
+	public static class Time
+	{
+		private static float _deltaTime, _unscaledDeltaTime, _time, _realtime;
+		private static int _frameCount;
+		internal static float _levelLoadTime;
+		internal static float _fixedAccumulator;
+		internal static bool _inFixedStep;
+
+		/// <summary>Scaled seconds of the last frame (the fixed step inside FixedUpdate).</summary>
+		public static float deltaTime { get { return _inFixedStep ? fixedDeltaTime : _deltaTime; } }
+		public static float unscaledDeltaTime { get { return _unscaledDeltaTime; } }
+		/// <summary>Scaled seconds since start, at the beginning of this frame.</summary>
+		public static float time { get { return _time; } }
+		public static float timeScale = 1f;
+		public static float fixedDeltaTime = 0.02f;
+		/// <summary>Unscaled seconds since start (simulated: the sum of the frame times given to the loop).</summary>
+		public static float realtimeSinceStartup { get { return _realtime; } }
+		public static float timeSinceLevelLoad { get { return _time - _levelLoadTime; } }
+		public static int frameCount { get { return _frameCount; } }
+
+		internal static void Advance(float unscaled)
+		{
+			if (unscaled < 0f) unscaled = 0f;
+			_frameCount++;
+			_unscaledDeltaTime = unscaled;
+			_deltaTime = unscaled * (timeScale > 0f ? timeScale : 0f);
+			_time += _deltaTime;
+			_realtime += unscaled;
+		}
+
+		internal static void Reset()
+		{
+			_deltaTime = _unscaledDeltaTime = _time = _realtime = _levelLoadTime = _fixedAccumulator = 0f;
+			_frameCount = 0;
+			_inFixedStep = false;
+			timeScale = 1f;
+			fixedDeltaTime = 0.02f;
+		}
+	}
+}
