@@ -99,7 +99,7 @@ public class AbilityButton : MonoBehaviour, IKeyboardReceiver
     public void OnKey(KeyCode key)
     {
         if (gameObject.activeInHierarchy
-            && InterfaceManager.GetInstance().currentMenuType == InterfaceManager.MenuType.HUD
+            && InterfaceManager.GetInstance().currentMenuType == InterfaceManager.MenuType.None
             && !InputManager.OverlayActive())
         {
             bool isMatchingKey = (key == KeyCode.Alpha0 && abilityIndex == 0) ||(key == KeyCode.Alpha1 && abilityIndex == 1) ||(key == KeyCode.Alpha2 && abilityIndex == 2) ||(key == KeyCode.Alpha3 && abilityIndex == 3);

@@ -544,7 +544,7 @@ public class AbilityIcon : MonoBehaviour
 			{
 				// A NONE damage type hides the plate and label. They are only disabled, never
 				// re-enabled, on this path.
-				if (((PlayerAbility_Active)_attachedAbility).DamageType == EnumDamageType.NONE)
+				if (((PlayerAbility_Active)_attachedAbility).DamageType == BaseAbility.DmgType.NONE)
 				{
 					damageTypeLabel.enabled = false;
 					damageTypePlate.enabled = false;

@@ -38,7 +38,7 @@ public class AbilityTrigger : MonoBehaviour {
 						DelegateBank.Void_GameObject triggerStay,
 						DelegateBank.Void_GameObject triggerExit,
 						Vector3 startScale, Vector3 endScale, float duration,
-						int layer) {
+						int layer = Constants.ENEMY_ATTACK_LAYER) {
 		_triggerEnter = triggerEnter;
 		_triggerStay = triggerStay;
 		_triggerExit = triggerExit;

@@ -206,7 +206,7 @@ public class ActorManager : MonoBehaviour {
 	/// <summary>
 	/// Uses a default range of 25 units.
 	/// </summary>
-	public CombatActor GetEnemyBestLineOfSight(Vector3 pos, Vector3 direction, float minimumDotProduct) {
+	public CombatActor GetEnemyBestLineOfSight(Vector3 pos, Vector3 direction, float minimumDotProduct = 0.5f) {
 		return GetEnemyBestLineOfSight(pos, direction, minimumDotProduct, 25.0f);
 	}
 	

@@ -27,7 +27,7 @@ public class Alert
         _alertLabel = _alertLabelParent.GetComponentInChildren<UILabel>();
     }
 
-    public void ShowAlert(string alertText, bool showPermanently)
+    public void ShowAlert(string alertText, bool showPermanently = false)
     {
         // Handlers are detached before Kill so the old routine's finish callback cannot clear the
         // new one or send the label back off-screen.

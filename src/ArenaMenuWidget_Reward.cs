@@ -1,4 +1,5 @@
 using UnityEngine;
+using AI;
 
 /// <summary>
 /// One reward chest row; quality decides cost, colours and gem icons, and None means a Mystery

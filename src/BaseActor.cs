@@ -228,7 +228,7 @@ public abstract class BaseActor : MonoBehaviour
         RotateToward(dir, deltaTime);
     }
 
-    public virtual void FreezeRotation(bool freeze)
+    public virtual void FreezeRotation(bool freeze = true)
     {
         if (freeze)
             _freezeRotationStack++;
@@ -236,7 +236,7 @@ public abstract class BaseActor : MonoBehaviour
             _freezeRotationStack = Mathf.Max(_freezeRotationStack - 1, 0);
     }
 
-    public virtual void FreezeMovement(bool freeze)
+    public virtual void FreezeMovement(bool freeze = true)
     {
         if (freeze)
             _freezeMovementStack++;

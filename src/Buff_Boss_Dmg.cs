@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class Buff_Boss_Dmg : Buff
 {
-    public Buff_Boss_Dmg(string name, CombatActor affected, float power, bool isPercentage, string particleReference, string description = "")
+    public Buff_Boss_Dmg(string name, CombatActor affected, float power, bool isPercentage, string particleReference = null, string toolTipOverride = "")
         : base()
     {
         _name = name;
@@ -19,7 +19,7 @@ public class Buff_Boss_Dmg : Buff
 
         _power = power;
 
-        _description = description;
+        _description = toolTipOverride;
 
         _lastsUntilCancelled = true;
     }

@@ -58,7 +58,7 @@ public class Buff_Energy_Regen : Buff
 	}
 
 	// Constructor for setting the name and power scalar explicitly.
-	public Buff_Energy_Regen(string name, CombatActor affected, float power, string particleReference, string description = "")
+	public Buff_Energy_Regen(string name, CombatActor affected, float power, string particleReference = null, string toolTipOverride = "")
 	{
 		_name = name;
 		_buffType = Buff.BuffType.ENERGY_REGEN;
@@ -69,7 +69,7 @@ public class Buff_Energy_Regen : Buff
 		_particleReference = particleReference;
 		
 		_power = power;
-		_description = description;
+		_description = toolTipOverride;
 		_lastsUntilCancelled = true;
 	}
 

@@ -9,7 +9,7 @@ public class Buff_Gold : Buff
 	bool	_isPercent	= false;
 	
 	//	CONSTRUCTORS
-	public Buff_Gold(string name, CombatActor affected, float power, bool isPercentage, string particleReference, string description = "")
+	public Buff_Gold(string name, CombatActor affected, float power, bool isPercentage, string particleReference = null, string toolTipOverride = "")
 	{
 		_name = name;
 		_buffType = Buff.BuffType.GOLD_BONUS;
@@ -21,7 +21,7 @@ public class Buff_Gold : Buff
 		_particleReference = particleReference;
 		
 		_power = power;
-		_description = description;
+		_description = toolTipOverride;
 		_lastsUntilCancelled = true;
 		
 		_isPercent = isPercentage;

@@ -17,7 +17,7 @@ public class Buff_Stat : Buff
 	protected Buff_Stat() {}
 	
 	public Buff_Stat(string name, CombatActor affected, float duration, LootManager.AffixType statToModify
-	           	 , float modifyAmount, bool isPercentage, string particleReference, Transform particleParent)
+	           	 , float modifyAmount, bool isPercentage = false, string particleReference = null, Transform particleParent = null)
 	{
 		_buffType = Buff.BuffType.STAT_BONUS;
 		// A new stat buff replaces the existing one instead of stacking.
@@ -42,8 +42,8 @@ public class Buff_Stat : Buff
 	/// Sets no duration and lasts until cancelled, for permanent bonuses with a description.
 	/// </summary>
 	public Buff_Stat(string name, CombatActor affected, LootManager.AffixType statToModify
-	           	 , float modifyAmount, bool isPercentage, string particleReference
-	           	 , Transform particleParent, string description = "")
+	           	 , float modifyAmount, bool isPercentage = false, string particleReference = null
+	           	 , Transform particleParent = null, string toolTipOverride = "")
 	{
 		_buffType = Buff.BuffType.STAT_BONUS;
 		_duplicateResponse = DuplicateEffectResponse.REPLACE;
@@ -60,7 +60,7 @@ public class Buff_Stat : Buff
 		_particleParent = particleParent;
 		
 		_lastsUntilCancelled = true;
-		_description = description;
+		_description = toolTipOverride;
 	}
 	
 	//	ACCESSORS

@@ -7,7 +7,7 @@ public class Buff_Stat_Stacking : Buff_Stat
 {
 	//	CONSTRUCTORS
 	public Buff_Stat_Stacking(string name, CombatActor affected, float duration, LootManager.AffixType statToModify
-	                  	 , float modifyAmount, int numStacks, bool isPercentage, string particleReference, Transform particleParent)
+	                  	 , float modifyAmount, int numStacks, bool isPercentage = false, string particleReference = null, Transform particleParent = null)
 	{
 		_buffType = Buff.BuffType.STAT_BONUS;
 		_duplicateResponse = DuplicateEffectResponse.STACK;
@@ -30,8 +30,8 @@ public class Buff_Stat_Stacking : Buff_Stat
 	}
 	
 	public Buff_Stat_Stacking(string name, CombatActor affected, LootManager.AffixType statToModify
-	           	 		  , float modifyAmount, int numStacks, bool isPercentage, string particleReference
-	           	 		  , Transform particleParent)
+	           	 		  , float modifyAmount, int numStacks, bool isPercentage, string particleReference = null
+	           	 		  , Transform particleParent = null)
 	{
 		_buffType = Buff.BuffType.STAT_BONUS;
 		_duplicateResponse = DuplicateEffectResponse.STACK;

@@ -131,7 +131,7 @@ public abstract class CombatActor : BaseActor
     public abstract bool WillTakeDamage(CombatActor assailant, bool canDodge = true, bool canBlock = true);
 
     // Apply damage to this Actor
-    public abstract int TakeDamage(CombatActor assailant, int rawDamage, BaseAbility.DmgType damageType, bool wasCrit, bool wasReflected = false, float armorPen = 0f);
+    public abstract int TakeDamage(CombatActor assailant, int rawDamage, BaseAbility.DmgType damageType, bool wasCrit = false, bool wasReflected = false, float armorPen = 0f);
 
     // Initializes members
     public override void Initialize()
@@ -166,7 +166,7 @@ public abstract class CombatActor : BaseActor
         return Mathf.FloorToInt(_currentHealth);
     }
 
-    public virtual void Knockback(Vector3 direction, float distance, float duration, DelegateBank.Void_CombatActor onFinish, bool stunDuringMovement = true)
+    public virtual void Knockback(Vector3 direction, float distance, float duration, DelegateBank.Void_CombatActor onFinish = null, bool stunDuringMovement = true, bool adjustRotation = true)
     {
         // Immune so don't knockback
         if (_immuneToKnockback)
@@ -190,11 +190,11 @@ public abstract class CombatActor : BaseActor
         // Start knockback routine
         // Don't want to start already running routine
         if (_knockbackRoutine == null || !_knockbackRoutine.IsRunning)
-            _knockbackRoutine = ManagedCoroutine.Create(KnockbackRoutine(direction, distance, duration, onFinish, stunDuringMovement));
+            _knockbackRoutine = ManagedCoroutine.Create(KnockbackRoutine(direction, distance, duration, onFinish, stunDuringMovement, adjustRotation));
     }
 
     // Routine that knocks this actor backwards
-    private IEnumerator KnockbackRoutine(Vector3 direction, float distance, float duration, DelegateBank.Void_CombatActor onFinish, bool stunDuringMovement)
+    private IEnumerator KnockbackRoutine(Vector3 direction, float distance, float duration, DelegateBank.Void_CombatActor onFinish, bool stunDuringMovement, bool adjustRotation)
     {
         // Increase stun stack
         if (stunDuringMovement)
@@ -229,7 +229,7 @@ public abstract class CombatActor : BaseActor
                 break; // Get out if agent is disabled (dying or something)
 
             // Set rotation
-            SetRotation(Quaternion.LookRotation(-direction));
+            if (adjustRotation) SetRotation(Quaternion.LookRotation(-direction));
 
             // Store as previous
             prevPos = pos;
@@ -256,14 +256,15 @@ public abstract class CombatActor : BaseActor
 
     // Returns true the damage will apply, false otherwise
     // New flags added for any special care needed for some cases.
-    public virtual bool WillTakeDamage(CombatActor assailant, int dmg, bool canDodge = true, bool canBlock = true)
+    public virtual bool WillTakeDamage(CombatActor assailant, int dmg, bool canDodge = true, bool canBlock = true, bool showPopup = true, bool doAccuracyCheck = true)
     {
-        // The damage amount is ignored here; overrides can use it.
-        return WillTakeDamage(assailant, canDodge, canBlock);
+        // The damage amount and showPopup are ignored here; overrides can use them. Without the
+        // accuracy check no dodge or block is rolled and the hit lands.
+        return !doAccuracyCheck || WillTakeDamage(assailant, canDodge, canBlock);
     }
 
     // Receive healing from another ACtor
-    public virtual void ReceiveHealing(CombatActor healer, int healing, bool wasCrit)
+    public virtual void ReceiveHealing(CombatActor healer, int healing, bool wasCrit = false)
     {
         // Apply
         _currentHealth = Mathf.Min(_currentHealth + healing, _stats.MaxHealth);

@@ -1321,7 +1321,8 @@ public class Constants : MonoBehaviour
 		DESERT,
 		CAVE,
 		ANY,
-		ARCTIC
+		ARCTIC,
+		SAME_AS_REALM
 	}
 
 	void Awake ()

@@ -714,7 +714,7 @@ public abstract class Enemy : CombatActor
 		return true;
 	}
 
-	public override int TakeDamage(CombatActor assailant, int rawDamage, BaseAbility.DmgType damageType, bool wasCrit, bool wasReflected = false, float armorPen = 0f)
+	public override int TakeDamage(CombatActor assailant, int rawDamage, BaseAbility.DmgType damageType, bool wasCrit = false, bool wasReflected = false, float armorPen = 0f)
 	{
 		if (_isDead)
 		{
@@ -826,7 +826,7 @@ public abstract class Enemy : CombatActor
 		return damage;
 	}
 
-	public override void ReceiveHealing(CombatActor healer, int healing, bool wasCrit)
+	public override void ReceiveHealing(CombatActor healer, int healing, bool wasCrit = false)
 	{
 		if (_isDead)
 		{

@@ -1,6 +1,11 @@
 using UnityEngine;
 
 public class EnemyAbility_Active : EnemyAbility {
+    /// <summary>
+    /// Cross-fade into an ability's animation, as the other enemy abilities pass it.
+    /// </summary>
+    protected const float ANIMATION_CROSSFADE_TIME = 0.2f;
+
     protected float _atkSpdCoeff;
     protected float _cooldown;
     protected float _currentCooldown;

@@ -174,7 +174,7 @@ public class EnemyAbility_Arctic_Boss_Whirlwind : EnemyAbility_Active
     void    CreateCollider ()
     {
         /* Create AoE Trigger */
-        GameObject trigger = Instantiate(_sphereTrigger, _owner.transform.position, Quaternion.identity) as GameObject;
+        GameObject trigger = Object.Instantiate(_sphereTrigger, _owner.transform.position, Quaternion.identity) as GameObject;
         // Parented so the damage sphere follows the boss as it roams.
         trigger.transform.parent = _owner.transform;
         trigger.GetComponent<AbilityTrigger>().Activate(
@@ -184,7 +184,7 @@ public class EnemyAbility_Arctic_Boss_Whirlwind : EnemyAbility_Active
             new Vector3 (_aoeDiameter, _aoeDiameter, _aoeDiameter),
             new Vector3 (_aoeDiameter, _aoeDiameter, _aoeDiameter),
             _spinTime,
-            AbilityTrigger.LAYER_FRIENDLY_TARGET
+            Constants.ENEMY_ATTACK_LAYER
         );
 
         // Victims inside the sphere are hit once per 0.2s tick through OnDotHit.

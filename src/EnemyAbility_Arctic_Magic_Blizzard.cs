@@ -92,7 +92,7 @@ public class EnemyAbility_Arctic_Magic_Blizzard : EnemyAbility_Active
         GameObject sparkleSpawn = ParticleManager.GetInstance().SpawnParticle(_triggerParticleReference, _owner.GetTarget().transform.position, Quaternion.LookRotation(_owner.transform.forward), true);
 
         /* Create AoE Trigger */
-        GameObject trigger = Instantiate(_sphereTrigger, sparkleSpawn.transform.position, Quaternion.identity) as GameObject;
+        GameObject trigger = Object.Instantiate(_sphereTrigger, sparkleSpawn.transform.position, Quaternion.identity) as GameObject;
         // The trigger is not parented, so the area stays where the target stood when cast.
         trigger.GetComponent<AbilityTrigger>().Activate(
             AoEEnter,
@@ -101,7 +101,7 @@ public class EnemyAbility_Arctic_Magic_Blizzard : EnemyAbility_Active
             new Vector3 (_blizzardRadius, _blizzardRadius, _blizzardRadius),
             new Vector3 (_blizzardRadius, _blizzardRadius, _blizzardRadius),
             3f,
-            AbilityTrigger.LAYER_FRIENDLY_TARGET
+            Constants.ENEMY_ATTACK_LAYER
         );
 
         // The id is reused per instance, so recasting while an earlier blizzard is still alive

@@ -109,10 +109,10 @@ public class EnemyAbility_Arctic_Melee_Charge : EnemyAbility_Active
                     Vector3 offset = spike.transform.position - spike.transform.forward * 3f;
                     offset.y += 1f;
 
-                    GameObject trigger = (GameObject)Instantiate(_boxTrigger, offset, Quaternion.identity);
+                    GameObject trigger = (GameObject)Object.Instantiate(_boxTrigger, offset, Quaternion.identity);
                     trigger.transform.parent = spike.transform;
                     trigger.transform.localRotation = Quaternion.identity;
-                    trigger.GetComponent<AbilityTrigger>().Activate(OnEnemyHit, null, null, new Vector3 (1f, 1f, 12f), AbilityTrigger.LAYER_FRIENDLY_TARGET);
+                    trigger.GetComponent<AbilityTrigger>().Activate(OnEnemyHit, null, null, new Vector3 (1f, 1f, 12f), Constants.ENEMY_ATTACK_LAYER);
                 }
 
                 if(_numSpikesSpawned == 1 && Vector3.Distance(_owner.transform.position, _originalPos) >= 6f)

@@ -56,7 +56,7 @@ public class EnemyAbility_Arctic_Melee_TailSwipe : EnemyAbility_Active
             {
                 _triggered = true;
 
-                GameObject visualTrigger = (GameObject)Instantiate(_sphereTrigger, _owner.transform.position, Quaternion.identity);
+                GameObject visualTrigger = (GameObject)Object.Instantiate(_sphereTrigger, _owner.transform.position, Quaternion.identity);
                 visualTrigger.transform.parent = _owner.transform;
                 // The sphere only exists for 0.2 seconds scaled by speed, so the hit window is
                 // short.
@@ -64,7 +64,7 @@ public class EnemyAbility_Arctic_Melee_TailSwipe : EnemyAbility_Active
                     OnEnemyHit, null, null, new Vector3(12f, 12f, 12f),
                     new Vector3(12f, 12f, 12f),
                     .2f / AbilitySpeed,
-                    AbilityTrigger.LAYER_FRIENDLY_TARGET
+                    Constants.ENEMY_ATTACK_LAYER
                 );
 
                 AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, (AudioClip)ResourceManager.GetResource("Sounds/Cave/Melee/cave_melee_sfx_tailWhip"), 1f, 1f);

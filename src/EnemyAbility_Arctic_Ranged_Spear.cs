@@ -18,7 +18,7 @@ public class EnemyAbility_Arctic_Ranged_Spear : EnemyAbility_Active
 		_wpnDmgMod = 1.5f;
 		_animationName = "Attack";
 		_atkSpdCoeff = 1f;
-		if (_owner.difficulty == Enemy.Difficulty.COMMON)
+		if (_owner.difficulty == Enemy.EnemyDifficulty.Normal)
 		{
 			_triggerParticleReference = "Particles/Arctic_Ranged_Spear";
 		}

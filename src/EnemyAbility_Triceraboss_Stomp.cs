@@ -78,7 +78,7 @@ public class EnemyAbility_Triceraboss_Stomp : EnemyAbility_Active
                 if (_owner.GetTarget() == null) { return; } //Check to see that target still exists for sanity.
 
                 Vector3 triggerPos = _owner.transform.position + _owner.transform.forward * 4;
-                GameObject trigger = (GameObject)Instantiate(_sphereTrigger, triggerPos, Quaternion.identity);
+                GameObject trigger = (GameObject)Object.Instantiate(_sphereTrigger, triggerPos, Quaternion.identity);
                 // Parenting makes the trigger follow the owner for its short lifetime.
                 trigger.transform.parent = _owner.transform;
                 // Trigger lifetime scales with ability speed, e.g. 0.2 / 2 = 0.1 seconds.

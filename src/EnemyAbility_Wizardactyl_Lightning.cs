@@ -180,7 +180,7 @@ public class EnemyAbility_Wizardactyl_Lightning : EnemyAbility_Active
 		}
 
 		//Spawn sphere trigger
-		GameObject go = (GameObject)Instantiate(_sphereTrigger, impactCenter, Quaternion.identity);
+		GameObject go = (GameObject)Object.Instantiate(_sphereTrigger, impactCenter, Quaternion.identity);
 		// The trigger is spawned only after the fall finishes, regardless of whether any bolt
 		// survived.
 		go.GetComponent<AbilityTrigger>().Activate(OnEnemyHit, null, null, new Vector3(HIT_RADIUS, HIT_RADIUS, HIT_RADIUS), new Vector3(HIT_RADIUS, HIT_RADIUS, HIT_RADIUS), 0.1f / AbilitySpeed);

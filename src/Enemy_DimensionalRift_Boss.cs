@@ -104,16 +104,16 @@ public class Enemy_DimensionalRift_Boss : Enemy_DimensionalRift_Boss_Base
         return base.WillTakeDamage(assailant, canDodge, canBlock);
     }
 
-    public override bool WillTakeDamage(CombatActor assailant, int dmg, bool canDodge = true, bool canBlock = true)
+    public override bool WillTakeDamage(CombatActor assailant, int dmg, bool canDodge = true, bool canBlock = true, bool showPopup = true, bool doAccuracyCheck = true)
     {
         if(_isImmortal)
         {
             AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, (AudioClip)ResourceManager.GetResource("Sounds/DimensionalRift/Boss/dimensional_rift_boss_sfx_immuneReaction"));
-            InterfaceManager.GetInstance().ShowCombatText(ScrollingCombatText.CombatTextType.MITIGATION, this, Localization.instance.Get("combatText19"));
+            if (showPopup) InterfaceManager.GetInstance().ShowCombatText(ScrollingCombatText.CombatTextType.MITIGATION, this, Localization.instance.Get("combatText19"));
             return false;
         }
 
-        return base.WillTakeDamage(assailant, dmg, canDodge, canBlock);
+        return base.WillTakeDamage(assailant, dmg, canDodge, canBlock, showPopup, doAccuracyCheck);
     }
 
     public override int TakeDamage(CombatActor assailant, int rawDamage, BaseAbility.DmgType damageType, bool wasCrit, bool wasReflected = false, float armorPen = 0)

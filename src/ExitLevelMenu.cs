@@ -34,14 +34,14 @@ public class ExitLevelMenu : BaseMenu
     /// <summary>
     /// Callbacks may be null; both travel paths check before invoking.
     /// </summary>
-    public void Initialize(int destinationLevelId, DelegateBank.Void_NoParam onConfirmTravel, DelegateBank.Void_NoParam onCancelTravel)
+    public void Initialize(int destinationLevelId, DelegateBank.Void_NoParam onConfirmTravel, DelegateBank.Void_NoParam onCancelTravel = null)
 	{
 		_levelId = destinationLevelId;
 		_confirmTravel = onConfirmTravel;
 		_cancelTravel = onCancelTravel;
 
 		//Update menu description
-		if (Application.loadedLevel == (int)Constants.SceneType.PortalPlaza)
+		if (Application.loadedLevel == Constants.TOWN_SCENE)
 			headerLabel.text = Localization.instance.Get("exitLevel_header2");
 		else
 			headerLabel.text = Localization.instance.Get("exitLevel_header");

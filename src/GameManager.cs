@@ -71,7 +71,8 @@ public class GameManager : IgnoreTimeScale
         iPhone_Retina_Wide,
         iPhone_Retina,
         iPhone,
-        Console
+        Console,
+        PC
     }
 
     private static DeviceType _device;

@@ -9,6 +9,13 @@ public class GooglePlayManager : OnStateLoadedListener  {
 	
 	private const int CLOUD_SAVE_SLOT = 0;
 
+	/// <summary>
+	/// Placeholder ids, like the boss ids the boss classes pass, for beating the game on each difficulty.
+	/// </summary>
+	public const string ACHIEVEMENT_DIFFICULTY_BEAT_NORMAL = "ACHIEVEMENT_ID_DIFFICULTY_BEAT_NORMAL";
+	public const string ACHIEVEMENT_DIFFICULTY_BEAT_HARD = "ACHIEVEMENT_ID_DIFFICULTY_BEAT_HARD";
+	public const string ACHIEVEMENT_DIFFICULTY_BEAT_VERY_HARD = "ACHIEVEMENT_ID_DIFFICULTY_BEAT_VERY_HARD";
+
 	private static GooglePlayManager _instance;
 
 

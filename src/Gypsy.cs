@@ -15,9 +15,9 @@ public class Gypsy : InteractableActor {
 	public override void Tick(float deltaTime) {
 		_stateMachine.Tick(deltaTime);
 				
-		// Relies on the enum order: every objective declared before DEFEAT_HORDE_1 counts as too
+		// Relies on the enum order: every objective declared before TALK_TO_TOWNSFOLK counts as too
 		// early for the shop.
-		if (CutSceneManager.HasActiveCutScene || IsGypsyQuest(QuestManager.currentQuestObjective) || (int)QuestManager.currentQuestObjective < (int)QuestManager.QuestObjective.DEFEAT_HORDE_1) {
+		if (CutSceneManager.HasActiveCutScene || IsGypsyQuest(QuestManager.currentQuestObjective) || (int)QuestManager.currentQuestObjective < (int)QuestManager.QuestObjective.TALK_TO_TOWNSFOLK) {
 			DisableIcon();
 		} else {
 			EnableIcon();
@@ -28,9 +28,9 @@ public class Gypsy : InteractableActor {
 	{
 		base.OnQuestBegin (objective);
 		if (gameObject.activeSelf) {
-			// From DEFEAT_HORDE_1 onward the shop icon shows; before that it is hidden, and a
+			// From TALK_TO_TOWNSFOLK onward the shop icon shows; before that it is hidden, and a
 			// quest icon appears only on a gypsy talk objective.
-			if ((int)objective >= (int)QuestManager.QuestObjective.DEFEAT_HORDE_1) {
+			if ((int)objective >= (int)QuestManager.QuestObjective.TALK_TO_TOWNSFOLK) {
 				EnableIcon();
 			}
 			else {
@@ -52,7 +52,7 @@ public class Gypsy : InteractableActor {
 		if (!CutSceneManager.HasActiveCutScene) {
 			// Once the shop unlocks, clicks always open it, even if a gypsy talk objective is
 			// current.
-			if ((int)QuestManager.currentQuestObjective >= (int)QuestManager.QuestObjective.DEFEAT_HORDE_1) {
+			if ((int)QuestManager.currentQuestObjective >= (int)QuestManager.QuestObjective.TALK_TO_TOWNSFOLK) {
 				if (!IsInState("Interact")) {
 					GoToState("Interact");
 				}

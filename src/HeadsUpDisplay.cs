@@ -1202,7 +1202,7 @@ public class HeadsUpDisplay : MonoBehaviour
     /// <summary>
     /// Adds a status-boosting effect icon to the player's active status effects table.
     /// </summary>
-    public void AddPlayerBuffIcon(Buff.BuffType buffType, string iconName, float duration, bool permanentBuff)
+    public void AddPlayerBuffIcon(Buff.BuffType buffType, string iconName, float duration, bool permanentBuff = false)
     {
         bool newIcon = false;
         if (_playerStatusEffectIcons.Count > 0)
@@ -2019,7 +2019,7 @@ public class HeadsUpDisplay : MonoBehaviour
         }
     }
 
-    public void HideConsumeMeter(bool hideImmediately)
+    public void HideConsumeMeter(bool hideImmediately = false)
     {
         if (hideImmediately)
         {
@@ -2044,7 +2044,7 @@ public class HeadsUpDisplay : MonoBehaviour
         _consumeSlider.sliderValue = sliderVal;
     }
 
-    public void ShowConsumeText(string text, bool showImmediately)
+    public void ShowConsumeText(string text, bool showImmediately = false)
     {
         _consumeText.text = text;
 
@@ -2066,7 +2066,7 @@ public class HeadsUpDisplay : MonoBehaviour
         }
     }
 
-    public void HideConsumeText(bool hideImmediately)
+    public void HideConsumeText(bool hideImmediately = false)
     {
         if (hideImmediately)
         {
@@ -2502,11 +2502,11 @@ public class HeadsUpDisplay : MonoBehaviour
     {
         get
         {
-            // The skip option appears only on Normal difficulty, and only from the village dragon
-            // quest objective up to, but not including, the first fields level.
-            return Constants.gameDifficulty == Constants.GameDifficulty.Normal
-                && QuestManager.currentQuestObjective >= QuestManager.QuestObjective.ENTER_VILLAGE_DRAGON_QUEST
-                && QuestManager.currentQuestObjective < QuestManager.QuestObjective.ENTER_FIELDS_LVL_01;
+            // The skip option appears only on Normal difficulty, and only from the approach town
+            // quest objective up to, but not including, entering the first jungle level.
+            return Constants.gameDifficulty == Constants.Difficulty.NORMAL
+                && QuestManager.currentQuestObjective >= QuestManager.QuestObjective.APPROACH_TOWN
+                && QuestManager.currentQuestObjective < QuestManager.QuestObjective.ENTER_JUNGLE_LVL_01_01;
         }
     }
 
@@ -2556,9 +2556,9 @@ public class HeadsUpDisplay : MonoBehaviour
 
     public bool PotionUnlocked
     {
-        // The potion button appears only after the crafting bullion objective is passed. The other
+        // The potion button appears only after the use potion objective is passed. The other
         // unlocks turn on at their objective.
-        get { return QuestManager.currentQuestObjective > QuestManager.QuestObjective.USE_CRAFTING_BULLION; }
+        get { return QuestManager.currentQuestObjective > QuestManager.QuestObjective.USE_POTION; }
     }
 
     public bool MinimapUnlocked
@@ -2568,34 +2568,34 @@ public class HeadsUpDisplay : MonoBehaviour
 
     public bool MiniQuestsUnlocked
     {
-        get { return QuestManager.currentQuestObjective >= QuestManager.QuestObjective.BUY_STAMINA; }
+        get { return QuestManager.currentQuestObjective >= QuestManager.QuestObjective.OPEN_MINIQUEST_MENU; }
     }
 
     public bool TownPortalUnlocked
     {
-        get { return QuestManager.currentQuestObjective >= QuestManager.QuestObjective.SAVE_GREY_HAT_MAN; }
+        get { return QuestManager.currentQuestObjective >= QuestManager.QuestObjective.USE_TOWN_PORTAL; }
     }
 
     public bool ConsumeUnlocked
     {
-        get { return QuestManager.currentQuestObjective >= QuestManager.QuestObjective.FIND_ROYAL_TREASURE; }
+        get { return QuestManager.currentQuestObjective >= QuestManager.QuestObjective.USE_CONSUME; }
     }
 
     public bool JoystickUnlocked
     {
-        get { return QuestManager.currentQuestObjective > QuestManager.QuestObjective.ZERO; }
+        get { return QuestManager.currentQuestObjective > QuestManager.QuestObjective.FIRST_PLAY; }
     }
 
     public bool BasicAttackUnlocked
     {
-        // This holds for any objective at or after ZERO. JoystickUnlocked needs an objective after
-        // ZERO.
-        get { return QuestManager.currentQuestObjective >= QuestManager.QuestObjective.ZERO; }
+        // This holds for any objective at or after FIRST_PLAY. JoystickUnlocked needs an objective after
+        // FIRST_PLAY.
+        get { return QuestManager.currentQuestObjective >= QuestManager.QuestObjective.FIRST_PLAY; }
     }
 
     public bool AbilitiesUnlocked
     {
-        get { return QuestManager.currentQuestObjective >= QuestManager.QuestObjective.ZERO; }
+        get { return QuestManager.currentQuestObjective >= QuestManager.QuestObjective.FIRST_PLAY; }
     }
     #endregion
 

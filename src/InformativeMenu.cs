@@ -72,7 +72,7 @@ public class InformativeMenu : BaseMenu
 		SoldaTia.UpdateUIHooks(gameObject);
 	}
 
-	public void Open(string bodyText, DelegateBank.Void_NoParam onClose, string closeText, float animSpeed, bool fromQueue = false)
+	public void Open(string bodyText, DelegateBank.Void_NoParam onClose, string closeText, float animSpeed = 1f, bool fromQueue = false)
 	{
 		// While a message is showing, new requests wait in the queue and are opened one by one
 		// after each close finishes.

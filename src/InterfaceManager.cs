@@ -1193,7 +1193,7 @@ public class InterfaceManager : MonoBehaviour
 	/// that is already showing updates the newest one of that type instead of adding another.
 	/// NOTIFICATION texts are never merged.
 	/// </summary>
-	public void ShowCombatText(ScrollingCombatText.CombatTextType textType, CombatActor showAbove, string text, bool useLargeText, string prefix = null, string suffix = null)
+	public void ShowCombatText(ScrollingCombatText.CombatTextType textType, CombatActor showAbove, string text, bool useLargeText = false, string prefix = null, string suffix = null)
 	{
 		CombatTextContainer ctc = null;
 		_activeCombatTextDict.TryGetValue(showAbove.name, out ctc);
@@ -1256,7 +1256,7 @@ public class InterfaceManager : MonoBehaviour
 	/// Same as the overload above, but with an explicit colour. It returns the text that was
 	/// updated or activated so the caller can keep adjusting it.
 	/// </summary>
-	public ScrollingCombatText ShowCombatText(ScrollingCombatText.CombatTextType textType, CombatActor showAbove, Color textColor, string text, bool useLargeText, string prefix = null, string suffix = null)
+	public ScrollingCombatText ShowCombatText(ScrollingCombatText.CombatTextType textType, CombatActor showAbove, Color textColor, string text, bool useLargeText = false, string prefix = null, string suffix = null)
 	{
 		CombatTextContainer ctc = null;
 		_activeCombatTextDict.TryGetValue(showAbove.name, out ctc);
@@ -1316,7 +1316,7 @@ public class InterfaceManager : MonoBehaviour
 	/// Numeric variant. A merged text adds addToTextAmount to its current value instead of
 	/// replacing the string, so repeated hits add up into a running total.
 	/// </summary>
-	public void ShowCombatText(ScrollingCombatText.CombatTextType textType, CombatActor showAbove, uint addToTextAmount, bool useLargeText, string prefix = null, string suffix = null)
+	public void ShowCombatText(ScrollingCombatText.CombatTextType textType, CombatActor showAbove, uint addToTextAmount, bool useLargeText = false, string prefix = null, string suffix = null)
 	{
 		CombatTextContainer ctc = null;
 		_activeCombatTextDict.TryGetValue(showAbove.name, out ctc);
@@ -1570,7 +1570,7 @@ public class InterfaceManager : MonoBehaviour
 	/// Nothing happens if the stack does not exist yet (Initialize not run), if the type has no
 	/// menu, or if that menu is already somewhere in the stack.
 	/// </summary>
-	public void PushMenu(MenuType menuType, DelegateBank.Void_BaseMenu initializeDelegate, DelegateBank.Void_NoParam onClose = null)
+	public void PushMenu(MenuType menuType, DelegateBank.Void_BaseMenu initializeDelegate = null, DelegateBank.Void_NoParam onClose = null)
 	{
 		if (_menuStack != null)
 		{
@@ -1758,7 +1758,7 @@ public class InterfaceManager : MonoBehaviour
 	/// Empty or null button labels fall back to the localized defaults. The confirmation and
 	/// informative menus are opened directly and are not pushed on the menu stack.
 	/// </summary>
-	public void ShowConfirmationMenu(string bodyText, DelegateBank.Void_NoParam onConfirm, DelegateBank.Void_NoParam onCancel, string confirmText = "", string cancelText = "")
+	public void ShowConfirmationMenu(string bodyText, DelegateBank.Void_NoParam onConfirm, DelegateBank.Void_NoParam onCancel = null, string confirmText = "", string cancelText = "")
 	{
 		if (string.IsNullOrEmpty(confirmText))
 			confirmText = Localization.instance.Get("confirmButton");
@@ -1769,7 +1769,7 @@ public class InterfaceManager : MonoBehaviour
 		confirmationMenu.Open(bodyText, onConfirm, onCancel, confirmText, cancelText, 1, false);
 	}
 	
-	public void ShowInformativeMenu(string bodyText, DelegateBank.Void_NoParam onClose, string closeText = "", float animSpeed = 1f)
+	public void ShowInformativeMenu(string bodyText, DelegateBank.Void_NoParam onClose = null, string closeText = "", float animSpeed = 1f)
 	{
 		if (string.IsNullOrEmpty(closeText))
 			closeText = Localization.instance.Get("informativeButton");

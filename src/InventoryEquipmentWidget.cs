@@ -4,7 +4,7 @@ using UnityEngine;
 /// Storage equipment widget.
 /// </summary>
 [AddComponentMenu("Pylon/UI/Menus/Equipment/StorageEquipmentWidget")]
-public class InventoryEquipmentWidget : UINavigableControl
+public class InventoryEquipmentWidget : UINavigableControl, UIInventoryWidget
 {
     public UIPanel mainPanel;
     public UIHook mainHook;
@@ -78,7 +78,7 @@ public class InventoryEquipmentWidget : UINavigableControl
 			}
 
 			//Prevent destroying equipment if the player hasn't picked up the first weapon on the mission
-			if (trashIcon && QuestManager.currentQuestObjective < QuestManager.QuestObjective.GrabbedWeapons)
+			if (trashIcon && QuestManager.currentQuestObjective < QuestManager.QuestObjective.TALK_TO_NEZNARF_03)
 			{
 				trashIcon.color = Color.gray;
 				trashCollider.enabled = false;

@@ -14,7 +14,7 @@ public class LevelLoader : MonoBehaviour
     /// </summary>
     static bool _skipPreAndPostLoad;
 
-    static public void LoadLevel(string levelToLoad, bool skipPreAndPostLoad, float delay = 0f)
+    static public void LoadLevel(string levelToLoad, bool skipPreAndPostLoad = true, float delay = 0f)
     {
         //Need an object that can coroutine to load a level, so we can pause the current level
         if (!_instance)

@@ -28,7 +28,7 @@ public class LootButtonReceiver : MonoBehaviour {
 							case LootManager.ItemType.Armor:
 								// Armor needs a wearable slot. Weapon, held, NONE and sentinel
 								// slots are skipped, so such entries drop nothing.
-								if(lootInfo[i].slot != LootManager.ItemSlot.MainHand && lootInfo[i].slot != LootManager.ItemSlot.OffHand && lootInfo[i].slot != LootManager.ItemSlot.HeldItem && lootInfo[i].slot != LootManager.ItemSlot.NONE && lootInfo[i].slot != LootManager.ItemSlot._LastDoNotUse) {
+								if(lootInfo[i].slot != LootManager.ItemSlot.MainHand && lootInfo[i].slot != LootManager.ItemSlot.OffHand && lootInfo[i].slot != LootManager.ItemSlot.HeldItem && lootInfo[i].slot != LootManager.ItemSlot.None && lootInfo[i].slot != LootManager.ItemSlot._LastDoNotUse) {
 									InvEquipmentItem newItem = LootManager.RollNewArmorItem(ActorManager.Player.PlayerStats.CurrentLevel, lootInfo[i].quality, lootInfo[i].slot);
 									LootManager.SpawnLoot(new InvBaseItem[]{newItem}, null, ActorManager.Player.transform.position);
 								}

@@ -1995,7 +1995,7 @@ public class LootManager : MonoBehaviour
     /// With onlyQualityRange the bounds are the per-quality block windows used when rolling.
     /// Without it, the span 2 to 35 covers every quality.
     /// </summary>
-    public static float GetNormalizedShieldBlockValue( float rolledAmount, ItemQuality itemQuality, bool onlyQualityRange )
+    public static float GetNormalizedShieldBlockValue( float rolledAmount, ItemQuality itemQuality, bool onlyQualityRange = true )
     {
         float min = 0f;
         float max = 0f;

@@ -160,7 +160,7 @@ public class ManagedCoroutine
 		int delay_ms = (int)(delayInSeconds * 1000f);
 
 		// create a timer with no interval that will only run once.
-		Timer timer = new Timer (new TimerCallback (obj =>
+		System.Threading.Timer timer = new System.Threading.Timer (new TimerCallback (obj =>
 		{
 			// The callback runs on a thread-pool thread, not Unity's main thread. The lock does
 			// not cover the reads in RunRoutine.

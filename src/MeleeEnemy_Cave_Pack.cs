@@ -106,11 +106,11 @@ public class MeleeEnemy_Cave_Pack : MeleeEnemy
 		return base.WillTakeDamage(assailant, canDodge, canBlock);
 	}
 
-	public override bool WillTakeDamage(CombatActor assailant, int dmg, bool canDodge=true, bool canBlock=true)
+	public override bool WillTakeDamage(CombatActor assailant, int dmg, bool canDodge=true, bool canBlock=true, bool showPopup=true, bool doAccuracyCheck=true)
 	{
 		if(_burrowing) return false;
 
-		return base.WillTakeDamage(assailant, dmg, canDodge, canBlock);
+		return base.WillTakeDamage(assailant, dmg, canDodge, canBlock, showPopup, doAccuracyCheck);
 	}
 
 	protected override EnemyAbility_Active ChooseNextAbility()

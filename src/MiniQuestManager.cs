@@ -226,7 +226,7 @@ public static class MiniQuestManager
 		{
 			// Only entries that moved off their starting state are saved; Initialize restores the
 			// rest from definitions, keeping save data small.
-			if(kvp.Value.CurrentProgress > 0 || kvp.Value.CurrentRank > 0 || kvp.Value.CurrentStatus > MiniQuest.Status.NotStarted)
+			if(kvp.Value.CurrentProgress > 0 || kvp.Value.CurrentRank > 0 || kvp.Value.CurrentStatus > MiniQuest.Status.DISCOVERED)
 			{
 				DataPack_Stats.MiniQuestContainer container = new DataPack_Stats.MiniQuestContainer();
 				container.name = kvp.Key;

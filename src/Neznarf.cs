@@ -11,9 +11,9 @@ public class Neznarf : InteractableActor {
 	public override void Initialize ()
 	{
 		
-		// On the town map from APPROACH_FORESTER on, the object is destroyed before
+		// On the town map from APPROACH_NEZNARFS_CAMP on, the object is destroyed before
 		// base.Initialize, so it never subscribes to quest events or registers with ActorManager.
-		if (Constants.IsTownMap() && (int)QuestManager.currentQuestObjective >= (int)QuestManager.QuestObjective.APPROACH_FORESTER) {
+		if (Constants.IsTownMap() && (int)QuestManager.currentQuestObjective >= (int)QuestManager.QuestObjective.APPROACH_NEZNARFS_CAMP) {
 			MonoBehaviour.Destroy(gameObject);
 		} else {
 		
@@ -65,10 +65,10 @@ public class Neznarf : InteractableActor {
 	
 	private bool ShouldBeActive(QuestManager.QuestObjective objective) {
 		if (Constants.IsTownMap()) {
-			// In town it is absent from ARRIVE_AT_HUMANSTOWN through FIND_SOURCE_OF_METEORITES
+			// In town it is absent from ENTER_JUNGLE_LVL_03 through TAP_RUNE_PIECE_01
 			// inclusive; on other maps it is always active.
-			return (int)objective < (int)QuestManager.QuestObjective.ARRIVE_AT_HUMANSTOWN 
-			|| (int)objective > (int)QuestManager.QuestObjective.FIND_SOURCE_OF_METEORITES;
+			return (int)objective < (int)QuestManager.QuestObjective.ENTER_JUNGLE_LVL_03 
+			|| (int)objective > (int)QuestManager.QuestObjective.TAP_RUNE_PIECE_01;
 		}
 		
 		return true;		

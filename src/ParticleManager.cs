@@ -147,9 +147,9 @@ public class ParticleManager : MonoBehaviour
 					ParticleManager.GetInstance().SpawnParticle("Particles/BloodParticle_Small", spawnPos, Quaternion.identity);
 					break;
 				case Enemy.EnemyType.FinalBoss:
-                    // On a final boss only the Shade difficulty swaps blood for its own hit
+                    // On a final boss only the Boss difficulty (the shades) swaps blood for its own hit
                     // effect; other enemy types not listed spawn nothing.
-                    if (enemy.difficulty == Enemy.EnemyDifficulty.Shade)
+                    if (enemy.difficulty == Enemy.EnemyDifficulty.Boss)
 					{
 						ParticleManager.GetInstance().SpawnParticle("Particles/FinalBoss_Shade_OnHit", spawnPos, Quaternion.identity);
 					}
@@ -191,15 +191,17 @@ public class ParticleManager : MonoBehaviour
 		return null;
 	}
 	
+	public GameObject SpawnParticle(string particleRef, Vector3 spawnPos) { return SpawnParticle(particleRef, spawnPos, Quaternion.identity); }
+	
 	/// <summary>
-	/// With manageParticle true, instances are pooled per resource path and the first free one is
+	/// With doAutoRemove true, instances are pooled per resource path and the first free one is
 	/// reused; otherwise each call makes an unpooled copy.
 	/// </summary>
-	public GameObject SpawnParticle(string particleRef, Vector3 spawnPos, Quaternion spawnRot, bool manageParticle = true, Transform parent = null, bool limitMaxSimultaneous = true)
+	public GameObject SpawnParticle(string particleRef, Vector3 spawnPos, Quaternion spawnRot, bool doAutoRemove = true, Transform parent = null, bool limitMaxSimultaneous = true)
 	{
 		if(!string.IsNullOrEmpty(particleRef))
 		{
-			if(manageParticle)
+			if(doAutoRemove)
 			{
 				List<ReuseableParticle> pool = null;
 				_particleDictionary.TryGetValue(particleRef, out pool);

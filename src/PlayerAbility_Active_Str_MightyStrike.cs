@@ -567,7 +567,7 @@ public class PlayerAbility_Active_Str_MightyStrike : PlayerAbility_Active_Primar
 	private void HitObjects()
 	{
 		// Check for any possible breakables in our LoS
-		Breakable[] breakables = ObjectManager.GetInstance().GetAllBreakablesInLineOfSight(_owner.transform.position, _owner.transform.forward, 0f, 4.0f);
+		BreakableObject[] breakables = ObjectManager.GetInstance().GetAllBreakablesInLineOfSight(_owner.transform.position, _owner.transform.forward, 0f, 4.0f);
 		
 		// Smash the breakables we found
 		_owner.SmashBreakables(breakables);

@@ -439,7 +439,7 @@ public class PlayerAbility_Active_Str_Obliterate : PlayerAbility_Active
 	private void HitObjects()
 	{
 		// Check for any possible breakables in range
-		Breakable[] breakables = ObjectManager.GetInstance().GetAllBreakablesInRange(_owner.transform.position, _hitRadius);
+		BreakableObject[] breakables = ObjectManager.GetInstance().GetAllBreakablesInRange(_owner.transform.position, _hitRadius);
 		
 		// Smash the breakables we found
 		_owner.SmashBreakables(breakables);

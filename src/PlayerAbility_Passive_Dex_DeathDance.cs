@@ -216,7 +216,7 @@ public class PlayerAbility_Passive_Dex_DeathDance : PlayerAbility_Passive
         // The sphere lives for the same duration as the buff, so enemies entering it during that
         // time are slowed.
         _trigger.Activate(TriggerEnter, null, null, new Vector3(GetRadius_Internal(CurrentLevel) * 2, GetRadius_Internal(CurrentLevel) * 2, GetRadius_Internal(CurrentLevel) * 2), 
-                          new Vector3(GetRadius_Internal(CurrentLevel) * 2, GetRadius_Internal(CurrentLevel) * 2, GetRadius_Internal(CurrentLevel) * 2), duration);
+                          new Vector3(GetRadius_Internal(CurrentLevel) * 2, GetRadius_Internal(CurrentLevel) * 2, GetRadius_Internal(CurrentLevel) * 2), duration, Constants.PLAYER_ATTACK_LAYER);
         _trigger.transform.parent = _owner.transform; // this is so the animation moves with the player
     }
 

@@ -969,7 +969,7 @@ public class PlayerActorStats : CombatActorStats
         // Listeners are told about every change, including ones the base class handled. The menu
         // stats are redrawn only while a menu is open.
         _owner.OnStatChanged(statToModify);
-        if (InterfaceManager.GetInstance().currentMenuType != InterfaceManager.MenuType.NONE)
+        if (InterfaceManager.GetInstance().currentMenuType != InterfaceManager.MenuType.None)
         {
             InterfaceManager.GetInstance().UpdateMainMenuStats();
         }

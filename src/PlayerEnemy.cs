@@ -1238,7 +1238,7 @@ public class PlayerEnemy : CombatActor
 	#region Gear Handling
 	public void ShowItem(InvEquipmentItem item, ItemSlot slot)
 	{
-		if(item == null || slot == ItemSlot.Invalid)
+		if(item == null || slot == ItemSlot.None)
 		{
 			return;
 		}
@@ -1262,7 +1262,7 @@ public class PlayerEnemy : CombatActor
 	
 	public void HideItem(ItemSlot slot)
 	{
-		if(slot == ItemSlot.Invalid)
+		if(slot == ItemSlot.None)
 		{
 			return;
 		}

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using AI;
-using DelegateBank;
+using static DelegateBank;
 
 /// <summary>
 /// Shared state for active abilities of AI-controlled rivals: energy cost, cooldown, trigger delay,

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using DelegateBank;
+using static DelegateBank;
 
 /// <summary>
 /// Wind blast: if the target is within HIT_RANGE when the trigger delay runs out, it takes magical

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using AI;
-using DelegateBank;
+using static DelegateBank;
 
 /// <summary>
 /// A dash of 10 units over 0.2 seconds. The owner cannot be hit during it, and the first contact

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using AI;
-using DelegateBank;
+using static DelegateBank;
 
 /// <summary>
 /// Roar: an expanding sphere around the owner slows and lowers the armour of the player actors it
@@ -177,7 +177,7 @@ public class PlayerEnemyAbility_Active_Str_Intimidate : PlayerEnemyAbility_Activ
 														new Vector3( GetRange_Internal(CurrentLevel) * 2 ,
 																		GetRange_Internal(CurrentLevel) * 2,
 																		GetRange_Internal(CurrentLevel) * 2),
-														0.4f, (int)CollisionMask.PlayerOnly );
+														0.4f, Constants.ENEMY_ATTACK_LAYER );
 		
 		if ( _owner.PlayerEnemyStats.IsDualWielding ) 
 		{

@@ -600,45 +600,45 @@ public class PlayerEnemyStats : CombatActorStats
                 return _vitality;
 
             // Advanced Stats
-            case LootManager.AffixType.Combat_HP_Regen:
+            case LootManager.AffixType.HP_Regen:
                 return _hpRegen;
             case LootManager.AffixType.Damage_Reflection:
                 return _damageReflection;
             case LootManager.AffixType.Life_Steal:
                 return _lifeSteal;
-            case LootManager.AffixType.Haste_Rating:
+            case LootManager.AffixType.HasteRating:
                 return _hasteRating;
-            case LootManager.AffixType.Slow_Chance:
+            case LootManager.AffixType.Slow:
                 return _slowChance;
-            case LootManager.AffixType.Stun_Chance:
+            case LootManager.AffixType.Stun:
                 return _stunChance;
-            case LootManager.AffixType.Crit_Rating:
+            case LootManager.AffixType.CritRating:
                 return _critRating;
             case LootManager.AffixType.Dodge_Rating:
                 return _dodgeRating;
-            case LootManager.AffixType.Armor_Rating:
+            case LootManager.AffixType.Armor:
                 return _armor;
 
 
 
             // Flat Bonuses (Tied to Model, not actor)
-            case LootManager.AffixType.HP_Bonus:
+            case LootManager.AffixType.HP:
                 return _health;
-            case LootManager.AffixType.Magic_Damage_Reduction:
+            case LootManager.AffixType.Increased_Dmg_Reduction_Vs_Magic:
                 return _magicDmgReduction;
-            case LootManager.AffixType.Physical_Damage_Reduction:
+            case LootManager.AffixType.Increased_Dmg_Reduction_Vs_Physical:
                 return _physicalDmgReduction;
-            case LootManager.AffixType.Potion_Effectiveness:
+            case LootManager.AffixType.Increased_Potion_Effectiveness:
                 return _potionEffectiveness;
 
             // Flat Bonuses (Tied to Actor Stats, not Model)
-            case LootManager.AffixType.Energy_Regeneration:
+            case LootManager.AffixType.Energy_Regen:
                 return _energyRegen;
-            case LootManager.AffixType.Energy_OnHit:
+            case LootManager.AffixType.Energy_On_Hit:
                 return _energyOnHit;
-            case LootManager.AffixType.Maximum_Energy:
+            case LootManager.AffixType.Energy:
                 return _energy;
-            case LootManager.AffixType.Critical_Dmg_Bonus:
+            case LootManager.AffixType.CritDamage:
                 return _critDamage;
             case LootManager.AffixType.Block_Chance:
                 return _blockChance;
@@ -648,7 +648,7 @@ public class PlayerEnemyStats : CombatActorStats
                 return _physicalDamage;
             case LootManager.AffixType.Movement_Speed:
                 return _movementSpeed;
-            case LootManager.AffixType.Reduced_Movement_Impaired:
+            case LootManager.AffixType.Reduced_Duration_Of_Mvmt_Impairs:
                 return _reducedMovementImpairs;
             case LootManager.AffixType.Cooldown_Reduction:
                 return _cooldownReduction;
@@ -662,7 +662,7 @@ public class PlayerEnemyStats : CombatActorStats
                 return _rawAtkSpd;
             case LootManager.AffixType.Dodge_Chance:
                 return _rawDodgeChance;
-            case LootManager.AffixType.Crit_Chance:
+            case LootManager.AffixType.Raw_Crit_Chance:
                 return _rawCritChance;
             case LootManager.AffixType.Armor_Penetration_Rating:
                 return _armorPenetrationRating;
@@ -722,7 +722,7 @@ public class PlayerEnemyStats : CombatActorStats
                 _owner.OnStatChanged(statToModify);
 
             // Refreshes the open stats screen so the buff is visible right away.
-            if (InterfaceManager.GetInstance().currentMenuType != MenuManager.MenuType.NONE)
+            if (InterfaceManager.GetInstance().currentMenuType != InterfaceManager.MenuType.None)
             {
                 InterfaceManager.GetInstance().UpdateMainMenuStats();
             }
@@ -746,7 +746,7 @@ public class PlayerEnemyStats : CombatActorStats
                 if (_owner)
                     _owner.OnStatChanged(statToModify);
 
-                if(InterfaceManager.GetInstance().currentMenuType != MenuManager.MenuType.NONE)
+                if(InterfaceManager.GetInstance().currentMenuType != InterfaceManager.MenuType.None)
                 {
                     InterfaceManager.GetInstance().UpdateMainMenuStats();
                 }

@@ -115,7 +115,7 @@ public class ProjectileManager : MonoBehaviour
 	}
 	
 	
-	public static HomingProjectile LaunchHomingProjectile(Transform homingTarget, float homingFactor, Vector3 spawnPos, Quaternion spawnRot, string particleReference, Vector3 direction, float speed, DelegateBank.Void_GameObject triggerEnter, bool legacyParticles, int physicsLayer)
+	public static HomingProjectile LaunchHomingProjectile(Transform homingTarget, float homingFactor, Vector3 spawnPos, Quaternion spawnRot, string particleReference, Vector3 direction, float speed, DelegateBank.Void_GameObject triggerEnter, bool legacyParticles = false, int physicsLayer = Constants.ENEMY_ATTACK_LAYER)
     {
 		if(!string.IsNullOrEmpty(particleReference))
 		{
@@ -164,7 +164,7 @@ public class ProjectileManager : MonoBehaviour
 		return null;
 	}
     
-    public static bool LaunchTargetProjectile_Arcing(string particleReference, Vector3 spawnPos, Quaternion spawnRot, Vector3 endPos, float speed, float maxHeight, DelegateBank.Void_GameObject triggerEnter, DelegateBank.Void_Vector3 onReachedDestination, bool legacyParticles)
+    public static bool LaunchTargetProjectile_Arcing(string particleReference, Vector3 spawnPos, Quaternion spawnRot, Vector3 endPos, float speed, float maxHeight, DelegateBank.Void_GameObject triggerEnter, DelegateBank.Void_Vector3 onReachedDestination, bool legacyParticles = false)
     {
 		if(!string.IsNullOrEmpty(particleReference))
 		{

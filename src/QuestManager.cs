@@ -1780,7 +1780,7 @@ public static class QuestManager
         }
 
         // if you are already in the town level, cutscene them, otherwise load and cutscene
-        if (Application.loadedLevel == (int) Constants.GameLevel.RovadoTown)
+        if (Application.loadedLevel == Constants.TOWN_SCENE)
         {
             // Already in town: a resume plays the setup cutscene first, while a live hand-off
             // completes at once and starts the EnterJungle_01_02 cutscene.
@@ -1815,7 +1815,7 @@ public static class QuestManager
 
     private static void EnterJungleLvl01_02_OnLevelLoaded()
     {
-        if (Application.loadedLevel == (int) Constants.GameLevel.RovadoTown)
+        if (Application.loadedLevel == Constants.TOWN_SCENE)
         {
             GameManager.postLevelLoaded -= EnterJungleLvl01_02_OnLevelLoaded;
             CutSceneManager.GetInstance().PlayCutScene("TalkToNeznarf_03_Setup", EnterJungleLvl01_02_OnCutSceneEnd_2);
@@ -1998,7 +1998,7 @@ public static class QuestManager
     {
         SetCurrentQuestText(Localization.instance.Get("questPrompt25a"), true, true);
 
-        if (Application.loadedLevel == (int) Constants.GameLevel.RovadoForest)
+        if (Application.loadedLevel == Constants.JUNGLE_01)
         {
             BaseActor gypsy = ActorManager.GetInstance().GetActorByName("Gypsy");
             if (gypsy)
@@ -2007,7 +2007,7 @@ public static class QuestManager
                 ShowGuideWisp(gypsy.transform);
             }
         }
-        else if (Application.loadedLevel == (int) Constants.GameLevel.RovadoTown)
+        else if (Application.loadedLevel == Constants.TOWN_SCENE)
         {
             CutSceneManager.GetInstance().PlayCutScene("BackToTown");
         }
@@ -2101,7 +2101,7 @@ public static class QuestManager
     {
         SetCurrentQuestText(Localization.instance.Get("questPrompt26b"), true, true);
 
-        if (Application.loadedLevel == (int) Constants.GameLevel.RovadoForest)
+        if (Application.loadedLevel == Constants.JUNGLE_01)
         {
             BaseActor gretchen = ActorManager.GetInstance().GetActorByName("Gretchen");
             if (gretchen)
@@ -2112,7 +2112,7 @@ public static class QuestManager
         }
         // This is a separate if, not an else-if as in the sibling handlers. Because the two level
         // checks exclude each other, the result is the same.
-        if (Application.loadedLevel == (int) Constants.GameLevel.RovadoTown)
+        if (Application.loadedLevel == Constants.TOWN_SCENE)
         {
             CutSceneManager.GetInstance().PlayCutScene("BackToTown");
         }
@@ -2207,7 +2207,7 @@ public static class QuestManager
     {
         SetCurrentQuestText(Localization.instance.Get("questPrompt28"), true, true);
 
-        if (Application.loadedLevel == (int) Constants.GameLevel.RovadoForest)
+        if (Application.loadedLevel == Constants.JUNGLE_01)
         {
             BaseActor neznarf = ActorManager.GetInstance().GetActorByName("Neznarf");
             if (neznarf)
@@ -2216,7 +2216,7 @@ public static class QuestManager
                 ShowGuideWisp(neznarf.transform);
             }
         }
-        else if (Application.loadedLevel == (int) Constants.GameLevel.RovadoTown)
+        else if (Application.loadedLevel == Constants.TOWN_SCENE)
         {
             CutSceneManager.GetInstance().PlayCutScene("BackToTown");
         }
@@ -2349,7 +2349,7 @@ public static class QuestManager
     {
         SetCurrentQuestText(Localization.instance.Get("questPrompt32"), true, true);
 
-        if (Application.loadedLevel == (int) Constants.GameLevel.RovadoForest)
+        if (Application.loadedLevel == Constants.JUNGLE_01)
         {
             BaseActor neznarf = ActorManager.GetInstance().GetActorByName("Neznarf");
             if (neznarf)
@@ -2358,7 +2358,7 @@ public static class QuestManager
                 ShowGuideWisp(neznarf.transform);
             }
         }
-        else if (Application.loadedLevel == (int) Constants.GameLevel.RovadoTown)
+        else if (Application.loadedLevel == Constants.TOWN_SCENE)
         {
             CutSceneManager.GetInstance().PlayCutScene("BackToTown");
         }
@@ -2523,7 +2523,7 @@ public static class QuestManager
 
     private static void EnterJungleLvl03_OnLevelLoaded()
     {
-        if (Application.loadedLevel == (int) Constants.GameLevel.RovadoBossMap)
+        if (Application.loadedLevel == Constants.JUNGLE_04)
         {
             SetCurrentQuestText(Localization.instance.Get("questPrompt36c"), true, false);
         }

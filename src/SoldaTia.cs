@@ -79,6 +79,14 @@ public static partial class SoldaTia
 		TRANSPARENT_ALPHA_BLENDED
 	}
 
+	/// <summary>
+	/// Animation layers, as the enemy classes set them by hand: attacks play on layer 3.
+	/// </summary>
+	public enum AnimationLayerStates
+	{
+		Attack = 3
+	}
+
 	public static void FindShaders()
 	{
 		if(_unlit == null)
@@ -576,6 +584,13 @@ public static partial class SoldaTia
 	}
 
 	// Bounce: three bounces at landing
+	private static float EaseInOutBounce(float b, float c, float t)
+	{
+		if(t < 0.5f)
+			return EaseInBounce(0, c, t*2) * 0.5f + b;
+		return EaseOutBounce(0, c, t*2 - 1) * 0.5f + c*0.5f + b;
+	}
+
 	private static float EaseInBounce (float b, float c, float t)
 	{
 		return c - EaseOutBounce(0, c, 1-t) + b;

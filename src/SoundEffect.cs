@@ -44,7 +44,7 @@ public class SoundEffect : MonoBehaviour
 	}
 	
 	// public
-	public void Play(AudioManager.SoundType soundType, AudioClip clip, Transform parent, float volume, float pitch, bool loop)
+	public void Play(AudioManager.SoundType soundType, AudioClip clip, Transform parent, float volume, float pitch, bool loop = false)
 	{
 		transform.parent = parent;
 		transform.localPosition = Vector3.zero;
@@ -52,7 +52,7 @@ public class SoundEffect : MonoBehaviour
 		Play(soundType, clip, volume, pitch, loop);
 	}
 	
-	public void Play(AudioManager.SoundType soundType, AudioClip clip, Vector3 position, float volume, float pitch, bool loop)
+	public void Play(AudioManager.SoundType soundType, AudioClip clip, Vector3 position, float volume, float pitch, bool loop = false)
 	{
 		transform.parent = null;
 		transform.position = position;

@@ -51,11 +51,11 @@ public class SpawnEnemyMessenger_Tutorial : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Spawns only while the quest is at or before TutorialPickUpItems, which relies on the
+	/// Spawns only while the quest is at or before PICKUP_ITEMS, which relies on the
 	/// objective enum being ordered.
 	/// </summary>
 	private bool CanSpawn() {
-		if(QuestManager.currentQuestObjective <= QuestManager.QuestObjective.TutorialPickUpItems)
+		if(QuestManager.currentQuestObjective <= QuestManager.QuestObjective.PICKUP_ITEMS)
 			return true;
 		return false;
 	}

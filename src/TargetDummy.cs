@@ -160,7 +160,7 @@ public class TargetDummy : CombatActor
     private void OnMenuOpened(InterfaceManager.MenuType menu)
     {
         // Opening with NONE does not count as a menu, so it never hides the panel.
-        if (menu != InterfaceManager.MenuType.NONE && _isShown)
+        if (menu != InterfaceManager.MenuType.None && _isShown)
         {
             Hide();
             // The flag is set after hiding so a reopen only happens for panels this handler
@@ -173,7 +173,7 @@ public class TargetDummy : CombatActor
     {
         // The panel returns only once no further menu is pending, so moving from one menu straight
         // to another keeps it hidden.
-        if (InterfaceManager.GetInstance().pendingMenuType == InterfaceManager.MenuType.NONE && _hiddenDueToOtherMenu)
+        if (InterfaceManager.GetInstance().pendingMenuType == InterfaceManager.MenuType.None && _hiddenDueToOtherMenu)
         {
             Show();
             _hiddenDueToOtherMenu = false;
@@ -327,7 +327,7 @@ public class TargetDummy : CombatActor
     public override void RemoveStun()
     {
     }
-    public override void Knockback(Vector3 epicenter, float distance, float duration, DelegateBank.Void_CombatActor OnFinish, bool stunDuringMovement = true)
+    public override void Knockback(Vector3 epicenter, float distance, float duration, DelegateBank.Void_CombatActor OnFinish = null, bool stunDuringMovement = true, bool adjustRotation = true)
     {
     }
     public override void ReduceAllActiveCooldowns(float amount)

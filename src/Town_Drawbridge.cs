@@ -16,7 +16,7 @@ public class Town_Drawbridge : MonoBehaviour
     {
         // The bridge is open only for objectives strictly between these two tasks; at either bound
         // it is closed.
-        if ((int)QuestManager.currentQuestObjective > (int)QuestManager.QuestTask.STORY_PART_1_DELIVER_WORD && (int)QuestManager.currentQuestObjective < (int)QuestManager.QuestTask.STORY_PART_1_KILL_WITCH_REALL)
+        if ((int)QuestManager.currentQuestObjective > (int)QuestManager.QuestObjective.APPROACH_DRAWBRIDGE_01 && (int)QuestManager.currentQuestObjective < (int)QuestManager.QuestObjective.APPROACH_DRAWBRIDGE_02)
         {
             // Starting at the end with speed 1 shows it open straight away.
             animation["Open"].normalizedTime = 1;

@@ -48,7 +48,7 @@ public abstract class VendorMenu_Base : BaseMenu
         }
     }
 
-    protected System.Collections.IEnumerator RepositionTable(bool resetPanelPos)
+    protected System.Collections.IEnumerator RepositionTable(bool resetPanelPos = true)
     {
         // Destroy only takes effect at the end of the frame, so this waits a frame before laying
         // out again.

@@ -66,7 +66,7 @@ public class Waypoint : MonoBehaviour
     void OnTriggerEnter(Collider other)
     {
         // Markers respond only once the story reaches this objective.
-        if (QuestManager.currentQuestObjective >= QuestManager.QuestTask.STORY_PART_1_RETURN_TO_PRIEST)
+        if (QuestManager.currentQuestObjective >= QuestManager.QuestObjective.RETURN_TO_TOWN_01)
         {
             // With a controller only a prompt is shown; the menu is opened elsewhere.
             if (InputManager.ControllerIsActive)

@@ -54,7 +54,7 @@ public class WaypointConfirmationMenu : MonoBehaviour
     SoldaTia.UpdateUIHooks(this.gameObject);
   }
 
-  public void Open(int levelId, string bodyText, DelegateBank.Void_NoParam onConfirm, DelegateBank.Void_NoParam onCancel)
+  public void Open(int levelId, string bodyText, DelegateBank.Void_NoParam onConfirm, DelegateBank.Void_NoParam onCancel = null)
   {
     bodyLabel.text = bodyText;
     _onConfirm = onConfirm;

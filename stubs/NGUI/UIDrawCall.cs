@@ -1,0 +1,12 @@
+// Replaces NGUI's UIDrawCall for this project (NGUI itself is not here): only its clipping modes, which
+// panels carry; nothing is drawn.
+public static class UIDrawCall
+{
+	public enum Clipping
+	{
+		None,
+		HardClip,
+		AlphaClip,
+		SoftClip,
+	}
+}

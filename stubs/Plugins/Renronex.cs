@@ -1,0 +1,2 @@
+// Stand-in for the Renronex plugin namespace: src names it only in `using` lines.
+namespace Renronex { }
