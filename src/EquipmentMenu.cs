@@ -7,7 +7,6 @@ using System.Collections.Generic;
 /// selected slot, and a scroll list of the stored items that fit that slot, headed by an item on
 /// offer for royal coins. Items are equipped by tapping or dragging them onto the doll or a slot.
 /// </summary>
-[AddComponentMenu("Pylon/UI/Menus/Equipment/EquipmentMenu")]
 public class EquipmentMenu : BaseMenu {
 	#region Inspector Variables
 	public UIDraggablePanel inventoryScrollList;

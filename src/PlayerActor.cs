@@ -303,10 +303,13 @@ public class PlayerActor : CombatActor
 		PlaceAtSpawnPoint();
 		
 		// The level load cleared every status effect, so the gear and passive buffs are applied
-		// again, and the abilities reload the resources the load released.
+		// again, and the abilities reload the resources and effects the load released.
 		ApplyBuffForArmorSet();
 		ApplyBuffForWeaponLoadout();
-		ReequipAbilities();
+		if(!firstInitialize)
+		{
+			ReequipAbilities();
+		}
 		
 		SwapAnimSet();
 		if(Constants.IsTownMap())
@@ -375,7 +378,9 @@ public class PlayerActor : CombatActor
 		
 		if(data == null)
 		{
-			_stats = new PlayerActorStats(this);
+			// A new character is a level 1 character with its first ability points, the same as
+			// one loaded at level 1, so saving and loading changes nothing.
+			_stats = new PlayerActorStats(this, 1);
 			_potion = new InvRechargeablePotion();
 			_staminaRemaining = MAX_STAMINA;
 			_staminaCountdownEnd = TimeManager.currentTime;
@@ -718,6 +723,12 @@ public class PlayerActor : CombatActor
 		ANIM_STUNNED = "Stunned";
 		ANIM_DEATH_01 = "1H_Kneel";
 		
+		// The clips keep their layers across level loads.
+		if(_initialized)
+		{
+			return;
+		}
+		
 		// Death and kneeling override attacks and casts, which override hit reactions.
 		AnimationComponent[ANIM_HIT_REACTION].layer = 1;
 		AnimationComponent[ANIM_STUNNED].layer = 4;
@@ -787,6 +798,12 @@ public class PlayerActor : CombatActor
 		}
 		else if(Constants.Instance != null)
 		{
+			// Reaching a level another way closes the portal back from town.
+			if(!Constants.IsTownMap())
+			{
+				_hasActivePortal = false;
+			}
+			
 			Transform spawn = null;
 			switch(ActorManager.SpawnPoint)
 			{
@@ -835,8 +852,8 @@ public class PlayerActor : CombatActor
 	}
 	
 	/// <summary>
-	/// Re-equips the equipped abilities, so passive buffs and ability resources come back after a
-	/// level load.
+	/// Re-equips the equipped abilities after a level load. An active's Equip only reloads what is
+	/// missing; a passive is unequipped first so it does not listen twice.
 	/// </summary>
 	private void ReequipAbilities()
 	{
@@ -844,7 +861,6 @@ public class PlayerActor : CombatActor
 		{
 			if(_equippedActives[i] != null)
 			{
-				_equippedActives[i].Unequip();
 				_equippedActives[i].Equip();
 			}
 		}
@@ -1246,7 +1262,7 @@ public class PlayerActor : CombatActor
 		{
 			base.Knockback(direction, distance, duration, onFinish, stunDuringMovement, adjustRotation);
 			// The player keeps facing against the push afterwards.
-			if(adjustRotation && !_lookDirLocked)
+			if(adjustRotation && !_lookDirLocked && !IsKnockbackImmune)
 			{
 				SetLookDirection(-direction);
 			}
@@ -1571,6 +1587,12 @@ public class PlayerActor : CombatActor
 				if(newHeld != null && newHeld.RequiresTwoHands())
 				{
 					PlayerStats.OffHandType = HeldItemType.NONE;
+				}
+				else if(_equipment != null)
+				{
+					// Back from a two-hander, the off hand counts again.
+					InvHeldEquipmentItem offHandItem = _equipment.GetItemFromSlot(ItemSlot.OffHand) as InvHeldEquipmentItem;
+					PlayerStats.OffHandType = offHandItem != null ? offHandItem.heldType : HeldItemType.NONE;
 				}
 			}
 			else
@@ -2552,7 +2574,8 @@ public class PlayerActor : CombatActor
 	/// </summary>
 	public bool UpgradeAbility(PlayerAbility ability)
 	{
-		if(ability == null || !ability.IsUnlocked || ability.IsFullyUpgraded || PlayerStats.UnspentAbilityPoints < 1)
+		// Primaries have no levels.
+		if(ability == null || ability is PlayerAbility_Active_Primary || !ability.IsUnlocked || ability.IsFullyUpgraded || PlayerStats.UnspentAbilityPoints < 1)
 		{
 			return false;
 		}
@@ -2635,6 +2658,25 @@ public class PlayerActor : CombatActor
 	#region Combat Functions
 	public override bool WillTakeDamage(CombatActor assailant, bool canDodge = true, bool canBlock = true)
 	{
+		return RollToTakeDamage(assailant, canDodge, canBlock, true);
+	}
+	
+	public override bool WillTakeDamage(CombatActor assailant, int dmg, bool canDodge = true, bool canBlock = true, bool showPopup = true, bool doAccuracyCheck = true)
+	{
+		// Without the accuracy check the hit lands unless the player cannot be hit at all.
+		if(!doAccuracyCheck)
+		{
+			return !_isDead && !_cannotBeHit;
+		}
+		return RollToTakeDamage(assailant, canDodge, canBlock, showPopup);
+	}
+	
+	/// <summary>
+	/// Nothing hits a dead or untouchable player; otherwise the dodge and then the block chance
+	/// may stop the attack, which the dodge and block listeners hear of.
+	/// </summary>
+	private bool RollToTakeDamage(CombatActor assailant, bool canDodge, bool canBlock, bool showPopup)
+	{
 		if(_isDead || _cannotBeHit)
 		{
 			return false;
@@ -2646,7 +2688,7 @@ public class PlayerActor : CombatActor
 			{
 				onAttackDodgedEvent(assailant as Enemy);
 			}
-			if(Constants.showPlayerMitigationText)
+			if(showPopup && Constants.showPlayerMitigationText)
 			{
 				InterfaceManager.GetInstance().ShowCombatText(ScrollingCombatText.CombatTextType.MITIGATION, this, Localization.instance.Get("combatText18"));
 			}
@@ -2659,7 +2701,7 @@ public class PlayerActor : CombatActor
 			{
 				onAttackBlockedEvent(assailant as Enemy);
 			}
-			if(Constants.showPlayerMitigationText)
+			if(showPopup && Constants.showPlayerMitigationText)
 			{
 				InterfaceManager.GetInstance().ShowCombatText(ScrollingCombatText.CombatTextType.MITIGATION, this, Localization.instance.Get("combatText20"));
 			}

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Resources: there are no asset files; Load answers what the host or a test registered
-// for the path, else a blank placeholder GameObject named after the path.
+// for the path, else a blank placeholder named after the path: an AudioClip under Sounds/, a Material for a
+// *_Material path (the asset types the game's folders hold there), otherwise a GameObject.
 using System;
 using System.Collections.Generic;
 
@@ -37,7 +38,10 @@ namespace UnityEngine
 		public static Object Load(string path)
 		{
 			if (_assets.TryGetValue(path, out Object asset) && asset) return asset;
-			GameObject placeholder = new GameObject(LastPart(path), true);
+			Object placeholder;
+			if (path.StartsWith("Sounds/")) placeholder = new AudioClip { name = LastPart(path) };
+			else if (path.EndsWith("_Material")) placeholder = new Material((Shader)null) { name = LastPart(path) };
+			else placeholder = new GameObject(LastPart(path), true);
 			_assets[path] = placeholder;
 			return placeholder;
 		}

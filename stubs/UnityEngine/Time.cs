@@ -16,8 +16,10 @@ namespace UnityEngine
 		public static float time { get { return _time; } }
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
-		/// <summary>Unscaled seconds since start (simulated: the sum of the frame times given to the loop).</summary>
-		public static float realtimeSinceStartup { get { return _realtime; } }
+		/// <summary>Unscaled seconds since start: the sum of the frame times given to the loop plus the wall time
+		/// spent running them (so a busy wait on it ends, as on a device).</summary>
+		public static float realtimeSinceStartup { get { return _realtime + (float)_sinceFrame.Elapsed.TotalSeconds; } }
+		private static readonly System.Diagnostics.Stopwatch _sinceFrame = System.Diagnostics.Stopwatch.StartNew();
 		public static float timeSinceLevelLoad { get { return _time - _levelLoadTime; } }
 		public static int frameCount { get { return _frameCount; } }
 
@@ -28,13 +30,15 @@ namespace UnityEngine
 			_unscaledDeltaTime = unscaled;
 			_deltaTime = unscaled * (timeScale > 0f ? timeScale : 0f);
 			_time += _deltaTime;
-			_realtime += unscaled;
+			_realtime += unscaled + (float)_sinceFrame.Elapsed.TotalSeconds;
+			_sinceFrame.Restart();
 		}
 
 		internal static void Reset()
 		{
 			_deltaTime = _unscaledDeltaTime = _time = _realtime = _levelLoadTime = _fixedAccumulator = 0f;
 			_frameCount = 0;
+			_sinceFrame.Restart();
 			_inFixedStep = false;
 			timeScale = 1f;
 			fixedDeltaTime = 0.02f;
