@@ -138,13 +138,13 @@ public class Alert
 
         while (fadeTime < maxFadeTime)
         {
-            if (InterfaceManager.GetInstance().currentMenuType != InterfaceManager.MenuType.MainMenu)
+            if (InterfaceManager.GetInstance().currentMenuType == InterfaceManager.MenuType.MainMenu)
                 _alertLabel.alpha = 0.0f;
             else
             {
                 // Fade-in runs alpha from 0 towards 1 over 0.75 s of time counted only while the
-                // main menu is shown; elsewhere alpha is forced to 0 and the timer does not
-                // advance.
+                // main menu is not shown; under it (it shows the quest text itself) alpha is
+                // forced to 0 and the timer does not advance.
                 _alertLabel.alpha = SoldaTia.Ease(
                     SoldaTia.EasingMode.EaseInOutQuad,
                     0.0f,
@@ -158,12 +158,12 @@ public class Alert
 
         fadeTime = 0.0f;
 
-        // The hold uses real game time, so it elapses even while the main menu is hidden.
+        // The hold uses game time, so it elapses even while the main menu hides the alert.
         yield return new UnityEngine.WaitForSeconds(3.0f);
 
         while (fadeTime < maxFadeTime)
         {
-            if (InterfaceManager.GetInstance().currentMenuType != InterfaceManager.MenuType.MainMenu)
+            if (InterfaceManager.GetInstance().currentMenuType == InterfaceManager.MenuType.MainMenu)
                 _alertLabel.alpha = 0.0f;
             else
             {

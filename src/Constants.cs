@@ -1322,7 +1322,7 @@ public class Constants : MonoBehaviour
 		CAVE,
 		ANY,
 		ARCTIC,
-		SAME_AS_REALM
+		SAME_AS_REALM = NONE // the spawners and summoners pass NONE for "the style of this level"
 	}
 
 	void Awake ()

@@ -389,6 +389,9 @@ public class GameStartMenu : BaseMenu
 	
 	public void ShowDifficultyMenu()
 	{
+		// Awake clears the loaded save before its InitializeOptions, so the chosen save's options
+		// (local or cloud) are applied here, before play starts.
+		InitializeOptions();
 		if (!_difficultyMenu)
 		{
 			_difficultyMenu = (ChangeDifficultyMenu) FindObjectOfType(typeof(ChangeDifficultyMenu));

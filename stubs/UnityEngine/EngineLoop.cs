@@ -70,11 +70,10 @@ namespace UnityEngine
 			for (int i = 0; i < count; i++) RunFrame(deltaTime);
 		}
 
-		/// <summary>Runs frames of deltaTime until the given seconds of unscaled time have passed.</summary>
+		/// <summary>Runs frames of deltaTime until the given seconds of unscaled frame time have passed.</summary>
 		public static void RunFor(float seconds, float deltaTime = 1f / 60f)
 		{
-			float end = Time.realtimeSinceStartup + seconds - deltaTime * 0.5f;
-			while (Time.realtimeSinceStartup < end) RunFrame(deltaTime);
+			for (float run = deltaTime * 0.5f; run < seconds; run += deltaTime) RunFrame(deltaTime);
 		}
 
 		/// <summary>Runs the action with Awake/OnEnable held back until it returns, as the objects of a loaded

@@ -16,9 +16,18 @@ namespace UnityEngine
 		public static float time { get { return _time; } }
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
-		/// <summary>Unscaled seconds since start: the sum of the frame times given to the loop plus the wall time
-		/// spent running them (so a busy wait on it ends, as on a device).</summary>
-		public static float realtimeSinceStartup { get { return _realtime + (float)_sinceFrame.Elapsed.TotalSeconds; } }
+		/// <summary>Unscaled seconds since start: the sum of the frame times given to the loop. Code that waits on
+		/// it within one frame (reading it thousands of times) also sees the wall time pass, as on a device.</summary>
+		public static float realtimeSinceStartup
+		{
+			get
+			{
+				if (++_readsThisFrame < BusyWaitReads) return _realtime;
+				return _realtime + (float)_sinceFrame.Elapsed.TotalSeconds;
+			}
+		}
+		private const int BusyWaitReads = 10000;
+		private static int _readsThisFrame;
 		private static readonly System.Diagnostics.Stopwatch _sinceFrame = System.Diagnostics.Stopwatch.StartNew();
 		public static float timeSinceLevelLoad { get { return _time - _levelLoadTime; } }
 		public static int frameCount { get { return _frameCount; } }
@@ -30,7 +39,8 @@ namespace UnityEngine
 			_unscaledDeltaTime = unscaled;
 			_deltaTime = unscaled * (timeScale > 0f ? timeScale : 0f);
 			_time += _deltaTime;
-			_realtime += unscaled + (float)_sinceFrame.Elapsed.TotalSeconds;
+			_realtime += unscaled;
+			_readsThisFrame = 0;
 			_sinceFrame.Restart();
 		}
 
@@ -38,6 +48,7 @@ namespace UnityEngine
 		{
 			_deltaTime = _unscaledDeltaTime = _time = _realtime = _levelLoadTime = _fixedAccumulator = 0f;
 			_frameCount = 0;
+			_readsThisFrame = 0;
 			_sinceFrame.Restart();
 			_inFixedStep = false;
 			timeScale = 1f;

@@ -1,0 +1,130 @@
+using UnityEngine;
+using Xunit;
+using MenuType = InterfaceManager.MenuType;
+
+/// <summary>
+/// The UI shell (JOBS J31): InterfaceManager's menu stack, the queued confirmation dialog and the
+/// quest/save alerts.
+/// </summary>
+public class InterfaceTests : GameTest
+{
+	/// <summary>A jungle level with the core world, the main and options menus, and a GameManager ticking it.</summary>
+	private static InterfaceManager BuildWorld()
+	{
+		World.EnterLevel(4, "jungle_01_01");
+		RegisterMainMenu();
+		World.RegisterMenuPrefab<OptionsMenu>("GUI/Menus/Options/OptionsMenu");
+		World.CreateCoreWorld();
+		GameManager.CreateInstance();
+		return InterfaceManager.GetInstance();
+	}
+
+	/// <summary>The main menu prefab: its stats page wired and a collider on each button Close re-enables.</summary>
+	private static MainMenu RegisterMainMenu()
+	{
+		MainMenu menu = World.RegisterMenuPrefab<MainMenu>("GUI/Menus/MainMenu");
+		World.AutoWire<StatsPage>(menu.statsPage.gameObject);
+		foreach (GameObject button in new[] { menu.abilitiesButton, menu.equipmentButton, menu.gemsButton, menu.statsButton, menu.optionsButton, menu.closeButton })
+		{
+			button.AddComponent<BoxCollider>();
+		}
+		return menu;
+	}
+
+	// Rule: a pushed menu closes the one below and pauses the game, a menu already in the stack is not
+	// pushed again, a pop reopens the one below, and the last pop resumes the game.
+	[Fact]
+	public void PushingAMenuClosesTheOneBelowAndPoppingReopensItThenResumesTheGame()
+	{
+		InterfaceManager ui = BuildWorld();
+
+		ui.PushMenu(MenuType.MainMenu);
+		ui.PushMenu(MenuType.Options);
+		ui.PushMenu(MenuType.MainMenu);
+		Assert.Equal(2, ui.numActiveMenus);
+		Assert.Equal(MenuType.Options, ui.currentMenuType);
+		Assert.False(ui.mainMenu.isOpen);
+		Assert.True(ui.optionsMenu.isOpen);
+		Assert.Equal(0f, Time.timeScale);
+
+		ui.PopMenu();
+		Assert.Equal(MenuType.MainMenu, ui.currentMenuType);
+		Assert.True(ui.mainMenu.isOpen);
+		Assert.False(ui.optionsMenu.isOpen);
+
+		ui.PopMenu();
+		Assert.Equal(MenuType.None, ui.currentMenuType);
+		Assert.Equal(0, ui.numActiveMenus);
+		Assert.False(ui.mainMenu.isOpen);
+		Assert.Equal(1f, Time.timeScale);
+		AssertNoErrors();
+	}
+
+	// Rule: confirmation requests made while one is up wait in a queue; the next is shown only once the
+	// first is answered and its close animation has ended, and each answer runs its own callback.
+	[Fact]
+	public void ASecondConfirmationWaitsUntilTheFirstIsAnsweredAndClosed()
+	{
+		InterfaceManager ui = BuildWorld();
+		string answered = null;
+		ui.ShowConfirmationMenu("first", () => answered = "first");
+		ui.ShowConfirmationMenu("second", () => answered = "second");
+		ConfirmationMenu dialog = ui.confirmationMenu;
+		Assert.Equal("first", dialog.bodyLabel.text);
+		Assert.False(InterfaceManager.CanOpenMenuDirectly);
+
+		dialog.gameObject.SendMessage("Confirm");
+		Assert.Equal("first", answered);
+		EngineLoop.RunFor(0.5f);
+		Assert.Equal("first", dialog.bodyLabel.text);
+
+		EngineLoop.RunFor(0.6f);
+		Assert.Equal("second", dialog.bodyLabel.text);
+		Assert.True(dialog.isOpen);
+		dialog.gameObject.SendMessage("Confirm");
+		Assert.Equal("second", answered);
+		EngineLoop.RunFor(1.1f);
+		Assert.False(dialog.isOpen);
+		Assert.True(InterfaceManager.CanOpenMenuDirectly);
+		AssertNoErrors();
+	}
+
+	// Rule (H8): an alert fades in during play, holds 3 s, fades out and parks at the dead zone; while
+	// the main menu (which shows the quest text itself) is up it stays hidden.
+	[Fact]
+	public void AnAlertFadesInDuringPlayThenLeavesButStaysHiddenUnderTheMainMenu()
+	{
+		InterfaceManager ui = BuildWorld();
+		ui.saveAlert.ShowAlert("saved");
+		UILabel label = LabelShowing("saved");
+		Assert.Equal(Vector3.zero, label.transform.parent.localPosition);
+
+		EngineLoop.RunFor(1f);
+		Assert.Equal(1f, label.alpha, 2);
+		EngineLoop.RunFor(4f);
+		Assert.Equal(Constants.Instance.deadZone.position, label.transform.parent.position);
+		Assert.Equal(string.Empty, label.text);
+
+		ui.PushMenu(MenuType.MainMenu);
+		ui.saveAlert.ShowAlert("again");
+		EngineLoop.RunFor(0.8f);
+		Assert.Equal(0f, label.alpha);
+		ui.PopMenu();
+		EngineLoop.RunFor(1f);
+		Assert.Equal(1f, label.alpha, 2);
+		AssertNoErrors();
+	}
+
+	/// <summary>The label (of the alert) that shows this text.</summary>
+	private static UILabel LabelShowing(string text)
+	{
+		foreach (UILabel label in Object.FindObjectsOfType(typeof(UILabel)))
+		{
+			if (label.text == text)
+			{
+				return label;
+			}
+		}
+		throw new Xunit.Sdk.XunitException("no label shows \"" + text + "\"");
+	}
+}
