@@ -859,7 +859,8 @@ public class AbilityMenu : BaseMenu
 		{
 			return;
 		}
-		if (slot != null && slot.abilityType == AbilitySlot.AbilType.ACTIVE)
+		// The primary slot takes no assignment (primaries are equipped by StartAssign itself).
+		if (slot != null && slot.abilityType == AbilitySlot.AbilType.PRIMARY)
 		{
 			return;
 		}

@@ -2762,7 +2762,8 @@ public class PlayerActor : CombatActor
 			dmg = Mathf.RoundToInt(dmg * FuzzyLogic.NOT(Mathf.Clamp01(PlayerStats.Magic_Dmg_Reduction / 100.0f)));
 		}
 		
-		// Listeners (damage shields) may lower the damage.
+		// Armour and reductions leave at least 1; listeners (damage shields) may lower it further.
+		dmg = Mathf.Max(dmg, 1);
 		if(onDamageReceivedEvent != null)
 		{
 			onDamageReceivedEvent(ref dmg, wasCrit);

@@ -14,7 +14,7 @@ public class UICheckbox : UINavigableControl
 	public GameObject eventReceiver;
 	public string functionName = "OnActivate";
 
-	bool _checked;
+	[SerializeField] bool _checked;
 	bool _stateSet;
 
 	public bool isChecked

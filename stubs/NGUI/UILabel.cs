@@ -11,7 +11,7 @@ public class UILabel : UIWidget
 	const float GlyphWidth = 0.5f;
 	static readonly Regex ColorTag = new Regex(@"\[([0-9A-Fa-f]{6}|-)\]");
 
-	string _text = string.Empty;
+	[SerializeField] string _text = string.Empty;
 	int _lineWidth;
 
 	public string text

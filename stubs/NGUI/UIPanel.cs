@@ -13,7 +13,7 @@ public class UIPanel : MonoBehaviour
 	public bool widgetsAreStatic;
 
 	Vector4 _clipRange;
-	float _alpha = 1f;
+	[SerializeField] float _alpha = 1f;
 	UIPanel _clipPartner;
 	readonly List<UIWidget> _widgets = new List<UIWidget>();
 

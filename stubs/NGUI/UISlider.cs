@@ -19,7 +19,7 @@ public class UISlider : MonoBehaviour
 	public GameObject eventReceiver;
 	public string functionName = "OnSliderChange";
 
-	float _value = 1f;
+	[SerializeField] float _value = 1f;
 
 	public float sliderValue
 	{

@@ -4,8 +4,8 @@ using UnityEngine;
 
 public class UISprite : UIWidget
 {
-	UIAtlas _atlas;
-	string _spriteName = string.Empty;
+	[SerializeField] UIAtlas _atlas;
+	[SerializeField] string _spriteName = string.Empty;
 
 	public UIAtlas atlas
 	{

@@ -18,9 +18,9 @@ public abstract class UIWidget : MonoBehaviour
 		BottomRight,
 	}
 
-	Color _color = Color.white;
-	Pivot _pivot = Pivot.Center;
-	int _depth;
+	[SerializeField] Color _color = Color.white;
+	[SerializeField] Pivot _pivot = Pivot.Center;
+	[SerializeField] int _depth;
 	bool _changed = true;
 
 	public Color color

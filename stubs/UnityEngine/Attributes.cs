@@ -1,5 +1,6 @@
-// Stand-in for Unity's script attributes. RequireComponent is honoured by AddComponent; the others are
-// editor hints with no effect here.
+// Stand-in for Unity's script attributes. RequireComponent is honoured by AddComponent and SerializeField
+// by Instantiate (a private field so marked is copied as a public one is); the others are editor hints
+// with no effect here.
 using System;
 using System.Collections.Generic;
 
@@ -25,4 +26,7 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute { }
 }

@@ -79,7 +79,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>Fields of engine components are copied whole; fields of game scripts as Unity serializes
-		/// them (public, not [NonSerialized], of a type Unity can store); the rest keep their initial values.</summary>
+		/// them (public or [SerializeField], not [NonSerialized], of a type Unity can store); the rest keep their
+		/// initial values.</summary>
 		private static void CopyFields(Component src, Component dst, Dictionary<object, object> map)
 		{
 			if (src is Behaviour sb) ((Behaviour)dst).enabledRaw = sb.enabled;
@@ -90,7 +91,7 @@ namespace UnityEngine
 				{
 					object v;
 					if (engine) v = DeepCopy(f.GetValue(src), map);
-					else if (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly) v = SerializedCopy(f.GetValue(src), f.FieldType, map, 0);
+					else if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly) v = SerializedCopy(f.GetValue(src), f.FieldType, map, 0);
 					else continue;
 					if (v != Skip) f.SetValue(dst, v);
 				}
