@@ -237,6 +237,7 @@ public class GameStartMenu : BaseMenu
 			Constants.useCumulativeText = opData.cumulativeText;
 			
 			Constants.joystickTransparency = opData.joystickTransparency;
+			Constants.LOCK_JOYSTICK = opData.lockJoystick;
 			Constants.showEnemyHealthBars = opData.enemyHealthBars;
 			
 			Constants.showPlayerDamageText = opData.playerDamage;

@@ -36,6 +36,7 @@ public class OptionsTests : GameTest
 		OptionsMenu menu = OpenOptions();
 		menu.SendMessage("UI");
 		UICamera.Tap(menu.goldCheckbox.gameObject);
+		UICamera.Tap(menu.lockJoystickCheckbox.gameObject);
 		menu.sfxSlider.sliderValue = 0.3f;
 		SaveData.Save(true, false);
 
@@ -44,10 +45,12 @@ public class OptionsTests : GameTest
 		Application.LoadLevel(1);
 		EngineLoop.RunFrame();
 		Assert.True(Constants.showGoldText);
+		Assert.True(Constants.LOCK_JOYSTICK);
 		GameStartMenu.Instance.SendMessage("StartGame");
 
 		Assert.True(GameStartMenu.Instance.DifficultyMenu.isOpen);
 		Assert.False(Constants.showGoldText);
+		Assert.False(Constants.LOCK_JOYSTICK);
 		Assert.True(Constants.showXPText);
 		Assert.Equal(0.3f, AudioManager.sfxVolume, 3);
 		AssertNoErrors();
@@ -102,6 +105,7 @@ public class OptionsTests : GameTest
 	{
 		OptionsMenu menu = World.RegisterMenuPrefab<OptionsMenu>(OptionsMenuPath);
 		Wire(menu.goldCheckbox, "Gold");
+		Wire(menu.lockJoystickCheckbox, "LockJoystick");
 		Wire(menu.enableAudioCheckbox, "EnableAudio");
 		menu.sfxSlider.functionName = "OnSfxVolumeChanged";
 		menu.musicSlider.functionName = "OnMusicVolumeChanged";
