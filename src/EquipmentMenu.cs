@@ -215,6 +215,7 @@ public class EquipmentMenu : BaseMenu {
 	}
 	
 	public UIInventoryWidget GetSelectedInventoryWidget() {
+		// Unity's null test, so a widget destroyed since it was selected counts as none.
 		return _selectedWidget != null ? _selectedWidget : null;
 	}
 	

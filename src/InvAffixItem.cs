@@ -16,13 +16,10 @@ public abstract class InvAffixItem : InvBaseItem
     public bool isNew = true;
 
     /// <summary>
-    /// Cached mesh attachment; not saved, derived classes look it up again when it is empty.
+    /// Cached mesh attachment; not saved, equipment looks it up again when it is empty. Gems have
+    /// none.
     /// </summary>
     protected UnityEngine.Object _attachment;
-
-    protected InvAffixItem()
-    {
-    }
 
     public virtual UnityEngine.Object attachment
     {
@@ -31,7 +28,7 @@ public abstract class InvAffixItem : InvBaseItem
     }
 
     /// <summary>
-    /// One affix line per row, as the inventory widgets list them.
+    /// One affix line per row, as CurrentlyEquippedWidget lists them.
     /// </summary>
     public override string Description
     {

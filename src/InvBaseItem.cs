@@ -21,14 +21,10 @@ public abstract class InvBaseItem : ISerializable
     public bool isLocked;
 
     /// <summary>
-    /// Resource path of the mesh shown while the item lies on the ground. Not saved; derived
-    /// classes fill it on first read.
+    /// Resource path of the mesh shown while the item lies on the ground. Not saved; equipment
+    /// and gems fill it on first read, a glyph has none.
     /// </summary>
     protected string _lootDropMeshRef;
-
-    protected InvBaseItem()
-    {
-    }
 
     /// <summary>
     /// Quality color, the same ones the chest titles and level-complete labels use: white for

@@ -4,8 +4,4 @@
 public class InvGlyph : InvBaseItem
 {
     public LootManager.Glyph glyph = LootManager.Glyph.None;
-
-    public InvGlyph()
-    {
-    }
 }

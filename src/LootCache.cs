@@ -2,9 +2,10 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Treasure chests the player picked up in a level (PlayerActor.lootCache). They wait here,
-/// unidentified, until claimed into storage (ClaimLootCacheMenu, one at a time, oldest first) or
-/// thrown away when the player leaves without claiming. Not saved.
+/// Treasure chests the player picked up in a level, and items bought from the in-app vendor
+/// (PlayerActor.lootCache). They wait here, unidentified, until claimed into storage
+/// (ClaimLootCacheMenu, one at a time, oldest first) or thrown away when the player leaves
+/// without claiming. Not saved.
 /// </summary>
 public class LootCache
 {

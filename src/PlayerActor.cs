@@ -9,7 +9,8 @@ using HeldItemType = InvHeldEquipmentItem.HeldItemType;
 /// <summary>
 /// The player: moved by the joystick, fights with the queued abilities, owns the inventory,
 /// currencies, XP, stamina and waypoints, and survives level loads. The first Initialize applies
-/// the loaded save (SaveData); every later one only places the player in the new level.
+/// the loaded save (SaveData); every later one places the player in the new level and restores
+/// what the load cleared (gear buffs, ability resources).
 /// </summary>
 public class PlayerActor : CombatActor
 {
@@ -19,7 +20,7 @@ public class PlayerActor : CombatActor
 	private const int NUM_PASSIVE_SLOTS = 3;
 	
 	private const int MAX_STAMINA = 5;
-	// One stamina point comes back every half hour of game time.
+	// One stamina point comes back every half hour of clock time (TimeManager.currentTime).
 	private const double STAMINA_RECHARGE_MINUTES = 30.0;
 	
 	// Seconds of channelling before the town portal opens.
@@ -1161,8 +1162,8 @@ public class PlayerActor : CombatActor
 	
 	#region Movement
 	/// <summary>
-	/// Joystick input (VirtualJoystick sends it by name): the direction to run and look in, and
-	/// how far the stick is pushed, which sets the speed.
+	/// Joystick input (InputManager passes the left stick while the joystick is enabled): the
+	/// direction to run and look in, and how far the stick is pushed, which sets the speed.
 	/// </summary>
 	public void SetMoveParams(VirtualJoystick.JoystickData data)
 	{
@@ -2713,8 +2714,8 @@ public class PlayerActor : CombatActor
 	
 	/// <summary>
 	/// Armour (less any armour penetration, more against elites) and the damage-type reductions
-	/// lower the damage; listeners may change it; at least 1 point lands. Part of it is reflected
-	/// back at the assailant. At 0 health the player dies.
+	/// lower the damage, to no less than 1; listeners (damage shields) may lower it further. Part
+	/// of it is reflected back at the assailant. At 0 health the player dies.
 	/// </summary>
 	public override int TakeDamage(CombatActor assailant, int rawDamage, BaseAbility.DmgType damageType, bool wasCrit = false, bool wasReflected = false, float armorPen = 0.0f)
 	{
@@ -3290,6 +3291,8 @@ public class PlayerActor : CombatActor
 	public event Action onPotionUsedEvent;
 	public event DelegateBank.DamageHandler onDamageReceivedEvent;
 	public event DelegateBank.AttackHandler onDamageInflictedEvent;
+	// The Str passives listen here, but nothing raises it: damage over time (Debuff_Bleed,
+	// Debuff_Poison) hits its target directly, not through the player.
 	public event DelegateBank.OverTimeAttackHandler onDotDamageInflicitedEvent;
 	#endregion
 }

@@ -1940,7 +1940,7 @@ public class PlayerEnemy : CombatActor
 		}
 	}
 	
-	public void Knockback(Vector3 direction, float distance, float duration, DelegateBank.Void_CombatActor onFinish, bool stunDuringMovement = true, bool adjustRotation = true)
+	public override void Knockback(Vector3 direction, float distance, float duration, DelegateBank.Void_CombatActor onFinish, bool stunDuringMovement = true, bool adjustRotation = true)
 	{
 		if(!CannotBeHit)
 		{

@@ -53,11 +53,6 @@ public class Localization : MonoBehaviour
 		if (_language == null) currentLanguage = startingLanguage;
 	}
 
-	void OnDestroy()
-	{
-		if (_instance == this) _instance = null;
-	}
-
 	/// <summary>Loads a language table from lines "key = value" ("\n" in a value is a line break; lines
 	/// without '=' and lines starting with "//" are skipped).</summary>
 	public void Load(string language, string text)

@@ -1,7 +1,7 @@
 // Replaces NGUI's UIAtlas for this project (NGUI itself is not here). An atlas is the sprite sheet that
-// sprites name their images in: it keeps the list of its sprites (name and pixel rectangle; the atlas
-// assets are not here, so whoever builds one fills the list) and its replacement, the atlas that stands
-// in for it (quality settings point reference atlases at an HD or SD one). Nothing is drawn.
+// sprites name their images in: it keeps the list of its sprites (by name; the atlas assets are not here,
+// so whoever builds one fills the list) and its replacement, the atlas that stands in for it (quality
+// settings point reference atlases at an HD or SD one). Nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,8 +10,6 @@ public class UIAtlas : MonoBehaviour
 	public class Sprite
 	{
 		public string name = string.Empty;
-		/// <summary>Where the image lies on the sheet, in pixels.</summary>
-		public Rect outer;
 	}
 
 	public List<Sprite> spriteList = new List<Sprite>();
@@ -32,10 +30,7 @@ public class UIAtlas : MonoBehaviour
 					return;
 				}
 			}
-			if (_replacement == value) return;
 			_replacement = value;
-			foreach (UISprite s in FindObjectsOfType(typeof(UISprite)))
-				if (s.atlas == this) s.MarkAsChanged();
 		}
 	}
 

@@ -1,11 +1,10 @@
-// Replaces NGUI's UIButtonColor for this project (NGUI itself is not here): tints the widget on
-// tweenTarget (this object when unset) with the hover colour while hovered, the pressed colour while
-// pressed, and its default colour otherwise. The default is the widget's colour at start unless set.
+// Replaces NGUI's UIButtonColor for this project (NGUI itself is not here): tints the widget on its object
+// (or under it) with the hover colour while hovered, the pressed colour while pressed, and its default
+// colour otherwise. The default is the widget's colour at start unless set.
 using UnityEngine;
 
 public class UIButtonColor : MonoBehaviour
 {
-	public GameObject tweenTarget;
 	public Color hover = new Color(0.6f, 1f, 0.2f, 1f);
 	public Color pressed = new Color(0.5f, 0.5f, 0.5f, 1f);
 
@@ -50,8 +49,7 @@ public class UIButtonColor : MonoBehaviour
 
 	UIWidget Target()
 	{
-		GameObject go = tweenTarget != null ? tweenTarget : gameObject;
-		UIWidget w = go.GetComponent<UIWidget>();
-		return w != null ? w : go.GetComponentInChildren<UIWidget>();
+		UIWidget w = GetComponent<UIWidget>();
+		return w != null ? w : GetComponentInChildren<UIWidget>();
 	}
 }

@@ -1,6 +1,7 @@
 // Replaces NGUI's UIButtonKeys for this project (NGUI itself is not here): keyboard and controller
-// navigation between buttons. While this button is selected (UICamera.selectedObject), the up and down
-// keys select the button named for that direction, and a click selects selectOnClick.
+// navigation between buttons. It keeps the buttons the game names for the up and down keys (no key
+// reaches the interface here, so nothing moves by them); a click selects selectOnClick
+// (UICamera.selectedObject).
 using UnityEngine;
 
 public class UIButtonKeys : MonoBehaviour
@@ -8,15 +9,6 @@ public class UIButtonKeys : MonoBehaviour
 	public UIButtonKeys selectOnClick;
 	public UIButtonKeys selectOnUp;
 	public UIButtonKeys selectOnDown;
-
-	void OnKey(KeyCode key)
-	{
-		if (!enabled || !NGUITools.GetActive(gameObject)) return;
-		// The engine stand-in declares only the key codes the game itself names, so the arrows go by name.
-		string name = key.ToString();
-		if (name == "UpArrow") Select(selectOnUp);
-		else if (name == "DownArrow") Select(selectOnDown);
-	}
 
 	void OnClick()
 	{

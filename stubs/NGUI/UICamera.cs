@@ -1,9 +1,9 @@
 // Replaces NGUI's UICamera for this project (NGUI itself is not here). It sits on the interface camera
 // and sends the player's presses to the touched objects as Unity messages (OnPress(bool), OnClick(),
-// OnDrag(Vector2), OnDrop(GameObject), OnHover(bool), OnSelect(bool), OnKey(KeyCode)), each also copied to
-// genericEventHandler, and keeps the touch being handled in currentTouch / currentTouchID. No touch device
-// is here: Press, Drag, Release, Tap, Hover and Key play the player's part, as the host or a test calls
-// them. This project's copy adds ScreenSize (the screen in UI units) and RecalculateScreenSize.
+// OnDrag(Vector2), OnSelect(bool)), each also copied to genericEventHandler, and keeps the touch being
+// handled in currentTouch / currentTouchID. No touch device is here: Press, Drag, Release and Tap play
+// the player's part, as the host or a test calls them. This project's copy adds ScreenSize (the screen
+// in UI units) and RecalculateScreenSize.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,12 +13,9 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public Vector2 delta;
 		public Vector2 totalDelta;
 		/// <summary>Object the touch went down on; it receives the drag and release.</summary>
 		public GameObject pressed;
-		/// <summary>Object under the touch now.</summary>
-		public GameObject current;
 		/// <summary>Moved past the click threshold: the release will not count as a click.</summary>
 		public bool dragged;
 	}
@@ -37,7 +34,6 @@ public class UICamera : MonoBehaviour
 	public static RaycastHit lastHit;
 	/// <summary>Receives a copy of every event.</summary>
 	public static GameObject genericEventHandler;
-	public static GameObject hoveredObject;
 
 	public bool useMouse = true;
 	public bool useTouch = true;
@@ -71,7 +67,7 @@ public class UICamera : MonoBehaviour
 		get { if (_camera == null) _camera = GetComponent<Camera>(); return _camera; }
 	}
 
-	/// <summary>Size of the screen in UI units (the root's height, and its width at the screen's aspect).</summary>
+	/// <summary>Size of the screen in UI units, which are the screen's pixels (see UIRoot).</summary>
 	public Vector2 ScreenSize
 	{
 		get { if (_screenSize.y <= 0f) RecalculateScreenSize(); return _screenSize; }
@@ -79,16 +75,7 @@ public class UICamera : MonoBehaviour
 
 	public void RecalculateScreenSize()
 	{
-		UIRoot root = NGUITools.FindInParents<UIRoot>(gameObject);
-		if (root == null) root = (UIRoot)FindObjectOfType(typeof(UIRoot));
-		float w = Mathf.Max(1, Screen.width), h = Mathf.Max(1, Screen.height);
-		float height = root != null ? root.activeHeight : h;
-		_screenSize = new Vector2(height * w / h, height);
-	}
-
-	void Awake()
-	{
-		RecalculateScreenSize();
+		_screenSize = new Vector2(Screen.width, Screen.height);
 	}
 
 	/// <summary>Sends the message to the object (when it is active) and to genericEventHandler.</summary>
@@ -106,7 +93,6 @@ public class UICamera : MonoBehaviour
 		MouseOrTouch t = new MouseOrTouch();
 		t.pos = pos;
 		t.pressed = go;
-		t.current = go;
 		_touches[touchID] = t;
 		Begin(t, touchID);
 		RaycastHit hit = new RaycastHit();
@@ -116,33 +102,28 @@ public class UICamera : MonoBehaviour
 		Notify(go, "OnPress", true);
 	}
 
-	/// <summary>The touch moves by delta pixels: the pressed object gets OnDrag(delta). over is what the
-	/// touch is now above (unchanged when null).</summary>
-	public static void Drag(Vector2 delta, int touchID = 0, GameObject over = null)
+	/// <summary>The touch moves by delta pixels: the pressed object gets OnDrag(delta).</summary>
+	public static void Drag(Vector2 delta, int touchID = 0)
 	{
 		MouseOrTouch t;
 		if (!_touches.TryGetValue(touchID, out t)) return;
-		t.delta = delta;
 		t.totalDelta += delta;
 		t.pos += delta;
-		if (over != null) t.current = over;
 		if (t.totalDelta.magnitude > ClickThreshold) t.dragged = true;
 		Begin(t, touchID);
 		Notify(t.pressed, "OnDrag", delta);
 	}
 
-	/// <summary>The touch lifts: after a drag the object under it gets OnDrop(pressed object); the pressed
-	/// object gets OnPress(false), then OnClick() when the touch ends on it without having been dragged.</summary>
+	/// <summary>The touch lifts: the pressed object gets OnPress(false), then OnClick() when the touch was
+	/// not dragged.</summary>
 	public static void Release(int touchID = 0)
 	{
 		MouseOrTouch t;
 		if (!_touches.TryGetValue(touchID, out t)) return;
 		_touches.Remove(touchID);
-		t.delta = Vector2.zero;
 		Begin(t, touchID);
-		if (t.dragged && t.current != null && t.current != t.pressed) Notify(t.current, "OnDrop", t.pressed);
 		Notify(t.pressed, "OnPress", false);
-		if (!t.dragged && t.current == t.pressed) Notify(t.pressed, "OnClick", null);
+		if (!t.dragged) Notify(t.pressed, "OnClick", null);
 	}
 
 	/// <summary>A quick touch on go (press and release in place), as a player's tap.</summary>
@@ -153,21 +134,6 @@ public class UICamera : MonoBehaviour
 		if (cam != null && cam.cachedCamera != null) pos = cam.cachedCamera.WorldToScreenPoint(go.transform.position);
 		Press(go, pos, touchID);
 		Release(touchID);
-	}
-
-	/// <summary>The mouse moves onto go: the old hovered object gets OnHover(false), go OnHover(true).</summary>
-	public static void Hover(GameObject go)
-	{
-		if (hoveredObject == go) return;
-		if (hoveredObject != null) Notify(hoveredObject, "OnHover", false);
-		hoveredObject = go;
-		if (go != null) Notify(go, "OnHover", true);
-	}
-
-	/// <summary>A key or controller button: the selected object gets OnKey(key).</summary>
-	public static void Key(KeyCode key)
-	{
-		Notify(_selected, "OnKey", key);
 	}
 
 	static void Begin(MouseOrTouch t, int touchID)

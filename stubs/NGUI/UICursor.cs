@@ -17,11 +17,6 @@ public class UICursor : MonoBehaviour
 		if (_sprite != null) { _atlas = _sprite.atlas; _spriteName = _sprite.spriteName; }
 	}
 
-	void OnDestroy()
-	{
-		if (_instance == this) _instance = null;
-	}
-
 	/// <summary>Keeps the cursor over the last touch (screen pixels turned into UI units from the centre).</summary>
 	void Update()
 	{

@@ -1,12 +1,9 @@
-// Replaces NGUI's UIDrawCall for this project (NGUI itself is not here): only its clipping modes, which
-// panels carry; nothing is drawn.
+// Replaces NGUI's UIDrawCall for this project (NGUI itself is not here): only its clipping modes (the one
+// the game names), which panels carry; nothing is drawn.
 public static class UIDrawCall
 {
 	public enum Clipping
 	{
 		None,
-		HardClip,
-		AlphaClip,
-		SoftClip,
 	}
 }

@@ -17,18 +17,14 @@ public class UILabel : UIWidget
 	public string text
 	{
 		get { return _text; }
-		set
-		{
-			value = value ?? string.Empty;
-			if (_text != value) { _text = value; MarkAsChanged(); }
-		}
+		set { _text = value ?? string.Empty; }
 	}
 
 	/// <summary>Widest a line may be, in pixels; 0 means no wrapping.</summary>
 	public int lineWidth
 	{
 		get { return _lineWidth; }
-		set { if (_lineWidth != value) { _lineWidth = value; MarkAsChanged(); } }
+		set { _lineWidth = value; }
 	}
 
 	/// <summary>Printed size in line heights: (widest line, number of lines).</summary>

@@ -1,21 +1,19 @@
-// Replaces NGUI's UIPanel for this project (NGUI itself is not here). A panel gathers the widgets under
-// it and may clip them to a rectangle, clipRange = (centre x, centre y, width, height) in its own space.
+// Replaces NGUI's UIPanel for this project (NGUI itself is not here). A panel holds the widgets under it
+// and may clip them to a rectangle, clipRange = (centre x, centre y, width, height) in its own space.
 // This project's copy adds SetClipRangePartner: the panel then clips to the same screen area as another
 // panel (list rows clip to the list that scrolls them). Nothing is drawn.
-using System.Collections.Generic;
 using UnityEngine;
 
 public class UIPanel : MonoBehaviour
 {
 	public UIDrawCall.Clipping clipping = UIDrawCall.Clipping.None;
 
-	/// <summary>When true the panel stops looking for changed widgets each frame (Refresh still does).</summary>
+	/// <summary>Plain state: nothing is drawn, so there are no widget changes to look for.</summary>
 	public bool widgetsAreStatic;
 
 	Vector4 _clipRange;
 	[SerializeField] float _alpha = 1f;
 	UIPanel _clipPartner;
-	readonly List<UIWidget> _widgets = new List<UIWidget>();
 
 	public Vector4 clipRange
 	{
@@ -37,27 +35,12 @@ public class UIPanel : MonoBehaviour
 		FollowPartner();
 	}
 
-	/// <summary>Gathers the widgets again and takes in all their changes.</summary>
-	public void Refresh()
-	{
-		_widgets.Clear();
-		foreach (UIWidget w in GetComponentsInChildren<UIWidget>())
-		{
-			if (NGUITools.FindInParents<UIPanel>(w.gameObject) != this) continue;
-			_widgets.Add(w);
-			w.ClearChanged();
-		}
-	}
-
-	void Start()
-	{
-		Refresh();
-	}
+	/// <summary>Nothing is drawn, so there is nothing to redo.</summary>
+	public void Refresh() { }
 
 	void LateUpdate()
 	{
 		FollowPartner();
-		if (!widgetsAreStatic) Refresh();
 	}
 
 	/// <summary>Copies the partner's clipping, with its clip rectangle carried into this panel's space.</summary>

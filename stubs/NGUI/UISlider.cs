@@ -1,19 +1,12 @@
-// Replaces NGUI's UISlider for this project (NGUI itself is not here): a bar that keeps a value 0..1,
-// scales its foreground to that share of fullSize along its direction, and tells eventReceiver through
+// Replaces NGUI's UISlider for this project (NGUI itself is not here): a horizontal bar that keeps a value
+// 0..1, scales its foreground to that share of fullSize's width, and tells eventReceiver through
 // SendMessage(functionName, value) whenever the value changes. Dragging it moves the value by the
 // dragged distance over its length.
 using UnityEngine;
 
 public class UISlider : MonoBehaviour
 {
-	public enum Direction
-	{
-		Horizontal,
-		Vertical,
-	}
-
 	public Transform foreground;
-	public Direction direction = Direction.Horizontal;
 	/// <summary>Size of the foreground when full; taken from the foreground at start when left zero.</summary>
 	public Vector2 fullSize = Vector2.zero;
 	public GameObject eventReceiver;
@@ -42,17 +35,12 @@ public class UISlider : MonoBehaviour
 
 	void OnDrag(Vector2 delta)
 	{
-		float length = direction == Direction.Horizontal ? fullSize.x : fullSize.y;
-		if (!enabled || length <= 0f) return;
-		sliderValue += (direction == Direction.Horizontal ? delta.x : delta.y) / length;
+		if (enabled && fullSize.x > 0f) sliderValue += delta.x / fullSize.x;
 	}
 
 	void ShowValue()
 	{
 		if (foreground == null || fullSize == Vector2.zero) return;
-		Vector3 s = foreground.localScale;
-		if (direction == Direction.Horizontal) { s.x = fullSize.x * _value; s.y = fullSize.y; }
-		else { s.x = fullSize.x; s.y = fullSize.y * _value; }
-		foreground.localScale = s;
+		foreground.localScale = new Vector3(fullSize.x * _value, fullSize.y, foreground.localScale.z);
 	}
 }

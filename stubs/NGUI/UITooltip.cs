@@ -13,11 +13,6 @@ public class UITooltip : MonoBehaviour
 		_instance = this;
 	}
 
-	void OnDestroy()
-	{
-		if (_instance == this) _instance = null;
-	}
-
 	public static void ShowText(string tooltipText)
 	{
 		if (_instance == null || _instance.text == null) return;

@@ -5,28 +5,21 @@ using UnityEngine;
 
 public abstract class UIWidget : MonoBehaviour
 {
+	/// <summary>The point of the widget its position stands for, along the middle of its height.</summary>
 	public enum Pivot
 	{
-		TopLeft,
-		Top,
-		TopRight,
 		Left,
 		Center,
 		Right,
-		BottomLeft,
-		Bottom,
-		BottomRight,
 	}
 
 	[SerializeField] Color _color = Color.white;
 	[SerializeField] Pivot _pivot = Pivot.Center;
-	[SerializeField] int _depth;
-	bool _changed = true;
 
 	public Color color
 	{
 		get { return _color; }
-		set { if (_color != value) { _color = value; MarkAsChanged(); } }
+		set { _color = value; }
 	}
 
 	public float alpha
@@ -38,45 +31,31 @@ public abstract class UIWidget : MonoBehaviour
 	public Pivot pivot
 	{
 		get { return _pivot; }
-		set { if (_pivot != value) { _pivot = value; MarkAsChanged(); } }
 	}
 
 	/// <summary>Draw order within the panel: higher is in front.</summary>
-	public int depth
-	{
-		get { return _depth; }
-		set { if (_depth != value) { _depth = value; MarkAsChanged(); } }
-	}
+	public int depth { get; set; }
 
 	/// <summary>Size before the local scale is applied; (1, 1) for a plain widget.</summary>
 	public virtual Vector2 relativeSize { get { return Vector2.one; } }
 
 	/// <summary>Where the top-left corner lies from the pivot point, in fractions of the size (y up):
-	/// (0, 0) for TopLeft, (-0.5, 0.5) for Center, (-1, 1) for BottomRight.</summary>
+	/// (0, 0.5) for Left, (-0.5, 0.5) for Center, (-1, 0.5) for Right.</summary>
 	public Vector2 pivotOffset
 	{
-		get
-		{
-			int col = (int)_pivot % 3, row = (int)_pivot / 3;
-			return new Vector2(-0.5f * col, 0.5f * row);
-		}
+		get { return new Vector2(-0.5f * (int)_pivot, 0.5f); }
 	}
 
-	/// <summary>True after a change until the panel has taken it in.</summary>
-	public bool isChanged { get { return _changed; } }
-
-	public void MarkAsChanged() { _changed = true; }
-
-	internal void ClearChanged() { _changed = false; }
+	/// <summary>Nothing is drawn, so there is nothing to redraw.</summary>
+	public void MarkAsChanged() { }
 
 	/// <summary>Snaps the widget to whole pixels: position and size rounded, size at least 1.</summary>
-	public virtual void MakePixelPerfect()
+	public void MakePixelPerfect()
 	{
 		Vector3 p = transform.localPosition;
 		transform.localPosition = new Vector3(Mathf.RoundToInt(p.x), Mathf.RoundToInt(p.y), p.z);
 		Vector3 s = transform.localScale;
 		transform.localScale = new Vector3(Mathf.Max(1, Mathf.RoundToInt(s.x)), Mathf.Max(1, Mathf.RoundToInt(s.y)), s.z);
-		MarkAsChanged();
 	}
 
 	/// <summary>Corners of the area the widget covers, in its own local space (before its scale).</summary>

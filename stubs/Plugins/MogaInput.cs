@@ -1,8 +1,5 @@
 // Stand-in for the MOGA gamepad plugin (MogaInput) that InputManager reads. No MOGA controller is
-// ever connected: registered axes read 0 and registered buttons are up.
-using System;
-using System.Collections.Generic;
-
+// ever connected: every axis reads 0 and every button is up.
 public static class MogaInput
 {
 	public enum Axis
@@ -33,9 +30,6 @@ public static class MogaInput
 		DirectionRight
 	}
 
-	private static readonly Dictionary<string, Axis> _axes = new Dictionary<string, Axis>();
-	private static readonly Dictionary<string, Control> _buttons = new Dictionary<string, Control>();
-
 	public static bool anyKeyDown
 	{
 		get { return false; }
@@ -46,31 +40,27 @@ public static class MogaInput
 		return MogaController.CONTROLLER_STATE_DISCONNECTED;
 	}
 
+	/// <summary>
+	/// Names an axis of the controller; with none connected there is nothing to map it to.
+	/// </summary>
 	public static void RegisterInputAxis(string name, Axis axis)
 	{
-		_axes[name] = axis;
 	}
 
+	/// <summary>
+	/// Names a button of the controller; with none connected there is nothing to map it to.
+	/// </summary>
 	public static void RegisterInputButton(string name, Control control)
 	{
-		_buttons[name] = control;
 	}
 
 	public static float GetAxis(string name)
 	{
-		if (!_axes.ContainsKey(name))
-		{
-			throw new ArgumentException("MOGA axis " + name + " is not registered");
-		}
 		return 0f;
 	}
 
 	public static bool GetButton(string name)
 	{
-		if (!_buttons.ContainsKey(name))
-		{
-			throw new ArgumentException("MOGA button " + name + " is not registered");
-		}
 		return false;
 	}
 }

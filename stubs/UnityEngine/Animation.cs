@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
@@ -16,7 +16,6 @@ namespace UnityEngine
 	{
 		internal float _targetWeight, _fadeSpeed;
 		internal bool _stopWhenFaded;
-		private readonly List<Transform> _mixingTransforms = new List<Transform>();
 
 		public string name;
 		public bool enabled;
@@ -24,7 +23,7 @@ namespace UnityEngine
 		public float speed = 1f;
 		public float weight;
 		public int layer;
-		/// <summary>Default and Once stop the state at its end; Loop, PingPong and ClampForever keep it playing.</summary>
+		/// <summary>Loop, PingPong and ClampForever keep the state playing; left unset it stops at its end.</summary>
 		public WrapMode wrapMode;
 		public AnimationBlendMode blendMode;
 
@@ -38,9 +37,9 @@ namespace UnityEngine
 			set { time = value * length; }
 		}
 
-		/// <summary>Limits the state to this transform (and its children when recursive).</summary>
-		public void AddMixingTransform(Transform mix, bool recursive = true) { if (!_mixingTransforms.Contains(mix)) _mixingTransforms.Add(mix); }
-		public void RemoveMixingTransform(Transform mix) { _mixingTransforms.Remove(mix); }
+		/// <summary>Would limit the state to this transform; no bones are animated, so there is nothing to limit.</summary>
+		public void AddMixingTransform(Transform mix, bool recursive = true) { }
+		public void RemoveMixingTransform(Transform mix) { }
 
 		internal void Start(float fadeLength, float targetWeight)
 		{

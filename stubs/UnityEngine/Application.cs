@@ -55,7 +55,6 @@ namespace UnityEngine
 		/// <summary>Loads the level at the end of the frame: destroys what is not kept by DontDestroyOnLoad,
 		/// builds the registered scene, then calls OnLevelWasLoaded.</summary>
 		public static void LoadLevel(int index) { Scene.QueueLoad(index, null); }
-		public static void LoadLevel(string name) { Scene.QueueLoad(-1, name); }
 		public static AsyncOperation LoadLevelAsync(int index) { return Scene.QueueLoad(index, null); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Scene.QueueLoad(-1, name); }
 
@@ -74,7 +73,6 @@ namespace UnityEngine
 		{
 			_loadedLevel = 0;
 			_loadedLevelName = "";
-			targetFrameRate = -1;
 		}
 	}
 

@@ -2,17 +2,15 @@
 // by Instantiate (a private field so marked is copied as a public one is); the others are editor hints
 // with no effect here.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		internal readonly List<Type> types = new List<Type>();
+		internal readonly Type type;
 
-		public RequireComponent(Type requiredComponent) { types.Add(requiredComponent); }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { types.Add(requiredComponent2); }
+		public RequireComponent(Type requiredComponent) { type = requiredComponent; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]

@@ -18,9 +18,6 @@ namespace UnityEngine
 
 		internal bool enabledRaw { set { _enabled = value; } }
 
-		/// <summary>Enabled and on an object that is active in the hierarchy.</summary>
-		internal bool isActiveAndEnabled { get { return _enabled && _gameObject != null && _gameObject.activeInHierarchy; } }
-
 		internal virtual void OnEnabledChanged() { }
 	}
 }

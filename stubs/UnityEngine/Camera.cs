@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Camera: holds its settings and projects points with a real pinhole (or orthographic)
 // projection from its transform. Nothing is rendered.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -20,29 +19,20 @@ namespace UnityEngine
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture;
 
-		/// <summary>The first enabled camera tagged MainCamera, else the first enabled camera.</summary>
+		/// <summary>The first enabled camera (on an active object) tagged MainCamera, else the first enabled camera.</summary>
 		public static Camera main
 		{
 			get
 			{
-				Camera[] all = allCameras;
-				foreach (Camera c in all) if (c.gameObject.tag == "MainCamera") return c;
-				return all.Length > 0 ? all[0] : null;
-			}
-		}
-
-		/// <summary>The enabled cameras on active objects.</summary>
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> list = new List<Camera>();
+				Camera first = null;
 				foreach (Object o in FindObjectsOfType(typeof(Camera)))
 				{
 					Camera c = (Camera)o;
-					if (c.enabled && c.gameObject.activeInHierarchy) list.Add(c);
+					if (!c.enabled) continue;
+					if (c.gameObject.tag == "MainCamera") return c;
+					if (first == null) first = c;
 				}
-				return list.ToArray();
+				return first;
 			}
 		}
 

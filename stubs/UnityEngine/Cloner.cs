@@ -1,5 +1,6 @@
 // Part of the engine stand-in: what Object.Instantiate does. Copies a GameObject tree with its components'
-// fields, pointing references into the copied tree at the copies. Not a Unity type.
+// fields, pointing references into the copied tree at the copies (the game instantiates only GameObjects).
+// Not a Unity type.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,13 +21,11 @@ namespace UnityEngine
 				Debug.LogError("The Object you want to instantiate is null.");
 				return null;
 			}
-			GameObject srcGo = original as GameObject ?? (original as Component)?._gameObject;
+			GameObject srcGo = original as GameObject;
 			if (srcGo == null)
 			{
-				Object copy = (Object)_memberwiseClone.Invoke(original, null);
-				copy._destroyed = false;
-				copy.name = original.name + "(Clone)";
-				return copy;
+				Debug.LogError("Instantiate copies GameObjects only, not " + original.GetType().Name);
+				return null;
 			}
 
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
@@ -50,7 +49,7 @@ namespace UnityEngine
 				}
 			}
 			finally { Lifecycle.EndDefer(); }
-			return original is Component oc ? (Object)map[oc] : root;
+			return root;
 		}
 
 		private static GameObject CopyTree(GameObject src, Transform parent, Dictionary<object, object> map)

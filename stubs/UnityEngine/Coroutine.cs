@@ -1,21 +1,19 @@
-// Stand-in for Unity's coroutine types: YieldInstruction, Coroutine, WaitForSeconds, AsyncOperation.
+// Stand-in for Unity's coroutine types: Coroutine, WaitForSeconds, AsyncOperation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
 	/// <summary>Waits the given number of seconds of scaled time.</summary>
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float _seconds;
 		public WaitForSeconds(float seconds) { _seconds = seconds; }
 	}
 
 	/// <summary>A background operation (here: a level load, or an unload that is done at once).</summary>
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		internal bool _isDone;
 		internal float _progress;
@@ -26,11 +24,9 @@ namespace UnityEngine
 
 	/// <summary>A running coroutine: a stack of enumerators (a yielded IEnumerator runs to its end first)
 	/// and what the top one waits for.</summary>
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal readonly MonoBehaviour _owner;
-		internal readonly IEnumerator _root;
-		internal readonly string _methodName;
 		private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
 		private object _waitFor;
 		private float _resumeAt;
@@ -38,11 +34,9 @@ namespace UnityEngine
 		internal bool _done;
 		private List<Coroutine> _waiters;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			_owner = owner;
-			_root = routine;
-			_methodName = methodName;
 			_stack.Push(routine);
 		}
 

@@ -11,7 +11,7 @@ namespace UnityEngine
 		public static bool QuitRequested { get; internal set; }
 
 		/// <summary>Runs one frame: time, FixedUpdate steps, Start of new behaviours, Update, built-in component
-		/// ticks, coroutines, Invokes, LateUpdate, then the destructions and level loads asked for.</summary>
+		/// ticks, coroutines, LateUpdate, then the destructions and level loads asked for.</summary>
 		public static void RunFrame(float deltaTime = 1f / 60f)
 		{
 			Time.Advance(deltaTime);
@@ -56,8 +56,6 @@ namespace UnityEngine
 				foreach (Coroutine co in mb._coroutines.ToArray())
 					if (!co._done && co._lastStepFrame < Time.frameCount) co.Step();
 
-			RunInvokes();
-
 			foreach (MonoBehaviour mb in Scene.AllBehaviours())
 				if (mb._started && Runs(mb)) Lifecycle.Call(mb, "LateUpdate");
 
@@ -94,7 +92,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>For tests: destroys every object, forgets registered scenes and resources, pending loads, input
-		/// state, screen size and quit flag, and starts time again at zero.</summary>
+		/// state and quit flag, and starts time again at zero.</summary>
 		public static void Reset()
 		{
 			Scene.ClearLoads();
@@ -103,7 +101,6 @@ namespace UnityEngine
 			Lifecycle.Reset();
 			Resources.Reset();
 			Input.Reset();
-			Screen.Reset();
 			Time.Reset();
 			Application.ResetState();
 			QuitRequested = false;
@@ -112,20 +109,6 @@ namespace UnityEngine
 		private static bool Runs(MonoBehaviour mb)
 		{
 			return !mb._destroyed && mb.enabled && mb._gameObject.activeInHierarchy;
-		}
-
-		private static void RunInvokes()
-		{
-			foreach (MonoBehaviour mb in new List<MonoBehaviour>(Lifecycle.invokers))
-			{
-				if (mb._destroyed || mb._invokes.Count == 0) { Lifecycle.invokers.Remove(mb); continue; }
-				foreach (Lifecycle.PendingInvoke inv in mb._invokes.ToArray())
-				{
-					if (inv.at > Time.time || !mb._invokes.Contains(inv)) continue;
-					if (inv.repeat > 0f) inv.at += inv.repeat; else mb._invokes.Remove(inv);
-					if (mb._gameObject.activeInHierarchy) Lifecycle.Call(mb, inv.method);
-				}
-			}
 		}
 	}
 }

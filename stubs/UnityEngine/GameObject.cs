@@ -71,8 +71,7 @@ namespace UnityEngine
 				return null;
 			}
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in req.types)
-					if (t != null && GetComponent(t) == null) AddComponent(t);
+				if (req.type != null && GetComponent(req.type) == null) AddComponent(req.type);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c._gameObject = this;
 			_components.Add(c);
@@ -135,25 +134,9 @@ namespace UnityEngine
 		}
 
 		// ---- messages ----
-		public void SendMessage(string methodName) { Messages.Send(new[] { this }, methodName, null, false, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName) { Messages.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { Messages.Send(new[] { this }, methodName, null, false, options); }
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			Messages.Send(new[] { this }, methodName, value, true, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			Messages.Send(EnumerateTree(false), methodName, value, value != null, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			List<GameObject> chain = new List<GameObject>();
-			for (Transform t = _transform; t != null; t = t._parent) chain.Add(t._gameObject);
-			Messages.Send(chain, methodName, value, value != null, options);
-		}
+		public void SendMessage(string methodName, SendMessageOptions options) { Messages.Send(this, methodName, null, false, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { Messages.Send(this, methodName, value, true, options); }
 	}
 }

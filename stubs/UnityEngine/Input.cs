@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Input: there is no device. Nothing is pressed, no axis moves and no joystick or touch
-// is present unless the host or a test sets it with the Set* methods.
+// Stand-in for UnityEngine.Input: there is no device. No axis moves and no joystick or touch is present; no key
+// is pressed unless the host or a test presses it with SetKey.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,9 +8,6 @@ namespace UnityEngine
 	{
 		private static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();
 		private static readonly Dictionary<KeyCode, int> _downFrame = new Dictionary<KeyCode, int>();
-		private static readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
-		private static string[] _joystickNames = new string[0];
-		private static int _touchCount;
 
 		public static bool GetKey(KeyCode key) { return _held.Contains(key); }
 
@@ -26,11 +23,14 @@ namespace UnityEngine
 			}
 		}
 
-		public static float GetAxisRaw(string axisName) { return _axes.TryGetValue(axisName, out float v) ? v : 0f; }
+		/// <summary>No stick or axis device: every axis rests at 0.</summary>
+		public static float GetAxisRaw(string axisName) { return 0f; }
 
-		public static int touchCount { get { return _touchCount; } }
+		/// <summary>No touch screen: no finger is down.</summary>
+		public static int touchCount { get { return 0; } }
 
-		public static string[] GetJoystickNames() { return (string[])_joystickNames.Clone(); }
+		/// <summary>No joystick is connected.</summary>
+		public static string[] GetJoystickNames() { return new string[0]; }
 
 		// ---- settable state for the host and tests ----
 		/// <summary>Presses (true) or releases (false) a key; a press counts as "down" during the next frame.</summary>
@@ -40,19 +40,10 @@ namespace UnityEngine
 			else if (!pressed) _held.Remove(key);
 		}
 
-		public static void SetAxis(string axisName, float value) { _axes[axisName] = value; }
-
-		public static void SetTouchCount(int count) { _touchCount = count; }
-
-		public static void SetJoystickNames(params string[] names) { _joystickNames = names ?? new string[0]; }
-
 		internal static void Reset()
 		{
 			_held.Clear();
 			_downFrame.Clear();
-			_axes.Clear();
-			_joystickNames = new string[0];
-			_touchCount = 0;
 		}
 	}
 

@@ -8,14 +8,6 @@ namespace UnityEngine
 {
 	internal static class Lifecycle
 	{
-		internal sealed class PendingInvoke
-		{
-			public string method;
-			public float at;
-			public float repeat;
-		}
-
-		internal static readonly HashSet<MonoBehaviour> invokers = new HashSet<MonoBehaviour>(ReferenceEqualityComparer.Instance);
 		private static int _deferDepth;
 		private static readonly List<Component> _deferred = new List<Component>();
 
@@ -33,7 +25,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Reset() { _deferDepth = 0; _deferred.Clear(); invokers.Clear(); }
+		internal static void Reset() { _deferDepth = 0; _deferred.Clear(); }
 
 		/// <summary>Brings one component's Awake/OnEnable/OnDisable state in line with its object's state.</summary>
 		internal static void Refresh(Component c)
@@ -108,19 +100,17 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls a Unity message on a behaviour if it declares it; an exception is logged and the frame goes on.</summary>
-		internal static bool Call(MonoBehaviour mb, string name, object arg = null, bool hasArg = false)
+		internal static void Call(MonoBehaviour mb, string name, object arg = null, bool hasArg = false)
 		{
 			MethodInfo m = Pick(FindMethods(mb.GetType(), name), arg, hasArg);
-			if (m == null) return false;
-			Invoke(mb, m, arg);
-			return true;
+			if (m != null) Invoke(mb, m, arg);
 		}
 
-		internal static object Invoke(MonoBehaviour mb, MethodInfo m, object arg)
+		internal static void Invoke(MonoBehaviour mb, MethodInfo m, object arg)
 		{
 			try
 			{
-				return m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg });
+				m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg });
 			}
 			catch (TargetInvocationException e)
 			{
@@ -130,34 +120,23 @@ namespace UnityEngine
 			{
 				Debug.LogException(e);
 			}
-			return null;
 		}
 	}
 
-	/// <summary>SendMessage and friends: calls the named method on every MonoBehaviour of the given objects.</summary>
+	/// <summary>SendMessage: calls the named method on every MonoBehaviour of the object.</summary>
 	internal static class Messages
 	{
-		internal static MethodInfo FindMethod(Type type, string name)
-		{
-			MethodInfo[] ms = Lifecycle.FindMethods(type, name);
-			return ms.Length > 0 ? ms[0] : null;
-		}
-
-		internal static void Send(IEnumerable<GameObject> targets, string methodName, object value, bool hasValue, SendMessageOptions options)
+		internal static void Send(GameObject go, string methodName, object value, bool hasValue, SendMessageOptions options)
 		{
 			bool received = false;
-			foreach (GameObject go in new List<GameObject>(targets))
+			foreach (Component c in go._components.ToArray())
 			{
-				if (!go) continue;
-				foreach (Component c in go._components.ToArray())
-				{
-					MonoBehaviour mb = c as MonoBehaviour;
-					if (mb == null || !mb) continue;
-					MethodInfo m = Lifecycle.Pick(Lifecycle.FindMethods(mb.GetType(), methodName), value, hasValue);
-					if (m == null) continue;
-					received = true;
-					Lifecycle.Invoke(mb, m, value);
-				}
+				MonoBehaviour mb = c as MonoBehaviour;
+				if (mb == null || !mb) continue;
+				MethodInfo m = Lifecycle.Pick(Lifecycle.FindMethods(mb.GetType(), methodName), value, hasValue);
+				if (m == null) continue;
+				received = true;
+				Lifecycle.Invoke(mb, m, value);
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");

@@ -5,31 +5,28 @@ namespace UnityEngine
 	public enum ObstacleAvoidanceType
 	{
 		NoObstacleAvoidance = 0,
-		LowQualityObstacleAvoidance = 1,
-		HighQualityObstacleAvoidance = 4
+		LowQualityObstacleAvoidance = 1
 	}
 
-	/// <summary>Each frame, unless stopped, moves its transform toward the destination at speed (turning toward
-	/// it at angularSpeed when updateRotation), halts within stoppingDistance and drops the path on arrival.</summary>
+	/// <summary>Each frame, unless stopped, moves its transform toward the destination at speed (facing it when
+	/// updateRotation), halts within stoppingDistance and drops the path on arrival.</summary>
 	public class NavMeshAgent : Behaviour
 	{
 		private Vector3? _destination;
 		private bool _hasPath, _stopped;
 
 		public float speed = 3.5f;
-		public float angularSpeed = 120f;
 		public float stoppingDistance;
 		public float radius = 0.5f;
 		public int avoidancePriority = 50;
 		public bool updatePosition = true;
 		public bool updateRotation = true;
-		public ObstacleAvoidanceType obstacleAvoidanceType = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
+		public ObstacleAvoidanceType obstacleAvoidanceType;
 
 		/// <summary>The last destination set (the agent's position if none was).</summary>
 		public Vector3 destination
 		{
 			get { return _destination ?? transform.position; }
-			set { SetDestination(value); }
 		}
 
 		public bool hasPath { get { return _hasPath; } }
@@ -69,8 +66,7 @@ namespace UnityEngine
 			if (updateRotation)
 			{
 				Vector3 flat = new Vector3(to.x, 0f, to.z);
-				if (flat.sqrMagnitude > 1e-8f)
-					transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), angularSpeed * Time.deltaTime);
+				if (flat.sqrMagnitude > 1e-8f) transform.rotation = Quaternion.LookRotation(flat);
 			}
 			if (!updatePosition) return;
 			float step = speed * Time.deltaTime;

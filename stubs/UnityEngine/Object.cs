@@ -21,7 +21,6 @@ namespace UnityEngine
 		/// <summary>True while the object has not been destroyed (what Unity's null check tests).</summary>
 		internal virtual bool IsAlive { get { return !_destroyed; } }
 
-		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		public override bool Equals(object other) { return other is Object o ? this == o : (other == null && !IsAlive); }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
@@ -55,12 +54,6 @@ namespace UnityEngine
 		{
 			if (!obj) return;
 			Scene.QueueDestroy(obj, t);
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			if (!obj) return;
-			Scene.DestroyNow(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target)

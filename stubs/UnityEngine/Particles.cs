@@ -2,16 +2,14 @@
 // No particles are simulated; the systems keep their settings and their play state and time.
 namespace UnityEngine
 {
-	/// <summary>Playing from the start (as with play-on-awake); each frame its time advances, and a
-	/// non-looping system stops once its duration has passed.</summary>
+	/// <summary>Playing from the start (as with play-on-awake); each frame its time advances, and the system
+	/// stops once its duration has passed.</summary>
 	public class ParticleSystem : Component
 	{
 		private bool _playing = true;
 
 		public float duration = 5f;
-		public bool loop;
 		public float time;
-		public float playbackSpeed = 1f;
 		public bool enableEmission = true;
 		public float emissionRate = 10f;
 		public float startLifetime = 5f;
@@ -19,20 +17,20 @@ namespace UnityEngine
 
 		public bool isPlaying { get { return _playing; } }
 
-		public void Play() { Play(true); }
-		public void Play(bool withChildren)
+		/// <summary>Plays this system and those under it.</summary>
+		public void Play()
 		{
-			foreach (ParticleSystem p in Systems(withChildren))
+			foreach (ParticleSystem p in Systems(true))
 			{
 				if (!p._playing && p.time >= p.duration) p.time = 0f;
 				p._playing = true;
 			}
 		}
 
-		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren)
+		/// <summary>Stops this system and those under it.</summary>
+		public void Stop()
 		{
-			foreach (ParticleSystem p in Systems(withChildren)) { p._playing = false; p.time = 0f; }
+			foreach (ParticleSystem p in Systems(true)) { p._playing = false; p.time = 0f; }
 		}
 
 		/// <summary>Removes the live particles; as none are simulated, the play state is unchanged.</summary>
@@ -51,15 +49,15 @@ namespace UnityEngine
 
 		protected internal override void EngineTick()
 		{
-			if (_playing) Advance(Time.deltaTime * playbackSpeed);
+			if (_playing) Advance(Time.deltaTime);
 		}
 
 		private void Advance(float t)
 		{
 			time += t;
 			if (time < duration) return;
-			if (loop) time = duration > 0f ? time % duration : 0f;
-			else { time = duration; _playing = false; }
+			time = duration;
+			_playing = false;
 		}
 
 		private ParticleSystem[] Systems(bool withChildren)

@@ -79,12 +79,11 @@ namespace UnityEngine
 		internal override Vector3 LocalSize { get { return size; } }
 	}
 
+	/// <summary>A sphere around the object's position.</summary>
 	public class SphereCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 
-		internal override Vector3 LocalCenter { get { return center; } }
 		internal override Vector3 LocalSize { get { return Vector3.one * (2f * radius); } }
 
 		private float WorldRadius
@@ -116,11 +115,11 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public float mass = 1f;
 		public bool isKinematic;
 		public bool useGravity = true;
 
-		/// <summary>Pushes the body away from position, weaker with distance, as one physics step of that force.</summary>
+		/// <summary>Pushes the body (of unit mass) away from position, weaker with distance, as one physics step of
+		/// that force.</summary>
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f)
 		{
 			if (isKinematic) return;
@@ -129,7 +128,7 @@ namespace UnityEngine
 			float dist = d.magnitude;
 			if (explosionRadius > 0f && dist > explosionRadius) return;
 			float falloff = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
-			velocity += (dist > 0f ? d / dist : Vector3.up) * (explosionForce * falloff / mass * 0.02f);
+			velocity += (dist > 0f ? d / dist : Vector3.up) * (explosionForce * falloff * 0.02f);
 		}
 
 		public void Sleep() { velocity = Vector3.zero; }

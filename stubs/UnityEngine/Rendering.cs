@@ -1,5 +1,6 @@
 // Stand-in for Unity's rendering types: Renderer (+Mesh/SkinnedMesh/Line/Trail), Material, Shader, Texture(2D),
-// RenderTexture, Mesh and QualitySettings. Nothing is drawn; they hold the state the game sets and reads back.
+// RenderTexture, Mesh and QualitySettings. Nothing is drawn; they hold the state the game sets and reads back
+// (what it only sets and never reads is not kept).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -40,13 +41,11 @@ namespace UnityEngine
 
 	public class Mesh : Object { }
 
-	/// <summary>Keeps the colours, textures and texture offsets/scales set on it, by property name.</summary>
+	/// <summary>Keeps its shader and the colours set on it, by property name. The textures and their placing
+	/// are only ever set, never read back: nothing is drawn, so they are not kept.</summary>
 	public class Material : Object
 	{
 		private readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
-		private readonly Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
-		private readonly Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>();
-		private readonly Dictionary<string, Vector2> _scales = new Dictionary<string, Vector2>();
 
 		public Shader shader;
 
@@ -57,23 +56,17 @@ namespace UnityEngine
 			name = source.name;
 			shader = source.shader;
 			_colors = new Dictionary<string, Color>(source._colors);
-			_textures = new Dictionary<string, Texture>(source._textures);
-			_offsets = new Dictionary<string, Vector2>(source._offsets);
-			_scales = new Dictionary<string, Vector2>(source._scales);
 		}
 
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+		public Texture mainTexture { set { } }
+		public Vector2 mainTextureOffset { set { } }
+		public Vector2 mainTextureScale { set { } }
 
 		public void SetColor(string propertyName, Color value) { _colors[propertyName] = value; }
 		public Color GetColor(string propertyName) { Color c; return _colors.TryGetValue(propertyName, out c) ? c : Color.white; }
-		public void SetTexture(string propertyName, Texture value) { _textures[propertyName] = value; }
-		public Texture GetTexture(string propertyName) { Texture t; _textures.TryGetValue(propertyName, out t); return t; }
-		public void SetTextureOffset(string propertyName, Vector2 offset) { _offsets[propertyName] = offset; }
-		public Vector2 GetTextureOffset(string propertyName) { Vector2 v; _offsets.TryGetValue(propertyName, out v); return v; }
-		public void SetTextureScale(string propertyName, Vector2 scale) { _scales[propertyName] = scale; }
-		public Vector2 GetTextureScale(string propertyName) { Vector2 v; return _scales.TryGetValue(propertyName, out v) ? v : Vector2.one; }
+		public void SetTexture(string propertyName, Texture value) { }
+		public void SetTextureOffset(string propertyName, Vector2 offset) { }
+		public void SetTextureScale(string propertyName, Vector2 scale) { }
 	}
 
 	/// <summary>A renderer starts with one default material, as scene renderers always carry one. Reading
@@ -103,7 +96,7 @@ namespace UnityEngine
 			set { sharedMaterials = new Material[] { value }; }
 		}
 
-		public Material[] materials
+		public Material material
 		{
 			get
 			{
@@ -115,15 +108,8 @@ namespace UnityEngine
 					_sharedMaterials = m;
 					_ownsMaterials = true;
 				}
-				return (Material[])m.Clone();
+				return m.Length > 0 ? m[0] : null;
 			}
-			set { sharedMaterials = value; _ownsMaterials = true; }
-		}
-
-		public Material material
-		{
-			get { Material[] m = materials; return m.Length > 0 ? m[0] : null; }
-			set { materials = new Material[] { value }; }
 		}
 	}
 
@@ -138,18 +124,12 @@ namespace UnityEngine
 		public SkinQuality quality;
 	}
 
-	/// <summary>Keeps the points set on it.</summary>
 	public class LineRenderer : Renderer
 	{
-		private readonly List<Vector3> _positions = new List<Vector3>();
-
 		public bool useWorldSpace = true;
 
-		public void SetPosition(int index, Vector3 position)
-		{
-			while (_positions.Count <= index) _positions.Add(Vector3.zero);
-			_positions[index] = position;
-		}
+		/// <summary>No line is drawn, so the point is not kept.</summary>
+		public void SetPosition(int index, Vector3 position) { }
 	}
 
 	public class TrailRenderer : Renderer { }
@@ -158,10 +138,9 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		private static int _level;
-
 		public static BlendWeights blendWeights = BlendWeights.FourBones;
 
-		public static void SetQualityLevel(int index) { _level = index; }
+		/// <summary>Nothing is rendered, so there is no quality to change.</summary>
+		public static void SetQualityLevel(int index) { }
 	}
 }

@@ -10,22 +10,6 @@ namespace UnityEngine
 	{
 		private static readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
 
-		/// <summary>Registers the asset Load answers for a path. A GameObject becomes a prefab: it leaves the
-		/// scene and gets no more callbacks; Instantiate makes live copies of it.</summary>
-		public static void Register(string path, Object asset)
-		{
-			if (asset is GameObject go && !go._isAsset)
-			{
-				if (go.transform.parent != null) go.transform.parent = null;
-				foreach (GameObject g in go.EnumerateTree(true))
-				{
-					g._isAsset = true;
-					Scene.objects.Remove(g);
-				}
-			}
-			_assets[path] = asset;
-		}
-
 		/// <summary>Creates an empty prefab registered under the path; components added to it and objects put
 		/// under it get no callbacks (they wake up in the copies Instantiate makes).</summary>
 		public static GameObject CreatePrefab(string path)

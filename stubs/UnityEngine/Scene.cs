@@ -131,7 +131,6 @@ namespace UnityEngine
 				Lifecycle.Call(mb, "OnDisable");
 			}
 			mb.StopAllCoroutines();
-			mb.CancelInvoke();
 			if (mb._awoken) Lifecycle.Call(mb, "OnDestroy");
 		}
 

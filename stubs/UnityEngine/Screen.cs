@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Screen: a fixed-size landscape screen (1280x720 unless the host or a test sets another).
+// Stand-in for UnityEngine.Screen: a fixed-size landscape screen of 1280x720 pixels.
 namespace UnityEngine
 {
 	public static class Screen
@@ -7,12 +7,5 @@ namespace UnityEngine
 		public static int height = 720;
 		/// <summary>Plain state: there is no cursor to show.</summary>
 		public static bool showCursor = true;
-
-		internal static void Reset()
-		{
-			width = 1280;
-			height = 720;
-			showCursor = true;
-		}
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.SystemInfo: a plain description of a mid-range Android handset; each value is
-// settable so the host or a test can describe another device.
+// Stand-in for UnityEngine.SystemInfo: a plain description of a mid-range Android handset. The device id is
+// settable, so a test can play another device of the same player.
 using System;
 using System.IO;
 using System.Security.Cryptography;
@@ -9,26 +9,26 @@ namespace UnityEngine
 {
 	public static class SystemInfo
 	{
-		public static string deviceName { get; set; } = "Android Device";
-		public static string deviceModel { get; set; } = "Generic Android";
-		public static DeviceType deviceType { get; set; } = DeviceType.Handheld;
+		public static string deviceName { get; } = "Android Device";
+		public static string deviceModel { get; } = "Generic Android";
+		public static DeviceType deviceType { get; } = DeviceType.Handheld;
 		/// <summary>Stable for this machine: a hash of /etc/machine-id (or the machine name).</summary>
 		public static string deviceUniqueIdentifier { get; set; } = MachineHash();
-		public static string processorType { get; set; } = "ARMv7 VFPv3 NEON";
-		public static int processorCount { get; set; } = Environment.ProcessorCount;
+		public static string processorType { get; } = "ARMv7 VFPv3 NEON";
+		public static int processorCount { get; } = Environment.ProcessorCount;
 		/// <summary>In MB.</summary>
-		public static int systemMemorySize { get; set; } = 1024;
-		public static string graphicsDeviceName { get; set; } = "Generic GLES2 GPU";
-		public static int graphicsDeviceID { get; set; }
-		public static string graphicsDeviceVendor { get; set; } = "Generic";
-		public static int graphicsDeviceVendorID { get; set; }
-		public static string graphicsDeviceVersion { get; set; } = "OpenGL ES 2.0";
+		public static int systemMemorySize { get; } = 1024;
+		public static string graphicsDeviceName { get; } = "Generic GLES2 GPU";
+		public static int graphicsDeviceID { get; }
+		public static string graphicsDeviceVendor { get; } = "Generic";
+		public static int graphicsDeviceVendorID { get; }
+		public static string graphicsDeviceVersion { get; } = "OpenGL ES 2.0";
 		/// <summary>In MB.</summary>
-		public static int graphicsMemorySize { get; set; } = 256;
-		public static int graphicsPixelFillrate { get; set; } = -1;
-		public static int graphicsShaderLevel { get; set; } = 30;
-		public static int maxTextureSize { get; set; } = 4096;
-		public static bool supportsShadows { get; set; }
+		public static int graphicsMemorySize { get; } = 256;
+		public static int graphicsPixelFillrate { get; } = -1;
+		public static int graphicsShaderLevel { get; } = 30;
+		public static int maxTextureSize { get; } = 4096;
+		public static bool supportsShadows { get; }
 
 		private static string MachineHash()
 		{
@@ -43,9 +43,6 @@ namespace UnityEngine
 
 	public enum DeviceType
 	{
-		Unknown,
-		Handheld,
-		Console,
-		Desktop
+		Handheld = 1
 	}
 }

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		private static float _deltaTime, _unscaledDeltaTime, _time, _realtime;
+		private static float _deltaTime, _time, _realtime;
 		private static int _frameCount;
 		internal static float _levelLoadTime;
 		internal static float _fixedAccumulator;
@@ -11,7 +11,6 @@ namespace UnityEngine
 
 		/// <summary>Scaled seconds of the last frame (the fixed step inside FixedUpdate).</summary>
 		public static float deltaTime { get { return _inFixedStep ? fixedDeltaTime : _deltaTime; } }
-		public static float unscaledDeltaTime { get { return _unscaledDeltaTime; } }
 		/// <summary>Scaled seconds since start, at the beginning of this frame.</summary>
 		public static float time { get { return _time; } }
 		public static float timeScale = 1f;
@@ -36,7 +35,6 @@ namespace UnityEngine
 		{
 			if (unscaled < 0f) unscaled = 0f;
 			_frameCount++;
-			_unscaledDeltaTime = unscaled;
 			_deltaTime = unscaled * (timeScale > 0f ? timeScale : 0f);
 			_time += _deltaTime;
 			_realtime += unscaled;
@@ -46,7 +44,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			_deltaTime = _unscaledDeltaTime = _time = _realtime = _levelLoadTime = _fixedAccumulator = 0f;
+			_deltaTime = _time = _realtime = _levelLoadTime = _fixedAccumulator = 0f;
 			_frameCount = 0;
 			_readsThisFrame = 0;
 			_sinceFrame.Restart();

@@ -26,8 +26,8 @@ namespace UnityEngine
 
 		public Quaternion rotation
 		{
-			get { return _parent == null ? _localRotation : Mul(_parent.rotation, _localRotation); }
-			set { _localRotation = Norm(_parent == null ? value : Mul(Inv(_parent.rotation), value)); }
+			get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }
+			set { _localRotation = Norm(_parent == null ? value : Quaternion.Inverse(_parent.rotation) * value); }
 		}
 
 		public Vector3 lossyScale
@@ -35,21 +35,21 @@ namespace UnityEngine
 			get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
 		}
 
-		public Vector3 forward { get { return Rotate(rotation, new Vector3(0f, 0f, 1f)); } }
-		public Vector3 right { get { return Rotate(rotation, new Vector3(1f, 0f, 0f)); } }
-		public Vector3 up { get { return Rotate(rotation, new Vector3(0f, 1f, 0f)); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
+		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		/// <summary>Local point to world point (scale, then rotation, then translation, up the parents).</summary>
 		public Vector3 TransformPoint(Vector3 p)
 		{
-			Vector3 w = Rotate(_localRotation, Vector3.Scale(_localScale, p)) + _localPosition;
+			Vector3 w = _localRotation * Vector3.Scale(_localScale, p) + _localPosition;
 			return _parent == null ? w : _parent.TransformPoint(w);
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if (_parent != null) p = _parent.InverseTransformPoint(p);
-			Vector3 v = Rotate(Inv(_localRotation), p - _localPosition);
+			Vector3 v = Quaternion.Inverse(_localRotation) * (p - _localPosition);
 			return new Vector3(Div(v.x, _localScale.x), Div(v.y, _localScale.y), Div(v.z, _localScale.z));
 		}
 
@@ -94,7 +94,7 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return _children[index]; }
 
 		/// <summary>Child by name, or by path "a/b/c" down the tree.</summary>
-		public Transform Find(string name)
+		public Transform FindChild(string name)
 		{
 			Transform cur = this;
 			foreach (string part in name.Split('/'))
@@ -109,33 +109,14 @@ namespace UnityEngine
 			return cur;
 		}
 
-		public Transform FindChild(string name) { return Find(name); }
-
 		public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
 
 		// ---- movement ----
-		public void Rotate(Vector3 eulerAngles) { localRotation = Mul(_localRotation, FromEuler(eulerAngles)); }
+		public void Rotate(Vector3 eulerAngles) { localRotation = _localRotation * Quaternion.Euler(eulerAngles); }
 
-		public void Rotate(Vector3 axis, float angle) { localRotation = Mul(_localRotation, AxisAngle(axis, angle)); }
+		public void Rotate(Vector3 axis, float angle) { localRotation = _localRotation * AxisAngle(axis, angle); }
 
-		// ---- quaternion helpers (kept here so the transform only needs the fields of the math types) ----
 		private static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
-
-		internal static Quaternion Mul(Quaternion a, Quaternion b)
-		{
-			return new Quaternion(
-				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-				a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
-				a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
-				a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
-		}
-
-		internal static Quaternion Inv(Quaternion q)
-		{
-			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
-			if (n <= 0f) return new Quaternion(0f, 0f, 0f, 1f);
-			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-		}
 
 		private static Quaternion Norm(Quaternion q)
 		{
@@ -144,26 +125,12 @@ namespace UnityEngine
 			return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
 		}
 
-		internal static Vector3 Rotate(Quaternion q, Vector3 v)
-		{
-			// v' = v + 2w(u x v) + 2u x (u x v), u = (x, y, z)
-			Vector3 u = new Vector3(q.x, q.y, q.z);
-			Vector3 t = Vector3.Cross(u, v) * 2f;
-			return v + t * q.w + Vector3.Cross(u, t);
-		}
-
-		internal static Quaternion AxisAngle(Vector3 axis, float degrees)
+		private static Quaternion AxisAngle(Vector3 axis, float degrees)
 		{
 			Vector3 n = axis.normalized;
 			double half = degrees * System.Math.PI / 360.0;
 			float s = (float)System.Math.Sin(half);
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)System.Math.Cos(half));
-		}
-
-		/// <summary>Unity's Euler order: around z, then x, then y.</summary>
-		internal static Quaternion FromEuler(Vector3 e)
-		{
-			return Mul(AxisAngle(new Vector3(0f, 1f, 0f), e.y), Mul(AxisAngle(new Vector3(1f, 0f, 0f), e.x), AxisAngle(new Vector3(0f, 0f, 1f), e.z)));
 		}
 	}
 }

@@ -7,36 +7,26 @@ using Xunit;
 /// </summary>
 public class LevelUpTests : GameTest
 {
-	// XP past the threshold levels up, keeps the rest, adds 2 to the stats, refills health and updates the HUD.
+	// XP past the thresholds (250+758+1450+2297 to level 5) levels up once per threshold and keeps the rest; each
+	// level adds 2 to the stats, health is refilled, the HUD follows, and level 5 adds a 4th ability point.
 	[Fact]
-	public void XpPastTheThresholdLevelsUpWithStatsAndFullHealth()
+	public void XpPastTheThresholdsLevelsUpWithStatsFullHealthAndAnAbilityPointAtFive()
 	{
 		PlayerActor player = World.CreateCoreWorld();
 		player.TakeDamage(null, 20, BaseAbility.DmgType.UNMITIGATABLE);
 		int strength = player.Stats.Strength;
 		Assert.Equal(250, player.GetXpToNextLevel());
-
-		player.AddXP(300, 1);
-		Assert.Equal(2, player.PlayerStats.CurrentLevel);
-		Assert.Equal(50, player.GetCurrentXp());
-		Assert.Equal(strength + 2, player.Stats.Strength);
-		Assert.Equal(player.Stats.MaxHealth, player.GetCurrentHealth());
-		Assert.Equal("2", InterfaceManager.GetInstance().HUD.lvlLabel.text);
-		AssertNoErrors();
-	}
-
-	// One gain crosses levels 1-5 (250+758+1450+2297 XP) keeping the rest; level 5 adds a 4th ability point.
-	[Fact]
-	public void BigGainCrossesSeveralLevelsAndLevelFiveGivesAnAbilityPoint()
-	{
-		PlayerActor player = World.CreateCoreWorld();
 		Assert.Equal(3, player.PlayerStats.UnspentAbilityPoints);
 
 		player.AddXP(4755 + 10, 1);
 		Assert.Equal(5, player.PlayerStats.CurrentLevel);
 		Assert.Equal(10, player.GetCurrentXp());
+		Assert.Equal(strength + 8, player.Stats.Strength);
+		Assert.Equal(player.Stats.MaxHealth, player.GetCurrentHealth());
+		Assert.Equal("5", InterfaceManager.GetInstance().HUD.lvlLabel.text);
 		Assert.Equal(4, player.PlayerStats.UnspentAbilityPoints);
 		Assert.Equal(4, player.PlayerStats.TotalAbilityPoints);
+		AssertNoErrors();
 	}
 
 	// Enemies over five levels below give 20% less XP per further level, but never less than a tenth.

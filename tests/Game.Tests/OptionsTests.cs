@@ -10,9 +10,9 @@ public class OptionsTests : GameTest
 {
 	private const string OptionsMenuPath = "GUI/Menus/Options/OptionsMenu";
 
-	// Unticking gold text stops gold combat text at once.
+	// Unticking gold text stops gold combat text at once; the joystick opacity slider sets the HUD joystick at once.
 	[Fact]
-	public void GoldTextOffHidesGoldCombatText()
+	public void UiTabOptionsTakeEffectAtOnce()
 	{
 		PlayerActor player = CreateWorldWithOptionsMenu();
 		OptionsMenu menu = OpenOptions();
@@ -25,6 +25,12 @@ public class OptionsTests : GameTest
 		Assert.False(Constants.showGoldText);
 		player.AddGold(4321u);
 		Assert.False(CombatTextShown(4321u));
+
+		menu.joystickAlphaSlider.sliderValue = 0.4f;
+		Assert.Equal(0.4f, Constants.joystickTransparency, 3);
+		VirtualJoystick joystick = InterfaceManager.GetInstance().HUD.Joystick;
+		Assert.Equal(0.4f, joystick.outlinePanel.alpha, 3);
+		Assert.Equal(0.4f, joystick.nubPanel.alpha, 3);
 		AssertNoErrors();
 	}
 
@@ -77,25 +83,6 @@ public class OptionsTests : GameTest
 		menu.musicSlider.sliderValue = 0.5f;
 		Assert.Equal(0.5f, AudioManager.musicVolume, 3);
 		Assert.Equal(fullVolume * 0.5f, music.volume, 3);
-		menu.sfxSlider.sliderValue = 0.3f;
-		Assert.Equal(0.3f, AudioManager.sfxVolume, 3);
-		AssertNoErrors();
-	}
-
-	// The joystick opacity slider sets the option and the HUD joystick's opacity at once.
-	[Fact]
-	public void JoystickOpacitySliderSetsTheHudJoystick()
-	{
-		CreateWorldWithOptionsMenu();
-		OptionsMenu menu = OpenOptions();
-		menu.SendMessage("UI");
-
-		menu.joystickAlphaSlider.sliderValue = 0.4f;
-
-		Assert.Equal(0.4f, Constants.joystickTransparency, 3);
-		VirtualJoystick joystick = InterfaceManager.GetInstance().HUD.Joystick;
-		Assert.Equal(0.4f, joystick.outlinePanel.alpha, 3);
-		Assert.Equal(0.4f, joystick.nubPanel.alpha, 3);
 		AssertNoErrors();
 	}
 

@@ -34,15 +34,16 @@ public class TimeTests : GameTest
 		AssertNoErrors();
 	}
 
-	// An unforced sync within 5 s of the last one is skipped (the game's time keeps running ahead of the device
-	// clock, as the loop's frames run faster than real time here); after 5 s it syncs again.
+	// An unforced sync within 5 s of the last one is skipped (the game's time stays as the loop advanced it);
+	// after 5 s it syncs again.
 	[Fact]
 	public void UnforcedSyncIsHeldOffForFiveSecondsAfterTheLastOne()
 	{
 		TimeManager.SyncTimeWithServer(true);
 		EngineLoop.RunFrames(3 * 60);
+		DateTime ticked = TimeManager.currentTime;
 		TimeManager.SyncTimeWithServer(false);
-		Assert.True(TimeManager.currentTime - DateTime.Now > TimeSpan.FromSeconds(2), "the sync should have been skipped");
+		Assert.Equal(ticked, TimeManager.currentTime);
 
 		EngineLoop.RunFrames(3 * 60);
 		TimeManager.SyncTimeWithServer(false);
