@@ -7,7 +7,8 @@
 public class Buff_Energy_Reduction : Buff
 {
 	/// <summary>
-	/// Passed as a percentage modifier, so 50 halves energy use when the stat applies it that way.
+	/// Added as flat points to the energy reduction stat, which is itself a percentage: 50 halves
+	/// energy use.
 	/// </summary>
 	public const float ENERGY_REDUCTION_PERCENT = 50f;
 
@@ -66,9 +67,9 @@ public class Buff_Energy_Reduction : Buff
 		
 		if (_affectedActor)
 		{
-			// Percentage modifier; OnRemove subtracts the same power, so power must stay fixed
-			// while active.
-			_affectedActor.Stats.ModifyStat(LootManager.AffixType.Energy_Reduction, _power, true);
+			// Flat points (the stat has no base for a percentage to scale); OnRemove subtracts the
+			// same power, so power must stay fixed while active.
+			_affectedActor.Stats.ModifyStat(LootManager.AffixType.Energy_Reduction, _power, false);
 		}
 	}
 	
@@ -78,7 +79,7 @@ public class Buff_Energy_Reduction : Buff
 		
 		if (_affectedActor)
 		{
-			_affectedActor.Stats.ModifyStat(LootManager.AffixType.Energy_Reduction, -_power, true);
+			_affectedActor.Stats.ModifyStat(LootManager.AffixType.Energy_Reduction, -_power, false);
 		}
 	}
 }

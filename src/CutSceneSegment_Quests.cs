@@ -31,9 +31,8 @@ public class CutSceneSegment_SpawnGuideWisp : CutSceneSegment {
     public Transform destination;
 
     public override void Tick(float deltaTime) {
-        // Counts down delay itself rather than _currentDelay, so this value is consumed.
-        if (delay > 0) {
-            delay -= deltaTime;
+        if (_currentDelay > 0) {
+            _currentDelay -= deltaTime;
         }
         else {
             // With no destination the wisp is skipped, but the segment still finishes.
@@ -48,8 +47,8 @@ public class CutSceneSegment_SpawnGuideWisp : CutSceneSegment {
 
 public class CutSceneSegment_DestroyGuideWisp : CutSceneSegment {
     public override void Tick(float deltaTime) {
-        if (delay > 0) {
-            delay -= deltaTime;
+        if (_currentDelay > 0) {
+            _currentDelay -= deltaTime;
         }
         else {
             QuestManager.HideGuideWisp();

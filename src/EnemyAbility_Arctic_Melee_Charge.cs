@@ -90,8 +90,8 @@ public class EnemyAbility_Arctic_Melee_Charge : EnemyAbility_Active
                 newPos.z = SoldaTia.Ease(SoldaTia.EasingMode.EaseInOutQuad, _originalPos.z, _finalPos.z - _originalPos.z, chargeFuzzy);
 
                 // Only the per-frame delta is applied, so MoveNavAgent keeps the owner on the
-                // navmesh.
-                _owner.MoveNavAgent(newPos - _prevPos);
+                // navmesh; the override moves it although the charge froze its movement.
+                _owner.MoveNavAgent(newPos - _prevPos, true);
                 _prevPos = newPos;
 
                 // Spikes are placed from the owner's actual distance travelled, so being blocked

@@ -83,8 +83,9 @@ public class EnemyAbility_Meleesaurus_Charge : EnemyAbility_Active
 				newPos.z = SoldaTia.Ease(SoldaTia.EasingMode.EaseInOutQuad, this._originalPos.z, this._finalPos.z - this._originalPos.z, ease);
 				
 				// Only the change since the previous tick is passed, because the nav agent takes a
-				// relative move, not an absolute position.
-				this._owner.MoveNavAgent(newPos - this._prevPos, false);
+				// relative move, not an absolute position. The override moves the owner although the
+				// charge froze its movement.
+				this._owner.MoveNavAgent(newPos - this._prevPos, true);
 				this._prevPos = newPos;
 				this._chargeDuration += deltaTime;
 				

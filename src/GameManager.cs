@@ -843,7 +843,8 @@ public class GameManager : IgnoreTimeScale
     /// Marks the manager as loading, saves unless this is an arena map, and records the player's
     /// highest level reached in the current zone container. A beginningLevel of 0 means the
     /// container has not been entered yet, so endingLevel is set outright instead of taking the
-    /// maximum.
+    /// maximum. The container also stores the level's drops, enemies and chests while the scene
+    /// still holds them, for PostLevelLoad's InjectData to put back on return.
     /// </summary>
     public static void PreLevelLoad()
     {
@@ -882,6 +883,7 @@ public class GameManager : IgnoreTimeScale
             {                
                 JungleMapData.Instance.GetCurrentLevelContainer().endingLevel = Mathf.Max(ActorManager.Player.Stats.CurrentLevel, JungleMapData.Instance.GetCurrentLevelContainer().endingLevel);
             }
+            JungleMapData.Instance.CollectData();
         }
         else if (Constants.IsDesertMap())
         {
@@ -898,6 +900,7 @@ public class GameManager : IgnoreTimeScale
             {
                 DesertMapData.Instance.GetCurrentLevelContainer().endingLevel = Mathf.Max(ActorManager.Player.Stats.CurrentLevel, DesertMapData.Instance.GetCurrentLevelContainer().endingLevel);
             }
+            DesertMapData.Instance.CollectData();
         }
         else if (Constants.IsCaveMap())
         {
@@ -914,6 +917,7 @@ public class GameManager : IgnoreTimeScale
             {
                 CaveMapData.Instance.GetCurrentLevelContainer().endingLevel = Mathf.Max(ActorManager.Player.Stats.CurrentLevel, CaveMapData.Instance.GetCurrentLevelContainer().endingLevel);
             }
+            CaveMapData.Instance.CollectData();
         }
         else if (Constants.IsDimensionalRiftMap())
         {
@@ -930,6 +934,7 @@ public class GameManager : IgnoreTimeScale
             {
                 DimensionalRiftData.Instance.GetCurrentLevelContainer().endingLevel = Mathf.Max(ActorManager.Player.Stats.CurrentLevel, DimensionalRiftData.Instance.GetCurrentLevelContainer().endingLevel);
             }
+            DimensionalRiftData.Instance.CollectData();
         }
         else if (Constants.IsArcticMap())
         {
@@ -946,6 +951,7 @@ public class GameManager : IgnoreTimeScale
             {
                 ArcticMapData.Instance.GetCurrentLevelContainer().endingLevel = Mathf.Max(ActorManager.Player.Stats.CurrentLevel, ArcticMapData.Instance.GetCurrentLevelContainer().endingLevel);
             }
+            ArcticMapData.Instance.CollectData();
         }
 
         if (InterfaceManager.GetInstance() != null)

@@ -2115,9 +2115,9 @@ public class InputManager : IgnoreTimeScale
 						isDown = (axisRaw > 0);
 						break;
 					case DownValue.NEGATIVE_1:
-						// This case is taken only when the axis reads non-zero. The result is
-						// whatever this comparison gives on that reading.
-						isDown = (axisRaw < +1);
+						// The mirror of POSITIVE_1: only a negative reading, so the two halves of a
+						// d-pad axis are never down together.
+						isDown = (axisRaw < 0);
 						break;
 					case DownValue.NOT_0:
 						isDown = true;

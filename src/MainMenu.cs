@@ -71,11 +71,12 @@ public class MainMenu : BaseMenu
 	public UINavigableControl lastControlSelected;
 	
 	/// <summary>
-	/// Removes the social, controller, mouse and level-up objects from this menu for good, so later
-	/// code must not rely on them.
+	/// Lets the menu be closed (the base state) and removes the social, controller, mouse and level-up
+	/// objects from this menu for good, so later code must not rely on them.
 	/// </summary>
 	public override void Initialize()
 	{
+		base.Initialize();
 		Transform social = transform.FindChild("Social");
 		if(social)
 			Destroy(social.gameObject);

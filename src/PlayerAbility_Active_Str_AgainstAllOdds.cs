@@ -225,6 +225,7 @@ public class PlayerAbility_Active_Str_AgainstAllOdds : PlayerAbility_Active
         // only marks the ability finished.
         if (!_triggered)
         {
+            _energyCost = GetEnergyCost(CurrentLevel);
             base.OnActivate();
            
             TriggerBuff();

@@ -3072,7 +3072,8 @@ public class PlayerActor : CombatActor
 	
 	public void SmashBreakable(BreakableObject obj)
 	{
-		if(obj == null)
+		// A breakable already smashed this frame (its whole mesh hidden) counts only once.
+		if(obj == null || !obj.wholeObject.activeSelf)
 		{
 			return;
 		}

@@ -347,8 +347,8 @@ public class PlayerEnemyAbility_Active_Int_Vortex : PlayerEnemyAbility_Active
     private void HitEnemies ()
     {
       // The burst damages only the owner's current target, and only if it is within 10 units of
-      // the owner rather than of the vortex.
-      if ( _onEnemyHit != null && _owner.DistanceToTarget <= VORTEX_RANGE )
+      // the vortex it was pulled into.
+      if ( _onEnemyHit != null && _owner.Target && Vector3.Distance( _owner.Target.transform.position, _finalPos ) <= VORTEX_RANGE )
       {
         _onEnemyHit( _owner.Target );
       }

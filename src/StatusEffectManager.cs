@@ -557,8 +557,8 @@ using UnityEngine;
         }
 
         /// <summary>
-        /// Types not listed, such as CRIT, return null and nothing is queued. HEAL_OVER_TIME and
-        /// GOD_MODE ignore power.
+        /// Types not listed return null and nothing is queued. HEAL_OVER_TIME and GOD_MODE ignore
+        /// power.
         /// </summary>
         public Buff AddBuff(CombatActor target, Buff.BuffType buffType, float duration, float power, string particleReference = null)
         {
@@ -590,6 +590,9 @@ using UnityEngine;
                     break;
                 case Buff.BuffType.ATTACK_SPEED:
                     toAdd = new Buff_AttackSpeed(target, duration, power, particleReference);
+                    break;
+                case Buff.BuffType.CRIT:
+                    toAdd = new Buff_Crit(target, duration, power, particleReference);
                     break;
                 case Buff.BuffType.GOD_MODE:
                     //already queued by the overload

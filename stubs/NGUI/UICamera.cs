@@ -1,9 +1,10 @@
 // Replaces NGUI's UICamera for this project (NGUI itself is not here). It sits on the interface camera
 // and sends the player's presses to the touched objects as Unity messages (OnPress(bool), OnClick(),
 // OnDrag(Vector2), OnSelect(bool)), each also copied to genericEventHandler, and keeps the touch being
-// handled in currentTouch / currentTouchID. No touch device is here: Press, Drag, Release and Tap play
-// the player's part, as the host or a test calls them. This project's copy adds ScreenSize (the screen
-// in UI units) and RecalculateScreenSize.
+// handled in currentTouch / currentTouchID. With useKeyboard, each key that goes down (Input) is sent as
+// OnKey(KeyCode) to the selected object and genericEventHandler. No touch device is here: Press, Drag,
+// Release and Tap play the player's part, as the host or a test calls them. This project's copy adds
+// ScreenSize (the screen in UI units) and RecalculateScreenSize.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -76,6 +77,14 @@ public class UICamera : MonoBehaviour
 	public void RecalculateScreenSize()
 	{
 		_screenSize = new Vector2(Screen.width, Screen.height);
+	}
+
+	/// <summary>With useKeyboard, sends OnKey(key) for each keyboard key that went down this frame.</summary>
+	void Update()
+	{
+		if (!useKeyboard) return;
+		foreach (KeyCode key in System.Enum.GetValues(typeof(KeyCode)))
+			if (key != KeyCode.None && key < KeyCode.Joystick1Button0 && Input.GetKeyDown(key)) Notify(_selected, "OnKey", key);
 	}
 
 	/// <summary>Sends the message to the object (when it is active) and to genericEventHandler.</summary>

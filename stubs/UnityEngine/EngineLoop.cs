@@ -10,7 +10,7 @@ namespace UnityEngine
 		/// <summary>Set once Application.Quit was called.</summary>
 		public static bool QuitRequested { get; internal set; }
 
-		/// <summary>Runs one frame: time, FixedUpdate steps, Start of new behaviours, Update, built-in component
+		/// <summary>Runs one frame: time, FixedUpdate steps (each followed by the trigger contacts), Start of new behaviours, Update, built-in component
 		/// ticks, coroutines, LateUpdate, then the destructions and level loads asked for.</summary>
 		public static void RunFrame(float deltaTime = 1f / 60f)
 		{
@@ -25,6 +25,7 @@ namespace UnityEngine
 					Time._fixedAccumulator -= Time.fixedDeltaTime;
 					foreach (MonoBehaviour mb in Scene.AllBehaviours())
 						if (mb._started && Runs(mb)) Lifecycle.Call(mb, "FixedUpdate");
+					Physics.StepTriggers();
 				}
 				if (Time._fixedAccumulator > Time.fixedDeltaTime) Time._fixedAccumulator = 0f;
 			}
@@ -98,6 +99,7 @@ namespace UnityEngine
 			Scene.ClearLoads();
 			Scene.Reset();
 			Scene.registered.Clear();
+			Physics.ResetContacts();
 			Lifecycle.Reset();
 			Resources.Reset();
 			Input.Reset();

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Input: there is no device. No axis moves and no joystick or touch is present; no key
-// is pressed unless the host or a test presses it with SetKey.
+// Stand-in for UnityEngine.Input: there is no device. No axis moves, no joystick is connected and no touch is
+// present, and no key is pressed, unless the host or a test sets them (SetKey, SetAxis, SetJoystickNames).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,6 +8,8 @@ namespace UnityEngine
 	{
 		private static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();
 		private static readonly Dictionary<KeyCode, int> _downFrame = new Dictionary<KeyCode, int>();
+		private static readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
+		private static string[] _joystickNames = new string[0];
 
 		public static bool GetKey(KeyCode key) { return _held.Contains(key); }
 
@@ -23,14 +25,14 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>No stick or axis device: every axis rests at 0.</summary>
-		public static float GetAxisRaw(string axisName) { return 0f; }
+		/// <summary>The value SetAxis gave the axis; every other axis rests at 0.</summary>
+		public static float GetAxisRaw(string axisName) { return _axes.TryGetValue(axisName, out float v) ? v : 0f; }
 
 		/// <summary>No touch screen: no finger is down.</summary>
 		public static int touchCount { get { return 0; } }
 
-		/// <summary>No joystick is connected.</summary>
-		public static string[] GetJoystickNames() { return new string[0]; }
+		/// <summary>The names of the connected joysticks (none unless SetJoystickNames connected some).</summary>
+		public static string[] GetJoystickNames() { return (string[])_joystickNames.Clone(); }
 
 		// ---- settable state for the host and tests ----
 		/// <summary>Presses (true) or releases (false) a key; a press counts as "down" during the next frame.</summary>
@@ -40,10 +42,18 @@ namespace UnityEngine
 			else if (!pressed) _held.Remove(key);
 		}
 
+		/// <summary>Moves an axis (a stick, trigger or d-pad) to value; 0 puts it back at rest.</summary>
+		public static void SetAxis(string axisName, float value) { _axes[axisName] = value; }
+
+		/// <summary>Connects joysticks with these names (none disconnects them all).</summary>
+		public static void SetJoystickNames(params string[] names) { _joystickNames = (string[])names.Clone(); }
+
 		internal static void Reset()
 		{
 			_held.Clear();
 			_downFrame.Clear();
+			_axes.Clear();
+			_joystickNames = new string[0];
 		}
 	}
 

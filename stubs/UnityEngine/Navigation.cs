@@ -8,8 +8,9 @@ namespace UnityEngine
 		LowQualityObstacleAvoidance = 1
 	}
 
-	/// <summary>Each frame, unless stopped, moves its transform toward the destination at speed (facing it when
-	/// updateRotation), halts within stoppingDistance and drops the path on arrival.</summary>
+	/// <summary>Each frame, unless stopped or at speed 0, moves its transform toward the destination at speed (facing
+	/// it when updateRotation), halts within stoppingDistance and on arrival stands on the destination and drops the
+	/// path.</summary>
 	public class NavMeshAgent : Behaviour
 	{
 		private Vector3? _destination;
@@ -61,8 +62,8 @@ namespace UnityEngine
 			if (!_hasPath || _stopped) return;
 			Vector3 pos = transform.position, target = _destination.Value, to = target - pos;
 			float dist = to.magnitude;
-			if (dist <= 1e-3f) { _hasPath = false; return; }
-			if (dist <= stoppingDistance) return;
+			if (dist <= 1e-3f) { if (updatePosition) transform.position = target; _hasPath = false; return; }
+			if (dist <= stoppingDistance || speed <= 0f) return;
 			if (updateRotation)
 			{
 				Vector3 flat = new Vector3(to.x, 0f, to.z);

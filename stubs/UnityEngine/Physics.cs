@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics: Collider (+Box/Sphere), Rigidbody, Collision and the Physics queries. There is no
 // simulation; the queries test the colliders of the scene (enabled, on active objects, in the layer mask;
-// triggers included, as in Unity) against their boxes and spheres.
+// triggers included, as in Unity) against their boxes and spheres. Each physics step sends the trigger messages
+// (OnTriggerEnter/Stay/Exit) for triggers that overlap other colliders on layers that touch.
 using System;
 using System.Collections.Generic;
 
@@ -68,6 +69,28 @@ namespace UnityEngine
 			Vector3 c = new Vector3(Mathf.Clamp(o.x, -e.x, e.x), Mathf.Clamp(o.y, -e.y, e.y), Mathf.Clamp(o.z, -e.z, e.z));
 			return (o - c).sqrMagnitude <= radius * radius;
 		}
+
+		/// <summary>Whether the two shapes overlap (boxes by their axis-aligned world bounds).</summary>
+		internal virtual bool Touches(Collider other)
+		{
+			if (other is SphereCollider) return other.Touches(this);
+			Vector3 a = ClosestPointOnBounds(other.WorldCenter), b = other.ClosestPointOnBounds(a);
+			return (a - b).sqrMagnitude <= 1e-6f;
+		}
+
+		/// <summary>The Rigidbody on this object or a parent, which the collider moves with.</summary>
+		internal Rigidbody AttachedBody
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.parent)
+				{
+					Rigidbody body = t.gameObject.GetComponent<Rigidbody>();
+					if (body) return body;
+				}
+				return null;
+			}
+		}
 	}
 
 	public class BoxCollider : Collider
@@ -108,6 +131,11 @@ namespace UnityEngine
 		{
 			float r = WorldRadius + radius;
 			return (point - WorldCenter).sqrMagnitude <= r * r;
+		}
+
+		internal override bool Touches(Collider other)
+		{
+			return other.Overlaps(WorldCenter, WorldRadius);
 		}
 	}
 
@@ -192,6 +220,57 @@ namespace UnityEngine
 			List<Collider> list = new List<Collider>();
 			foreach (Collider c in SceneColliders(layerMask)) if (c.Overlaps(position, radius)) list.Add(c);
 			return list.ToArray();
+		}
+
+		private static List<KeyValuePair<Collider, Collider>> _touching = new List<KeyValuePair<Collider, Collider>>();
+
+		/// <summary>
+		/// One physics step of trigger contacts: where a trigger and another collider overlap and at least one of them
+		/// has a Rigidbody (and not the same one), both objects get OnTriggerEnter with the other collider when they
+		/// come to overlap, OnTriggerStay on each later step and OnTriggerExit when they part.
+		/// </summary>
+		internal static void StepTriggers()
+		{
+			List<Collider> all = new List<Collider>(SceneColliders(-1));
+			List<KeyValuePair<Collider, Collider>> now = new List<KeyValuePair<Collider, Collider>>();
+			for (int i = 0; i < all.Count; i++)
+				for (int j = i + 1; j < all.Count; j++)
+				{
+					Collider a = all[i], b = all[j];
+					if (!a || !b || !a.enabled || !b.enabled || !a.gameObject.activeInHierarchy || !b.gameObject.activeInHierarchy) continue;
+					if ((!a.isTrigger && !b.isTrigger) || !LayersTouch(a.gameObject.layer, b.gameObject.layer)) continue;
+					Rigidbody bodyA = a.AttachedBody, bodyB = b.AttachedBody;
+					if ((!bodyA && !bodyB) || (bodyA && bodyA == bodyB) || !a.Touches(b)) continue;
+					bool stay = _touching.Exists(p => (p.Key == a && p.Value == b) || (p.Key == b && p.Value == a));
+					now.Add(new KeyValuePair<Collider, Collider>(a, b));
+					SendTrigger(a.gameObject, stay ? "OnTriggerStay" : "OnTriggerEnter", b);
+					SendTrigger(b.gameObject, stay ? "OnTriggerStay" : "OnTriggerEnter", a);
+				}
+			foreach (KeyValuePair<Collider, Collider> p in _touching)
+			{
+				if (!p.Key || !p.Value || now.Exists(n => (n.Key == p.Key && n.Value == p.Value) || (n.Key == p.Value && n.Value == p.Key))) continue;
+				SendTrigger(p.Key.gameObject, "OnTriggerExit", p.Value);
+				SendTrigger(p.Value.gameObject, "OnTriggerExit", p.Key);
+			}
+			_touching = now;
+		}
+
+		/// <summary>
+		/// The project's layer collision matrix as far as the game relies on it: an attack never touches its own
+		/// side (the player attack layer 18 not the player layer 12, the enemy attack layer 19 not the enemy layer 16).
+		/// </summary>
+		private static bool LayersTouch(int a, int b)
+		{
+			return !((a == 18 && b == 12) || (a == 12 && b == 18) || (a == 19 && b == 16) || (a == 16 && b == 19));
+		}
+
+		internal static void ResetContacts() { _touching = new List<KeyValuePair<Collider, Collider>>(); }
+
+		/// <summary>As in Unity, trigger messages also reach disabled scripts.</summary>
+		private static void SendTrigger(GameObject go, string message, Collider other)
+		{
+			foreach (Component c in go._components.ToArray())
+				if (c is MonoBehaviour mb && !mb._destroyed) Lifecycle.Call(mb, message, other, true);
 		}
 
 		private static IEnumerable<Collider> SceneColliders(int layerMask)

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.SystemInfo: a plain description of a mid-range Android handset. The device id is
-// settable, so a test can play another device of the same player.
+// Stand-in for UnityEngine.SystemInfo: a plain description of a mid-range Android handset. The device id and
+// memory size are settable, so a test can play another device of the same player or a low-memory one.
 using System;
 using System.IO;
 using System.Security.Cryptography;
@@ -16,8 +16,8 @@ namespace UnityEngine
 		public static string deviceUniqueIdentifier { get; set; } = MachineHash();
 		public static string processorType { get; } = "ARMv7 VFPv3 NEON";
 		public static int processorCount { get; } = Environment.ProcessorCount;
-		/// <summary>In MB.</summary>
-		public static int systemMemorySize { get; } = 1024;
+		/// <summary>In MB. Settable, so a test can play a low-memory device (the game picks its quality by it).</summary>
+		public static int systemMemorySize { get; set; } = 1024;
 		public static string graphicsDeviceName { get; } = "Generic GLES2 GPU";
 		public static int graphicsDeviceID { get; }
 		public static string graphicsDeviceVendor { get; } = "Generic";
