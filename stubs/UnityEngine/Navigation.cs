@@ -73,7 +73,7 @@ namespace UnityEngine
 			float step = speed * Time.deltaTime;
 			if (dist - step <= stoppingDistance && stoppingDistance > 0f) step = dist - stoppingDistance;
 			transform.position = Vector3.MoveTowards(pos, target, step);
-			if (stoppingDistance <= 0f && (target - transform.position).sqrMagnitude <= 1e-6f) _hasPath = false;
+			if (stoppingDistance <= 0f && (target - transform.position).sqrMagnitude <= 1e-6f) { transform.position = target; _hasPath = false; }
 		}
 	}
 

@@ -60,12 +60,20 @@ public class EnemyCatalogTests : GameTest
 		public string prefab;
 		/// <summary>Whether its death pays XP and drops loot (the boss's shades pay nothing).</summary>
 		public bool pays = true;
+		/// <summary>Whether its death enrages its helpers (they attack faster).</summary>
+		public bool enrages;
 
 		public Kind From(string path)
 		{
 			prefab = path;
 			difficulty = Difficulty.Normal;
 			pays = false;
+			return this;
+		}
+
+		public Kind Enrages()
+		{
+			enrages = true;
 			return this;
 		}
 
@@ -85,9 +93,10 @@ public class EnemyCatalogTests : GameTest
 			M<EnemyAbility_Meleesaurus_Charge>(8f, Mark.Stun | Mark.Moves)) },
 		{ typeof(MeleeEnemy_Jungle_Pack), K("Jungle", EnemyType.Pack, 4, M<EnemyAbility_RaptorClaw>(3f, Mark.Hurt)) },
 		{ typeof(MeleeEnemy_Jungle_Swarm), K("Jungle", EnemyType.Swarm, 4, M<EnemyAbility_MosquitoSwarm_Sting>(3f, Mark.Hurt)) },
+		// Its pack of three fights with it, and its death enrages them.
 		{ typeof(MeleeEnemy_Jungle_Alpha), K("Jungle", EnemyType.Alpha, 4,
 			M<EnemyAbility_Triceraboss_Punch>(3f, Mark.Hurt),
-			M<EnemyAbility_Triceraboss_Stomp>(3f, Mark.Hurt)) },
+			M<EnemyAbility_Triceraboss_Stomp>(3f, Mark.Hurt)).Enrages() },
 		{ typeof(MeleeEnemy_Jungle_Boss), K("Jungle", EnemyType.JungleBoss, 7,
 			M<EnemyAbility_Brontosaurus_Swing>(3f, Mark.Hurt),
 			M<EnemyAbility_Brontosaurus_Tornado>(3f, Mark.Hurt | Mark.Slow | Mark.Knocked | Mark.Shot),
@@ -243,6 +252,7 @@ public class EnemyCatalogTests : GameTest
 		enemy.OnBecameVisible();
 		EngineLoop.RunFrame();
 		Assert.Same(player, enemy.GetTarget());
+		Assert.False(enemy.IsInState("idle"));
 		foreach (Enemy other in Enemies().Where(e => e != enemy))
 		{
 			other.GoToState("puppet");
@@ -255,22 +265,132 @@ public class EnemyCatalogTests : GameTest
 		}
 
 		Enemy[] helpers = Enemies().Where(e => e != enemy).ToArray();
+		float[] attackSpeeds = helpers.Select(e => e.Stats.AttackSpeed).ToArray();
 		Stand(player, enemy, kind.deathRange);
 		KillOnce(enemy, player, kind.pays);
-		if (kind.death != Mark.None)
+		for (int i = 0; i < helpers.Length && kind.enrages; i++)
+		{
+			Assert.True(helpers[i].Stats.AttackSpeed > attackSpeeds[i], "its death left its pack calm");
+		}
+		if (kind.death == Mark.None)
+		{
+			EngineLoop.RunFrames(3);
+		}
+		else
 		{
 			Watch watch = new Watch(enemy, player);
 			// The player stays by the body, or by the helper its death sets off.
 			Enemy near = helpers.FirstOrDefault(e => !e.IsDead()) ?? enemy;
+			List<string> dbg = new List<string>();
+			string last = "";
 			for (int frame = 0; frame < 240; frame++)
 			{
 				Stand(player, near, kind.deathRange);
 				EngineLoop.RunFrame();
 				watch.Look();
+				string l = string.Join(",", helpers.Select(h => h.name + ":" + (new[] { "idle", "combatidle", "attack", "reposition", "seek", "flee", "leash", "dead", "stunned", "puppet" }.FirstOrDefault(n => h.IsInState(n)) ?? "?") + ":" + Vector3.Distance(h.transform.position, player.transform.position).ToString("F1") + ":" + (h.ActiveAbility == null ? "-" : h.ActiveAbility.GetType().Name.Substring(20)))) + " php " + player.GetCurrentHealth() + " near " + near.name;
+				if (l != last) { dbg.Add(Time.time.ToString("F2") + " " + l); last = l; }
 			}
-			Assert.True((watch.marks & kind.death) == kind.death, "its death left " + watch.marks + ", expected " + kind.death);
-			Assert.True(helpers.All(e => e.IsDead()), "DEBUG " + string.Join(";", helpers.Where(e => !e.IsDead()).Select(e => Dbg(e, player))));
+			Assert.True((watch.marks & kind.death) == kind.death, "its death left " + watch.marks + ", expected " + kind.death + " DEBUG " + string.Join(" | ", dbg));
+			Assert.True(helpers.All(e => e.IsDead()), "a helper its death set off still lives");
 		}
+		AssertRanClean();
+	}
+
+	/// <summary>An elite affix: where the player stands, what the player does to provoke it, what it must leave, and
+	/// what its death leaves on the player standing 3 units away.</summary>
+	private sealed class Affix
+	{
+		public float range;
+		public Action<Enemy, PlayerActor> provoke;
+		public Mark marks;
+		public Mark death;
+		/// <summary>Whether the elite keeps fighting (a lifesteal heals on its own hits); others stand still.</summary>
+		public bool fights;
+		public Action<Enemy, PlayerActor> check;
+	}
+
+	private static readonly Dictionary<Enemy.EliteAffixes, Affix> Affixes = new Dictionary<Enemy.EliteAffixes, Affix>
+	{
+		{ Enemy.EliteAffixes.KNOCKBACK, new Affix { range = 3f, marks = Mark.Knocked } },
+		{ Enemy.EliteAffixes.FREEZING, new Affix { range = 3f, marks = Mark.Frozen } },
+		{ Enemy.EliteAffixes.TELEPORT, new Affix { range = 3f, marks = Mark.Moves } },
+		{ Enemy.EliteAffixes.POISON, new Affix { range = 1f, marks = Mark.Hurt } },
+		{ Enemy.EliteAffixes.MAGNETIC, new Affix { range = 8f, marks = Mark.Knocked, check = (e, p) => Assert.True(Vector3.Distance(e.transform.position, p.transform.position) < 3f, "not pulled in") } },
+		{ Enemy.EliteAffixes.FAST, new Affix { range = 3f, marks = Mark.Buffed, check = (e, p) => Assert.True(e.MaxMovementSpeed >= 1.3f * e.DefaultMovementSpeed - 0.01f) } },
+		{ Enemy.EliteAffixes.LIFESTEAL, new Affix { range = 3f, fights = true, marks = Mark.Hurt | Mark.Healed, provoke = (e, p) => e.TakeDamage(p, e.GetCurrentHealth() / 2, DmgType.UNMITIGATABLE) } },
+		{ Enemy.EliteAffixes.BURNING, new Affix { range = 3f, marks = Mark.Hurt, death = Mark.Hurt, provoke = (e, p) => e.TakeDamage(p, 1, DmgType.UNMITIGATABLE) } },
+		{ Enemy.EliteAffixes.VENGEFUL, new Affix { range = 3f, marks = Mark.Buffed, provoke = (e, p) => e.TakeDamage(p, e.Stats.MaxHealth / 5, DmgType.UNMITIGATABLE) } },
+		{ Enemy.EliteAffixes.RUNNER, new Affix { range = 3f, marks = Mark.Moves, check = (e, p) => Assert.True(e.IsInState("flee")),
+			provoke = (e, p) => { e.TakeDamage(p, e.GetCurrentHealth() - e.Stats.MaxHealth / 5, DmgType.UNMITIGATABLE); e.TakeDamage(p, 1, DmgType.UNMITIGATABLE); } } },
+		{ Enemy.EliteAffixes.SUMMONER, new Affix { range = 3f, marks = Mark.Summons } },
+	};
+
+	// An elite carrying the affix (restored from the level's saved enemies, as ActorFactory does) shows its effect;
+	// it still dies once and pays its XP and loot.
+	[Theory]
+	[InlineData(Enemy.EliteAffixes.KNOCKBACK)]
+	[InlineData(Enemy.EliteAffixes.FREEZING)]
+	[InlineData(Enemy.EliteAffixes.TELEPORT)]
+	[InlineData(Enemy.EliteAffixes.POISON)]
+	[InlineData(Enemy.EliteAffixes.MAGNETIC)]
+	[InlineData(Enemy.EliteAffixes.FAST)]
+	[InlineData(Enemy.EliteAffixes.LIFESTEAL)]
+	[InlineData(Enemy.EliteAffixes.BURNING)]
+	[InlineData(Enemy.EliteAffixes.VENGEFUL)]
+	[InlineData(Enemy.EliteAffixes.RUNNER)]
+	[InlineData(Enemy.EliteAffixes.SUMMONER)]
+	public void EliteShowsItsAffix(Enemy.EliteAffixes affix)
+	{
+		Affix effect = Affixes[affix];
+		PlayerActor player = Realm("Jungle", 4);
+		BaseMapData.MapDataContainer.ActiveEnemyInfo saved = new BaseMapData.MapDataContainer.ActiveEnemyInfo
+		{
+			enemyType = EnemyType.Melee,
+			difficulty = Difficulty.Elite,
+			stats = new EnemyStats(new EnemyStatInitializer(1, Difficulty.Elite, EnemyType.Melee)),
+			eliteAffixes = new[] { affix },
+			location = player.transform.position + new Vector3(6f, 0f, 0f)
+		};
+		Enemy elite = ActorFactory.SpawnEnemy(saved);
+		Assert.IsType<MeleeEnemy_Jungle_Melee>(elite);
+		Assert.Equal(new[] { affix }, elite.GetEliteAffixes());
+		elite.OnBecameVisible();
+		EngineLoop.RunFrame();
+		Assert.Same(player, elite.GetTarget());
+		if (!effect.fights)
+		{
+			elite.GoToState("puppet");
+		}
+
+		Stand(player, elite, effect.range);
+		Watch watch = new Watch(elite, player);
+		if (effect.provoke != null)
+		{
+			effect.provoke(elite, player);
+		}
+		for (int frame = 0; frame < 90; frame++)
+		{
+			EngineLoop.RunFrame();
+			watch.Look();
+		}
+		Assert.True((watch.marks & effect.marks) == effect.marks, affix + " left " + watch.marks + ", expected " + effect.marks);
+		if (effect.check != null)
+		{
+			effect.check(elite, player);
+		}
+
+		Enemy[] summoned = Enemies().Where(e => e != elite).ToArray();
+		Stand(player, elite, 3f);
+		KillOnce(elite, player, true);
+		Watch death = new Watch(elite, player);
+		Assert.All(summoned, e => Assert.True(e.IsDead(), "a summoned swarm outlived its summoner"));
+		for (int frame = 0; frame < 30; frame++)
+		{
+			EngineLoop.RunFrame();
+			death.Look();
+		}
+		Assert.True((death.marks & effect.death) == effect.death, affix + "'s death left " + death.marks + ", expected " + effect.death);
 		AssertRanClean();
 	}
 
@@ -303,17 +423,13 @@ public class EnemyCatalogTests : GameTest
 	{
 		Enemy[] pack = Enemies().Where(e => e is MeleeEnemy_Arctic_Pack).ToArray();
 		Assert.Equal(3, pack.Length);
-		alpha.ReceiveHealing(alpha, alpha.Stats.MaxHealth);
-		foreach (Enemy member in pack)
+		foreach (Enemy actor in pack.Concat(new[] { alpha }))
 		{
-			member.Stats.ModifyStat(AffixType.HP, 1000f, false);
-			member.ReceiveHealing(member, member.Stats.MaxHealth);
+			// Health enough that the hit kills none of them.
+			actor.Stats.ModifyStat(AffixType.HP, 1000f, false);
+			actor.ReceiveHealing(actor, actor.Stats.MaxHealth);
 		}
-		int health = alpha.GetCurrentHealth();
-		int packHealth = pack.Sum(e => e.GetCurrentHealth());
-		alpha.Stats.ModifyStat(AffixType.HP, 1000f, false);
-		alpha.ReceiveHealing(alpha, 1000);
-		health = alpha.GetCurrentHealth();
+		int health = alpha.GetCurrentHealth(), packHealth = pack.Sum(e => e.GetCurrentHealth());
 		Assert.Equal(69, alpha.TakeDamage(player, 120, DmgType.UNMITIGATABLE));
 		Assert.Equal(health - 69, alpha.GetCurrentHealth());
 		EngineLoop.RunFrames(60);
@@ -363,14 +479,16 @@ public class EnemyCatalogTests : GameTest
 	}
 
 	/// <summary>
-	/// Stands the player at the move's range, makes only that ability ready and lets the enemy's own tick choose and
-	/// run it; then silences the enemy (the cut-scene puppet state) while its projectiles and pools play out.
+	/// Silences the enemy (the cut-scene puppet state), clears and heals the player, stands the player at the move's
+	/// range, makes only that ability ready and lets the enemy's own tick choose and run it; then silences the enemy
+	/// again while its projectiles and pools play out.
 	/// Returns what was seen meanwhile.
 	/// </summary>
 	private static Mark Use(Enemy enemy, PlayerActor player, Move move)
 	{
 		EnemyAbility_Active[] abilities = Abilities(enemy);
 		EnemyAbility_Active ability = abilities.Single(a => a.GetType() == move.ability);
+		enemy.GoToState("puppet");
 		StatusEffectManager.GetInstance().RemoveAllDebuffsOnActor(player);
 		EngineLoop.RunFrame();
 		player.ReceiveHealing(null, player.Stats.MaxHealth);
@@ -411,7 +529,7 @@ public class EnemyCatalogTests : GameTest
 				break;
 			}
 		}
-		Assert.True(started, move.ability.Name + " was never used; DEBUG " + Dbg(enemy, player));
+		Assert.True(started, move.ability.Name + " was never used");
 		if (move.check != null)
 		{
 			move.check(enemy, player);
@@ -420,20 +538,12 @@ public class EnemyCatalogTests : GameTest
 		{
 			enemy.GoToState("puppet");
 		}
-		for (int frame = 0; frame < 120; frame++)
+		for (int frame = 0; frame < 60; frame++)
 		{
 			EngineLoop.RunFrame();
 			watch.Look();
 		}
 		return watch.marks;
-	}
-
-	private static string V(Vector3 v) { return "(" + v.x.ToString("F5") + "," + v.y.ToString("F5") + "," + v.z.ToString("F5") + ")"; }
-
-	private static string Dbg(Enemy enemy, PlayerActor player)
-	{
-		string st = new[] { "idle", "combatidle", "attack", "reposition", "seek", "flee", "leash", "dead", "stunned", "puppet" }.FirstOrDefault(n => enemy.IsInState(n)) ?? "?";
-		return st + " dist " + Vector3.Distance(player.transform.position, enemy.transform.position) + " nav " + enemy.NavAgent.enabled + "/" + enemy.NavAgent.hasPath + "/" + enemy.NavAgent.speed + " todest " + Vector3.Distance(enemy.transform.position, enemy.NavAgent.destination) + " pos " + V(enemy.transform.position) + " dest " + V(enemy.NavAgent.destination) + " local " + V(enemy.transform.localPosition) + " parent " + (enemy.transform.parent == null ? "-" : enemy.transform.parent.name + V(enemy.transform.parent.position) + V(enemy.transform.parent.lossyScale)) + " stop " + enemy.NavAgent.stoppingDistance + " upd " + enemy.NavAgent.updatePosition + " cds " + string.Join(",", Abilities(enemy).Select(a => a.RemainingCooldown)) + " target " + enemy.GetTarget() + " stun " + enemy.IsStunned() + " abil " + (enemy.ActiveAbility == null ? "-" : enemy.ActiveAbility.GetType().Name + " delay " + typeof(EnemyAbility_Active).GetField("_currentTriggerDelay", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(enemy.ActiveAbility) + " fin " + ((EnemyAbility_Active)enemy.ActiveAbility).IsFinished) + " t " + Time.time;
 	}
 
 	/// <summary>Puts the player range units from the enemy, on the side it already stands.</summary>
@@ -449,7 +559,8 @@ public class EnemyCatalogTests : GameTest
 	{
 		private readonly Enemy _enemy;
 		private readonly PlayerActor _player;
-		private readonly int _health, _enemyHealth, _enemies;
+		private readonly int _health, _enemies;
+		private int _enemyHealth;
 		private Vector3 _playerAt, _enemyAt;
 		public Mark marks;
 
@@ -462,6 +573,8 @@ public class EnemyCatalogTests : GameTest
 			_enemies = Enemies().Count();
 			_playerAt = player.transform.position;
 			_enemyAt = enemy.transform.position;
+			// Counted as the hit lands: a level-up in the same tick (XP from a kill) refills the health it took.
+			player.onDamageReceivedEvent += (ref int dmg, bool crit) => marks |= dmg > 0 ? Mark.Hurt : Mark.None;
 		}
 
 		/// <summary>Measures moves from where the player and the enemy stand now.</summary>
@@ -486,8 +599,9 @@ public class EnemyCatalogTests : GameTest
 			if (UnityEngine.Object.FindObjectsOfType(typeof(Projectile)).Any(p => !((Projectile)p).isFree && ((Projectile)p).gameObject.activeInHierarchy)) marks |= Mark.Shot;
 			if (Enemies().Count() > _enemies) marks |= Mark.Summons;
 			if (!_enemy.IsDead() && effects.GetBuffCountOnActor(_enemy) > 0) marks |= Mark.Buffed;
-			if (Vector3.Distance(_enemy.transform.position, _enemyAt) > 2f) marks |= Mark.Moves;
+			if (Vector3.Distance(_enemy.transform.position, _enemyAt) > 0.5f) marks |= Mark.Moves;
 			if (_enemy.GetCurrentHealth() > _enemyHealth) marks |= Mark.Healed;
+			_enemyHealth = Math.Min(_enemyHealth, _enemy.GetCurrentHealth());
 		}
 	}
 
@@ -497,11 +611,14 @@ public class EnemyCatalogTests : GameTest
 	{
 		int level = player.PlayerStats.CurrentLevel, xp = player.GetCurrentXp(), drops = Drops();
 		uint kills = player.PlayerStats.TotalEnemiesKilled;
+		Enemy[] others = Enemies().Where(e => e != enemy).ToArray();
 		Assert.True(enemy.TakeDamage(player, enemy.GetCurrentHealth() * 3, DmgType.UNMITIGATABLE) > 0);
 		Assert.True(enemy.IsDead());
-		Assert.Equal(kills + 1, player.PlayerStats.TotalEnemiesKilled);
+		// Its own kill, and those its death brings about at once (a summoner takes its summons along).
+		kills += 1 + (uint)others.Count(e => e.IsDead());
+		Assert.Equal(kills, player.PlayerStats.TotalEnemiesKilled);
 		Assert.Equal(pays, player.PlayerStats.CurrentLevel > level || player.GetCurrentXp() > xp);
-		if (!pays || enemy.difficulty == Difficulty.Boss)
+		if (!pays || enemy.difficulty != Difficulty.Normal)
 		{
 			Assert.Equal(pays, Drops() > drops);
 		}
@@ -512,9 +629,8 @@ public class EnemyCatalogTests : GameTest
 		Assert.Equal(0, enemy.TakeDamage(player, 1000, DmgType.UNMITIGATABLE));
 		Assert.Equal(level, player.PlayerStats.CurrentLevel);
 		Assert.Equal(xp, player.GetCurrentXp());
-		Assert.Equal(kills + 1, player.PlayerStats.TotalEnemiesKilled);
+		Assert.Equal(kills, player.PlayerStats.TotalEnemiesKilled);
 		Assert.Equal(drops, Drops());
-		EngineLoop.RunFrames(3);
 	}
 
 	private static int Drops()
@@ -576,8 +692,9 @@ public class EnemyCatalogTests : GameTest
 		PlayerActor player = World.CreateCoreWorld();
 		GameManager.CreateInstance();
 		player.Stats.ModifyStat(AffixType.HP, 1000000f, false);
-		player.Stats.ModifyStat(AffixType.Block_Chance, -player.Stats.BlockChance, false);
-		player.Stats.ModifyStat(AffixType.Dodge_Chance, -player.Stats.DodgeChance, false);
+		// Far below zero, so that levels gained from kills leave no chance either.
+		player.Stats.ModifyStat(AffixType.Block_Chance, -1000f, false);
+		player.Stats.ModifyStat(AffixType.Dodge_Chance, -1000f, false);
 		player.ReceiveHealing(null, player.Stats.MaxHealth);
 		return player;
 	}
@@ -641,13 +758,14 @@ public class EnemyCatalogTests : GameTest
 		World.AutoWire<GoldDrop>(Resources.CreatePrefab("LootDrops/Prefabs/GoldDrop")).gameObject.AddComponent<NavMeshAgent>();
 		World.AutoWire<LootDrop>(Resources.CreatePrefab("LootDrops/Prefabs/LootDrop")).gameObject.AddComponent<NavMeshAgent>();
 		LootManager.WeaponContainer[] weapons = { LootManager.oneHandSwords, LootManager.twoHandSwords, LootManager.twoHandMaces, LootManager.staves, LootManager.wands, LootManager.shields };
-		LootManager.ArmorTierContainer[] tiers = { LootManager.t1GearRef, LootManager.t2GearRef, LootManager.t3GearRef, LootManager.t4GearRef,
-			LootManager.t5GearRef, LootManager.t6GearRef, LootManager.t7GearRef, LootManager.t8GearRef };
+		LootManager.ArmorTierContainer[] tiers = { LootManager.defaultGearRef, LootManager.t1GearRef, LootManager.t2GearRef, LootManager.t3GearRef,
+			LootManager.t4GearRef, LootManager.t5GearRef, LootManager.t6GearRef, LootManager.t7GearRef, LootManager.t8GearRef };
 		LootManager.ItemSlot[] slots = { LootManager.ItemSlot.Helm, LootManager.ItemSlot.Chest, LootManager.ItemSlot.Gloves, LootManager.ItemSlot.Legs, LootManager.ItemSlot.Boots };
+		LootManager.ItemContainer[] others = { LootManager.amulets, LootManager.rings, LootManager.statGems, LootManager.offensiveGems, LootManager.defensiveGems };
 		IEnumerable<string> meshes = weapons.SelectMany(w => Enumerable.Range(0, w.GetNumTiers()).Select(w.GetLootDropMeshRef))
 			.Concat(tiers.SelectMany(t => slots.Select(t.GetLootDropMeshRef)))
-			.Concat(new[] { LootManager.amulets.GetLootDropMeshRef(0), LootManager.rings.GetLootDropMeshRef(0), LootManager.statGems.GetLootDropMeshRef(0),
-				LootManager.TreasureChest_DropMesh_Ref, "LootDrops/Meshes/Gold/gold_01" });
+			.Concat(others.SelectMany(c => Enumerable.Range(0, c.GetLength()).Select(c.GetLootDropMeshRef)))
+			.Concat(new[] { LootManager.TreasureChest_DropMesh_Ref, "LootDrops/Meshes/Gold/gold_01" });
 		foreach (string mesh in meshes.Distinct())
 		{
 			World.Child(Resources.CreatePrefab(mesh), "Mesh").AddComponent<MeshRenderer>();
