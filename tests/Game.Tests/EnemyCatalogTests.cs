@@ -172,7 +172,7 @@ public class EnemyCatalogTests : GameTest
 		{ typeof(MeleeEnemy_Arctic_Boss), K("Arctic", EnemyType.ArcticBoss, 20,
 			M<EnemyAbility_Arctic_Boss_AxeSlash>(3f, Mark.Hurt),
 			M<EnemyAbility_Arctic_Boss_Boomerang>(8f, Mark.Hurt | Mark.Slow),
-			M<EnemyAbility_Arctic_Boss_Charge>(8f, Mark.Hurt | Mark.Knocked | Mark.Moves, begin: WallBehind),
+			M<EnemyAbility_Arctic_Boss_Charge>(8f, Mark.Hurt | Mark.Knocked | Mark.Moves, begin: WallBehind).Then(StunnedAtTheWall),
 			M<EnemyAbility_Arctic_Boss_TuskSwipe>(3f, Mark.Hurt | Mark.Knocked | Mark.Stun),
 			M<EnemyAbility_Arctic_Boss_Warcry>(3f, Mark.Buffed),
 			M<EnemyAbility_Arctic_Boss_Whirlwind>(3f, Mark.Hurt)) },
@@ -279,19 +279,18 @@ public class EnemyCatalogTests : GameTest
 		else
 		{
 			Watch watch = new Watch(enemy, player);
-			// The player stays by the body, or by the helper its death sets off.
-			Enemy near = helpers.FirstOrDefault(e => !e.IsDead()) ?? enemy;
-			List<string> dbg = new List<string>();
-			string last = "";
+			// The player stays by the body, or steps up to a helper its death sets acting.
 			for (int frame = 0; frame < 240; frame++)
 			{
-				Stand(player, near, kind.deathRange);
+				Enemy acting = helpers.FirstOrDefault(e => !e.IsDead() && e.ActiveAbility != null);
+				if (acting != null)
+				{
+					Stand(player, acting, kind.deathRange);
+				}
 				EngineLoop.RunFrame();
 				watch.Look();
-				string l = string.Join(",", helpers.Select(h => h.name + ":" + (new[] { "idle", "combatidle", "attack", "reposition", "seek", "flee", "leash", "dead", "stunned", "puppet" }.FirstOrDefault(n => h.IsInState(n)) ?? "?") + ":" + Vector3.Distance(h.transform.position, player.transform.position).ToString("F1") + ":" + (h.ActiveAbility == null ? "-" : h.ActiveAbility.GetType().Name.Substring(20)))) + " php " + player.GetCurrentHealth() + " near " + near.name;
-				if (l != last) { dbg.Add(Time.time.ToString("F2") + " " + l); last = l; }
 			}
-			Assert.True((watch.marks & kind.death) == kind.death, "its death left " + watch.marks + ", expected " + kind.death + " DEBUG " + string.Join(" | ", dbg));
+			Assert.True((watch.marks & kind.death) == kind.death, "its death left " + watch.marks + ", expected " + kind.death);
 			Assert.True(helpers.All(e => e.IsDead()), "a helper its death set off still lives");
 		}
 		AssertRanClean();
@@ -436,15 +435,24 @@ public class EnemyCatalogTests : GameTest
 		Assert.Equal(packHealth - 51, pack.Sum(e => e.GetCurrentHealth()));
 	}
 
-	/// <summary>A wall of the arena behind the player, where a charge ends.</summary>
+	/// <summary>The boss facing the player (as it turns to its target in combat), with a wall of the arena behind the
+	/// player, where a charge ends.</summary>
 	private static void WallBehind(Enemy enemy, PlayerActor player)
 	{
 		Vector3 on = (player.transform.position - enemy.transform.position).normalized;
+		enemy.transform.rotation = Quaternion.LookRotation(on);
 		GameObject wall = new GameObject("Wall");
 		wall.layer = Constants.ARCHITECTURE_LAYER;
 		wall.transform.position = player.transform.position + on * 6f;
 		wall.transform.rotation = Quaternion.LookRotation(on);
 		wall.AddComponent<BoxCollider>().size = new Vector3(60f, 20f, 1f);
+	}
+
+	/// <summary>The charge runs on past the player until the wall, where the boss stuns itself; the wall then goes.</summary>
+	private static void StunnedAtTheWall(Enemy enemy, PlayerActor player)
+	{
+		Assert.True(enemy.IsStunned(), "the charge did not end at the wall");
+		UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectsOfType(typeof(BoxCollider)).Cast<BoxCollider>().Single(c => c.name == "Wall").gameObject);
 	}
 
 	/// <summary>The shield makes the boss immune and raises its two shades; it holds until both are killed.</summary>
@@ -562,6 +570,7 @@ public class EnemyCatalogTests : GameTest
 		private readonly int _health, _enemies;
 		private int _enemyHealth;
 		private Vector3 _playerAt, _enemyAt;
+		private readonly HashSet<Projectile> _flying;
 		public Mark marks;
 
 		public Watch(Enemy enemy, PlayerActor player)
@@ -573,6 +582,7 @@ public class EnemyCatalogTests : GameTest
 			_enemies = Enemies().Count();
 			_playerAt = player.transform.position;
 			_enemyAt = enemy.transform.position;
+			_flying = new HashSet<Projectile>(Flying());
 			// Counted as the hit lands: a level-up in the same tick (XP from a kill) refills the health it took.
 			player.onDamageReceivedEvent += (ref int dmg, bool crit) => marks |= dmg > 0 ? Mark.Hurt : Mark.None;
 		}
@@ -596,12 +606,18 @@ public class EnemyCatalogTests : GameTest
 			if (effects.ActorHasDebuff(_player, DebuffType.ARMOR)) marks |= Mark.Armor;
 			if (effects.ActorHasDebuff(_player, DebuffType.FROZEN)) marks |= Mark.Frozen;
 			if (Vector3.Distance(_player.transform.position, _playerAt) > 2f) marks |= Mark.Knocked;
-			if (UnityEngine.Object.FindObjectsOfType(typeof(Projectile)).Any(p => !((Projectile)p).isFree && ((Projectile)p).gameObject.activeInHierarchy)) marks |= Mark.Shot;
+			if (Flying().Any(p => !_flying.Contains(p))) marks |= Mark.Shot;
 			if (Enemies().Count() > _enemies) marks |= Mark.Summons;
 			if (!_enemy.IsDead() && effects.GetBuffCountOnActor(_enemy) > 0) marks |= Mark.Buffed;
 			if (Vector3.Distance(_enemy.transform.position, _enemyAt) > 0.5f) marks |= Mark.Moves;
 			if (_enemy.GetCurrentHealth() > _enemyHealth) marks |= Mark.Healed;
 			_enemyHealth = Math.Min(_enemyHealth, _enemy.GetCurrentHealth());
+		}
+
+		/// <summary>The projectiles launched and not yet spent.</summary>
+		private static IEnumerable<Projectile> Flying()
+		{
+			return UnityEngine.Object.FindObjectsOfType(typeof(Projectile)).Cast<Projectile>().Where(p => !p.isFree && p.gameObject.activeInHierarchy);
 		}
 	}
 
