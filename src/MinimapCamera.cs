@@ -231,6 +231,9 @@ public class MinimapCamera : MonoBehaviour
 
 	public void ZoomCamera( float delta )
 	{
+		_cam.orthographicSize = Mathf.Clamp( _cam.orthographicSize + delta, Constants.MinimapOrthoSize, MENU_ORTHO_SIZE );
+		// The view's size changed, so it is clamped to the map bounds again.
+		DragCamera( Vector2.zero, false );
 	}
 
 	public void DragCamera( Vector2 delta, bool overrideScrollable = false )

@@ -6,9 +6,11 @@ public class ResetGameReceiver : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Confirming currently does nothing.
+	/// Goes back to the title as quitting does (which saves), then deletes that save and its backup, so the next
+	/// tap starts a new game.
 	/// </summary>
 	private void DeleteSave() {
-		
+		GameManager.QuitToMainMenu();
+		SaveData.DeleteLocalSave();
 	}
 }

@@ -209,6 +209,16 @@ public static class SaveData {
 		}
 	}
 
+	/// <summary>
+	/// Deletes the local save file and its backup, and forgets what was loaded from them.
+	/// </summary>
+	public static void DeleteLocalSave()
+	{
+		ES2.Delete(GAMEDATA_FILENAME);
+		ES2.Delete(GAMEDATA_BACKUP_FILENAME);
+		ClearLoadedLocalInfo();
+	}
+
 	public static void LoadFromLocal()
 	{
 		if (localDataIsValid) { return; }

@@ -1,5 +1,5 @@
 // Stand-in for Easy Save 2 (ES2), the save library SaveData uses: a small working replacement that
-// writes and reads a dictionary of strings as a file under Application.persistentDataPath.
+// writes, reads and deletes a dictionary of strings as a file under Application.persistentDataPath.
 // Format (own, plain): BinaryWriter strings, i.e. the header "ES2-dictionary", the entry count,
 // then each key followed by its value, all length-prefixed UTF-8.
 using System.Collections.Generic;
@@ -29,6 +29,14 @@ public static class ES2
 				writer.Write(entry.Value);
 			}
 		}
+	}
+
+	/// <summary>
+	/// Removes the file; a file that isn't there is left so.
+	/// </summary>
+	public static void Delete(string fileName)
+	{
+		File.Delete(PathOf(fileName));
 	}
 
 	/// <summary>

@@ -115,6 +115,45 @@ public class InterfaceTests : GameTest
 		AssertNoErrors();
 	}
 
+	// The open map zooms with two fingers: spreading them shrinks the minimap camera's view, pinching them
+	// together widens it, never past the standard minimap size or the map menu's size.
+	[Fact]
+	public void PinchingTheOpenMapZoomsWithinTheMinimapAndMenuSizes()
+	{
+		MapMenu map = World.RegisterMenuPrefab<MapMenu>("GUI/Menus/MapMenu");
+		map.dragCameraMessenger.onPress = true;
+		map.dragCameraMessenger.onPressMethod = "OnPress";
+		map.dragCameraMessenger.onDrag = true;
+		map.dragCameraMessenger.onDragMethod = "OnDrag";
+		InterfaceManager ui = BuildWorld();
+		Camera cam = MinimapCamera.GetInstance().cachedCamera;
+		cam.orthographic = true;
+		ui.PushMenu(MenuType.Map);
+		GameObject surface = ui.mapMenu.dragCameraMessenger.gameObject;
+		Assert.Equal(120f, cam.orthographicSize);
+
+		UICamera.Press(surface, new Vector2(400f, 300f), 0);
+		UICamera.Press(surface, new Vector2(500f, 300f), 1);
+		UICamera.Drag(new Vector2(-50f, 0f), 0);
+		Assert.Equal(120f, cam.orthographicSize);
+		UICamera.Drag(new Vector2(-50f, 0f), 0);
+		Assert.Equal(110f, cam.orthographicSize);
+		for (int i = 0; i < 20; i++)
+		{
+			UICamera.Drag(new Vector2(-50f, 0f), 0);
+		}
+		Assert.Equal(Constants.MinimapOrthoSize, cam.orthographicSize);
+
+		UICamera.Drag(new Vector2(-50f, 0f), 1);
+		Assert.Equal(Constants.MinimapOrthoSize + 10f, cam.orthographicSize);
+		for (int i = 0; i < 10; i++)
+		{
+			UICamera.Drag(new Vector2(50f, 0f), 0);
+		}
+		Assert.Equal(120f, cam.orthographicSize);
+		AssertNoErrors();
+	}
+
 	/// <summary>The label (of the alert) that shows this text.</summary>
 	private static UILabel LabelShowing(string text)
 	{

@@ -132,6 +132,28 @@ public class StartTests : GameTest
 		AssertNoErrors();
 	}
 
+	// Reset game: confirming leaves the game for the title with the save and its backup deleted, so the next tap
+	// offers a new game.
+	[Fact]
+	public void ResetGameDeletesTheSaveAndTheTitleOffersANewGame()
+	{
+		World.EnterLevel(Constants.TOWN_SCENE, TownName);
+		World.CreateCoreWorld();
+		GameManager.CreateInstance();
+		SaveData.Save(true, false);
+		Assert.Equal(2, Directory.GetFiles(dataPath).Length);
+
+		new GameObject("ResetButton").AddComponent<ResetGameReceiver>().SendMessage("OnClick");
+		InterfaceManager.GetInstance().confirmationMenu.SendMessage("Confirm");
+		EngineLoop.RunFrames(4);
+
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.Empty(Directory.GetFiles(dataPath));
+		GameStartMenu.Instance.SendMessage("StartGame");
+		Assert.Equal("gameStartMenu_newGame", GameStartMenu.Instance.ConfirmationMenu.bodyLabel.text);
+		AssertNoErrors();
+	}
+
 	// An unreadable save file: the tap reports the load error, and closing it offers Continue or Try Again.
 	[Fact]
 	public void CorruptSaveReportsTheErrorThenOffersContinueOrRetry()
