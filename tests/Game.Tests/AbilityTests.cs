@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Abilities (JOBS J17): the ability menu's cards unlock, upgrade and assign abilities with the player's
+/// Abilities: the ability menu's cards unlock, upgrade and assign abilities with the player's
 /// ability points, and its respec gives the points back for gold; the HUD's ability buttons queue the
 /// equipped abilities, which run in the player's tick with their energy cost and cooldown.
 /// </summary>

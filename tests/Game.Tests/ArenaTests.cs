@@ -7,7 +7,7 @@ using ItemQuality = LootManager.ItemQuality;
 using MenuType = InterfaceManager.MenuType;
 
 /// <summary>
-/// Arena (JOBS J25): the arena master's menu sells entry to a wave for gold and gem chests for arena points; in
+/// Arena: the arena master's menu sells entry to a wave for gold and gem chests for arena points; in
 /// the arena each wave spawns after a lead-in, and once all of it is dead the player gets 5 points per wave
 /// number and the next wave follows.
 /// </summary>

@@ -8,7 +8,7 @@ using ItemSlot = LootManager.ItemSlot;
 using SocketType = LootManager.SocketType;
 
 /// <summary>
-/// Blacksmith (JOBS J11): the blacksmith lists worn armor, weapons or gems; tapping one offers the
+/// Blacksmith: the blacksmith lists worn armor, weapons or gems; tapping one offers the
 /// reforge options (armor tiers and weapon types the player has seen drop), and a confirmed option
 /// costs gold and changes the item; a gem is rerolled in place.
 /// </summary>

@@ -5,7 +5,7 @@ using Xunit;
 using MenuType = InterfaceManager.MenuType;
 
 /// <summary>
-/// Cloud save &amp; sync conflict (JOBS J29): saves are uploaded to the signed-in account's cloud slot; the
+/// Cloud save &amp; sync conflict: saves are uploaded to the signed-in account's cloud slot; the
 /// Google Play menu's cloud sync loads that copy, compares it with the local save and, when they disagree,
 /// lets the player choose which to play on.
 /// </summary>

@@ -4,7 +4,7 @@ using AffixType = LootManager.AffixType;
 using DmgType = BaseAbility.DmgType;
 
 /// <summary>
-/// Combat (JOBS J15): damage dealt to enemies and to the player, armour mitigation, dodge and block,
+/// Combat: damage dealt to enemies and to the player, armour mitigation, dodge and block,
 /// reflection and damage shields, bonuses against elites, and what a kill gives the player.
 /// </summary>
 public class CombatTests : GameTest

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Daily rewards (JOBS J21): the reward menu checks the time with the time server (here it can't reach it,
+/// Daily rewards: the reward menu checks the time with the time server (here it can't reach it,
 /// so it shows its error panel and a retry button); tapping one of the chests once the cooldown is over
 /// grants one reward of gold, royal coins or an item, and the next one waits 5 more minutes per claim.
 /// </summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Death, revive and respawn (JOBS J14): a lethal hit kills the player and opens the death menu, whose
+/// Death, revive and respawn: a lethal hit kills the player and opens the death menu, whose
 /// buttons revive the player where they fell for a royal coin, send them back to town, or sell the two
 /// items it offers for royal coins.
 /// </summary>

@@ -7,7 +7,7 @@ using AffixType = LootManager.AffixType;
 using HeldItemType = InvHeldEquipmentItem.HeldItemType;
 
 /// <summary>
-/// Equipping gear (JOBS J8): tapping a stored item in the equipment menu equips it through
+/// Equipping gear: tapping a stored item in the equipment menu equips it through
 /// EquipmentMenu.EquipOnPlayer and InvEquipment, which tell the player, whose stats follow the gear.
 /// </summary>
 public class EquipTests : GameTest
@@ -45,7 +45,7 @@ public class EquipTests : GameTest
 		AssertNoErrors();
 	}
 
-	// H4: a gem in a worn helm counts exactly once, also after save and load, and leaves with the helm.
+	// A gem in a worn helm counts exactly once, also after save and load, and leaves with the helm.
 	[Fact]
 	public void GemInAWornHelmCountsExactlyOnce()
 	{

@@ -7,7 +7,7 @@ using AffixType = LootManager.AffixType;
 using SocketType = LootManager.SocketType;
 
 /// <summary>
-/// Gems and sockets (JOBS J9): in the gem menu the player picks a stored gem and then a socket of
+/// Gems and sockets: in the gem menu the player picks a stored gem and then a socket of
 /// worn gear; InvEquipment.SocketGem puts it in, the replaced gem goes back to storage and the
 /// player's stats follow.
 /// </summary>

@@ -4,7 +4,7 @@ using Xunit;
 using PotionBuff = InvRechargeablePotion.PotionBuff;
 
 /// <summary>
-/// Gypsy (JOBS J12): the gypsy sells ranks of the potion's twelve buffs for gold, and the potion button
+/// Gypsy: the gypsy sells ranks of the potion's twelve buffs for gold, and the potion button
 /// on the HUD drinks a charged potion, healing the player and applying the bought buffs.
 /// </summary>
 public class GypsyTests : GameTest

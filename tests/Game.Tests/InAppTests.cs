@@ -4,7 +4,7 @@ using ItemQuality = LootManager.ItemQuality;
 using MenuType = InterfaceManager.MenuType;
 
 /// <summary>
-/// In-app vendor (JOBS J13): royal coin packs are bought through the store (the billing stand-in answers
+/// In-app vendor: royal coin packs are bought through the store (the billing stand-in answers
 /// unpaid unless this test itself lets one purchase through), and treasure chests are bought with royal
 /// coins. The editor's direct grant stays unreachable: Application.isEditor is false.
 /// </summary>

@@ -3,7 +3,7 @@ using Xunit;
 using MenuType = InterfaceManager.MenuType;
 
 /// <summary>
-/// The UI shell (JOBS J31): InterfaceManager's menu stack, the queued confirmation dialog and the
+/// The UI shell: InterfaceManager's menu stack, the queued confirmation dialog and the
 /// quest/save alerts.
 /// </summary>
 public class InterfaceTests : GameTest
@@ -89,7 +89,7 @@ public class InterfaceTests : GameTest
 		AssertNoErrors();
 	}
 
-	// Rule (H8): an alert fades in during play, holds 3 s, fades out and parks at the dead zone; while
+	// Rule: an alert fades in during play, holds 3 s, fades out and parks at the dead zone; while
 	// the main menu (which shows the quest text itself) is up it stays hidden.
 	[Fact]
 	public void AnAlertFadesInDuringPlayThenLeavesButStaysHiddenUnderTheMainMenu()

@@ -4,7 +4,7 @@ using ItemQuality = LootManager.ItemQuality;
 using ItemSlot = LootManager.ItemSlot;
 
 /// <summary>
-/// Inventory &amp; currencies (JOBS J7): the player's gold, royal coins and arena points, and the storage
+/// Inventory &amp; currencies: the player's gold, royal coins and arena points, and the storage
 /// that loot and purchases go into.
 /// </summary>
 public class InventoryTests : GameTest

@@ -4,7 +4,7 @@ using Xunit;
 using SpawnLocation = Constants.SpawnLocation;
 
 /// <summary>
-/// Level loading and scene start (JOBS J4), and the app going to the background or quitting (J30): a gameplay
+/// Level loading and scene start, and the app going to the background or quitting: a gameplay
 /// scene's LevelInitializer makes the GameManager, whose level load sets every manager up; LevelLoader goes
 /// through the loading scene to the next level; pause saves and schedules reminders, resume cancels them.
 /// </summary>

@@ -1,7 +1,7 @@
 using Xunit;
 
 /// <summary>
-/// XP and levelling up (JOBS J16): kill XP (AddXP, as Enemy.AwardXP calls it) raises the level along the
+/// XP and levelling up: kill XP (AddXP, as Enemy.AwardXP calls it) raises the level along the
 /// XP curve, each level adds stats and, from level 5, an ability point, and refills health; enemies far
 /// below the player give less, and nothing is gained at the level cap.
 /// </summary>

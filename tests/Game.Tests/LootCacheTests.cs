@@ -6,7 +6,7 @@ using SocketType = LootManager.SocketType;
 using MenuType = InterfaceManager.MenuType;
 
 /// <summary>
-/// Loot cache, reveal and level complete (JOBS J22): treasure chests picked up in a level wait in
+/// Loot cache, reveal and level complete: treasure chests picked up in a level wait in
 /// the player's LootCache; the claim menu reveals and claims them one at a time, the level's exit
 /// shows what is waiting, and the HUD offers to reveal them early for a royal coin.
 /// </summary>

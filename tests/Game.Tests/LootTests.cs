@@ -7,7 +7,7 @@ using AffixType = LootManager.AffixType;
 using SocketType = LootManager.SocketType;
 
 /// <summary>
-/// Loot generation and drops (JOBS J5): LootManager rolls items and gold for a chest, breakable or
+/// Loot generation and drops: LootManager rolls items and gold for a chest, breakable or
 /// enemy, lays them on the ground as pooled drops, and its Tick (run by GameManager every frame)
 /// keeps live drop objects only near the player.
 /// </summary>

@@ -6,7 +6,7 @@ using ItemSlot = LootManager.ItemSlot;
 using MenuType = InterfaceManager.MenuType;
 
 /// <summary>
-/// Merchant (JOBS J10): the merchant menu lists the stored equipment or gems; a row's Sell, or Sell All,
+/// Merchant: the merchant menu lists the stored equipment or gems; a row's Sell, or Sell All,
 /// asks for confirmation and turns the items into gold; a locked item is never sold.
 /// </summary>
 public class MerchantTests : GameTest

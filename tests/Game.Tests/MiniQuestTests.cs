@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Mini-quests (JOBS J20): MiniQuestManager counts the player's deeds toward ranked side tasks, the
+/// Mini-quests: MiniQuestManager counts the player's deeds toward ranked side tasks, the
 /// HUD flags a finished one, a widget of the mini-quest menu pays its gold once, and progress is saved.
 /// </summary>
 public class MiniQuestTests : GameTest

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Movement from the joystick (JOBS J32): a drag on the HUD's virtual joystick sends the player the stick
+/// Movement from the joystick: a drag on the HUD's virtual joystick sends the player the stick
 /// data (SetMoveParams), and the player's tick runs it along the stick at its movement speed; a slow
 /// lowers that speed and frozen movement stops it.
 /// </summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Options (JOBS J28): the options menu's checkboxes and sliders set the game's option flags and volumes,
+/// Options: the options menu's checkboxes and sliders set the game's option flags and volumes,
 /// which take effect at once and are kept in the save.
 /// </summary>
 public class OptionsTests : GameTest

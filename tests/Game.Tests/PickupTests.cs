@@ -5,7 +5,7 @@ using ItemSlot = LootManager.ItemSlot;
 using ItemQuality = LootManager.ItemQuality;
 
 /// <summary>
-/// Picking up items and gold (JOBS J6): gold piles near the player fly to it and are added to its
+/// Picking up items and gold: gold piles near the player fly to it and are added to its
 /// gold as LootManager ticks them; tapping an item drop puts it into storage, or into the loot cache
 /// when it lies there as a treasure chest.
 /// </summary>

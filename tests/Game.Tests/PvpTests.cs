@@ -4,7 +4,7 @@ using Xunit;
 using MenuType = InterfaceManager.MenuType;
 
 /// <summary>
-/// PvP arena (JOBS J26): the arena menu rolls a random opponent (PlayerEnemy) near the player's level,
+/// PvP arena: the arena menu rolls a random opponent (PlayerEnemy) near the player's level,
 /// BeginMatch hands it to ArenaManager and loads the arena, where ArenaManager spawns it and decides
 /// the match when either fighter dies.
 /// </summary>

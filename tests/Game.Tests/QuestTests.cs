@@ -3,7 +3,7 @@ using Xunit;
 using Objective = QuestManager.QuestObjective;
 
 /// <summary>
-/// Quests (JOBS J19): QuestManager's objective chain, its checkpoints per difficulty, scene
+/// Quests: QuestManager's objective chain, its checkpoints per difficulty, scene
 /// triggers and the cut scenes that hand one objective on to the next.
 /// </summary>
 public class QuestTests : GameTest

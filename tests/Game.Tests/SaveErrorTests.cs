@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Save &amp; load error paths (JOBS J3): no save, a damaged main file with the backup to fall back on,
+/// Save &amp; load error paths: no save, a damaged main file with the backup to fall back on,
 /// loaded data that must not go stale, and saves written before some keys existed.
 /// </summary>
 public class SaveErrorTests : GameTest

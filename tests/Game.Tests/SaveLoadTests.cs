@@ -4,7 +4,7 @@ using Xunit;
 using ItemSlot = LootManager.ItemSlot;
 
 /// <summary>
-/// Save &amp; load (JOBS J3): SaveData writes the player's stats, inventory, equipment and options packs to
+/// Save &amp; load: SaveData writes the player's stats, inventory, equipment and options packs to
 /// the save file, and a later session loads them back into a new player.
 /// </summary>
 public class SaveLoadTests : GameTest

@@ -4,7 +4,7 @@ using Xunit;
 using MenuType = InterfaceManager.MenuType;
 
 /// <summary>
-/// Stamina and energy (JOBS J23): arriving in a level past the first jungle maps costs a stamina
+/// Stamina and energy: arriving in a level past the first jungle maps costs a stamina
 /// point that comes back after half an hour of clock time; an empty bar blocks travel until it is
 /// refilled for a royal coin; abilities spend energy only when there is enough.
 /// </summary>

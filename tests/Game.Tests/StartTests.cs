@@ -4,7 +4,7 @@ using Xunit;
 using Difficulty = Constants.Difficulty;
 
 /// <summary>
-/// Start-up and title (JOBS J1, J2): scene 0 waits for the expansion file (offering its download), then the
+/// Start-up and title: scene 0 waits for the expansion file (offering its download), then the
 /// title opens; a tap loads the save and offers the difficulties it has unlocked, or offers a new game whose
 /// intro leads to the town.
 /// </summary>

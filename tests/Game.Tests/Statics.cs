@@ -8,7 +8,7 @@ using System.Runtime.CompilerServices;
 /// The static fields of the game assembly (src/ and the NGUI/plugin stand-ins built with it), as they
 /// were when the process started. RestoreAll puts every one back, so no test sees what another left:
 /// singletons, "initialized" flags, events, option flags, and LootManager's item containers (which
-/// Application.Quit nulls, JOBS H3). Collections and the game's own container objects are copied, so the
+/// Application.Quit nulls). Collections and the game's own container objects are copied, so the
 /// start state is never shared with a test.
 /// </summary>
 public static class Statics

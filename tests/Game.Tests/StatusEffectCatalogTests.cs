@@ -6,7 +6,7 @@ using AffixType = LootManager.AffixType;
 using DmgType = BaseAbility.DmgType;
 
 /// <summary>
-/// Each buff and debuff class (JOBS J18), added to the player or an enemy as its game callers add it
+/// Each buff and debuff class, added to the player or an enemy as its game callers add it
 /// (abilities, potions, elites, armour sets, the death menu), ticked by GameManager's frame loop: what it
 /// does while it lasts and that it ends and gives back what it changed. Buff_Stat, Buff_Stat_Stacking,
 /// stun and sleep are in StatusEffectTests.

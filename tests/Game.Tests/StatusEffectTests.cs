@@ -4,7 +4,7 @@ using AffixType = LootManager.AffixType;
 using DmgType = BaseAbility.DmgType;
 
 /// <summary>
-/// Buffs, debuffs and status effects (JOBS J18): StatusEffectManager applies queued effects on its next
+/// Buffs, debuffs and status effects: StatusEffectManager applies queued effects on its next
 /// tick (GameManager.Update), changes the actors' stats while they last, and handles duplicates, stuns,
 /// sleep and dying targets.
 /// </summary>

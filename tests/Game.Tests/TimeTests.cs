@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Time sync (JOBS J24): TimeManager asks a time server (none is reachable here: only loopback is allowed), falls
+/// Time sync: TimeManager asks a time server (none is reachable here: only loopback is allowed), falls
 /// back on the device clock, and the game loop moves that time on with real time; unforced syncs are held off
 /// for 5 seconds after the last one.
 /// </summary>

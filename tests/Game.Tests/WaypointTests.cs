@@ -4,7 +4,7 @@ using Xunit;
 using MenuType = InterfaceManager.MenuType;
 
 /// <summary>
-/// Waypoints and travel (JOBS J27): a level's waypoint marks the level found for the difficulty
+/// Waypoints and travel: a level's waypoint marks the level found for the difficulty
 /// played, stepping on it opens the waypoint menu (levels 3-16, locked above the highest found), and a
 /// widget's Port goes through the exit menu to the level load.
 /// </summary>
