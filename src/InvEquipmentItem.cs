@@ -231,7 +231,7 @@ public class InvEquipmentItem : InvAffixItem, IDeserializationCallback
     /// Tier 0 maps to t1GearRef and tier 7 to t8GearRef; any other tier falls back to the default
     /// gear, as LootManager.GetIconName_Armor does.
     /// </summary>
-    protected static LootManager.ArmorTierContainer GetArmorTierContainer(int tier)
+    public static LootManager.ArmorTierContainer GetArmorTierContainer(int tier)
     {
         switch (tier)
         {

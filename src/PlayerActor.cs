@@ -360,11 +360,7 @@ public class PlayerActor : CombatActor
 			}
 		}
 		
-		HeadsUpDisplay hud = Hud;
-		if(hud != null)
-		{
-			hud.UpdateAllAbilityIcons();
-		}
+		InterfaceManager.GetInstance().HUD.UpdateAllAbilityIcons();
 	}
 	
 	/// <summary>
@@ -605,7 +601,7 @@ public class PlayerActor : CombatActor
 		{
 			for(int i = 0; i < data.seenArmor.Length; ++i)
 			{
-				LootManager.ArmorTierContainer tier = GetArmorTierContainer(data.seenArmor[i].tier);
+				LootManager.ArmorTierContainer tier = InvEquipmentItem.GetArmorTierContainer(data.seenArmor[i].tier);
 				if(tier != null)
 				{
 					tier.SetDropAsSeen(data.seenArmor[i].slot);
@@ -633,22 +629,6 @@ public class PlayerActor : CombatActor
 		item.isStartingGear = true;
 		item.name = LootManager.GenerateName(item, item.itemLevel);
 		return item;
-	}
-	
-	private static LootManager.ArmorTierContainer GetArmorTierContainer(int tier)
-	{
-		switch(tier)
-		{
-			case 0: return LootManager.t1GearRef;
-			case 1: return LootManager.t2GearRef;
-			case 2: return LootManager.t3GearRef;
-			case 3: return LootManager.t4GearRef;
-			case 4: return LootManager.t5GearRef;
-			case 5: return LootManager.t6GearRef;
-			case 6: return LootManager.t7GearRef;
-			case 7: return LootManager.t8GearRef;
-		}
-		return null;
 	}
 	
 	private static LootManager.WeaponContainer GetWeaponContainer(HeldItemType heldType)
@@ -960,12 +940,8 @@ public class PlayerActor : CombatActor
 		TickPortal(deltaTime);
 		TickIdle(deltaTime);
 		
-		HeadsUpDisplay hud = Hud;
-		if(hud != null)
-		{
-			hud.SetHealthBarValue(FuzzyLogic.IsItMax(_currentHealth, 0.0f, _stats.MaxHealth));
-			hud.SetEnergyBarValue(_currentEnergy, PlayerStats.MaxEnergy);
-		}
+		InterfaceManager.GetInstance().HUD.SetHealthBarValue(FuzzyLogic.IsItMax(_currentHealth, 0.0f, _stats.MaxHealth));
+		InterfaceManager.GetInstance().HUD.SetEnergyBarValue(_currentEnergy, PlayerStats.MaxEnergy);
 	}
 	
 	private void TickAbilities(float deltaTime)
@@ -1871,11 +1847,7 @@ public class PlayerActor : CombatActor
 		{
 			InterfaceManager.GetInstance().ShowCombatText(ScrollingCombatText.CombatTextType.GOLD, this, amount, false, "+", null);
 		}
-		HeadsUpDisplay hud = Hud;
-		if(hud != null)
-		{
-			hud.UpdateGoldLabel();
-		}
+		InterfaceManager.GetInstance().HUD.UpdateGoldLabel();
 	}
 	
 	public void AddGold(int amount)
@@ -1889,11 +1861,7 @@ public class PlayerActor : CombatActor
 	public void RemoveGold(uint amount)
 	{
 		_storage.RemoveGold(amount);
-		HeadsUpDisplay hud = Hud;
-		if(hud != null)
-		{
-			hud.UpdateGoldLabel();
-		}
+		InterfaceManager.GetInstance().HUD.UpdateGoldLabel();
 	}
 	
 	public uint GetRoyalCoins()
@@ -1914,21 +1882,13 @@ public class PlayerActor : CombatActor
 	public void AddRoyalCoins(uint amount)
 	{
 		_storage.AddRoyalCoins(amount);
-		HeadsUpDisplay hud = Hud;
-		if(hud != null)
-		{
-			hud.UpdateRoyalCoinLabel();
-		}
+		InterfaceManager.GetInstance().HUD.UpdateRoyalCoinLabel();
 	}
 	
 	public void RemoveRoyalCoins(uint amount)
 	{
 		_storage.RemoveRoyalCoins(amount);
-		HeadsUpDisplay hud = Hud;
-		if(hud != null)
-		{
-			hud.UpdateRoyalCoinLabel();
-		}
+		InterfaceManager.GetInstance().HUD.UpdateRoyalCoinLabel();
 	}
 	
 	public void RemoveRoyalCoins(int amount)
@@ -2016,11 +1976,7 @@ public class PlayerActor : CombatActor
 			_currentXp = 0;
 		}
 		
-		HeadsUpDisplay hud = Hud;
-		if(hud != null)
-		{
-			hud.SetXPBarValue(FuzzyLogic.IsItMax(_currentXp, 0, GetXpToNextLevel()));
-		}
+		InterfaceManager.GetInstance().HUD.SetXPBarValue(FuzzyLogic.IsItMax(_currentXp, 0, GetXpToNextLevel()));
 	}
 	
 	/// <summary>
@@ -2040,12 +1996,8 @@ public class PlayerActor : CombatActor
 		
 		ParticleManager.GetInstance().SpawnLevelUpParticle(transform);
 		
-		HeadsUpDisplay hud = Hud;
-		if(hud != null)
-		{
-			hud.SetLevelText(_stats.CurrentLevel);
-			hud.SetXPBarValue(FuzzyLogic.IsItMax(_currentXp, 0, GetXpToNextLevel()));
-		}
+		InterfaceManager.GetInstance().HUD.SetLevelText(_stats.CurrentLevel);
+		InterfaceManager.GetInstance().HUD.SetXPBarValue(FuzzyLogic.IsItMax(_currentXp, 0, GetXpToNextLevel()));
 	}
 	#endregion
 	
@@ -2176,11 +2128,7 @@ public class PlayerActor : CombatActor
 	
 	private void UpdateStaminaHud()
 	{
-		HeadsUpDisplay hud = Hud;
-		if(hud != null)
-		{
-			hud.UpdateStaminaBars();
-		}
+		InterfaceManager.GetInstance().HUD.UpdateStaminaBars();
 	}
 	#endregion
 	
@@ -2210,12 +2158,8 @@ public class PlayerActor : CombatActor
 		_isPortingOut = true;
 		_portalTimeRemaining = PORTAL_CAST_TIME;
 		
-		HeadsUpDisplay hud = Hud;
-		if(hud != null)
-		{
-			hud.ShowCastBar(string.Empty);
-			hud.SetCastBarValue(0.0f);
-		}
+		InterfaceManager.GetInstance().HUD.ShowCastBar(string.Empty);
+		InterfaceManager.GetInstance().HUD.SetCastBarValue(0.0f);
 	}
 	
 	public void StopPortal()
@@ -2226,11 +2170,7 @@ public class PlayerActor : CombatActor
 		}
 		
 		_isPortingOut = false;
-		HeadsUpDisplay hud = Hud;
-		if(hud != null)
-		{
-			hud.HideCastBar();
-		}
+		InterfaceManager.GetInstance().HUD.HideCastBar();
 	}
 	
 	private void TickPortal(float deltaTime)
@@ -2241,11 +2181,7 @@ public class PlayerActor : CombatActor
 		}
 		
 		_portalTimeRemaining -= deltaTime;
-		HeadsUpDisplay hud = Hud;
-		if(hud != null)
-		{
-			hud.SetCastBarValue(FuzzyLogic.IsItMin(_portalTimeRemaining, 0.0f, PORTAL_CAST_TIME));
-		}
+		InterfaceManager.GetInstance().HUD.SetCastBarValue(FuzzyLogic.IsItMin(_portalTimeRemaining, 0.0f, PORTAL_CAST_TIME));
 		
 		if(_portalTimeRemaining <= 0.0f)
 		{
@@ -2478,6 +2414,7 @@ public class PlayerActor : CombatActor
 	
 	private void OnAbilityEquipped(BaseAbility ability)
 	{
+		// The saved abilities are equipped in Initialize, before the interface has made its HUD.
 		HeadsUpDisplay hud = Hud;
 		if(hud != null)
 		{
@@ -2626,11 +2563,7 @@ public class PlayerActor : CombatActor
 		
 		PlayerStats.RefundPoints(true);
 		
-		HeadsUpDisplay hud = Hud;
-		if(hud != null)
-		{
-			hud.UpdateAllAbilityIcons();
-		}
+		InterfaceManager.GetInstance().HUD.UpdateAllAbilityIcons();
 	}
 	
 	public void ResetAllCooldowns()
@@ -2879,11 +2812,7 @@ public class PlayerActor : CombatActor
 			AnimationComponent.CrossFade(ANIM_DEATH_01, 0.2f, PlayMode.StopAll);
 		}
 		
-		HeadsUpDisplay hud = Hud;
-		if(hud != null)
-		{
-			hud.SetHealthBarValue(0.0f);
-		}
+		InterfaceManager.GetInstance().HUD.SetHealthBarValue(0.0f);
 		
 		// The arena match ends on its own screen.
 		if(!Constants.IsPvPArenaMap())
@@ -3176,10 +3105,9 @@ public class PlayerActor : CombatActor
 	public override void OnBuffAdded(Buff added)
 	{
 		string iconName = GetBuffIconName(added);
-		HeadsUpDisplay hud = Hud;
-		if(iconName != null && hud != null)
+		if(iconName != null)
 		{
-			hud.AddPlayerBuffIcon(added.TypeOfBuff, iconName, added.Duration, added.LastsUntilCancelled);
+			InterfaceManager.GetInstance().HUD.AddPlayerBuffIcon(added.TypeOfBuff, iconName, added.Duration, added.LastsUntilCancelled);
 		}
 	}
 	
@@ -3187,10 +3115,9 @@ public class PlayerActor : CombatActor
 	{
 		// Timed icons run out on their own; only the lasting ones are taken off here.
 		string iconName = GetBuffIconName(removed);
-		HeadsUpDisplay hud = Hud;
-		if(iconName != null && hud != null && removed.LastsUntilCancelled)
+		if(iconName != null && removed.LastsUntilCancelled)
 		{
-			hud.RemovePlayerBuffIcon(removed.TypeOfBuff, iconName);
+			InterfaceManager.GetInstance().HUD.RemovePlayerBuffIcon(removed.TypeOfBuff, iconName);
 		}
 	}
 	
@@ -3212,10 +3139,9 @@ public class PlayerActor : CombatActor
 		}
 		
 		string iconName = GetDebuffIconName(added);
-		HeadsUpDisplay hud = Hud;
-		if(iconName != null && hud != null)
+		if(iconName != null)
 		{
-			hud.AddPlayerDebuffIcon(added.TypeOfDebuff, iconName, added.Duration, added.LastsUntilCancelled);
+			InterfaceManager.GetInstance().HUD.AddPlayerDebuffIcon(added.TypeOfDebuff, iconName, added.Duration, added.LastsUntilCancelled);
 		}
 	}
 	
@@ -3223,10 +3149,9 @@ public class PlayerActor : CombatActor
 	{
 		// Sleep can end early, so its icon goes with it.
 		string iconName = GetDebuffIconName(removed);
-		HeadsUpDisplay hud = Hud;
-		if(iconName != null && hud != null && (removed.LastsUntilCancelled || removed.TypeOfDebuff == Debuff.DebuffType.SLEEP))
+		if(iconName != null && (removed.LastsUntilCancelled || removed.TypeOfDebuff == Debuff.DebuffType.SLEEP))
 		{
-			hud.RemovePlayerDebuffIcon(removed.TypeOfDebuff, iconName);
+			InterfaceManager.GetInstance().HUD.RemovePlayerDebuffIcon(removed.TypeOfDebuff, iconName);
 		}
 	}
 	

@@ -584,13 +584,6 @@ public static partial class SoldaTia
 	}
 
 	// Bounce: three bounces at landing
-	private static float EaseInOutBounce(float b, float c, float t)
-	{
-		if(t < 0.5f)
-			return EaseInBounce(0, c, t*2) * 0.5f + b;
-		return EaseOutBounce(0, c, t*2 - 1) * 0.5f + c*0.5f + b;
-	}
-
 	private static float EaseInBounce (float b, float c, float t)
 	{
 		return c - EaseOutBounce(0, c, 1-t) + b;
@@ -618,6 +611,13 @@ public static partial class SoldaTia
 			t = t2;
 			return c*(7.5625f*t2*t + .984375f) + b;
 		}
+	}
+
+	private static float EaseInOutBounce(float b, float c, float t)
+	{
+		if(t < 0.5f)
+			return EaseInBounce(0, c, t*2) * 0.5f + b;
+		return EaseOutBounce(0, c, t*2 - 1) * 0.5f + c*0.5f + b;
 	}
 
 	private static float EaseInBack(float b, float c, float t)

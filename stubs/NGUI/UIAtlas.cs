@@ -1,18 +1,14 @@
 // Replaces NGUI's UIAtlas for this project (NGUI itself is not here). An atlas is the sprite sheet that
-// sprites name their images in: it keeps the list of its sprites (by name; the atlas assets are not here,
-// so whoever builds one fills the list) and its replacement, the atlas that stands in for it (quality
-// settings point reference atlases at an HD or SD one). Nothing is drawn.
-using System.Collections.Generic;
+// sprites name their images in. The atlas assets are not here, so an atlas holds no sprites; it keeps its
+// replacement, the atlas that stands in for it (quality settings point reference atlases at an HD or SD one).
+// Nothing is drawn.
 using UnityEngine;
 
 public class UIAtlas : MonoBehaviour
 {
 	public class Sprite
 	{
-		public string name = string.Empty;
 	}
-
-	public List<Sprite> spriteList = new List<Sprite>();
 
 	UIAtlas _replacement;
 
@@ -34,13 +30,10 @@ public class UIAtlas : MonoBehaviour
 		}
 	}
 
-	/// <summary>The sprite of that name, looked up in the replacement when there is one; null if none.</summary>
+	/// <summary>The sprite of that name, looked up in the replacement when there is one; null, since no atlas
+	/// holds sprites here.</summary>
 	public Sprite GetSprite(string spriteName)
 	{
-		if (_replacement != null) return _replacement.GetSprite(spriteName);
-		if (string.IsNullOrEmpty(spriteName)) return null;
-		foreach (Sprite s in spriteList)
-			if (s.name == spriteName) return s;
-		return null;
+		return _replacement != null ? _replacement.GetSprite(spriteName) : null;
 	}
 }

@@ -6,9 +6,11 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
+		/// <summary>Vertical view angle, in degrees, of a perspective camera (Unity's default).</summary>
+		private const float FieldOfView = 60f;
+
 		private float _aspect = -1f;
 
-		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 		public bool orthographic;
@@ -54,7 +56,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				float h = orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+				float h = orthographic ? orthographicSize : (float)Math.Tan(FieldOfView * 0.5f * Mathf.Deg2Rad);
 				return new Vector2(h * aspect, h);
 			}
 		}
