@@ -704,7 +704,7 @@ public class EnemyCatalogTests : GameTest
 		RegisterEnemy(typeof(MeleeEnemy_DimensionalRift_Boss), MeleeShade);
 		RegisterEnemy(typeof(RangedEnemy_DimensionalRift_Boss), RangedShade);
 		RegisterEffects();
-		RegisterDrops();
+		World.RegisterDropPrefabs();
 		PlayerActor player = World.CreateCoreWorld();
 		GameManager.CreateInstance();
 		player.Stats.ModifyStat(AffixType.HP, 1000000f, false);
@@ -745,14 +745,14 @@ public class EnemyCatalogTests : GameTest
 			"Arctic_Ranged_Spear", "Arctic_Ranged_Spear_Elite", "CaveRanged_Multishot", "CaveRanged_Spear", "DesertPack_Fireball",
 			"DesertRanged_PoisonSpit", "FinalBoss_DarkOrb_Small", "FinalBoss_DarkOrb_Medium", "FinalBoss_DarkOrb_Large" })
 		{
-			Projectile<Projectile>("Particles/" + p);
+			World.RegisterProjectilePrefab<Projectile>("Particles/" + p);
 		}
-		Projectile<HomingProjectile>("Particles/JungleMagic_Slow");
-		Projectile<HomingProjectile>("Particles/CaveMagic_Orb");
-		Projectile<HomingProjectile_Timed>("Particles/JungleBoss_Tornado");
+		World.RegisterProjectilePrefab<HomingProjectile>("Particles/JungleMagic_Slow");
+		World.RegisterProjectilePrefab<HomingProjectile>("Particles/CaveMagic_Orb");
+		World.RegisterProjectilePrefab<HomingProjectile_Timed>("Particles/JungleBoss_Tornado");
 		foreach (string p in new[] { "CaveSwarm_Blob", "DesertBoss_PoisonSpit", "Web_Ball", "Web_ParticleProjectile" })
 		{
-			Projectile<TargetedProjectile_Arcing>("Particles/" + p);
+			World.RegisterProjectilePrefab<TargetedProjectile_Arcing>("Particles/" + p);
 		}
 		foreach (string p in new[] { "Arctic_Boss_Whirlwind", "CaveMagic_LightningShield", "Arctic_Alpha_HealthLink", "Arctic_Magic_Blizzard",
 			"Arctic_Swarm_Windchill", "Arctic_Magic_Snowball_Break", "Arctic_Melee_Charge" })
@@ -768,39 +768,11 @@ public class EnemyCatalogTests : GameTest
 		Resources.CreatePrefab("Particles/FinalBoss_BeamImpact").AddComponent<ParticleSystem>();
 	}
 
-	/// <summary>The gold and item drop prefabs the loot pools fill from, and every mesh a drop can lie on the ground as.</summary>
-	private static void RegisterDrops()
-	{
-		World.AutoWire<GoldDrop>(Resources.CreatePrefab("LootDrops/Prefabs/GoldDrop")).gameObject.AddComponent<NavMeshAgent>();
-		World.AutoWire<LootDrop>(Resources.CreatePrefab("LootDrops/Prefabs/LootDrop")).gameObject.AddComponent<NavMeshAgent>();
-		LootManager.WeaponContainer[] weapons = { LootManager.oneHandSwords, LootManager.twoHandSwords, LootManager.twoHandMaces, LootManager.staves, LootManager.wands, LootManager.shields };
-		LootManager.ArmorTierContainer[] tiers = { LootManager.defaultGearRef, LootManager.t1GearRef, LootManager.t2GearRef, LootManager.t3GearRef,
-			LootManager.t4GearRef, LootManager.t5GearRef, LootManager.t6GearRef, LootManager.t7GearRef, LootManager.t8GearRef };
-		LootManager.ItemSlot[] slots = { LootManager.ItemSlot.Helm, LootManager.ItemSlot.Chest, LootManager.ItemSlot.Gloves, LootManager.ItemSlot.Legs, LootManager.ItemSlot.Boots };
-		LootManager.ItemContainer[] others = { LootManager.amulets, LootManager.rings, LootManager.statGems, LootManager.offensiveGems, LootManager.defensiveGems };
-		IEnumerable<string> meshes = weapons.SelectMany(w => Enumerable.Range(0, w.GetNumTiers()).Select(w.GetLootDropMeshRef))
-			.Concat(tiers.SelectMany(t => slots.Select(t.GetLootDropMeshRef)))
-			.Concat(others.SelectMany(c => Enumerable.Range(0, c.GetLength()).Select(c.GetLootDropMeshRef)))
-			.Concat(new[] { LootManager.TreasureChest_DropMesh_Ref, "LootDrops/Meshes/Gold/gold_01" });
-		foreach (string mesh in meshes.Distinct())
-		{
-			World.Child(Resources.CreatePrefab(mesh), "Mesh").AddComponent<MeshRenderer>();
-		}
-	}
-
 	private static void Trigger<T>(string path) where T : Collider
 	{
 		GameObject trigger = Resources.CreatePrefab(path);
 		trigger.AddComponent<T>();
 		trigger.AddComponent<Rigidbody>();
 		EngineLoop.Build(() => trigger.AddComponent<AbilityTrigger>());
-	}
-
-	private static void Projectile<T>(string path) where T : Projectile
-	{
-		GameObject projectile = Resources.CreatePrefab(path);
-		projectile.AddComponent<SphereCollider>().isTrigger = true;
-		projectile.AddComponent<Rigidbody>().isKinematic = true;
-		projectile.AddComponent<T>();
 	}
 }

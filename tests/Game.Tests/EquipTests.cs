@@ -113,8 +113,8 @@ public class EquipTests : GameTest
 	}
 
 	// The equipment menu as its prefab holds it: the stored-items scroll list (panel and table), the paper
-	// doll, the equipped-item card, one icon per slot, the row prefabs, and the tier 0 armor models (a skinned
-	// mesh that the player and the doll rebind).
+	// doll, the equipped-item card, one icon per slot, the row prefabs, and the gear models (the armor's skinned
+	// meshes that the player and the doll rebind).
 
 	private static PlayerActor CreateWorld()
 	{
@@ -129,10 +129,7 @@ public class EquipTests : GameTest
 		}
 		World.AutoWire<InventoryEquipmentWidget>(Resources.CreatePrefab(MenuPath + "/InventoryEquipment"));
 		World.AutoWire<InventoryEquipmentWidget>(Resources.CreatePrefab(MenuPath + "/InventoryEquipment_InApp"));
-		foreach (string part in new[] { "Helm", "Chest", "Gloves", "Legs", "Boots" })
-		{
-			World.Child(Resources.CreatePrefab("Equipment/T1/T1_" + part), "Mesh").AddComponent<SkinnedMeshRenderer>();
-		}
+		World.RegisterGearMeshes();
 		return World.CreateCoreWorld();
 	}
 

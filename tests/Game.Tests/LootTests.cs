@@ -119,41 +119,13 @@ public class LootTests : GameTest
 		return World.AutoWire<TreasureChestReceiver>(go);
 	}
 
-	// The core world in the first jungle level, with GameManager ticking LootManager each frame.
+	// The core world in the first jungle level with the drop prefabs, GameManager ticking LootManager each frame.
 	private static PlayerActor CreateWorld()
 	{
 		World.EnterLevel(Jungle01, "jungle_01_01");
-		foreach (string path in new[] { "LootDrops/Prefabs/LootDrop", "LootDrops/Prefabs/GoldDrop" })
-		{
-			GameObject prefab = Resources.CreatePrefab(path);
-			prefab.AddComponent<NavMeshAgent>();
-			if (path.EndsWith("GoldDrop"))
-			{
-				World.AutoWire<GoldDrop>(prefab);
-			}
-			else
-			{
-				World.AutoWire<LootDrop>(prefab);
-			}
-		}
-		foreach (string mesh in DropMeshPaths())
-		{
-			World.Child(Resources.CreatePrefab(mesh), "Mesh").AddComponent<MeshRenderer>();
-		}
+		World.RegisterDropPrefabs();
 		PlayerActor player = World.CreateCoreWorld();
 		GameManager.CreateInstance();
 		return player;
-	}
-
-	// Every mesh an item or gold pile can lie on the ground as, from the game's own containers.
-	private static string[] DropMeshPaths()
-	{
-		LootManager.WeaponContainer[] weapons = { LootManager.oneHandSwords, LootManager.twoHandSwords, LootManager.twoHandMaces, LootManager.staves, LootManager.wands, LootManager.shields };
-		ItemSlot[] armor = { ItemSlot.Helm, ItemSlot.Chest, ItemSlot.Gloves, ItemSlot.Legs, ItemSlot.Boots };
-		return weapons.SelectMany(w => Enumerable.Range(0, w.GetNumTiers()).Select(w.GetLootDropMeshRef))
-			.Concat(armor.Select(LootManager.t1GearRef.GetLootDropMeshRef))
-			.Concat(new[] { LootManager.amulets.GetLootDropMeshRef(0), LootManager.rings.GetLootDropMeshRef(0), LootManager.statGems.GetLootDropMeshRef(0) })
-			.Concat(new[] { LootManager.TreasureChest_DropMesh_Ref, "LootDrops/Meshes/Gold/gold_01" })
-			.Distinct().ToArray();
 	}
 }

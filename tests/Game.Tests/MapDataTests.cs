@@ -21,9 +21,8 @@ public class MapDataTests : GameTest
 		{
 			Resources.CreatePrefab("Quality/" + profile + "_HD").AddComponent<Quality_AssetList>();
 		}
-		// The drop objects LootManager pools.
-		World.AutoWire<LootDrop>(Resources.CreatePrefab("LootDrops/Prefabs/LootDrop")).gameObject.AddComponent<NavMeshAgent>();
-		World.AutoWire<GoldDrop>(Resources.CreatePrefab("LootDrops/Prefabs/GoldDrop")).gameObject.AddComponent<NavMeshAgent>();
+		// The drop objects LootManager pools and the meshes they lie on the ground as.
+		World.RegisterDropPrefabs();
 		Application.RegisterScene(2, "LoadingScene", () => new GameObject("Progress").AddComponent<UISlider>());
 		Application.RegisterScene(8, "desert_01_01", BuildLevel);
 		Application.RegisterScene(9, "desert_01_02", BuildLevel);
@@ -68,10 +67,6 @@ public class MapDataTests : GameTest
 		Application.LoadLevel(8);
 		EngineLoop.RunFrames(2);
 		InvEquipmentItem helm = LootManager.RollNewArmorItem(5, LootManager.ItemQuality.Rare, LootManager.ItemSlot.Helm);
-		foreach (string mesh in new[] { helm.lootDropMeshRef, "LootDrops/Meshes/Gold/gold_01" })
-		{
-			World.Child(Resources.CreatePrefab(mesh), "Mesh").AddComponent<MeshRenderer>();
-		}
 		LootManager.SpawnLoot(new InvBaseItem[] { helm }, new uint[] { 77u }, FarAway);
 		EngineLoop.RunFrame();
 		Vector3 lay = Assert.Single(LootManager.GetInstance().GetLootDropArray()).position;

@@ -105,20 +105,11 @@ public class PickupTests : GameTest
 	}
 
 	// The core world in the first jungle level, with GameManager ticking LootManager each frame, and the
-	// drop prefabs: LootDrop and GoldDrop (each with its nav agent and light probe anchor), and every ground
-	// mesh (a renderer and the LootDropMessenger a tap reaches).
+	// drop prefabs with every ground mesh (a renderer and the LootDropMessenger a tap reaches).
 	private static PlayerActor CreateWorld()
 	{
 		World.EnterLevel(4, "jungle_01_01");
-		World.AutoWire<LootDrop>(Resources.CreatePrefab("LootDrops/Prefabs/LootDrop")).gameObject.AddComponent<NavMeshAgent>();
-		World.AutoWire<GoldDrop>(Resources.CreatePrefab("LootDrops/Prefabs/GoldDrop")).gameObject.AddComponent<NavMeshAgent>();
-		ItemSlot[] armor = { ItemSlot.Helm, ItemSlot.Chest, ItemSlot.Gloves, ItemSlot.Legs, ItemSlot.Boots };
-		foreach (string path in armor.Select(LootManager.t1GearRef.GetLootDropMeshRef).Concat(new[] { LootManager.TreasureChest_DropMesh_Ref, "LootDrops/Meshes/Gold/gold_01" }))
-		{
-			GameObject mesh = World.Child(Resources.CreatePrefab(path), "Mesh");
-			mesh.AddComponent<MeshRenderer>();
-			mesh.AddComponent<LootDropMessenger>();
-		}
+		World.RegisterDropPrefabs();
 		PlayerActor player = World.CreateCoreWorld();
 		GameManager.CreateInstance();
 		return player;

@@ -19,32 +19,20 @@ public class PlayerAbilityCatalogTests : GameTest
 	private int _energyAfterStart;
 	private readonly List<PlayerAbility_Active> _hits = new List<PlayerAbility_Active>();
 
-	// Smash, the strength primary: a free swing that hits the enemy in front.
-	[Fact]
-	public void SmashHitsTheEnemyInFront()
+	// Smash and Swift Strike, the strength and dexterity primaries: a free swing that hits the enemy in front.
+	[Theory]
+	[InlineData(typeof(PlayerAbility_Active_Str_MightyStrike))]
+	[InlineData(typeof(PlayerAbility_Active_Dex_SwiftStrike))]
+	public void PrimaryHitsTheEnemyInFront(System.Type primary)
 	{
-		PlayerAbility_Active smash = Learn<PlayerAbility_Active_Str_MightyStrike>(2.5f);
+		PlayerAbility_Active swing = Learn(primary, 2.5f);
 		int health = _enemy.GetCurrentHealth();
 
-		Use(smash);
-		Assert.Equal(new[] { smash }, _hits.ToArray());
+		Use(swing);
+		Assert.Equal(new[] { swing }, _hits.ToArray());
 		Assert.True(_enemy.GetCurrentHealth() < health);
 		Assert.Equal(Max, _energyAfterStart);
-		Assert.True(smash.IsOffCooldown);
-		AssertNoErrors();
-	}
-
-	// Swift Strike, the dexterity primary: a free swing that hits the enemy in front.
-	[Fact]
-	public void SwiftStrikeHitsTheEnemyInFront()
-	{
-		PlayerAbility_Active strike = Learn<PlayerAbility_Active_Dex_SwiftStrike>(2.5f);
-		int health = _enemy.GetCurrentHealth();
-
-		Use(strike);
-		Assert.Equal(new[] { strike }, _hits.ToArray());
-		Assert.True(_enemy.GetCurrentHealth() < health);
-		Assert.Equal(Max, _energyAfterStart);
+		Assert.True(swing.IsOffCooldown);
 		AssertNoErrors();
 	}
 
@@ -52,7 +40,7 @@ public class PlayerAbilityCatalogTests : GameTest
 	[Fact]
 	public void FireballFliesToTheEnemyAndHitsIt()
 	{
-		RegisterProjectile<HomingProjectile>("Particles/Jane_Fireball");
+		World.RegisterProjectilePrefab<HomingProjectile>("Particles/Jane_Fireball");
 		PlayerAbility_Active fireball = Learn<PlayerAbility_Active_Int_Fireball>(8f);
 		int health = _enemy.GetCurrentHealth();
 
@@ -165,7 +153,7 @@ public class PlayerAbilityCatalogTests : GameTest
 	[Fact]
 	public void FlurryDrainsEnergyAndSlowsTheEnemyInFront()
 	{
-		RegisterProjectile<Projectile>("Particles/Flurry");
+		World.RegisterProjectilePrefab<Projectile>("Particles/Flurry");
 		PlayerAbility_Active flurry = Learn<PlayerAbility_Active_Dex_Flurry>(5f);
 		int health = _enemy.GetCurrentHealth();
 
@@ -182,7 +170,7 @@ public class PlayerAbilityCatalogTests : GameTest
 	[Fact]
 	public void SleepingDartPutsTheEnemyToSleep()
 	{
-		RegisterProjectile<HomingProjectile>("Particles/Jane_SleepingDart");
+		World.RegisterProjectilePrefab<HomingProjectile>("Particles/Jane_SleepingDart");
 		PlayerAbility_Active dart = Learn<PlayerAbility_Active_Dex_SleepingDart>(8f);
 		int health = _enemy.GetCurrentHealth();
 
@@ -197,7 +185,7 @@ public class PlayerAbilityCatalogTests : GameTest
 	[Fact]
 	public void PoisonDaggerHitsAndPoisonsTheEnemy()
 	{
-		RegisterProjectile<HomingProjectile>("Particles/PoisonDagger");
+		World.RegisterProjectilePrefab<HomingProjectile>("Particles/PoisonDagger");
 		PlayerAbility_Active dagger = Learn<PlayerAbility_Active_Dex_PoisonDagger>(8f);
 		int health = _enemy.GetCurrentHealth();
 
@@ -283,7 +271,7 @@ public class PlayerAbilityCatalogTests : GameTest
 	[Fact]
 	public void IciclesHitAndSlowTheEnemyAhead()
 	{
-		RegisterProjectile<Projectile>("Particles/Jane_Icicles");
+		World.RegisterProjectilePrefab<Projectile>("Particles/Jane_Icicles");
 		PlayerAbility_Active icicles = Learn<PlayerAbility_Active_Int_Icicles>(8f);
 		int health = _enemy.GetCurrentHealth();
 
@@ -315,7 +303,7 @@ public class PlayerAbilityCatalogTests : GameTest
 	[Fact]
 	public void DeathVialPoisonsTheEnemyWhereItBreaks()
 	{
-		RegisterProjectile<TargetedProjectile_Arcing>("Particles/DeathVial");
+		World.RegisterProjectilePrefab<TargetedProjectile_Arcing>("Particles/DeathVial");
 		PlayerAbility_Active vial = Learn<PlayerAbility_Active_Int_DeathVial>(8f);
 		int health = _enemy.GetCurrentHealth();
 
@@ -564,7 +552,7 @@ public class PlayerAbilityCatalogTests : GameTest
 	[Fact]
 	public void TwisterSendsATornadoThatSlows()
 	{
-		RegisterProjectile<Projectile>("Particles/Legendary_Tornado");
+		World.RegisterProjectilePrefab<Projectile>("Particles/Legendary_Tornado");
 		Wield(LootManager.LegendaryAffix.Twister, 3f);
 		Assert.True(HitUntil(() => Effects.ActorHasDebuff(_enemy, DebuffType.SLOW)));
 		Assert.True(_enemy.GetCurrentHealth() < _health - _hitCount);
@@ -590,11 +578,13 @@ public class PlayerAbilityCatalogTests : GameTest
 		AssertNoErrors();
 	}
 
-	// Split: a hit may deal five times a weapon hit more.
-	[Fact]
-	public void SplitDealsAHeavyBlow()
+	// Split: a hit may deal five times a weapon hit more. Scathe: a hit may burn every enemy within 10 with acid.
+	[Theory]
+	[InlineData(LootManager.LegendaryAffix.Split)]
+	[InlineData(LootManager.LegendaryAffix.Scathe)]
+	public void SplitAndScatheDealExtraDamage(LootManager.LegendaryAffix affix)
 	{
-		Wield(LootManager.LegendaryAffix.Split, 3f);
+		Wield(affix, 3f);
 		Assert.True(HitUntil(() => _enemy.GetCurrentHealth() < _health - _hitCount));
 		AssertNoErrors();
 	}
@@ -618,15 +608,6 @@ public class PlayerAbilityCatalogTests : GameTest
 	{
 		Wield(LootManager.LegendaryAffix.Destroyer, 3f);
 		Assert.True(HitUntil(() => _enemy.IsDead()));
-		AssertNoErrors();
-	}
-
-	// Scathe: a hit may burn every enemy within 10 with acid.
-	[Fact]
-	public void ScatheBurnsTheEnemiesAround()
-	{
-		Wield(LootManager.LegendaryAffix.Scathe, 3f);
-		Assert.True(HitUntil(() => _enemy.GetCurrentHealth() < _health - _hitCount));
 		AssertNoErrors();
 	}
 
@@ -698,13 +679,9 @@ public class PlayerAbilityCatalogTests : GameTest
 	/// </summary>
 	private void Enter(float distance)
 	{
-		RegisterTrigger<SphereCollider>("AbilityFX/Generic/SphereTrigger");
-		RegisterTrigger<BoxCollider>("AbilityFX/Generic/CapsuleTrigger");
-		// The primaries' slash sprites, whose materials are destroyed when a primary is swapped out.
-		foreach (string slash in new[] { "Smash_Right", "Smash_Left", "SwiftStrike_Right", "SwiftStrike_Left" })
-		{
-			World.Child(Resources.CreatePrefab("Particles/Jane_" + slash), "Slash").AddComponent<MeshRenderer>();
-		}
+		World.RegisterTriggerPrefab<SphereCollider>("AbilityFX/Generic/SphereTrigger");
+		World.RegisterTriggerPrefab<BoxCollider>("AbilityFX/Generic/CapsuleTrigger");
+		World.RegisterSlashPrefabs();
 		World.EnterLevel(Constants.DESERT_02, "desert02");
 		_player = World.CreateCoreWorld();
 		GameManager.CreateInstance();
@@ -721,7 +698,13 @@ public class PlayerAbilityCatalogTests : GameTest
 	/// <summary>The player's ability of type T, unlocked as the ability menu does.</summary>
 	private T Unlocked<T>() where T : PlayerAbility
 	{
-		T ability = _player.GetAllStrAbilities().Concat(_player.GetAllDexAbilities()).Concat(_player.GetAllIntAbilities()).OfType<T>().Single();
+		return (T)Unlocked(typeof(T));
+	}
+
+	/// <summary>The player's ability of the given type (or a subclass), unlocked as the ability menu does.</summary>
+	private PlayerAbility Unlocked(System.Type type)
+	{
+		PlayerAbility ability = _player.GetAllStrAbilities().Concat(_player.GetAllDexAbilities()).Concat(_player.GetAllIntAbilities()).Single(type.IsInstanceOfType);
 		if (!ability.IsUnlocked)
 		{
 			ability.Unlock();
@@ -732,8 +715,14 @@ public class PlayerAbilityCatalogTests : GameTest
 	/// <summary>Enter, then the active ability of type T unlocked and equipped (a primary in slot 0, any other in slot 1).</summary>
 	private T Learn<T>(float distance) where T : PlayerAbility_Active
 	{
+		return (T)Learn(typeof(T), distance);
+	}
+
+	/// <summary>Learn&lt;T&gt; for a type given as a value (a theory's row).</summary>
+	private PlayerAbility_Active Learn(System.Type type, float distance)
+	{
 		Enter(distance);
-		T ability = Unlocked<T>();
+		PlayerAbility_Active ability = (PlayerAbility_Active)Unlocked(type);
 		_player.EquipActiveAbility(1, ability);
 		return ability;
 	}
@@ -831,22 +820,5 @@ public class PlayerAbilityCatalogTests : GameTest
 		// Comes into the camera's view (Unity's renderer callback; the stand-in renders nothing).
 		enemy.OnBecameVisible();
 		return enemy;
-	}
-
-	/// <summary>A projectile prefab: the projectile component on a small trigger sphere with a kinematic body.</summary>
-	private static void RegisterProjectile<T>(string path) where T : Projectile
-	{
-		GameObject prefab = Resources.CreatePrefab(path);
-		prefab.AddComponent<SphereCollider>().isTrigger = true;
-		prefab.AddComponent<Rigidbody>().isKinematic = true;
-		prefab.AddComponent<T>();
-	}
-
-	/// <summary>The generic ability trigger prefab: an AbilityTrigger on a collider of the given shape.</summary>
-	private static void RegisterTrigger<T>(string path) where T : Collider
-	{
-		GameObject prefab = Resources.CreatePrefab(path);
-		prefab.AddComponent<T>();
-		prefab.AddComponent<AbilityTrigger>();
 	}
 }

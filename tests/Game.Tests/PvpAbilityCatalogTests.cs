@@ -359,29 +359,19 @@ public class PvpAbilityCatalogTests : GameTest
 	private static PlayerActor BuildArenaLevel(int level)
 	{
 		World.EnterLevel(PvpArena, "pvpArena");
-		GiveGearMeshes();
+		World.RegisterGearMeshes();
 		World.RegisterPlayerPrefab().AddComponent<SphereCollider>();
-		GameObject enemy = Resources.CreatePrefab("Characters/PlayerEnemy/PlayerEnemy");
-		World.AutoWire<PlayerEnemy>(enemy);
-		World.Child(enemy, "Model").AddComponent<Animation>();
-		World.Child(Resources.CreatePrefab("GUI/Menus/PvpArena/notificationLabel"), "Label").AddComponent<UILabel>();
-		World.AutoWire<Arena_WaveCompleteMessage>(Resources.CreatePrefab("GUI/Arenas/WaveCompleteMessage"));
-		World.AutoWire<PaperDoll>(World.RegisterMenuPrefab<PvpArenaEndMatchMenu>("GUI/Menus/PvpArena/endMatchMessage").paperDoll.gameObject);
-		Projectile<HomingProjectile>("Particles/Jane_Fireball");
-		Projectile<HomingProjectile>("Particles/PoisonDagger");
-		Projectile<HomingProjectile>("Particles/Jane_SleepingDart");
-		Projectile<Projectile>("Particles/Jane_Icicles");
-		Projectile<Projectile>("Particles/Flurry");
-		Projectile<TargetedProjectile_Arcing>("Particles/DeathVial");
-		GameObject sphere = Resources.CreatePrefab("AbilityFX/Generic/SphereTrigger");
-		sphere.AddComponent<SphereCollider>();
-		sphere.AddComponent<AbilityTrigger>();
+		World.RegisterPvpPrefabs();
+		World.RegisterProjectilePrefab<HomingProjectile>("Particles/Jane_Fireball");
+		World.RegisterProjectilePrefab<HomingProjectile>("Particles/PoisonDagger");
+		World.RegisterProjectilePrefab<HomingProjectile>("Particles/Jane_SleepingDart");
+		World.RegisterProjectilePrefab<Projectile>("Particles/Jane_Icicles");
+		World.RegisterProjectilePrefab<Projectile>("Particles/Flurry");
+		World.RegisterProjectilePrefab<TargetedProjectile_Arcing>("Particles/DeathVial");
+		World.RegisterTriggerPrefab<SphereCollider>("AbilityFX/Generic/SphereTrigger");
 		World.RegisterParticlePrefab("Particles/Jane_Vortex_Projectile");
 		World.RegisterParticlePrefab("Particles/Jane_Vortex_AoE");
-		foreach (string slash in new[] { "Particles/Jane_Smash_Right", "Particles/Jane_Smash_Left", "Particles/Jane_SwiftStrike_Right", "Particles/Jane_SwiftStrike_Left" })
-		{
-			World.Child(Resources.CreatePrefab(slash), "Slash").AddComponent<MeshRenderer>();
-		}
+		World.RegisterSlashPrefabs();
 		PlayerActor player = World.CreateCoreWorld();
 		while (player.Stats.CurrentLevel < level)
 		{
@@ -389,39 +379,5 @@ public class PvpAbilityCatalogTests : GameTest
 		}
 		player.equipment.Equip(null, LootManager.ItemSlot.OffHand);
 		return player;
-	}
-
-	private static void Projectile<T>(string path) where T : Projectile
-	{
-		GameObject projectile = Resources.CreatePrefab(path);
-		projectile.AddComponent<SphereCollider>().isTrigger = true;
-		projectile.AddComponent<Rigidbody>().isKinematic = true;
-		projectile.AddComponent<T>();
-	}
-
-	/// <summary>The models gear points at (as PvpTests gives them): a skinned mesh on each armour piece, a mesh
-	/// renderer on each weapon model.</summary>
-	private static void GiveGearMeshes()
-	{
-		LootManager.ArmorTierContainer[] tiers = { LootManager.defaultGearRef, LootManager.t1GearRef, LootManager.t2GearRef,
-			LootManager.t3GearRef, LootManager.t4GearRef, LootManager.t5GearRef, LootManager.t6GearRef, LootManager.t7GearRef, LootManager.t8GearRef };
-		LootManager.ItemSlot[] slots = { LootManager.ItemSlot.Helm, LootManager.ItemSlot.Chest, LootManager.ItemSlot.Gloves, LootManager.ItemSlot.Legs, LootManager.ItemSlot.Boots };
-		foreach (LootManager.ArmorTierContainer tier in tiers)
-		{
-			foreach (LootManager.ItemSlot slot in slots)
-			{
-				World.Child((GameObject)tier.GetAttachment(slot), "Mesh").AddComponent<SkinnedMeshRenderer>();
-			}
-		}
-		LootManager.WeaponContainer[] weapons = { LootManager.oneHandSwords, LootManager.twoHandSwords, LootManager.twoHandMaces,
-			LootManager.staves, LootManager.wands, LootManager.shields };
-		foreach (LootManager.WeaponContainer weapon in weapons)
-		{
-			GameObject model;
-			for (int tier = 0; (model = (GameObject)weapon.GetAttachment(tier)) != null; tier++)
-			{
-				World.Child(model, "Mesh").AddComponent<MeshRenderer>();
-			}
-		}
 	}
 }

@@ -127,43 +127,9 @@ public class PvpTests : GameTest
 	private static PlayerActor BuildLevel(int levelId, string name)
 	{
 		World.EnterLevel(levelId, name);
-		GiveGearMeshes();
-		GameObject enemy = Resources.CreatePrefab("Characters/PlayerEnemy/PlayerEnemy");
-		World.AutoWire<PlayerEnemy>(enemy);
-		World.Child(enemy, "Model").AddComponent<Animation>();
-		World.Child(Resources.CreatePrefab("GUI/Menus/PvpArena/notificationLabel"), "Label").AddComponent<UILabel>();
-		World.AutoWire<Arena_WaveCompleteMessage>(Resources.CreatePrefab("GUI/Arenas/WaveCompleteMessage"));
-		PvpArenaEndMatchMenu end = World.RegisterMenuPrefab<PvpArenaEndMatchMenu>("GUI/Menus/PvpArena/endMatchMessage");
-		World.AutoWire<PaperDoll>(end.paperDoll.gameObject);
+		World.RegisterGearMeshes();
+		World.RegisterPvpPrefabs();
 		return World.CreateCoreWorld();
-	}
-
-	/// <summary>
-	/// The models gear points at (assets are absent): each armour tier's pieces get a skinned mesh and
-	/// each weapon model a mesh renderer, on the placeholder the game loads for that path.
-	/// </summary>
-	private static void GiveGearMeshes()
-	{
-		LootManager.ArmorTierContainer[] tiers = { LootManager.defaultGearRef, LootManager.t1GearRef, LootManager.t2GearRef,
-			LootManager.t3GearRef, LootManager.t4GearRef, LootManager.t5GearRef, LootManager.t6GearRef, LootManager.t7GearRef, LootManager.t8GearRef };
-		LootManager.ItemSlot[] slots = { LootManager.ItemSlot.Helm, LootManager.ItemSlot.Chest, LootManager.ItemSlot.Gloves, LootManager.ItemSlot.Legs, LootManager.ItemSlot.Boots };
-		foreach (LootManager.ArmorTierContainer tier in tiers)
-		{
-			foreach (LootManager.ItemSlot slot in slots)
-			{
-				World.Child((GameObject)tier.GetAttachment(slot), "Mesh").AddComponent<SkinnedMeshRenderer>();
-			}
-		}
-		LootManager.WeaponContainer[] weapons = { LootManager.oneHandSwords, LootManager.twoHandSwords, LootManager.twoHandMaces,
-			LootManager.staves, LootManager.wands, LootManager.shields };
-		foreach (LootManager.WeaponContainer weapon in weapons)
-		{
-			GameObject model;
-			for (int tier = 0; (model = (GameObject)weapon.GetAttachment(tier)) != null; tier++)
-			{
-				World.Child(model, "Mesh").AddComponent<MeshRenderer>();
-			}
-		}
 	}
 
 	/// <summary>What the arena scene holds: the ArenaManager and the opponent's spawn point (they start next frame).</summary>

@@ -89,45 +89,30 @@ public class StartTests : GameTest
 		AssertNoErrors();
 	}
 
-	// A save that reached only Normal: Hard and Very Hard stay locked and pressing them does nothing; Normal
-	// asks, then starts the town on Normal.
-	[Fact]
-	public void ContinueOnNormalOnlySaveKeepsHarderDifficultiesLocked()
+	// Continue offers the difficulties the save reached. A save that reached only Normal keeps Hard and Very Hard
+	// locked; one that reached Hard (full version, so not held back by the trial check) unlocks Hard, Very Hard
+	// stays locked. Pressing a locked one does nothing; the highest reached asks, then starts the town on it.
+	[Theory]
+	[InlineData(Difficulty.NORMAL, "Normal", true)]
+	[InlineData(Difficulty.HARD, "Hard", false)]
+	public void ContinueUnlocksTheDifficultiesTheSaveReached(Difficulty highest, string button, bool hardLocked)
 	{
-		WriteSave(Difficulty.NORMAL);
+		WriteSave(highest);
 		ChangeDifficultyMenu menu = ContinueToDifficultyMenu();
-		Assert.True(menu.hardLockIcon.enabled);
+		Assert.Equal(hardLocked, menu.hardLockIcon.enabled);
 		Assert.True(menu.veryHardLockIcon.enabled);
 
-		menu.SendMessage("Hard");
+		if (hardLocked)
+		{
+			menu.SendMessage("Hard");
+		}
 		menu.SendMessage("VeryHard");
 		Assert.False(InterfaceManager.genericMenuIsOpen);
 
-		menu.SendMessage("Normal");
+		menu.SendMessage(button);
 		InterfaceManager.GetInstance().confirmationMenu.SendMessage("Confirm");
 		EngineLoop.RunFrames(4);
-		Assert.Equal(Difficulty.NORMAL, Constants.gameDifficulty);
-		Assert.Equal(TownName, Application.loadedLevelName);
-		AssertNoErrors();
-	}
-
-	// A save that reached Hard (full version, so not held back by the trial check): Hard is unlocked and starts the
-	// town on Hard; Very Hard stays locked.
-	[Fact]
-	public void ContinueOnHardSaveUnlocksHardOnly()
-	{
-		WriteSave(Difficulty.HARD);
-		ChangeDifficultyMenu menu = ContinueToDifficultyMenu();
-		Assert.False(menu.hardLockIcon.enabled);
-		Assert.True(menu.veryHardLockIcon.enabled);
-
-		menu.SendMessage("VeryHard");
-		Assert.False(InterfaceManager.genericMenuIsOpen);
-
-		menu.SendMessage("Hard");
-		InterfaceManager.GetInstance().confirmationMenu.SendMessage("Confirm");
-		EngineLoop.RunFrames(4);
-		Assert.Equal(Difficulty.HARD, Constants.gameDifficulty);
+		Assert.Equal(highest, Constants.gameDifficulty);
 		Assert.Equal(TownName, Application.loadedLevelName);
 		AssertNoErrors();
 	}

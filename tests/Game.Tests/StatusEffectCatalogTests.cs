@@ -8,13 +8,14 @@ using DmgType = BaseAbility.DmgType;
 /// <summary>
 /// Each buff and debuff class, added to the player or an enemy as its game callers add it
 /// (abilities, potions, elites, armour sets, the death menu), ticked by GameManager's frame loop: what it
-/// does while it lasts and that it ends and gives back what it changed. Buff_Stat, Buff_Stat_Stacking,
-/// stun and sleep are in StatusEffectTests.
+/// does while it lasts and that it ends and gives back what it changed. Buff_Stat replacing itself,
+/// Buff_Stat_Stacking, stun and sleep are in StatusEffectTests.
 /// </summary>
 public class StatusEffectCatalogTests : GameTest
 {
 	// A timed stat effect changes its stat by its power from the next tick on and gives it back when it runs out.
 	[Theory]
+	[InlineData(typeof(Buff_Stat))]
 	[InlineData(typeof(Buff_Armor))]
 	[InlineData(typeof(Buff_AttackSpeed))]
 	[InlineData(typeof(Buff_Crit))]
@@ -36,6 +37,7 @@ public class StatusEffectCatalogTests : GameTest
 
 		StatusEffect effect = c.add();
 		Assert.IsType(type, effect);
+		Assert.Equal(before, c.read(), 0.001);
 		EngineLoop.RunFrame();
 		Assert.True(IsOn(effect));
 		Assert.Equal(c.expected(before), c.read(), c.tolerance);
@@ -233,6 +235,8 @@ public class StatusEffectCatalogTests : GameTest
 	{
 		return new Dictionary<Type, TimedCase>
 		{
+			// A flat stat buff (as Cunning and the stat potions add theirs): +10 armour for 2 s.
+			[typeof(Buff_Stat)] = new TimedCase { add = () => { Buff buff = new Buff_Stat("test", player, 2f, AffixType.Armor, 10f); Effects.AddBuff(buff); return buff; }, read = () => player.Stats.Armor, expected = b => b + 10f, seconds = 2f },
 			// Potion of armour (InvRechargeablePotion): +20% armour for 5 s.
 			[typeof(Buff_Armor)] = new TimedCase { add = () => Effects.AddBuff(player, Buff.BuffType.ARMOR, 5f, 20f), read = () => player.Stats.Armor, expected = b => b * 1.2f, seconds = 5f, tolerance = 1 },
 			// Frenzy legendary: the default +50 attack speed points for 6 s.

@@ -10,25 +10,6 @@ using DmgType = BaseAbility.DmgType;
 /// </summary>
 public class StatusEffectTests : GameTest
 {
-	// A stat buff changes the stat from the next tick on and gives it back when its time runs out.
-	[Fact]
-	public void StatBuffRaisesTheStatUntilItRunsOut()
-	{
-		PlayerActor player = Level();
-		int armor = player.Stats.Armor;
-
-		Effects.AddBuff(new Buff_Stat("test", player, 2f, AffixType.Armor, 10f));
-		Assert.Equal(armor, player.Stats.Armor);
-		EngineLoop.RunFrame();
-		Assert.Equal(armor + 10, player.Stats.Armor);
-		Assert.True(Effects.ActorHasBuff(player, "test"));
-
-		EngineLoop.RunFrames(2 * 60 + 5);
-		Assert.Equal(armor, player.Stats.Armor);
-		Assert.False(Effects.ActorHasBuff(player, "test"));
-		AssertNoErrors();
-	}
-
 	// The same stat buff added again (same tick or later) replaces the first; a stacking buff stacks to its limit.
 	[Fact]
 	public void SameStatBuffReplacesButStackingBuffStacks()

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -15,6 +17,9 @@ public static class World
 	public const string InformativeMenuPath = "GUI/Menus/GenericMenus/InformativeMenu";
 	public const string MainMenuPath = "GUI/Menus/MainMenu";
 	public const string LevelUpParticlePath = "Particles/Jane_LevelUp";
+
+	/// <summary>The armour slots each armour tier has a model and a ground mesh for.</summary>
+	private static readonly LootManager.ItemSlot[] ArmorSlots = { LootManager.ItemSlot.Helm, LootManager.ItemSlot.Chest, LootManager.ItemSlot.Gloves, LootManager.ItemSlot.Legs, LootManager.ItemSlot.Boots };
 
 	/// <summary>
 	/// Gets or adds a T on go, then gives each public field of T (inherited ones too) that is still empty
@@ -198,6 +203,104 @@ public static class World
 		GameObject prefab = Resources.CreatePrefab(path);
 		Child(prefab, "Particles").AddComponent<ParticleSystem>();
 		return prefab.AddComponent<ReuseableParticle>();
+	}
+
+	/// <summary>
+	/// The drop prefabs LootManager pools (LootDrop and GoldDrop, each with its nav agent) and every mesh an
+	/// item, gem, chest or gold pile can lie on the ground as, from the game's own containers: a "Mesh" child
+	/// with a renderer and the LootDropMessenger a tap reaches.
+	/// </summary>
+	public static void RegisterDropPrefabs()
+	{
+		AutoWire<LootDrop>(Resources.CreatePrefab("LootDrops/Prefabs/LootDrop")).gameObject.AddComponent<NavMeshAgent>();
+		AutoWire<GoldDrop>(Resources.CreatePrefab("LootDrops/Prefabs/GoldDrop")).gameObject.AddComponent<NavMeshAgent>();
+		LootManager.ItemContainer[] others = { LootManager.amulets, LootManager.rings, LootManager.statGems, LootManager.offensiveGems, LootManager.defensiveGems };
+		IEnumerable<string> paths = Weapons().SelectMany(w => Enumerable.Range(0, w.GetNumTiers()).Select(w.GetLootDropMeshRef))
+			.Concat(ArmorTiers().SelectMany(t => ArmorSlots.Select(t.GetLootDropMeshRef)))
+			.Concat(others.SelectMany(c => Enumerable.Range(0, c.GetLength()).Select(c.GetLootDropMeshRef)))
+			.Concat(new[] { LootManager.TreasureChest_DropMesh_Ref, "LootDrops/Meshes/Gold/gold_01" });
+		foreach (string path in paths.Distinct())
+		{
+			GameObject mesh = Child(Resources.CreatePrefab(path), "Mesh");
+			mesh.AddComponent<MeshRenderer>();
+			mesh.AddComponent<LootDropMessenger>();
+		}
+	}
+
+	/// <summary>
+	/// The models gear points at (assets are absent): each armour tier's pieces get a skinned mesh and each
+	/// weapon model a mesh renderer, on the placeholder the game loads for that path.
+	/// </summary>
+	public static void RegisterGearMeshes()
+	{
+		foreach (LootManager.ArmorTierContainer tier in ArmorTiers())
+		{
+			foreach (LootManager.ItemSlot slot in ArmorSlots)
+			{
+				Child((GameObject)tier.GetAttachment(slot), "Mesh").AddComponent<SkinnedMeshRenderer>();
+			}
+		}
+		foreach (LootManager.WeaponContainer weapon in Weapons())
+		{
+			GameObject model;
+			for (int tier = 0; (model = (GameObject)weapon.GetAttachment(tier)) != null; tier++)
+			{
+				Child(model, "Mesh").AddComponent<MeshRenderer>();
+			}
+		}
+	}
+
+	/// <summary>Each armour tier's container (LootManager's containers are made anew for each test, so they
+	/// are read at each call).</summary>
+	private static LootManager.ArmorTierContainer[] ArmorTiers()
+	{
+		return new[] { LootManager.defaultGearRef, LootManager.t1GearRef, LootManager.t2GearRef, LootManager.t3GearRef,
+			LootManager.t4GearRef, LootManager.t5GearRef, LootManager.t6GearRef, LootManager.t7GearRef, LootManager.t8GearRef };
+	}
+
+	/// <summary>Each weapon kind's container, read at each call as ArmorTiers.</summary>
+	private static LootManager.WeaponContainer[] Weapons()
+	{
+		return new[] { LootManager.oneHandSwords, LootManager.twoHandSwords, LootManager.twoHandMaces, LootManager.staves, LootManager.wands, LootManager.shields };
+	}
+
+	/// <summary>A projectile prefab: the projectile component on a small trigger sphere with a kinematic body.</summary>
+	public static void RegisterProjectilePrefab<T>(string path) where T : Projectile
+	{
+		GameObject prefab = Resources.CreatePrefab(path);
+		prefab.AddComponent<SphereCollider>().isTrigger = true;
+		prefab.AddComponent<Rigidbody>().isKinematic = true;
+		prefab.AddComponent<T>();
+	}
+
+	/// <summary>The generic ability trigger prefab at path: an AbilityTrigger on a collider of the given shape.</summary>
+	public static void RegisterTriggerPrefab<T>(string path) where T : Collider
+	{
+		GameObject prefab = Resources.CreatePrefab(path);
+		prefab.AddComponent<T>();
+		prefab.AddComponent<AbilityTrigger>();
+	}
+
+	/// <summary>The primaries' slash sprites (Smash and Swift Strike, right and left), whose materials are destroyed
+	/// when a primary is swapped out: a mesh renderer on a "Slash" child.</summary>
+	public static void RegisterSlashPrefabs()
+	{
+		foreach (string slash in new[] { "Smash_Right", "Smash_Left", "SwiftStrike_Right", "SwiftStrike_Left" })
+		{
+			Child(Resources.CreatePrefab("Particles/Jane_" + slash), "Slash").AddComponent<MeshRenderer>();
+		}
+	}
+
+	/// <summary>The prefabs a PvP match loads: the opponent (PlayerEnemy with its "Model" animation), the
+	/// notification label, the wave message and the end-of-match menu with its paper doll.</summary>
+	public static void RegisterPvpPrefabs()
+	{
+		GameObject enemy = Resources.CreatePrefab("Characters/PlayerEnemy/PlayerEnemy");
+		AutoWire<PlayerEnemy>(enemy);
+		Child(enemy, "Model").AddComponent<Animation>();
+		Child(Resources.CreatePrefab("GUI/Menus/PvpArena/notificationLabel"), "Label").AddComponent<UILabel>();
+		AutoWire<Arena_WaveCompleteMessage>(Resources.CreatePrefab("GUI/Arenas/WaveCompleteMessage"));
+		AutoWire<PaperDoll>(RegisterMenuPrefab<PvpArenaEndMatchMenu>("GUI/Menus/PvpArena/endMatchMessage").paperDoll.gameObject);
 	}
 
 	/// <summary>The generic menus every job may open: ConfirmationMenu_Scrollable and InformativeMenu.</summary>

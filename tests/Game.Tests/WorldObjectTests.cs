@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using ItemSlot = LootManager.ItemSlot;
 using MaterialType = BreakableObject.MaterialType;
 
 /// <summary>
@@ -270,23 +269,7 @@ public class WorldObjectTests : GameTest
 	private static PlayerActor CreateJungleWorld()
 	{
 		World.EnterLevel(Jungle01, "jungle_01_01");
-		foreach (string path in new[] { "LootDrops/Prefabs/LootDrop", "LootDrops/Prefabs/GoldDrop" })
-		{
-			GameObject prefab = Resources.CreatePrefab(path);
-			prefab.AddComponent<NavMeshAgent>();
-			if (path.EndsWith("GoldDrop"))
-			{
-				World.AutoWire<GoldDrop>(prefab);
-			}
-			else
-			{
-				World.AutoWire<LootDrop>(prefab);
-			}
-		}
-		foreach (string mesh in DropMeshPaths())
-		{
-			World.Child(Resources.CreatePrefab(mesh), "Mesh").AddComponent<MeshRenderer>();
-		}
+		World.RegisterDropPrefabs();
 		GameObject pieces = Resources.CreatePrefab(PotPieces);
 		for (int i = 0; i < 3; i++)
 		{
@@ -300,17 +283,5 @@ public class WorldObjectTests : GameTest
 		GameManager.PostLevelLoad();
 		GameManager.CreateInstance();
 		return player;
-	}
-
-	// Every mesh an item or gold pile can lie on the ground as, from the game's own containers.
-	private static string[] DropMeshPaths()
-	{
-		LootManager.WeaponContainer[] weapons = { LootManager.oneHandSwords, LootManager.twoHandSwords, LootManager.twoHandMaces, LootManager.staves, LootManager.wands, LootManager.shields };
-		ItemSlot[] armor = { ItemSlot.Helm, ItemSlot.Chest, ItemSlot.Gloves, ItemSlot.Legs, ItemSlot.Boots };
-		return weapons.SelectMany(w => Enumerable.Range(0, w.GetNumTiers()).Select(w.GetLootDropMeshRef))
-			.Concat(armor.Select(LootManager.t1GearRef.GetLootDropMeshRef))
-			.Concat(new[] { LootManager.amulets.GetLootDropMeshRef(0), LootManager.rings.GetLootDropMeshRef(0), LootManager.statGems.GetLootDropMeshRef(0) })
-			.Concat(new[] { LootManager.TreasureChest_DropMesh_Ref, "LootDrops/Meshes/Gold/gold_01" })
-			.Distinct().ToArray();
 	}
 }
