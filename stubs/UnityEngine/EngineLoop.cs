@@ -93,7 +93,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>For tests: destroys every object, forgets registered scenes and resources, pending loads, input
-		/// state and quit flag, and starts time again at zero.</summary>
+		/// state and quit flag, and starts time again at zero and the random numbers from their fixed seed.</summary>
 		public static void Reset()
 		{
 			Scene.ClearLoads();
@@ -104,6 +104,7 @@ namespace UnityEngine
 			Resources.Reset();
 			Input.Reset();
 			Time.Reset();
+			Random.Reset();
 			Application.ResetState();
 			QuitRequested = false;
 		}

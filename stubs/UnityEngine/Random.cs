@@ -41,5 +41,8 @@ namespace UnityEngine
 				return new Quaternion((float)(a * Math.Sin(u2)), (float)(a * Math.Cos(u2)), (float)(b * Math.Sin(u3)), (float)(b * Math.Cos(u3)));
 			}
 		}
+
+		/// <summary>Starts the numbers again from one fixed seed, so that a test's run repeats.</summary>
+		internal static void Reset() { _rng = new System.Random(1); }
 	}
 }
