@@ -168,7 +168,7 @@ public class AbilityTests : GameTest
 	/// ticking.</summary>
 	private static PlayerActor Player(int level)
 	{
-		RegisterMenu();
+		World.RegisterAbilityMenu();
 		PlayerActor player = World.CreateCoreWorld();
 		GameManager.CreateInstance();
 		QuestManager.currentQuestObjective = QuestManager.QuestObjective.ENTER_JUNGLE_LVL_01_03;
@@ -207,43 +207,5 @@ public class AbilityTests : GameTest
 		menu.Close();
 		EngineLoop.RunFrames(90);
 		return text;
-	}
-
-	/// <summary>
-	/// The ability menu prefab: AbilityMenu wired, the draggable ability panel, and an AbilitySlot on the
-	/// primary button (slot 0), the three active buttons (slots 1-3) and the three passive buttons
-	/// (slots 0-2), each with an icon sprite on an atlas; and the two ability card prefabs, whose left,
-	/// right and centre buttons carry a label and a button messenger.
-	/// </summary>
-	private static void RegisterMenu()
-	{
-		AbilityMenu menu = World.RegisterMenuPrefab<AbilityMenu>("GUI/Menus/AbilityMenu/AbilitiesMenu");
-		menu.abilityPanel.gameObject.AddComponent<UIDraggablePanel>();
-		UIAtlas atlas = World.Child(menu.gameObject, "Atlas").AddComponent<UIAtlas>();
-		Slot(menu.primaryButton, AbilitySlot.AbilType.PRIMARY, 0, atlas);
-		Slot(menu.activeButton1, AbilitySlot.AbilType.ACTIVE, 1, atlas);
-		Slot(menu.activeButton2, AbilitySlot.AbilType.ACTIVE, 2, atlas);
-		Slot(menu.activeButton3, AbilitySlot.AbilType.ACTIVE, 3, atlas);
-		Slot(menu.passiveButton1, AbilitySlot.AbilType.PASSIVE, 0, atlas);
-		Slot(menu.passiveButton2, AbilitySlot.AbilType.PASSIVE, 1, atlas);
-		Slot(menu.passiveButton3, AbilitySlot.AbilType.PASSIVE, 2, atlas);
-		foreach (string name in new[] { "AbilityCard", "AbilityCard_Primary" })
-		{
-			GameObject prefab = Resources.CreatePrefab("GUI/Menus/AbilityMenu/" + name);
-			AbilityIcon card = World.AutoWire<AbilityIcon>(prefab);
-			foreach (GameObject button in new[] { card.leftButton, card.rightButton, card.centerButton, card.lockParent })
-			{
-				World.Child(button, "Label").AddComponent<UILabel>();
-				button.AddComponent<UIButtonMessenger>().target = prefab;
-			}
-		}
-	}
-
-	private static void Slot(GameObject button, AbilitySlot.AbilType type, int number, UIAtlas atlas)
-	{
-		AbilitySlot slot = World.AutoWire<AbilitySlot>(button);
-		slot.abilityType = type;
-		slot.slotNumber = number;
-		slot.iconSprite.atlas = atlas;
 	}
 }

@@ -14,7 +14,7 @@ public class InputTests : GameTest
 	public void NumberKeyRunsTheAbilityInItsSlot()
 	{
 		PlayerActor player = Level();
-		EquipProtection(player);
+		World.EquipProtection(player);
 		int energy = player.GetCurrentEnergy();
 
 		Press(KeyCode.Alpha1);
@@ -35,7 +35,7 @@ public class InputTests : GameTest
 		portraitKey.onKeyCode = KeyCode.Tab;
 		portraitKey.onKeyMethod = "OnPortraitTapped";
 		PlayerActor player = Level();
-		EquipProtection(player);
+		World.EquipProtection(player);
 		int energy = player.GetCurrentEnergy();
 
 		Press(KeyCode.Tab);
@@ -60,7 +60,7 @@ public class InputTests : GameTest
 	{
 		Input.SetJoystickNames("Controller (Xbox 360 Wireless Gamepad)");
 		PlayerActor player = Level();
-		EquipProtection(player);
+		World.EquipProtection(player);
 
 		Input.SetKey(KeyCode.Joystick1Button3, true);
 		EngineLoop.RunFrames(3);
@@ -100,18 +100,6 @@ public class InputTests : GameTest
 	private static InterfaceManager Menus
 	{
 		get { return InterfaceManager.GetInstance(); }
-	}
-
-	private static void EquipProtection(PlayerActor player)
-	{
-		for (int i = 1; i < 4; i++)
-		{
-			player.LevelUp();
-		}
-		PlayerAbility_Active protection = (PlayerAbility_Active)System.Array.Find(player.GetAllStrAbilities(), a => a.Key == "Protection");
-		protection.Unlock();
-		player.EquipActiveAbility(1, protection);
-		player.DisableEnergyRegen(true);
 	}
 
 	/// <summary>A key goes down for one frame and comes up again.</summary>

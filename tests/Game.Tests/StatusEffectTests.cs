@@ -38,14 +38,7 @@ public class StatusEffectTests : GameTest
 	public void StunHoldsBackAbilitiesAndTheNextStunIsShorter()
 	{
 		PlayerActor player = Level();
-		for (int i = 1; i < 4; i++)
-		{
-			player.LevelUp();
-		}
-		PlayerAbility_Active protection = (PlayerAbility_Active)System.Array.Find(player.GetAllStrAbilities(), a => a.Key == "Protection");
-		protection.Unlock();
-		player.EquipActiveAbility(1, protection);
-		player.DisableEnergyRegen(true);
+		PlayerAbility_Active protection = World.EquipProtection(player);
 		int energy = player.GetCurrentEnergy();
 
 		Effects.AddDebuff(player, Debuff.DebuffType.STUN, 2f);

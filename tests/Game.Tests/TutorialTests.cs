@@ -65,7 +65,7 @@ public class TutorialTests : GameTest
 	[Fact]
 	public void AbilityMenuInfoOverlayFollowsTheMenuAndATapLeavesTheMenuOpen()
 	{
-		RegisterAbilityMenu();
+		World.RegisterAbilityMenu();
 		World.CreateCoreWorld();
 		GameManager.CreateInstance();
 		QuestManager.currentQuestObjective = Objective.ENTER_JUNGLE_LVL_01_03;
@@ -99,32 +99,5 @@ public class TutorialTests : GameTest
 		GameObject prefab = Resources.CreatePrefab(path);
 		prefab.AddComponent<UIPanel>();
 		World.AutoWire<T>(prefab);
-	}
-
-	/// <summary>The ability menu prefab as AbilityTests builds it: AbilityMenu wired, the draggable ability
-	/// panel, an AbilitySlot on each slot button, and the two ability card prefabs.</summary>
-	private static void RegisterAbilityMenu()
-	{
-		AbilityMenu menu = World.RegisterMenuPrefab<AbilityMenu>("GUI/Menus/AbilityMenu/AbilitiesMenu");
-		menu.abilityPanel.gameObject.AddComponent<UIDraggablePanel>();
-		UIAtlas atlas = World.Child(menu.gameObject, "Atlas").AddComponent<UIAtlas>();
-		GameObject[] slots = { menu.primaryButton, menu.activeButton1, menu.activeButton2, menu.activeButton3, menu.passiveButton1, menu.passiveButton2, menu.passiveButton3 };
-		for (int i = 0; i < slots.Length; i++)
-		{
-			AbilitySlot slot = World.AutoWire<AbilitySlot>(slots[i]);
-			slot.abilityType = i == 0 ? AbilitySlot.AbilType.PRIMARY : i < 4 ? AbilitySlot.AbilType.ACTIVE : AbilitySlot.AbilType.PASSIVE;
-			slot.slotNumber = i < 4 ? i : i - 4;
-			slot.iconSprite.atlas = atlas;
-		}
-		foreach (string name in new[] { "AbilityCard", "AbilityCard_Primary" })
-		{
-			GameObject prefab = Resources.CreatePrefab("GUI/Menus/AbilityMenu/" + name);
-			AbilityIcon card = World.AutoWire<AbilityIcon>(prefab);
-			foreach (GameObject button in new[] { card.leftButton, card.rightButton, card.centerButton, card.lockParent })
-			{
-				World.Child(button, "Label").AddComponent<UILabel>();
-				button.AddComponent<UIButtonMessenger>().target = prefab;
-			}
-		}
 	}
 }

@@ -407,4 +407,50 @@ public static class World
 		Application.LoadLevel(index);
 		EngineLoop.RunFrame();
 	}
+
+	/// <summary>
+	/// The ability menu prefab: AbilityMenu wired, the draggable ability panel, and an AbilitySlot on the
+	/// primary button (slot 0), the three active buttons (slots 1-3) and the three passive buttons
+	/// (slots 0-2), each with an icon sprite on an atlas; and the two ability card prefabs, whose left,
+	/// right and centre buttons carry a label and a button messenger.
+	/// </summary>
+	public static void RegisterAbilityMenu()
+	{
+		AbilityMenu menu = RegisterMenuPrefab<AbilityMenu>("GUI/Menus/AbilityMenu/AbilitiesMenu");
+		menu.abilityPanel.gameObject.AddComponent<UIDraggablePanel>();
+		UIAtlas atlas = Child(menu.gameObject, "Atlas").AddComponent<UIAtlas>();
+		GameObject[] slots = { menu.primaryButton, menu.activeButton1, menu.activeButton2, menu.activeButton3, menu.passiveButton1, menu.passiveButton2, menu.passiveButton3 };
+		for (int i = 0; i < slots.Length; i++)
+		{
+			AbilitySlot slot = AutoWire<AbilitySlot>(slots[i]);
+			slot.abilityType = i == 0 ? AbilitySlot.AbilType.PRIMARY : i < 4 ? AbilitySlot.AbilType.ACTIVE : AbilitySlot.AbilType.PASSIVE;
+			slot.slotNumber = i < 4 ? i : i - 4;
+			slot.iconSprite.atlas = atlas;
+		}
+		foreach (string name in new[] { "AbilityCard", "AbilityCard_Primary" })
+		{
+			GameObject prefab = Resources.CreatePrefab("GUI/Menus/AbilityMenu/" + name);
+			AbilityIcon card = AutoWire<AbilityIcon>(prefab);
+			foreach (GameObject button in new[] { card.leftButton, card.rightButton, card.centerButton, card.lockParent })
+			{
+				Child(button, "Label").AddComponent<UILabel>();
+				button.AddComponent<UIButtonMessenger>().target = prefab;
+			}
+		}
+	}
+
+	/// <summary>Levels the player to 4, unlocks Protection and puts it in active slot 1 with energy regeneration off;
+	/// returns it.</summary>
+	public static PlayerAbility_Active EquipProtection(PlayerActor player)
+	{
+		for (int i = 1; i < 4; i++)
+		{
+			player.LevelUp();
+		}
+		PlayerAbility_Active protection = (PlayerAbility_Active)System.Array.Find(player.GetAllStrAbilities(), a => a.Key == "Protection");
+		protection.Unlock();
+		player.EquipActiveAbility(1, protection);
+		player.DisableEnergyRegen(true);
+		return protection;
+	}
 }
