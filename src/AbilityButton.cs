@@ -127,6 +127,7 @@ public class AbilityButton : MonoBehaviour, IKeyboardReceiver
         {
             iconSprite.spriteName = (abilityIndex == 0 ? _defaultPrimaryIcon : _defaultActiveIcon);
         }
+        flashSprite.spriteName = iconSprite.spriteName;
     }
 
     /// <summary>
