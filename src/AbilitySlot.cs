@@ -14,6 +14,7 @@ public class AbilitySlot : UINavigableControl
 
     private ManagedCoroutine _flashRoutine;
     private const float FLASH_INTERVAL = 0.5f;
+    private bool _selectedOnPress;
 
     void Start()
     {
@@ -21,18 +22,24 @@ public class AbilitySlot : UINavigableControl
     }
 
     /// <summary>
-    /// Selection happens on press-down so the menu reacts before release; OnClick below reports the
-    /// same slot again on release.
+    /// Selection happens on press-down so the menu reacts before release; OnClick below does not
+    /// report the same slot again on release.
     /// </summary>
     void OnPress(bool isDown)
     {
         if(isDown)
         {
             InterfaceManager.GetInstance().abilityMenu.OnAbilitySlotSelected(this);
+            _selectedOnPress = true;
         }
     }
     void OnClick()
     {
+        if (_selectedOnPress)
+        {
+            _selectedOnPress = false;
+            return;
+        }
         InterfaceManager.GetInstance().abilityMenu.OnAbilitySlotSelected(this);
     }
 
