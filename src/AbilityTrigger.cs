@@ -1,5 +1,6 @@
 using UnityEngine;
 using AI;
+using System.Collections.Generic;
 
 /// <summary>
 /// Trigger volume for ability hit zones, forwarding enter, stay and exit to callbacks.
@@ -18,6 +19,7 @@ public class AbilityTrigger : MonoBehaviour {
 
 	protected bool _lastsUntilCancelled = false;
 	protected bool _aboutToDestroy = false;
+	private readonly HashSet<GameObject> _exitedOnKill = new HashSet<GameObject>();
 
 
 	/// <summary>
@@ -84,8 +86,8 @@ public class AbilityTrigger : MonoBehaviour {
 	public bool Refresh() {
 		// Returns false once dying so the caller knows it cannot extend this trigger.
 		if(_aboutToDestroy) return false;
-		// Resetting to _duration ends the scaling, so the next physics step kills the trigger.
-		_currentDuration = _duration;
+		// Resetting to zero restarts the scaling, extending the trigger's lifetime.
+		_currentDuration = 0;
 		return true;
 	}
 
@@ -122,12 +124,11 @@ public class AbilityTrigger : MonoBehaviour {
 		}
 		else if(_aboutToDestroy) {
 			OnTriggerExit(other);
-			_triggerExit = null;
 		}
 	}
 
 	void OnTriggerExit(Collider other) {
-		if(_triggerExit != null) {
+		if(_triggerExit != null && (!_aboutToDestroy || _exitedOnKill.Add(other.gameObject))) {
 			_triggerExit(other.gameObject);
 		}
 	}
