@@ -155,8 +155,9 @@ public class AudioManager : MonoBehaviour
             SpawnNewAudioBlock();
         }
 
-        // Destroy the camera's audio listener, if we have one
-        if (Constants.Instance.mainCam != null && 
+        // Destroy the camera's audio listener, if we have one and this isn't the main menu or loading scene
+        if (!Constants.IsMainMenuScene() && !Constants.IsLoadingScene() &&
+            Constants.Instance.mainCam != null && 
             Constants.Instance.mainCam.GetComponent<AudioListener>() != null)
         {
             // Only one listener should be active, so the camera's is removed before the player
