@@ -77,9 +77,6 @@ public class Buff_HealingBomb : Buff
 			// Remove the buff
 			_affectedActor.OnBuffRemoved( this );
 			
-			// Add the buff
-			_affectedActor.OnBuffAdded( this );
-			
 			// Unsubscribe from callbacks
 			if (_affectedActor is PlayerActor)
 			{
