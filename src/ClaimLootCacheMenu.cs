@@ -96,6 +96,10 @@ public class ClaimLootCacheMenu : BaseMenu
 
             switch(_currentItem.quality)
             {
+                case LootManager.ItemQuality.Common:
+                    itemIcon.spriteName = "revealChest_common";
+                    break;
+
                 case LootManager.ItemQuality.Magic:
                     itemIcon.spriteName = "revealChest_magic";
                     break;
