@@ -133,6 +133,12 @@ public class ConfirmationMenu : BaseMenu {
 	
 	public override void Close()
 	{
+		// Already closing; the running close routine finishes the job.
+		if(isOpen && _currentAnim == "Close")
+		{
+			return;
+		}
+		
 		// Stop the opening animation
 		_animation.Stop("Open");
 		

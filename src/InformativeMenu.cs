@@ -126,6 +126,12 @@ public class InformativeMenu : BaseMenu
 
 	public override void Close ()
 	{
+		// Already closing; the running close routine finishes the job.
+		if(isOpen && _currentAnim == "Close")
+		{
+			return;
+		}
+		
 		_animation.Stop("Open");
 
 		_currentAnimTime = 0f;
