@@ -266,21 +266,21 @@ public class CurrentlyEquippedWidget : MonoBehaviour
             if (_attachedItem.sockets.Length < 4)
             {
                 socket4_icon.enabled = false;
+            }
 
-                if (!hasSocket1)
-                {
-                    socket1_icon.enabled = false;
-                }
+            if (!hasSocket1)
+            {
+                socket1_icon.enabled = false;
+            }
 
-                if (!hasSocket2)
-                {
-                    socket2_icon.enabled = false; 
-                }
+            if (!hasSocket2)
+            {
+                socket2_icon.enabled = false; 
+            }
 
-                if (!hasSocket3)
-                {
-                    socket3_icon.enabled = false;
-                }
+            if (!hasSocket3)
+            {
+                socket3_icon.enabled = false;
             }
         }
         else
