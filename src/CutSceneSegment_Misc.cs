@@ -276,13 +276,13 @@ public class CutSceneSegment_MovePlayer : CutSceneSegment {
     public override void OnEnd() {
         base.OnEnd();
 
-        // OnEnd dereferences moveLocation, which OnBegin allows to be unset.
+        // OnEnd reads moveLocation only when set, since OnBegin allows it to be unset.
         ActorManager.Player.NavAgent.Stop();
         ActorManager.Player.NavAgent.ResetPath();
         ActorManager.Player.NavAgent.updateRotation = false;
         ActorManager.Player.FreezeRotation(false);
         ActorManager.Player.StopAllMovement();
-        ActorManager.Player.SetLookDirection(moveLocation.transform.forward, false);
+        if (moveLocation) { ActorManager.Player.SetLookDirection(moveLocation.transform.forward, false); }
         ActorManager.Player.AnimationComponent.CrossFade(ActorManager.Player.IdleAnim, 0.2f);
     }
 
