@@ -62,6 +62,7 @@ public class DeathMenu : BaseMenu
         {
             // The revive cost shown here is one coin, matching what Revive checks and removes.
             costLabel.text = ((int)1).ToString("N0") + "x";
+            backToTownParent.SetActive(true);
 
             InitializeItems();
         }
