@@ -37,6 +37,7 @@ public class Debuff_Bleed : Debuff {
         _originalDuration = DEFAULT_DURATION;
         _duration = DEFAULT_DURATION;
         _power = 1.0f;
+        _assailantDmg = new Vector2(BLEED_WEAPON_DAMAGE, BLEED_WEAPON_DAMAGE);
         _particleReference = particleReference != null ? particleReference : "Particles/Global_Bleeding";
         if (particleParent != null) {
             _particleParent = particleParent;
@@ -63,6 +64,7 @@ public class Debuff_Bleed : Debuff {
         _originalDuration = duration;
         _duration = duration;
         _power = 1.0f;
+        _assailantDmg = new Vector2(BLEED_WEAPON_DAMAGE, BLEED_WEAPON_DAMAGE);
         _particleReference = particleReference != null ? particleReference : "Particles/Global_Bleeding";
         if (particleParent != null) {
             _particleParent = particleParent;
