@@ -33,9 +33,9 @@ public class Debuff_Poison : Debuff {
         _affectedActorName = _affectedActor.name;
         _originalDuration = DEFAULT_DURATION;
         _duration = DEFAULT_DURATION;
-        // Default power 0.20 deals one fifth of a weapon damage roll per tick, matching
-        // POISON_WEAPON_DAMAGE as a percentage.
+        // Default power 0.20 deals one fifth of POISON_WEAPON_DAMAGE per tick.
         _power = .20f;
+        _assailantDmg = new Vector2(POISON_WEAPON_DAMAGE, POISON_WEAPON_DAMAGE);
         _particleReference = particleReference != null ? particleReference : "Particles/Global_Poisoned";
         if (particleParent != null) {
             _particleParent = particleParent;
@@ -58,6 +58,7 @@ public class Debuff_Poison : Debuff {
         _originalDuration = duration;
         _duration = duration;
         _power = .20f;
+        _assailantDmg = new Vector2(POISON_WEAPON_DAMAGE, POISON_WEAPON_DAMAGE);
         _particleReference = particleReference != null ? particleReference : "Particles/Global_Poisoned";
         if (particleParent != null) {
             _particleParent = particleParent;
