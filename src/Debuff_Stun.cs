@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class Debuff_Stun : Debuff {
     private const float MAX_DURATION = 3f;
+    private float _unreducedDuration;
 
     #region Constructors
 
@@ -44,6 +45,7 @@ public class Debuff_Stun : Debuff {
     public override void OnAdd() {
         // Shortens the duration by the actor's ReducedMovementImpairs percentage. Example: 3
         // seconds at 20 gives 2.4. The actor is dereferenced before the null check below.
+        _unreducedDuration = _originalDuration;
         _originalDuration -= _originalDuration * (_affectedActor.Stats.ReducedMovementImpairs / 100f);
         _duration = _originalDuration;
 
@@ -69,9 +71,9 @@ public class Debuff_Stun : Debuff {
     }
 
     public override void Refresh() {
-        // The reduction applies to the already reduced value, so each refresh shortens it again: 3
-        // seconds at 20 gives 2.4 and then 1.92.
-        _originalDuration -= _originalDuration * (_affectedActor.Stats.ReducedMovementImpairs / 100f);
+        // The reduction applies to the unreduced value, so each refresh gives the same result: 3
+        // seconds at 20 gives 2.4 every time.
+        _originalDuration = _unreducedDuration - _unreducedDuration * (_affectedActor.Stats.ReducedMovementImpairs / 100f);
         base.Refresh();
     }
 
