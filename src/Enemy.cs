@@ -1231,6 +1231,7 @@ public abstract class Enemy : CombatActor
 		if (IsDead())
 		{
 			GoToState("dead");
+			return;
 		}
 		else
 		{
@@ -1247,7 +1248,7 @@ public abstract class Enemy : CombatActor
 				return;
 			}
 		}
-		// This line is also reached right after GoToState("dead") when dead.
+		// This line is reached only while alive.
 		TickMovement(deltaTime);
 		if (_checkForStateChange)
 		{

@@ -2342,6 +2342,7 @@ public class PlayerEnemy : CombatActor
 		if(IsDead())
 		{
 			GoToState("dead");
+			return;
 		}
 		else if(!_target || _target.IsDead())
 		{
