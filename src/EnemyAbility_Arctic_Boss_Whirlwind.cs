@@ -201,7 +201,7 @@ public class EnemyAbility_Arctic_Boss_Whirlwind : EnemyAbility_Active
         {
             // Healing is based on the damage actually taken, not the raw roll: 40 damage taken
             // heals Mathf.RoundToInt(10) = 10.
-            int thp_dmg = actor.TakeDamage(_owner, dmg, DmgType.MAGICAL, isCrit);
+            int thp_dmg = actor.TakeDamage(_owner, dmg, _damageType, isCrit);
 
             _owner.ReceiveHealing(_owner, Mathf.RoundToInt(thp_dmg * _healPercentage), isCrit);
             ParticleManager.GetInstance().SpawnParticle(_impactParticleReference, actor.chest.position, Quaternion.identity, true, actor.chest, true);
