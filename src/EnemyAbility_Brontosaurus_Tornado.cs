@@ -74,9 +74,10 @@ public class EnemyAbility_Brontosaurus_Tornado : EnemyAbility_Active
             {
                 _triggered = true;
 
-                // There is no null check on the target here. Outside 15 units the distance
+                // The knockback is skipped when there is no target. Outside 15 units the distance
                 // argument is negative, e.g. 18 units away gives 15 - 18 = -3.
-                _owner.GetTarget().Knockback(Vector3.Normalize(_owner.GetTarget().transform.position - _owner.transform.position), KNOCKBACK_RADIUS - _owner.DistanceToTarget, 1f / 5f, null, true, true);
+                if (_owner.GetTarget() != null)
+                    _owner.GetTarget().Knockback(Vector3.Normalize(_owner.GetTarget().transform.position - _owner.transform.position), KNOCKBACK_RADIUS - _owner.DistanceToTarget, 1f / 5f, null, true, true);
 
                 ParticleManager.GetInstance().SpawnParticle(_triggerParticleReference, ((MeleeEnemy_Jungle_Boss)_owner).tornadoBack.position, Quaternion.identity, true, ((MeleeEnemy_Jungle_Boss)_owner).tornadoBack);
                 ParticleManager.GetInstance().SpawnParticle(_triggerParticleReference, ((MeleeEnemy_Jungle_Boss)_owner).tornadoFront.position, Quaternion.identity, true, ((MeleeEnemy_Jungle_Boss)_owner).tornadoFront);
