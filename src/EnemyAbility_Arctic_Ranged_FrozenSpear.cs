@@ -78,9 +78,9 @@ public class EnemyAbility_Arctic_Ranged_FrozenSpear : EnemyAbility_Active
 			if (!_triggered)
 			{
 				_triggered = true;
-				// GetTarget is used without a null check, so a target is required once the delay
-				// runs out.
-				ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.mainHand.position, Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position)), Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position), 24f, OnProjectileHit, false, 19, false, 28f);
+				// The throw is skipped if no target exists once the delay runs out.
+				if (_owner.GetTarget() != null)
+					ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.mainHand.position, Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position)), Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position), 24f, OnProjectileHit, false, 19, false, 28f);
 			}
 			else if (!_owner.AnimationComponent.IsPlaying(_animationName))
 			{

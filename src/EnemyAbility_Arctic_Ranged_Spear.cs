@@ -70,8 +70,9 @@ public class EnemyAbility_Arctic_Ranged_Spear : EnemyAbility_Active
 			if (!_triggered)
 			{
 				_triggered = true;
-				// No target null check; the ability assumes a target exists at launch time.
-				ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.mainHand.position, Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position)), Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position), 24f, OnProjectileHit, false, 19, false, 28f);
+				// The throw is skipped if no target exists at launch time.
+				if (_owner.GetTarget() != null)
+					ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.mainHand.position, Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position)), Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position), 24f, OnProjectileHit, false, 19, false, 28f);
 			}
 			else if (!_owner.AnimationComponent.IsPlaying(_animationName))
 			{

@@ -67,6 +67,11 @@ public class EnemyAbility_Cave_Magic_Orb : EnemyAbility_Active
 		yield return new WaitForSeconds(0.2f);
 		// The routine fires one homing orb per orb point. It assumes the owner is a
 		// RangedEnemy_Cave_Magic; any other owner makes the cast throw.
+		if (_owner.GetTarget() == null)
+		{
+			_isFinished = true;
+			yield break;
+		}
 		int points = ((RangedEnemy_Cave_Magic)_owner).orbPoints.Length;
 		for (int i = 0; i < points; i++)
 		{

@@ -54,9 +54,14 @@ public class EnemyAbility_Cave_Ranged_Multishot : EnemyAbility_Active
 			if (!_triggered)
 			{
 				_triggered = true;
-				// A missing target throws an exception here; unlike the melee abilities, this one
-				// doesn't check for it.
-				Vector3 direction = Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position);
+				// Without a target the volley is skipped and the ability ends.
+				var target = _owner.GetTarget();
+				if (target == null)
+				{
+					_isFinished = true;
+					return;
+				}
+				Vector3 direction = Vector3.Normalize(target.chest.position - _owner.mainHand.position);
 				// "side" is horizontal and perpendicular to the aim. Adding ±side*0.2 plus extra
 				// forward fans the outer spears by roughly 9° each; the non-normalized direction
 				// is presumably handled by LaunchProjectile.

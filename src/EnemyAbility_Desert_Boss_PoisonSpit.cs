@@ -51,6 +51,11 @@ public class EnemyAbility_Desert_Boss_PoisonSpit : EnemyAbility_Active
         {
             if (!_triggered) // this is the first update after we hit the trigger delay
             {
+				if (_owner.GetTarget() == null)
+				{
+					_isFinished = true;
+					return;
+				}
 				Vector3 spitPos;
 				// A target with zero movement speed stat is aimed at directly, which also avoids a
 				// zero range in the speed ratio.

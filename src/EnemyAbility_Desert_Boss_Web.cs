@@ -50,7 +50,8 @@ public class EnemyAbility_Desert_Boss_Web : EnemyAbility_Active
 			if( !_triggered )
 			{
 				// Spit at players predicted destination (up to 4 units in front of player, scaled by speed)
-				Spit( _owner.GetTarget().transform.position + _owner.GetTarget().transform.forward * AI.FuzzyLogic.Defuzzify( AI.FuzzyLogic.IsItMax( _owner.GetTarget().Speed, 0.0f, ( Constants.playerRunSpeed * ( _owner.GetTarget().Stats.MovementSpeed / 100.0f ) ), true ), 0.0f, 4.0f ) );
+				if( _owner.GetTarget() != null )
+					Spit( _owner.GetTarget().transform.position + _owner.GetTarget().transform.forward * AI.FuzzyLogic.Defuzzify( AI.FuzzyLogic.IsItMax( _owner.GetTarget().Speed, 0.0f, ( Constants.playerRunSpeed * ( _owner.GetTarget().Stats.MovementSpeed / 100.0f ) ), true ), 0.0f, 4.0f ) );
 
 				_triggered = true;
 			}

@@ -53,9 +53,10 @@ public class EnemyAbility_Desert_Pack_Fireball : EnemyAbility_Active
             {
                 _triggered = true;
                 // The projectile starts one unit in front of the character centre and flies toward
-                // the target's chest at speed 24; a target is required at this point.
-                ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.characterCenter.position + _owner.transform.forward * 1f, Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.head.position)),
-                    Vector3.Normalize(_owner.GetTarget().chest.position - _owner.characterCenter.position), 24f, OnProjectileHit, false, 19);
+                // the target's chest at speed 24; it is skipped if no target exists at this point.
+                if (_owner.GetTarget() != null)
+                    ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.characterCenter.position + _owner.transform.forward * 1f, Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.head.position)),
+                        Vector3.Normalize(_owner.GetTarget().chest.position - _owner.characterCenter.position), 24f, OnProjectileHit, false, 19);
             }
             // queue animation done
             else if (!_owner.AnimationComponent.IsPlaying(_animationName))

@@ -86,8 +86,9 @@ public class EnemyAbility_Desert_Ranged_PoisonSpit : EnemyAbility_Active
                 _triggered = true;
                 // Both start point and direction come from the head, so the spit flies straight
                 // from the mouth toward the chest.
-                ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.head.position + _owner.transform.forward * 1f, Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.head.position)),
-                    Vector3.Normalize(_owner.GetTarget().chest.position - _owner.head.position), 24f, OnProjectileHit, false, 19);
+                if (_owner.GetTarget() != null)
+                    ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.head.position + _owner.transform.forward * 1f, Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.head.position)),
+                        Vector3.Normalize(_owner.GetTarget().chest.position - _owner.head.position), 24f, OnProjectileHit, false, 19);
             }
             // queue animation done
             else if (!_owner.AnimationComponent.IsPlaying(_animationName))

@@ -75,10 +75,11 @@ public class EnemyAbility_DimensionalRift_Boss_DarkOrb : EnemyAbility_Active
                 _triggered = true;
 
                 // Aimed once at the target's chest at launch, at speed 24 on layer 19.
-                ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.mainHand.position, 
-                    Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position)), 
-                    Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position), 24f, 
-                    OnProjectileHit, false, 19, false, 28f);
+                if (_owner.GetTarget() != null)
+                    ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.mainHand.position, 
+                        Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position)), 
+                        Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position), 24f, 
+                        OnProjectileHit, false, 19, false, 28f);
             }
             else //After the animation has ended
             {

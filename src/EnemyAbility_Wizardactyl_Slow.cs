@@ -50,10 +50,11 @@ public class EnemyAbility_Wizardactyl_Slow : EnemyAbility_Active
             if (!_triggered)
             {
                 _triggered = true;
-                // The target is not null checked; the projectile starts 1.5 units in front of the
+                // Skipped if no target exists; the projectile starts 1.5 units in front of the
                 // owner's chest.
-                ProjectileManager.LaunchHomingProjectile(_owner.GetTarget().chest, 0.7f, _owner.chest.position + (_owner.transform.forward * 1.5f)
-					, Quaternion.identity, _triggerParticleReference, _owner.transform.forward, 14, OnProjectileHit);
+                if (_owner.GetTarget() != null)
+                    ProjectileManager.LaunchHomingProjectile(_owner.GetTarget().chest, 0.7f, _owner.chest.position + (_owner.transform.forward * 1.5f)
+						, Quaternion.identity, _triggerParticleReference, _owner.transform.forward, 14, OnProjectileHit);
 			}
 			else
 			{
