@@ -68,7 +68,9 @@ public class EnemyAbility_Cave_Swarm_Glob : EnemyAbility_Active
         {
             if (!_triggered) // this is the first update after we hit the trigger delay
             {
-                ThrowVial(_owner.GetTarget().transform.position);
+                var target = _owner.GetTarget();
+                if (target != null)
+                    ThrowVial(target.transform.position);
                 _triggered = true;
             }
             else // this is every update after we've triggered the attack
