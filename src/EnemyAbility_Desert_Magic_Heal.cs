@@ -63,8 +63,7 @@ public class EnemyAbility_Desert_Magic_Heal : EnemyAbility_Active
 				CombatActor[] enemies = ActorManager.GetInstance().GetAllEnemiesInRange( _owner.transform.position, 10.0f );
 				if( enemies != null && enemies.Length > 0 )
 				{
-					// Despite the name, this keeps the lowest absolute health, not the lowest
-					// health ratio; ties keep the earlier entry.
+					// Keeps the lowest current-to-max health ratio; ties keep the earlier entry.
 					CombatActor lowestRatio = null;
 					for( int i = 0; i < enemies.Length; ++i )
 					{
@@ -74,7 +73,7 @@ public class EnemyAbility_Desert_Magic_Heal : EnemyAbility_Active
 						}
 						else
 						{
-							lowestRatio = ( enemies[i].GetCurrentHealth() < lowestRatio.GetCurrentHealth() ) ? enemies[i] : lowestRatio;
+							lowestRatio = ( (float)enemies[i].GetCurrentHealth() / (float)enemies[i].Stats.MaxHealth < (float)lowestRatio.GetCurrentHealth() / (float)lowestRatio.Stats.MaxHealth ) ? enemies[i] : lowestRatio;
 						}
 					}
 
