@@ -134,7 +134,11 @@ public class EnemyAbility_Desert_Magic_Laser : EnemyAbility_Active
 		_owner.AnimationComponent.CrossFade( "ChannelExit", 0.2f );
 
 		// Remove player from aoe if still added
-		_addedPlayer = false;
+		if( _addedPlayer )
+		{
+			AoEManager.GetInstance().RemoveVictimFromAoE( _aoeId, ActorManager.Player );
+			_addedPlayer = false;
+		}
 
 		// The loop is stopped by clip name, which must match the looping sound started in
 		// ActiveTick.

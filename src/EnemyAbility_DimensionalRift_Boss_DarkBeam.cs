@@ -92,14 +92,18 @@ public class EnemyAbility_DimensionalRift_Boss_DarkBeam : EnemyAbility_Active
     }
 
     /// <summary>
-    /// Clears the victim flag and destroys all three spawned effects so the next activation starts
-    /// from a fresh beam.
+    /// Takes the player out of the beam's area and destroys all three spawned effects so the next
+    /// activation starts from a fresh beam.
     /// </summary>
     public override void OnDeactivate()
     {
         base.OnDeactivate();
         _triggered = false;
-        _addedPlayer = false;
+        if (_addedPlayer)
+        {
+            AoEManager.GetInstance().RemoveVictimFromAoE(_aoeId, ActorManager.Player);
+            _addedPlayer = false;
+        }
         _owner.AnimationComponent.CrossFade("Idle", 0.2f, PlayMode.StopAll);
 
         AudioManager.GetInstance().StopSound_Looping("dimensional_rift_boss_sfx_beamAttack");
