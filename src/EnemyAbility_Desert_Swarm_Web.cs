@@ -51,7 +51,9 @@ public class EnemyAbility_Desert_Swarm_Web : EnemyAbility_Active
             {
                 // The web is aimed at where the target stands at release, not where it is when it
                 // lands.
-                ThrowWeb(_owner.GetTarget().transform.position);
+                var target = _owner.GetTarget();
+                if (target != null)
+                    ThrowWeb(target.transform.position);
                 _triggered = true;
             }
             else if (!_owner.AnimationComponent.IsPlaying(_animationName))
