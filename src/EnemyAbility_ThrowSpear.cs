@@ -74,8 +74,9 @@ public class EnemyAbility_ThrowSpear : EnemyAbility_Active
 			if(!this._triggered) {
 				this._triggered = true;
 				
-				// The target is read without a null check, so a target must exist when the wind-up
+				// The throw is skipped if no target exists when the wind-up
 				// ends. The spear flies at speed 24 with a 28 maximum.
+				if(this._owner.GetTarget() != null)
 				ProjectileManager.LaunchProjectile(this._triggerParticleReference,
 				                                   this._owner.mainHand.position,
 				                                   Quaternion.LookRotation(Vector3.Normalize(this._owner.GetTarget().chest.position - this._owner.mainHand.position)),
