@@ -65,9 +65,11 @@ public class EquippedGemWidget : UINavigableControl
 			else
 			{
 				nameLabel.text = "[FFFFFF]" + Localization.instance.Get("emptySocket") + "[-]";
-				// In this branch itemLevelLabel is used without a null check, although the gem
-				// branch checks it.
-				itemLevelLabel.text = string.Empty;
+				// As in the gem branch, itemLevelLabel is optional and is checked before use.
+				if (itemLevelLabel)
+				{
+					itemLevelLabel.text = string.Empty;
+				}
 				descriptionLabel.text = string.Empty;
 				gemIconBorder.color = Color.white;
 				
