@@ -184,7 +184,7 @@ public class GooglePlayManager : OnStateLoadedListener  {
 	/// <param name="amount">Amount.</param>
 	public static void IncrementAchievement(string achievementId, int amount) {
 		if (isSignedIn) {
-			PlayGamesPlatform.Instance.ReportProgress(achievementId, amount, UnlockAchievementSuccessOrFailure);
+			PlayGamesPlatform.Instance.IncrementAchievement(achievementId, amount, UnlockAchievementSuccessOrFailure);
 		}
 	}
 	

@@ -76,6 +76,14 @@ namespace GooglePlayGames
 			PluginAnswers.Post(() => { if (callback != null) callback(accepted); });
 		}
 
+		/// <summary>
+		/// Accepted while signed in; the callback tells whether it was.
+		/// </summary>
+		public void IncrementAchievement(string achievementId, int steps, Action<bool> callback)
+		{
+			ReportProgress(achievementId, steps, callback);
+		}
+
 		public void UpdateState(int slot, byte[] data, OnStateLoadedListener listener)
 		{
 			bool saved = IsAuthenticated();
