@@ -48,6 +48,7 @@ public class GuideWisp : MonoBehaviour
 
         // Warp is used so the agent snaps to the origin instead of walking there.
         _navAgent.Warp(_origin.position);
+        _navAgent.Resume();
         _speed = DEFAULT_SPEED;
         _isActive = true;
     }
