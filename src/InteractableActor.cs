@@ -31,7 +31,7 @@ public class InteractableActor : NonCombatActor {
 				DisableIcon();
 			}			
 		}
-		else if (_hidingIcon){
+		else if (_hidingIcon && !_questIcon){
 			EnableIcon();
 		}				
 	}
@@ -63,8 +63,8 @@ public class InteractableActor : NonCombatActor {
 				_questIcon.transform.parent = iconTransform;
 			}
 			
-			// The regular icon is hidden whenever a quest icon is spawned, even if spawning
-			// returned nothing.
+			// The regular icon is hidden while a quest icon is out; if spawning returned nothing,
+			// Tick shows it again.
 			DisableIcon();
 			
 			

@@ -17,7 +17,7 @@ public class Merchant : InteractableActor {
 		_stateMachine.Tick(deltaTime);
 				
 		// The icon is rewritten every frame from cut-scene state and quest progress.
-		if (CutSceneManager.HasActiveCutScene || (int)QuestManager.currentQuestObjective < (int)QuestManager.QuestObjective.APPROACH_TOWN) {
+		if (CutSceneManager.HasActiveCutScene || (int)QuestManager.currentQuestObjective < (int)QuestManager.QuestObjective.APPROACH_TOWN || QuestManager.currentQuestObjective == QuestManager.QuestObjective.TALK_TO_MERCHANT) {
 			DisableIcon();
 		} else {
 			EnableIcon();
