@@ -1726,7 +1726,7 @@ public class InterfaceManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Closes a menu and fires OnCurrentMenuClosed once. The callback is cleared after it runs, so
+	/// Closes a menu and fires OnCurrentMenuClosed once. The callback is cleared before it runs, so
 	/// it never fires for a later close.
 	/// </summary>
 	private void CloseMenu(BaseMenu menu)
@@ -1742,10 +1742,11 @@ public class InterfaceManager : MonoBehaviour
 			
 			if (OnCurrentMenuClosed != null)
 			{
-				// The callback runs before it is cleared. A callback that pushes a menu with its
-				// own onClose will have that new callback wiped by the next line.
-				OnCurrentMenuClosed();
+				// The callback is cleared before it runs. A callback that pushes a menu with its
+				// own onClose keeps that new callback.
+				DelegateBank.Void_NoParam onClosed = OnCurrentMenuClosed;
 				OnCurrentMenuClosed = null;
+				onClosed();
 			}
 			
 			// Invoke the post-event, for people listening
@@ -2015,6 +2016,12 @@ public class InterfaceManager : MonoBehaviour
 			
 		if (menu == _dailyRewardMenu)
 			return MenuType.DailyReward;
+		
+		if (menu == _pvpArenaMenu)
+			return MenuType.PvpArena;
+		
+		if (menu == _pvpArenaEndMatchMenu)
+			return MenuType.PvpArenaEndMatch;
 		
 		return MenuType.None;
 	}
