@@ -313,9 +313,9 @@ public class InvRechargeablePotion : ISerializable
 
 	public void Charge(float chargeMultiplier, Vector3 wsOrigin)
 	{
-		// The guard uses the base cap, so once charges reach _maxCharges, recharging stops even if
-		// bonus capacity is unused.
-		if (_chargesRemaining < _maxCharges)
+		// The guard uses the base cap plus bonus, so recharging continues until bonus capacity is
+		// filled.
+		if (_chargesRemaining < _maxCharges + _bonusCharges)
 		{
 			// Adds rate times multiplier, capped at base plus bonus, e.g. 13 + 2×1 with no bonus
 			// gives 14.
@@ -340,7 +340,7 @@ public class InvRechargeablePotion : ISerializable
 	/// </summary>
 	public void Charge(float chargeMultiplier)
 	{
-		if (_chargesRemaining < _maxCharges)
+		if (_chargesRemaining < _maxCharges + _bonusCharges)
 		{
 			_chargesRemaining = Mathf.Min(_chargesRemaining + _rechargeRate * chargeMultiplier, _maxCharges + _bonusCharges);
 			UpdatePotionText();
@@ -361,7 +361,7 @@ public class InvRechargeablePotion : ISerializable
 	/// </summary>
 	public void FullyCharge()
 	{
-		if (_chargesRemaining < _maxCharges)
+		if (_chargesRemaining < _maxCharges + _bonusCharges)
 		{
 			_chargesRemaining = _maxCharges + _bonusCharges;
 			UpdatePotionText();
