@@ -83,6 +83,11 @@ public class InventoryEquipmentWidget : UINavigableControl, UIInventoryWidget
 				trashIcon.color = Color.gray;
 				trashCollider.enabled = false;
 			}
+			else if (trashIcon)
+			{
+				trashIcon.color = Color.white;
+				trashCollider.enabled = true;
+			}
 
             //Display box color of item
             InitializeSockets();
@@ -325,6 +330,11 @@ public class InventoryEquipmentWidget : UINavigableControl, UIInventoryWidget
             bool statSocketActive = false;
             bool offenseSocketActive = false;
             bool defenseSocketActive = false;
+
+            socket1_icon.enabled = true;
+            socket2_icon.enabled = true;
+            socket3_icon.enabled = true;
+            socket4_icon.enabled = true;
 
             for (int s = 0; s < _attachedItem.sockets.Length; s++)
             {
