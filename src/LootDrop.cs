@@ -291,6 +291,7 @@ public class LootDrop : BaseDrop
             // the mesh.
             lightProbeAnchor.transform.parent = transform;
             LootManager.GetInstance().AddLootDropMeshToPool(_attachedItem.lootDropMeshRef, _meshObj);
+            _meshObj = null;
         }
 
         // Return the ring and spire
