@@ -3049,9 +3049,9 @@ public class LootManager : MonoBehaviour
 	#region GLYPHS
 	private static Glyph RollForGlyph()
 	{
-		// The integer overload excludes its upper bound, giving 0 to 8, which matches the nine
+		// This helper includes its upper bound, giving 0 to 8, which matches the nine
 		// Glyph values after None.
-		return (Glyph)NGUITools.RandomRange( 0, 9 );
+		return (Glyph)NGUITools.RandomRange( 0, 8 );
 	}
 	#endregion
 
