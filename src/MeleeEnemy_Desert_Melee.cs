@@ -72,7 +72,7 @@ public class MeleeEnemy_Desert_Melee : MeleeEnemy
         if (_isDead) return false;
 
         // Instantly dodge incoming melee attacks
-        if(_stunCount < 1 && Mathf.RoundToInt(Stats.MovementSpeed) != 0 &&
+        if(canDodge && _stunCount < 1 && Mathf.RoundToInt(Stats.MovementSpeed) != 0 &&
            _equippedActives[2].IsOffCooldown && SoldaTia.RollForSuccess(0.5f))
         {
             if (Constants.showEnemyMitigationText)
