@@ -254,8 +254,8 @@ public class MiniQuest {
 
 		// Checked against the current rank's goal; progress beyond the goal is kept for the next
 		// rank.
-		if ( _currentProgress >= _targetGoals[ _currentRank ] ) {
-			// Completing again resets a CLAIMED rank to COMPLETED, since there is no status check.
+		if ( _currentProgress >= _targetGoals[ _currentRank ] && _status[ _currentRank ] != Status.CLAIMED ) {
+			// A CLAIMED rank is left as it is and never reset to COMPLETED.
 			Complete();
 		}
 	}
