@@ -82,9 +82,11 @@ public class Mover : IgnoreTimeScale
 
             // Start and end positions are read every frame, so moving those Transforms during a
             // leg bends the path.
-            _currentPos.x = SoldaTia.Ease(_currentPath.easingMode, _currentPath.startPos.position.x, _currentPath.endPos.position.x - _currentPath.startPos.position.x, t);
-            _currentPos.y = SoldaTia.Ease(_currentPath.easingMode, _currentPath.startPos.position.y, _currentPath.endPos.position.y - _currentPath.startPos.position.y, t);
-            _currentPos.z = SoldaTia.Ease(_currentPath.easingMode, _currentPath.startPos.position.z, _currentPath.endPos.position.z - _currentPath.startPos.position.z, t);
+            Transform fromPos = _reverseDirection ? _currentPath.endPos : _currentPath.startPos;
+            Transform toPos = _reverseDirection ? _currentPath.startPos : _currentPath.endPos;
+            _currentPos.x = SoldaTia.Ease(_currentPath.easingMode, fromPos.position.x, toPos.position.x - fromPos.position.x, t);
+            _currentPos.y = SoldaTia.Ease(_currentPath.easingMode, fromPos.position.y, toPos.position.y - fromPos.position.y, t);
+            _currentPos.z = SoldaTia.Ease(_currentPath.easingMode, fromPos.position.z, toPos.position.z - fromPos.position.z, t);
 
             transform.position = _currentPos;
 
@@ -144,19 +146,9 @@ public class Mover : IgnoreTimeScale
             }
             else
             {
-                // At either end the direction flips and the index steps back once; the recursive
-                // call steps again, so the end leg is not repeated. With 3 legs the order is
-                // 0,1,2,1,0,1,2.
+                // At either end the direction flips and the recursive call steps back onto the end
+                // leg, which runs again in reverse. With 3 legs the order is 0,1,2,2,1,0,0,1,2.
                 _reverseDirection = !_reverseDirection;
-
-                if (!_reverseDirection)
-                {
-                    _currentIdx++;
-                }
-                else
-                {
-                    _currentIdx--;
-                }
 
                 return GetNextMovePath();
             }
