@@ -72,8 +72,14 @@ public class ParticleController : MonoBehaviour
             }
         }
 
-        // Everything starts hidden and cleared; only the events below show it.
+        // Everything starts hidden and cleared; AlwaysOn shows it at once, otherwise only the
+        // events below show it.
         HideParticles(true, true);
+
+        if (displayCondition == DisplayCondition.AlwaysOn)
+        {
+            ShowParticles();
+        }
     }
 
     void ShowParticles()
@@ -264,14 +270,14 @@ public class ParticleController : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        // Exit is ignored while the effect is hidden.
-        if (_beingDisplayed && !GameManager.isPaused)
+        // Exit hides only a shown effect and shows only a hidden one.
+        if (!GameManager.isPaused)
         {
-            if (displayCondition == DisplayCondition.OnTriggerEnter && !ignoreHideCondition)
+            if (_beingDisplayed && displayCondition == DisplayCondition.OnTriggerEnter && !ignoreHideCondition)
             {
                 ActivateDisplayRoutine(false);
             }
-            else if (displayCondition == DisplayCondition.OnTriggerExit)
+            else if (!_beingDisplayed && displayCondition == DisplayCondition.OnTriggerExit)
             {
                 ActivateDisplayRoutine(true);
             }
