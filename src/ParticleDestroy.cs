@@ -73,7 +73,7 @@ public class ParticleDestroy : MonoBehaviour
 
     public IEnumerator TransformTick()
     {
-        while(true)
+        while(this != null && parentTransform != null)
         {
             transform.root.position = parentTransform.position;
             yield return null;
