@@ -415,6 +415,7 @@ public class PlayerAbility_Active_Dex_Evasion : PlayerAbility_Active
     {
         if (!_triggered)
         {
+            _isFinished = false;
             return;
         }
 

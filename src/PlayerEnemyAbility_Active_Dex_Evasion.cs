@@ -223,8 +223,10 @@ public class PlayerEnemyAbility_Active_Dex_Evasion : PlayerEnemyAbility_Active {
 	}
 	
 	public override void OnDeactivate () {
-		if(!_triggered)
+		if(!_triggered) {
+			_isFinished = false;
 			return;
+		}
 
 		_cooldown = GetCooldown(CurrentLevel);
 
