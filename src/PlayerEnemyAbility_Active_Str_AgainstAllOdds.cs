@@ -124,8 +124,8 @@ public class PlayerEnemyAbility_Active_Str_AgainstAllOdds : PlayerEnemyAbility_A
 		// before deactivation.
 		if ( !_triggered )
 		{
-			// _energyCost is never set in this class, so the base class spends whatever value the
-			// field holds.
+			// _energyCost is set from the current level so the base class spends the per-level cost.
+			_energyCost = GetEnergyCost( CurrentLevel );
 			base.OnActivate();
 		
 			TriggerBuff();
