@@ -166,6 +166,10 @@ public class PlayerAbility_Passive_Int_Clarity : PlayerAbility_Passive {
 	public override void Unequip() {
 		base.Unequip();
 		_owner.onAbilityEndEvent -= OnAbilityEnded;
+		if (_buffAdded) {
+			StatusEffectManager.GetInstance ().RemoveBuff (_owner, "Clarity_CD");
+			_buffAdded = false;
+		}
 	}
 
 	#endregion

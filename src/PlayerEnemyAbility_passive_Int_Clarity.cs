@@ -57,6 +57,10 @@ public class PlayerEnemyAbility_Passive_Int_Clarity : PlayerEnemyAbility_Passive
 		base.Unequip();
 		
 		_owner.onAbilityEndEvent -= OnAbilityEnded;
+		if(_buffAdded) {
+			StatusEffectManager.GetInstance().RemoveBuff(_owner, "Clarity_CD");
+			_buffAdded = false;
+		}
 	}
 
 	public void OnAbilityEnded( PlayerEnemyAbility_Active ability ) {
