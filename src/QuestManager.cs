@@ -2292,7 +2292,7 @@ public static class QuestManager
             SetCurrentQuestText(Localization.instance.Get("questPrompt31"), true, true);
             InterfaceManager.GetInstance().HUD.DisableJoystick();
             // The waypoint menu cannot be closed, which forces the return trip.
-            // ReturnToTown_02_End restores only the joystick.
+            // ReturnToTown_02_End restores the joystick and the close button.
             InterfaceManager.GetInstance().waypointMenu.DisableCloseButton();
         }
     }
@@ -2300,6 +2300,7 @@ public static class QuestManager
     public static void ReturnToTown_02_End()
     {
         InterfaceManager.GetInstance().HUD.EnableJoystick();
+        InterfaceManager.GetInstance().waypointMenu.EnableCloseButton();
         BeginObjective(QuestObjective.TALK_TO_NEZNARF_08);
     }
 
@@ -2409,6 +2410,8 @@ public static class QuestManager
     public static void UseConsume_End()
     {
         LootManager.canPickupLoot = true;
+        InterfaceManager.GetInstance().HUD.EnableJoystick();
+        InterfaceManager.GetInstance().HUD.EnableAbilityIcons();
         BeginObjective(QuestObjective.TALK_TO_NEZNARF_09);
     }
 
