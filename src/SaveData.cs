@@ -826,6 +826,10 @@ public static class SaveData {
 					}
 				}
 				
+				else {
+					return false;
+				}
+
 				base64Str = null;
 				loadedDictData.TryGetValue(EQUIPMENT_DICT_KEY, out base64Str);
 				if (!string.IsNullOrEmpty(base64Str))
@@ -845,6 +849,10 @@ public static class SaveData {
 					}	
 				}
 				
+				else {
+					return false;
+				}
+
 				base64Str = null;
 				loadedDictData.TryGetValue(STATS_DICT_KEY, out base64Str);
 				if (!string.IsNullOrEmpty(base64Str))
@@ -864,6 +872,10 @@ public static class SaveData {
 					}
 				}
 				
+				else {
+					return false;
+				}
+
 				base64Str = null;
 				loadedDictData.TryGetValue(OPTIONS_DICT_KEY, out base64Str);
 				if (!string.IsNullOrEmpty(base64Str))
