@@ -38,7 +38,7 @@ public class ScaleBetweenTransforms : MonoBehaviour {
 			{
 				case ScaleBetweenTransforms.Axis.X:
 					Vector3 unitVectorX = Vector3.up;
-					Vector3 upX = Vector3.Cross(Vector3.forward, unitVectorX);
+					Vector3 upX = Vector3.Cross(Vector3.right, unitVectorX);
 
 					Vector3 arrowX = Vector3.Normalize(transformA.position - transformB.position);
 
@@ -51,7 +51,7 @@ public class ScaleBetweenTransforms : MonoBehaviour {
 					break;
 				case ScaleBetweenTransforms.Axis.Y:
 					Vector3 unitVectorY = Vector3.left;
-					Vector3 upY = Vector3.Cross(Vector3.forward, unitVectorY);
+					Vector3 upY = Vector3.Cross(Vector3.up, unitVectorY);
 
 					Vector3 arrowY = Vector3.Normalize(transformA.position - transformB.position);
 
