@@ -288,6 +288,7 @@ public static partial class SoldaTia
 		}
 		if(!rend)
 			return;
+		FindShaders();
 		switch(shader)
 		{
 		case ShaderType.UNLIT:
