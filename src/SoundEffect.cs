@@ -11,6 +11,7 @@ public class SoundEffect : MonoBehaviour
 	private AudioSource _src = null;
 	private AudioManager.SoundType _soundType;
 	private float _baseVolume;
+	private bool _paused = false;
 	
 	// public
 	public AudioSource AudioSrc { get { if(!_src) { _src = audio; } return _src; } }
@@ -110,6 +111,7 @@ public class SoundEffect : MonoBehaviour
 	
 	public void Stop()
 	{
+		_paused = false;
 		if(AudioSrc.loop == true)
 		{
 			AudioManager.onStopLoopingSound -= StopLoopingSound;
@@ -147,6 +149,7 @@ public class SoundEffect : MonoBehaviour
 	{
 		if(AudioSrc != null && AudioSrc.clip != null && IsPlaying == false)
 		{
+			_paused = false;
 			AudioSrc.Play();
 		}
 	}
@@ -155,6 +158,7 @@ public class SoundEffect : MonoBehaviour
 	{
 		if(IsPlaying == true)
 		{
+			_paused = true;
 			AudioSrc.Pause();
 		}
 	}
@@ -169,7 +173,7 @@ public class SoundEffect : MonoBehaviour
 			yield return new WaitForSeconds(AudioSrc.clip.length);
 		}
 		
-		while(AudioSrc.isPlaying == true)
+		while(AudioSrc.isPlaying == true || _paused == true)
 		{
 			yield return new WaitForSeconds(0.1f);
 		}
