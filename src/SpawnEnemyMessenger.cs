@@ -31,10 +31,6 @@ public class SpawnEnemyMessenger : MonoBehaviour {
 	public SpawnContainer[] spawnContainers;
 	public float delay = 0f;
 
-	/// <summary>
-	/// With a positive delay nothing runs here, and the spawner is neither used nor destroyed by
-	/// this method.
-	/// </summary>
 	void Start () {
 		if(delay <= 0) {
 			if(spawnContainers.Length < 1)
@@ -47,6 +43,15 @@ public class SpawnEnemyMessenger : MonoBehaviour {
 					Destroy(this.gameObject);
 			}
 		}
+		else
+			Invoke("DelayedSpawn", delay);
+	}
+	
+	private void DelayedSpawn() {
+		if(CanSpawn())
+			SpawnEnemies();
+		else
+			Destroy(this.gameObject);
 	}
 	
 	/// <summary>

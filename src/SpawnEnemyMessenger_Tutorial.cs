@@ -48,6 +48,15 @@ public class SpawnEnemyMessenger_Tutorial : MonoBehaviour {
 					Destroy(this.gameObject);
 			}
 		}
+		else
+			Invoke("DelayedSpawn", delay);
+	}
+	
+	private void DelayedSpawn() {
+		if(CanSpawn())
+			SpawnEnemies();
+		else
+			Destroy(this.gameObject);
 	}
 	
 	/// <summary>

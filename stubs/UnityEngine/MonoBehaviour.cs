@@ -34,5 +34,17 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in _coroutines.ToArray()) c.Stop();
 		}
+
+		/// <summary>Calls the named method of this script after the given seconds.</summary>
+		public void Invoke(string methodName, float time)
+		{
+			StartCoroutine(InvokeAfter(methodName, time));
+		}
+
+		private IEnumerator InvokeAfter(string methodName, float time)
+		{
+			yield return new WaitForSeconds(time);
+			Lifecycle.Call(this, methodName);
+		}
 	}
 }
