@@ -14,7 +14,7 @@ public static class TimeManager
     private static DateTime _currentTime;
     private static float _previousTickTime;
     /// <summary>
-    /// Starts at -10 so the first call is past the 5 second wait even when timeSinceLevelLoad is
+    /// Starts at -10 so the first call is past the 5 second wait even when realtimeSinceStartup is
     /// still near zero.
     /// </summary>
     private static float _lastSyncTime = -10f;
@@ -34,9 +34,9 @@ public static class TimeManager
     /// </summary>
     public static void SyncTimeWithServer(bool force = false)
     {
-        // timeSinceLevelLoad restarts with each level, so a level change can hold off the next
-        // unforced sync for up to 5 seconds.
-        if (force || Time.timeSinceLevelLoad - _lastSyncTime > SYNC_WAIT_TIME)
+        // realtimeSinceStartup keeps running across level loads, so the next unforced sync waits
+        // at most 5 seconds.
+        if (force || Time.realtimeSinceStartup - _lastSyncTime > SYNC_WAIT_TIME)
         {
             if (_sntp == null)
             {
@@ -62,7 +62,8 @@ public static class TimeManager
                 _successfullySyncedWithServer = false;
             }
             // Stamped on failure too, so a failing server is not retried every frame.
-            _lastSyncTime = Time.timeSinceLevelLoad;
+            _lastSyncTime = Time.realtimeSinceStartup;
+            _previousTickTime = Time.realtimeSinceStartup;
         }
     }
 
@@ -73,7 +74,7 @@ public static class TimeManager
     public static void Tick()
     {
         // Uses real time, not scaled time, so pausing or slowing the game does not hold the clock
-        // back. The first call measures from startup, not from the last sync.
+        // back. Each call measures from the last tick or sync.
         float deltaTime = Time.realtimeSinceStartup - _previousTickTime;
         _previousTickTime = Time.realtimeSinceStartup;
         _currentTime = _currentTime.AddSeconds(deltaTime);
