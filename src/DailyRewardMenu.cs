@@ -781,7 +781,7 @@ public class DailyRewardMenu : BaseMenu
 
             if(_rewardParticle != null)
             {
-                _rewardParticle.Simulate(deltaTime, true, false);
+                _rewardParticle.Simulate(deltaTime, false, false);
             }
             else
             {

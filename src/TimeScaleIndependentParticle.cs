@@ -19,7 +19,7 @@ public class TimeScaleIndependentParticle : IgnoreTimeScale
             if (_particles[i] != null)
             {
                 // Steps each system by realTimeDelta every frame without restarting it.
-                _particles[i].Simulate(realTimeDelta, true, false);
+                _particles[i].Simulate(realTimeDelta, false, false);
             }
         }
 	}
