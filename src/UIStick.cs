@@ -121,7 +121,7 @@ public class UIStick : MonoBehaviour
 			case UIAnchor.Side.Left:
 			case UIAnchor.Side.Right:
 			case UIAnchor.Side.Center:
-				result.y = -0.5f*(stickTo.height-contentSize.y) + stickTo.height*pivotOffset.y + stickTo.y; break;
+				result.y = -0.5f*(stickTo.height-contentSize.y) + stickTo.height*pivotOffset.y - stickTo.y; break;
 			case UIAnchor.Side.BottomLeft:
 			case UIAnchor.Side.BottomRight:
 			case UIAnchor.Side.Bottom:
