@@ -141,7 +141,14 @@ public class VendorMenu_Blacksmith : VendorMenu_Base
 		base.Open();
 		TickHooks();
 		UpdateTabs();
-		PopulateVendorTable_Equipment(resetPanelPos: true);
+		if (_currentSlotFilter == ReforgeType.Gems)
+		{
+			PopulateVendorTable_Gems(resetPanelPos: true);
+		}
+		else
+		{
+			PopulateVendorTable_Equipment(resetPanelPos: true);
+		}
 	}
 
 	/// <summary>
