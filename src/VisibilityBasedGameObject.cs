@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Optimization script that activates this game object when it enters the camera's view and deactivates it when it exits
+/// Optimization script that activates this game object's children when it enters the camera's view and deactivates them when it exits
 /// </summary>
 public class VisibilityBasedGameObject : MonoBehaviour {
 	
@@ -9,10 +9,16 @@ public class VisibilityBasedGameObject : MonoBehaviour {
 	/// Needs a Renderer on this object, which sends these messages.
 	/// </summary>
 	void OnBecameVisible () {
-		this.gameObject.SetActive(true);
+		SetChildrenActive(true);
 	}
 	
 	void OnBecameInvisible () {
-		this.gameObject.SetActive(false);	
+		SetChildrenActive(false);	
+	}
+	
+	private void SetChildrenActive (bool active) {
+		foreach (Transform child in this.transform) {
+			child.gameObject.SetActive(active);
+		}
 	}
 }
