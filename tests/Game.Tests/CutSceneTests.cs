@@ -244,6 +244,27 @@ public class CutSceneTests : GameTest
 		AssertNoErrors();
 	}
 
+	// A player walk with no destination set is skipped: the scene goes on to its next segment and ends.
+	[Fact]
+	public void AWalkWithoutADestinationIsSkippedAndTheCutSceneEnds()
+	{
+		Transform playerAt = null;
+		PlayerActor player = BuildLevel(Constants.TOWN_SCENE, "town_01_01", () =>
+		{
+			playerAt = Point("PlayerAt", 4f, 4f);
+			Scene("Nowhere", false,
+				new CutSceneSegment_MovePlayer(),
+				new CutSceneSegment_SetPlayerPosition { moveLocation = playerAt });
+		});
+		GameManager.CreateInstance();
+
+		CutSceneManager.GetInstance().PlayCutScene("Nowhere");
+		EngineLoop.RunFor(1f);
+		Assert.Equal(playerAt.position, player.transform.position);
+		Assert.False(CutSceneManager.HasActiveCutScene);
+		AssertNoErrors();
+	}
+
 	/// <summary>A CutScene object in the scene with its id and segments (its assets).</summary>
 	private static CutScene Scene(string id, bool repeatable, params CutSceneSegment[] segments)
 	{

@@ -130,6 +130,27 @@ public class SaveErrorTests : GameTest
 		AssertNoErrors();
 	}
 
+	// A save whose equipment pack cannot be written leaves the backup as the last whole save.
+	[Fact]
+	public void IncompleteMainSaveKeepsTheBackup()
+	{
+		PlayerActor player = World.CreateCoreWorld();
+		player.AddGold(100u);
+		SaveData.Save(true, false);
+
+		LootManager.t1GearRef = null;
+		player.AddGold(400u);
+		SaveData.Save(true, false);
+		Assert.False(ES2.LoadDictionary<string, string>(MainFileName).ContainsKey("Equipment"));
+
+		SaveData.ClearAllLoadedInfo();
+		SaveData.LoadFromLocal();
+		Assert.True(SaveData.localDataIsValid);
+		Assert.NotNull(SaveData.equipmentData);
+		Assert.Equal(500u, SaveData.inventoryData.gold);
+		AssertNoErrors();
+	}
+
 	/// <summary>The main save file's name, as SaveData names it.</summary>
 	private static string MainFileName
 	{

@@ -51,6 +51,19 @@ public class TimeTests : GameTest
 		AssertNoErrors();
 	}
 
+	// Time spent in the background is not added again on top of the time synced at resume.
+	[Fact]
+	public void ResumeSyncIsNotMovedOnByTheTimeSpentInTheBackground()
+	{
+		EngineLoop.RunFrames(60);
+		EngineLoop.SendApplicationPause(true);
+		EngineLoop.RunFrames(10 * 60);
+		EngineLoop.SendApplicationPause(false);
+		EngineLoop.RunFrame();
+		AssertNear(DateTime.Now, TimeManager.currentTime);
+		AssertNoErrors();
+	}
+
 	private static void AssertNear(DateTime expected, DateTime actual)
 	{
 		Assert.True(Math.Abs((actual - expected).TotalSeconds) < 1.0, "expected about " + expected.ToString("HH:mm:ss.fff") + ", got " + actual.ToString("HH:mm:ss.fff"));

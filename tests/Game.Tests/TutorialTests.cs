@@ -93,6 +93,33 @@ public class TutorialTests : GameTest
 		AssertNoErrors();
 	}
 
+	// Rule: a tutorial spawner with a delay spawns its enemies once the delay has passed, then goes.
+	[Fact]
+	public void DelayedTutorialSpawnerSpawnsItsEnemyAfterTheDelay()
+	{
+		GameObject prefab = Resources.CreatePrefab("Characters/Jungle/Prefabs/Melee");
+		World.AutoWire<MeleeEnemy_Jungle_Melee>(prefab);
+		World.Child(prefab, "Model").AddComponent<Animation>();
+		World.EnterLevel(5, "jungle_01_02");
+		World.CreateCoreWorld();
+		GameManager.CreateInstance();
+		Constants.Instance.enemyStyle = Constants.EnemyStyle.JUNGLE;
+		QuestManager.currentQuestObjective = Objective.FIRST_PLAY;
+
+		SpawnEnemyMessenger_Tutorial spawner = new GameObject("TutorialSpawn").AddComponent<SpawnEnemyMessenger_Tutorial>();
+		spawner.delay = 1f;
+		spawner.spawnContainers = new[] { new SpawnEnemyMessenger_Tutorial.SpawnContainer { enemyType = SpawnEnemyMessenger_Tutorial.SpawnType.Melee, spawnPosTransform = new GameObject("At").transform } };
+		EngineLoop.RunFrames(30);
+		Assert.Null(Object.FindObjectOfType(typeof(MeleeEnemy_Jungle_Melee)));
+
+		EngineLoop.RunFrames(40);
+		Enemy enemy = Object.FindObjectOfType(typeof(MeleeEnemy_Jungle_Melee)) as Enemy;
+		Assert.NotNull(enemy);
+		Assert.Equal("TutorialSpawn", enemy.SpawnName);
+		Assert.False(spawner);
+		AssertNoErrors();
+	}
+
 	/// <summary>An overlay prefab: a UIPanel and the overlay script with a UIHook on each pivot.</summary>
 	private static void Overlay<T>(string path) where T : TutorialOverlay_Base
 	{
