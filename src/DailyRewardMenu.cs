@@ -592,7 +592,7 @@ public class DailyRewardMenu : BaseMenu
         // Only the slot for the current tier has weight 1, so items always roll at exactly the
         // reward tier.
         float[] tierChances = new float[] { GetCommonItemChance(tier), GetMagicItemChance(tier), GetRareItemChance(tier), GetEpicItemChance(tier), GetLegendaryItemChance(tier) };
-        LootManager.ItemQuality rollTier = (LootManager.ItemQuality)(AI.FuzzyLogic.ChooseState(5, tierChances, true) - 1); // Fuzzy Logic will never return 0, so subtract 1
+        LootManager.ItemQuality rollTier = (LootManager.ItemQuality)(AI.FuzzyLogic.ChooseState(5, tierChances, true) - 1); // ItemQuality counts from Common = -1, so subtract 1
 
         if (rollTier == LootManager.ItemQuality.None)
         {
