@@ -61,7 +61,7 @@ public class DeathMenu : BaseMenu
         if (!Constants.IsTownMap())
         {
             // The revive cost shown here is one coin, matching what Revive checks and removes.
-            costLabel.text = ((int)1).ToString("N0") + "x";
+            costLabel.text = Constants.REVIVE_ROYALCOIN_COST.ToString("N0") + "x";
             backToTownParent.SetActive(true);
 
             InitializeItems();
