@@ -7,7 +7,7 @@ public class TimeScaleIndependentParticle : IgnoreTimeScale
 	void Start ()
     {
         // Captured once, so systems added later are not stepped.
-        _particles = gameObject.GetComponentsInChildren<ParticleSystem>() as ParticleSystem[];
+        _particles = gameObject.GetComponentsInChildren<ParticleSystem>();
 	}
 	
 	void Update ()
