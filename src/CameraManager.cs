@@ -352,7 +352,7 @@ public class CameraManager : MonoBehaviour
     void RaycastBlockers()
     {
         // This little -10 + extra distance is so that if the player is touching a wall that's any farther away, stuff will stil tranparent when the player is next to the wall.
-        RaycastHit[] hits = Physics.RaycastAll(transform.position - transform.forward * 10, transform.forward, Vector3.Distance(transform.position, masterPivotTransform.position) + 10, (1 << 27));
+        RaycastHit[] hits = Physics.RaycastAll(transform.position - transform.forward * 10, transform.forward, Vector3.Distance(transform.position, masterPivotTransform.position) + 10, (1 << Constants.CAMERA_BLOCKERS_LAYER));
 
         if (hits != null && hits.Length > 0)
         {

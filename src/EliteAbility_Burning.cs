@@ -39,7 +39,7 @@ public class EliteAbility_Burning : EliteAbility {
         //Damage
         GameObject aoe = Object.Instantiate(_sphereTrigger, _owner.transform.position, Quaternion.identity) as GameObject;
         aoe.transform.parent = _owner.transform;
-        aoe.GetComponent<AbilityTrigger>().Activate(OnExplodeHit, null, null, new Vector3(10f, 10f, 10f), new Vector3(10f, 10f, 10f), 0.2f, 19);
+        aoe.GetComponent<AbilityTrigger>().Activate(OnExplodeHit, null, null, new Vector3(10f, 10f, 10f), new Vector3(10f, 10f, 10f), 0.2f, Constants.ENEMY_ATTACK_LAYER);
     }
 
     private void OnExplodeHit(GameObject obj) {

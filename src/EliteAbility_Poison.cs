@@ -55,7 +55,7 @@ public class EliteAbility_Poison : EliteAbility {
             new Vector3(5f, 5f, 5f),
             new Vector3(5f, 5f, 5f),
             10f,
-            19
+            Constants.ENEMY_ATTACK_LAYER
         );
 
         AoEManager.GetInstance().AddAoE(_aoeId, OnDotHit, _tickInterval, true);

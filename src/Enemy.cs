@@ -1098,7 +1098,7 @@ public abstract class Enemy : CombatActor
 		{
 			for (int i = 0; i < meshRenderers.Length; i++)
 			{
-				meshRenderers[i].gameObject.layer = 16;
+				meshRenderers[i].gameObject.layer = Constants.ENEMY_LAYER;
 			}
 		}
 		SkinnedMeshRenderer[] skinnedRenderers = GetComponentsInChildren<SkinnedMeshRenderer>();
@@ -1106,10 +1106,10 @@ public abstract class Enemy : CombatActor
 		{
 			for (int j = 0; j < skinnedRenderers.Length; j++)
 			{
-				skinnedRenderers[j].gameObject.layer = 16;
+				skinnedRenderers[j].gameObject.layer = Constants.ENEMY_LAYER;
 			}
 		}
-		minimapIcon.gameObject.layer = 25;
+		minimapIcon.gameObject.layer = Constants.MINIMAP_ICONS_LAYER;
 	}
 
 	public override void SetInvisible()
@@ -1119,7 +1119,7 @@ public abstract class Enemy : CombatActor
 		{
 			for (int i = 0; i < meshRenderers.Length; i++)
 			{
-				meshRenderers[i].gameObject.layer = 14;
+				meshRenderers[i].gameObject.layer = Constants.CULLED_LAYER;
 			}
 		}
 		SkinnedMeshRenderer[] skinnedRenderers = GetComponentsInChildren<SkinnedMeshRenderer>();
@@ -1127,10 +1127,10 @@ public abstract class Enemy : CombatActor
 		{
 			for (int j = 0; j < skinnedRenderers.Length; j++)
 			{
-				skinnedRenderers[j].gameObject.layer = 14;
+				skinnedRenderers[j].gameObject.layer = Constants.CULLED_LAYER;
 			}
 		}
-		minimapIcon.gameObject.layer = 25;
+		minimapIcon.gameObject.layer = Constants.MINIMAP_ICONS_LAYER;
 	}
 
 	protected virtual bool CheckForStateChange()

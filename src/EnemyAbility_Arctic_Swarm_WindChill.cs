@@ -76,7 +76,7 @@ public class EnemyAbility_Arctic_Swarm_WindChill : EnemyAbility_Active
 		GameObject gameObject = ParticleManager.GetInstance().SpawnParticle(_triggerParticleReference, _owner.GetTarget().transform.position, Quaternion.LookRotation(_owner.transform.forward), true, null, true);
 		GameObject gameObject2 = (GameObject)Object.Instantiate(_sphereTrigger, gameObject.transform.position, Quaternion.identity);
 		// The trigger's 5-unit size matches _aoeRadius and it lasts 3 seconds.
-		gameObject2.GetComponent<AbilityTrigger>().Activate(AoEEnter, null, AoEExit, new Vector3(5f, 5f, 5f), new Vector3(5f, 5f, 5f), 3f, 19);
+		gameObject2.GetComponent<AbilityTrigger>().Activate(AoEEnter, null, AoEExit, new Vector3(5f, 5f, 5f), new Vector3(5f, 5f, 5f), 3f, Constants.ENEMY_ATTACK_LAYER);
 		// Ticks every 0.5 s; each tick calls OnDotHit on every victim inside.
 		AoEManager.GetInstance().AddAoE(_aoeId, OnDotHit, 0.5f, true);
 		AoEManager.GetInstance().AddColliderToAoE(_aoeId, gameObject2);

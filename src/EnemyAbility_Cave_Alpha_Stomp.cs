@@ -77,7 +77,7 @@ public class EnemyAbility_Cave_Alpha_Stomp : EnemyAbility_Active
 			GameObject gameObject = (GameObject)Object.Instantiate(_sphereTrigger, position, Quaternion.identity);
 			gameObject.transform.parent = _owner.transform;
 			// The trigger is 10 units across and lasts 0.2 s, shortened at higher speeds.
-			gameObject.GetComponent<AbilityTrigger>().Activate(OnEnemyHit, null, null, new Vector3(10f, 10f, 10f), new Vector3(10f, 10f, 10f), 0.2f / AbilitySpeed, 19);
+			gameObject.GetComponent<AbilityTrigger>().Activate(OnEnemyHit, null, null, new Vector3(10f, 10f, 10f), new Vector3(10f, 10f, 10f), 0.2f / AbilitySpeed, Constants.ENEMY_ATTACK_LAYER);
 			ParticleManager.GetInstance().SpawnParticle(_triggerParticleReference, position, Quaternion.identity, true, null, true);
 			AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, (AudioClip)ResourceManager.GetResource("Sounds/Jungle/Alpha/jungle_alpha_sfx_groundSmash_01"), 1f, 1f, 0f);
 		}

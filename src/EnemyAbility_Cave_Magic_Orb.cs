@@ -77,7 +77,7 @@ public class EnemyAbility_Cave_Magic_Orb : EnemyAbility_Active
 		{
 			// Each orb starts out aimed from its own point toward the target and then homes on the
 			// target's chest.
-			ProjectileManager.LaunchHomingProjectile(_owner.GetTarget().chest, 1f, ((RangedEnemy_Cave_Magic)_owner).orbPoints[i].position, Quaternion.identity, _triggerParticleReference, Vector3.Normalize(_owner.GetTarget().transform.position - ((RangedEnemy_Cave_Magic)_owner).orbPoints[i].transform.position), 12f, OnProjectileCollide, legacyParticles: false, 19);
+			ProjectileManager.LaunchHomingProjectile(_owner.GetTarget().chest, 1f, ((RangedEnemy_Cave_Magic)_owner).orbPoints[i].position, Quaternion.identity, _triggerParticleReference, Vector3.Normalize(_owner.GetTarget().transform.position - ((RangedEnemy_Cave_Magic)_owner).orbPoints[i].transform.position), 12f, OnProjectileCollide, legacyParticles: false, Constants.ENEMY_ATTACK_LAYER);
 		}
 		// The ability finishes right after launch; hits are resolved later through the collision
 		// callback.

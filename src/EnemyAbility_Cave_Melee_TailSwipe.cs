@@ -53,7 +53,7 @@ public class EnemyAbility_Cave_Melee_TailSwipe : EnemyAbility_Active
 				trigger.transform.parent = _owner.transform;
 				// This uses a 12-unit sphere, so every actor in the trigger around the owner can
 				// be hit, not just the current target.
-				trigger.GetComponent<AbilityTrigger>().Activate(OnEnemyHit, null, null, new Vector3(12f, 12f, 12f), new Vector3(12f, 12f, 12f), 0.2f / AbilitySpeed, 19);
+				trigger.GetComponent<AbilityTrigger>().Activate(OnEnemyHit, null, null, new Vector3(12f, 12f, 12f), new Vector3(12f, 12f, 12f), 0.2f / AbilitySpeed, Constants.ENEMY_ATTACK_LAYER);
 				AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, (AudioClip)ResourceManager.GetResource("Sounds/Cave/Melee/cave_melee_sfx_tailWhip"));
 			}
 			else if (!_owner.AnimationComponent.IsPlaying(_animationName))

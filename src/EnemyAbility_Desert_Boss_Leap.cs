@@ -240,7 +240,7 @@ public class EnemyAbility_Desert_Boss_Leap : EnemyAbility_Active
         // The trigger sphere is sized to the pool radius of 10; entering applies slow and starts
         // the 1 s damage ticks through the AoE manager.
         GameObject clone = Object.Instantiate(_sphereTrigger, _owner.transform.position, Quaternion.identity) as GameObject;
-        clone.GetComponent<AbilityTrigger>().Activate(AoEEnter, AoEEnter, AoEExit, new Vector3(_poisonPoolRadius, _poisonPoolRadius, _poisonPoolRadius), new Vector3(_poisonPoolRadius,_poisonPoolRadius,_poisonPoolRadius), 20f, 19);
+        clone.GetComponent<AbilityTrigger>().Activate(AoEEnter, AoEEnter, AoEExit, new Vector3(_poisonPoolRadius, _poisonPoolRadius, _poisonPoolRadius), new Vector3(_poisonPoolRadius,_poisonPoolRadius,_poisonPoolRadius), 20f, Constants.ENEMY_ATTACK_LAYER);
         AoEManager.GetInstance().AddAoE(_aoeId, OnDotHit, _tickInterval, true);
         AoEManager.GetInstance().AddColliderToAoE(_aoeId, clone);
     }

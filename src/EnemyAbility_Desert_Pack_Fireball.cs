@@ -56,7 +56,7 @@ public class EnemyAbility_Desert_Pack_Fireball : EnemyAbility_Active
                 // the target's chest at speed 24; it is skipped if no target exists at this point.
                 if (_owner.GetTarget() != null)
                     ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.characterCenter.position + _owner.transform.forward * 1f, Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.head.position)),
-                        Vector3.Normalize(_owner.GetTarget().chest.position - _owner.characterCenter.position), 24f, OnProjectileHit, false, 19);
+                        Vector3.Normalize(_owner.GetTarget().chest.position - _owner.characterCenter.position), 24f, OnProjectileHit, false, Constants.ENEMY_ATTACK_LAYER);
             }
             // queue animation done
             else if (!_owner.AnimationComponent.IsPlaying(_animationName))

@@ -49,7 +49,7 @@ public class EnemyAbility_Desert_Pack_LavaPool : EnemyAbility_Active
 
         GameObject trigger = (GameObject)UnityEngine.Object.Instantiate(_sphereTrigger, SpawnPos, Quaternion.identity);
         // Actors entering the trigger become AoE victims and are removed again on exit.
-        trigger.GetComponent<AbilityTrigger>().Activate(TriggerEnter, null, TriggerExit, new Vector3(4f, 4f, 4f), new Vector3(4f, 4f, 4f), 3f, 19);
+        trigger.GetComponent<AbilityTrigger>().Activate(TriggerEnter, null, TriggerExit, new Vector3(4f, 4f, 4f), new Vector3(4f, 4f, 4f), 3f, Constants.ENEMY_ATTACK_LAYER);
         ((SphereCollider)trigger.collider).radius = 1f;
 
         // Victims of this pool are damaged through OnPlayerHit with a 0.5 interval.

@@ -88,7 +88,7 @@ public class EnemyAbility_Desert_Ranged_PoisonSpit : EnemyAbility_Active
                 // from the mouth toward the chest.
                 if (_owner.GetTarget() != null)
                     ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.head.position + _owner.transform.forward * 1f, Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.head.position)),
-                        Vector3.Normalize(_owner.GetTarget().chest.position - _owner.head.position), 24f, OnProjectileHit, false, 19);
+                        Vector3.Normalize(_owner.GetTarget().chest.position - _owner.head.position), 24f, OnProjectileHit, false, Constants.ENEMY_ATTACK_LAYER);
             }
             // queue animation done
             else if (!_owner.AnimationComponent.IsPlaying(_animationName))

@@ -186,7 +186,7 @@ public class EnemyAbility_DimensionalRift_Boss_DarkBeam : EnemyAbility_Active
                     // The ray starts at the body centre, not the staff tip, and stops at
                     // MAX_DISTANCE on layers 17, 12 and 11 only.
                     if (Physics.Raycast(_owner.characterCenter.position, Vector3.Normalize(_owner.GetTarget().characterCenter.position - _owner.characterCenter.position), 
-                        out hit, MAX_DISTANCE, 1 << 17 | 1 << 12 | 1 << 11))
+                        out hit, MAX_DISTANCE, 1 << Constants.VEGETATION_LAYER | 1 << Constants.PLAYER_LAYER | 1 << Constants.ARCHITECTURE_LAYER))
                     {
                         _laserHitLocation = hit.point;
 

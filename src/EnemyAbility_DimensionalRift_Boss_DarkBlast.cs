@@ -81,7 +81,7 @@ public class EnemyAbility_DimensionalRift_Boss_DarkBlast : EnemyAbility_Active
                 GameObject obj = (GameObject)GameObject.Instantiate(_sphereTrigger, _owner.transform.position, Quaternion.identity);
                 obj.transform.parent = _owner.transform;
                 obj.GetComponent<AbilityTrigger>().Activate(OnEnemyHit, null, null, new Vector3(1, 1, 1), new Vector3(20, 20, 20), 0.2f / AbilitySpeed, 
-                    19);
+                    Constants.ENEMY_ATTACK_LAYER);
                 
                 ParticleManager.GetInstance().SpawnParticle(_triggerParticleReference, _owner.transform.position, Quaternion.identity, true, null, true);
 

@@ -54,7 +54,7 @@ public class EnemyAbility_DimensionalRift_Boss_StaffSwing : EnemyAbility_Active
         AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, (AudioClip)ResourceManager.GetResource("Sounds/DimensionalRift/Boss/dimensional_rift_boss_sfx_staffSwing"), 1f, 1f, 0);
 
 		// The trail is moved to layer 20 during the wind-up and to layer 14 once the hit resolves.
-		SoldaTia.SetLayerRecursively(_trail.gameObject, 20);
+		SoldaTia.SetLayerRecursively(_trail.gameObject, Constants.PARTICLE_LAYER);
         _isFinished = false;
     }
 
@@ -95,7 +95,7 @@ public class EnemyAbility_DimensionalRift_Boss_StaffSwing : EnemyAbility_Active
                     OnEnemyHit(player);
                 }
 
-				SoldaTia.SetLayerRecursively(_trail.gameObject, 14);
+				SoldaTia.SetLayerRecursively(_trail.gameObject, Constants.CULLED_LAYER);
             }
             else //After the animation has ended
             {

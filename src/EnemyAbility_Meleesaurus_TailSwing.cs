@@ -60,7 +60,7 @@ public class EnemyAbility_Meleesaurus_TailSwing : EnemyAbility_Active
 				// The trigger is parented to the owner so it moves along with it during its 0.2
 				// second life, which is also scaled by ability speed.
 				trigger.transform.parent = this._owner.transform;
-				trigger.GetComponent<AbilityTrigger>().Activate(this.OnEnemyHit, null, null, new Vector3(12f, 12f, 12f), new Vector3(12f, 12f, 12f), 0.2f / this.AbilitySpeed, 19);
+				trigger.GetComponent<AbilityTrigger>().Activate(this.OnEnemyHit, null, null, new Vector3(12f, 12f, 12f), new Vector3(12f, 12f, 12f), 0.2f / this.AbilitySpeed, Constants.ENEMY_ATTACK_LAYER);
 			}
 			else {
 				// The ability ends when the animation stops, not when the trigger expires.

@@ -84,7 +84,7 @@ public class EnemyAbility_ThrowSpear : EnemyAbility_Active
 				                                   24f,
 				                                   this.OnProjectileHit,
 				                                   false,
-				                                   19,
+				                                   Constants.ENEMY_ATTACK_LAYER,
 				                                   false,
 				                                   28f);
 			}

@@ -401,7 +401,7 @@ public class GameManager : IgnoreTimeScale
 
             // Escape asks to quit only from scene index 3 onward and only when no generic menu is
             // already open.
-            if (Input.GetKeyDown(KeyCode.Escape) && Application.loadedLevel >= 3 && InterfaceManager.genericMenuIsOpen == false)
+            if (Input.GetKeyDown(KeyCode.Escape) && Application.loadedLevel >= Constants.TOWN_SCENE && InterfaceManager.genericMenuIsOpen == false)
             {
                 InterfaceManager.GetInstance().ShowConfirmationMenu(Localization.instance.Get("quitGame"), ConfirmQuitGame);
             }
@@ -724,7 +724,7 @@ public class GameManager : IgnoreTimeScale
 		// Destroy Player before InterfaceManager
 		Destroy (ActorManager.Player.gameObject);
         Destroy(_instance.gameObject);
-        LevelLoader.LoadLevel(3, true, 0.0f);
+        LevelLoader.LoadLevel(Constants.TOWN_SCENE, true, 0.0f);
     }
     /// <summary>
     /// Same teardown as ReloadGame, but it saves first, resets difficulty to NORMAL and loads scene
@@ -751,7 +751,7 @@ public class GameManager : IgnoreTimeScale
 		// Destroy Player before InterfaceManager
 		Destroy (ActorManager.Player.gameObject);
         Destroy(_instance.gameObject);
-		LevelLoader.LoadLevel(1, true, 0.0f);
+		LevelLoader.LoadLevel(Constants.MAIN_MENU_SCENE, true, 0.0f);
     }
 
     /// <summary>
@@ -1084,7 +1084,7 @@ public class GameManager : IgnoreTimeScale
         }
 
         // Scene 22 and active cutscenes never show the save alert.
-        if (Application.loadedLevel != 22 && InterfaceManager.GetInstance() != null && InterfaceManager.GetInstance().saveAlert != null && !CutSceneManager.HasActiveCutScene)
+        if (Application.loadedLevel != Constants.PVP_ARENA && InterfaceManager.GetInstance() != null && InterfaceManager.GetInstance().saveAlert != null && !CutSceneManager.HasActiveCutScene)
         {
             InterfaceManager.GetInstance().saveAlert.ShowAlert(Localization.instance.Get("gameSavedLabel"));
         }

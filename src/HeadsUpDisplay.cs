@@ -2528,8 +2528,8 @@ public class HeadsUpDisplay : MonoBehaviour
         // objective, and unlocks waypoints 4 and 5.
         QuestManager.currentQuestObjective = QuestManager.QuestObjective.ENTER_JUNGLE_LVL_03;
         QuestManager.checkpointObjective_normal = QuestManager.QuestObjective.ENTER_JUNGLE_LVL_03;
-        ActorManager.Player.AddLevelWaypoint(4);
-        ActorManager.Player.AddLevelWaypoint(5);
+        ActorManager.Player.AddLevelWaypoint(Constants.JUNGLE_01);
+        ActorManager.Player.AddLevelWaypoint(Constants.JUNGLE_02);
 
         // The new progress is saved locally, with cloud data off, and then loaded back before the
         // reload. A cloud copy therefore cannot restore the tutorial state.

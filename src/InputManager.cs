@@ -190,7 +190,7 @@ public class InputManager : IgnoreTimeScale
 	{
 		// Levels from 3 up are gameplay. The same cutoff is used by OverlayActive and the touch
 		// handlers.
-		_gameStarted = (Application.loadedLevel >= 3);
+		_gameStarted = (Application.loadedLevel >= Constants.TOWN_SCENE);
 
 		// These subscriptions sit outside the _initialized guard, so each call adds the handlers
 		// again.
@@ -367,7 +367,7 @@ public class InputManager : IgnoreTimeScale
 					else if(!_gameStarted)
 					{
 						// Before the game starts, only level 1 (the start menu) handles pad input.
-						if(Application.loadedLevel == 1)
+						if(Application.loadedLevel == Constants.MAIN_MENU_SCENE)
 						{
 							HandleInput_GameStartMenu();
 						}
@@ -1334,7 +1334,7 @@ public class InputManager : IgnoreTimeScale
 	public static bool OverlayActive()
 	{
 		// Levels below 3 never have the cutscene HUD, so there is no overlay there.
-		if(Application.isLoadingLevel || Application.loadedLevel < 3)
+		if(Application.isLoadingLevel || Application.loadedLevel < Constants.TOWN_SCENE)
 			return false;
 		
 		if(InterfaceManager.GetInstance() != null && InterfaceManager.GetInstance().cutSceneHUD != null)
@@ -1345,7 +1345,7 @@ public class InputManager : IgnoreTimeScale
 	
 	public bool AbilityButtonTouched(int abilityIndex)
 	{
-		if(Application.isLoadingLevel || Application.loadedLevel < 3 || InterfaceManager.GetInstance() == null || InterfaceManager.GetInstance().HUD == null)
+		if(Application.isLoadingLevel || Application.loadedLevel < Constants.TOWN_SCENE || InterfaceManager.GetInstance() == null || InterfaceManager.GetInstance().HUD == null)
 		{
 			return false;
 		}
@@ -1359,7 +1359,7 @@ public class InputManager : IgnoreTimeScale
 	
 	public bool AnyAbilityButtonsTouched()
 	{
-		if(Application.isLoadingLevel || Application.loadedLevel < 3 || InterfaceManager.GetInstance() == null || InterfaceManager.GetInstance().HUD == null)
+		if(Application.isLoadingLevel || Application.loadedLevel < Constants.TOWN_SCENE || InterfaceManager.GetInstance() == null || InterfaceManager.GetInstance().HUD == null)
 		{
 			return false;
 		}
@@ -1533,7 +1533,7 @@ public class InputManager : IgnoreTimeScale
 	
 	void OnDrag(Vector2 delta)
 	{
-		if(Application.isLoadingLevel || Application.loadedLevel < 3 || InterfaceManager.GetInstance() == null || InterfaceManager.GetInstance().HUD == null)
+		if(Application.isLoadingLevel || Application.loadedLevel < Constants.TOWN_SCENE || InterfaceManager.GetInstance() == null || InterfaceManager.GetInstance().HUD == null)
 		{
 			return;
 		}		
@@ -1602,7 +1602,7 @@ public class InputManager : IgnoreTimeScale
 	
 	private void OnKey(KeyCode key)
 	{
-		if(Application.isLoadingLevel || Application.loadedLevel < 3 || InterfaceManager.GetInstance() == null || InterfaceManager.GetInstance().HUD == null)
+		if(Application.isLoadingLevel || Application.loadedLevel < Constants.TOWN_SCENE || InterfaceManager.GetInstance() == null || InterfaceManager.GetInstance().HUD == null)
 		{
 			return;
 		}
@@ -1649,7 +1649,7 @@ public class InputManager : IgnoreTimeScale
 		// stay in step with Tick if new states are added there.
 		if(!_gameStarted)
 		{
-			if(Application.loadedLevel == 1)
+			if(Application.loadedLevel == Constants.MAIN_MENU_SCENE)
 			{
 				HandleInput_GameStartMenu();
 			}

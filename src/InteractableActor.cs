@@ -85,16 +85,16 @@ public class InteractableActor : NonCombatActor {
 		if (_isVisible == false) {
 			_isVisible = true;
 		
-			SoldaTia.SetLayerRecursively(this.gameObject, 9);
+			SoldaTia.SetLayerRecursively(this.gameObject, Constants.NPC_LAYER);
 			
 			if (minimapIcon) {
 				// Unlike NonCombatActor, this also restores the minimap icon's layer, 24, after
 				// the recursive layer change.
-				minimapIcon.layer = 24;
+				minimapIcon.layer = Constants.MINIMAP_LAYER;
 			}
 			
 			if (blobShadow) {
-				blobShadow.layer = 20;
+				blobShadow.layer = Constants.PARTICLE_LAYER;
 			}
 		}
 	}
@@ -103,7 +103,7 @@ public class InteractableActor : NonCombatActor {
 		if (_isVisible == true) {
 			_isVisible = false;
 			
-			SoldaTia.SetLayerRecursively(this.gameObject, 14);
+			SoldaTia.SetLayerRecursively(this.gameObject, Constants.CULLED_LAYER);
 		}
 	}
 	

@@ -142,7 +142,7 @@ public class LevelCompleteMenu : BaseMenu
 
         InterfaceManager.GetInstance().ClearMenuStack();
         // Sets a waypoint spawn and then loads scene index 3.
-        LevelLoader.LoadLevel(3, false);
+        LevelLoader.LoadLevel(Constants.TOWN_SCENE, false);
     }
 
     void CancelTravel()

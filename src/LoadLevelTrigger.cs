@@ -32,7 +32,7 @@ public class LoadLevelTrigger : MonoBehaviour {
 				// and open the level complete menu
 				if(claimLootCache) {
 					// Add the next level to the player's list of waypoints
-					if(Application.loadedLevel > 3 && Application.loadedLevel < 16)
+					if(Application.loadedLevel > Constants.TOWN_SCENE && Application.loadedLevel < Constants.DR_01)
 					{
 						ActorManager.Player.AddLevelWaypoint(Application.loadedLevel + 1);
 					}
@@ -45,7 +45,7 @@ public class LoadLevelTrigger : MonoBehaviour {
 					(QuestManager.currentQuestObjective == QuestManager.QuestObjective.RETURN_TO_TOWN_01 || 
 						QuestManager.currentQuestObjective == QuestManager.QuestObjective.RETURN_TO_TOWN_02)) {
 						ConfirmEnterArea();
-					} else if(Application.loadedLevel == 3) {
+					} else if(Application.loadedLevel == Constants.TOWN_SCENE) {
 						// Make sure we have room in our storage before leaving,
 						// otherwise make the player manage their storage more first.
 						int eqCount = ActorManager.Player.storage.GetEquipmentCount();

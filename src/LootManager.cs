@@ -3464,7 +3464,7 @@ public class LootManager : MonoBehaviour
     private void ShowConsumeFailMessage()
     {
         // Only show if can actually pause
-        if ( Application.loadedLevel >= 3 && !GameManager.IsBusy && !InterfaceManager.genericMenuIsOpen )
+        if ( Application.loadedLevel >= Constants.TOWN_SCENE && !GameManager.IsBusy && !InterfaceManager.genericMenuIsOpen )
         {
             GameManager.PauseGame();
             string message = Localization.instance.Get( "informative18" );

@@ -86,10 +86,10 @@ public class NonCombatActor : BaseActor {
 		if (_isVisible == false) {
 			_isVisible = true;
 		
-			SoldaTia.SetLayerRecursively(this.gameObject, 9);
+			SoldaTia.SetLayerRecursively(this.gameObject, Constants.NPC_LAYER);
 			
 			if (blobShadow) {
-				blobShadow.layer = 20;
+				blobShadow.layer = Constants.PARTICLE_LAYER;
 			}
 		}
 	}
@@ -98,7 +98,7 @@ public class NonCombatActor : BaseActor {
 		if (_isVisible == true) {
 			_isVisible = false;
 			
-			SoldaTia.SetLayerRecursively(this.gameObject, 14);
+			SoldaTia.SetLayerRecursively(this.gameObject, Constants.CULLED_LAYER);
 		}
 	}
 	

@@ -380,11 +380,11 @@ public class PlayerAbility_Active_Dex_Evasion : PlayerAbility_Active
         GameObject capsule = (GameObject)UnityEngine.Object.Instantiate(_capsuleTrigger, capsulePosition, Quaternion.identity);
         // The capsule is on layer 18 and is handed 18 as well, so it should only report objects on
         // that layer.
-        capsule.layer = 18;
+        capsule.layer = Constants.PLAYER_ATTACK_LAYER;
         capsule.transform.parent = _owner.transform;
         // The size 1 × 3.34 × 1 pairs with the 1.67 height offset so the capsule spans from the
         // feet upward; it lasts 0.3 s, the same as the roll.
-        capsule.GetComponent<AbilityTrigger>().Activate(new DelegateBank.Void_GameObject(this.OnTriggerCollision), new DelegateBank.Void_GameObject(this.OnTriggerCollision), null, new Vector3(1f, 3.34f, 1f), new Vector3(1f, 3.34f, 1f), 0.3f, 18);
+        capsule.GetComponent<AbilityTrigger>().Activate(new DelegateBank.Void_GameObject(this.OnTriggerCollision), new DelegateBank.Void_GameObject(this.OnTriggerCollision), null, new Vector3(1f, 3.34f, 1f), new Vector3(1f, 3.34f, 1f), 0.3f, Constants.PLAYER_ATTACK_LAYER);
         _triggered = true;
     }
 

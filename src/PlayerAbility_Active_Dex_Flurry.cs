@@ -397,7 +397,7 @@ public class PlayerAbility_Active_Dex_Flurry : PlayerAbility_Active
         ProjectileManager.LaunchProjectile(_triggerParticleReference,_SpawnPos,
                                         Quaternion.LookRotation(_spawnForward), 
                                         _spawnForward, DAGGER_SPEED, null, 
-                                        false, 20, true, _hitRange);
+                                        false, Constants.PARTICLE_LAYER, true, _hitRange);
         // Toggled after launch so the next dagger goes to the other side.
         _posOrNeg *= -1;
     }

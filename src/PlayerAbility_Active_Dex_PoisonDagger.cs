@@ -363,7 +363,7 @@ public class PlayerAbility_Active_Dex_PoisonDagger : PlayerAbility_Active
         // variants use 0 for a wider search.
         ProjectileManager.LaunchHomingProjectile(ActorManager.GetInstance().GetEnemyBestLineOfSight(_owner.transform.position, _owner.transform.forward, 0.5f),
             _homingFactor, SpawnPos, Quaternion.LookRotation(_owner.transform.forward), _triggerParticleReference,
-            _owner.transform.forward, _speed, new DelegateBank.Void_GameObject(OnTriggerCollision), false, 18);
+            _owner.transform.forward, _speed, new DelegateBank.Void_GameObject(OnTriggerCollision), false, Constants.PLAYER_ATTACK_LAYER);
         _isFinished = true;
     }
 
@@ -373,27 +373,27 @@ public class PlayerAbility_Active_Dex_PoisonDagger : PlayerAbility_Active
         // right; the second mirrors it to the left.
         Vector3 _initialForward = _owner.transform.forward + (_owner.transform.forward + _owner.transform.right) * 0.2f;
         CombatActor _enemy = ActorManager.GetInstance().GetEnemyBestLineOfSight(_owner.transform.position, _initialForward, 0f);
-        ProjectileManager.LaunchHomingProjectile(_enemy, _homingFactor, SpawnPos, Quaternion.LookRotation(_initialForward), _triggerParticleReference, _initialForward, _speed, new DelegateBank.Void_GameObject(OnTriggerCollision), false, 18);
+        ProjectileManager.LaunchHomingProjectile(_enemy, _homingFactor, SpawnPos, Quaternion.LookRotation(_initialForward), _triggerParticleReference, _initialForward, _speed, new DelegateBank.Void_GameObject(OnTriggerCollision), false, Constants.PLAYER_ATTACK_LAYER);
 
         _initialForward = _owner.transform.forward + (_owner.transform.forward - _owner.transform.right) * 0.2f;
         _enemy = ActorManager.GetInstance().GetEnemyBestLineOfSight(_owner.transform.position, _initialForward, 0f);
-        ProjectileManager.LaunchHomingProjectile(_enemy, _homingFactor, SpawnPos, Quaternion.LookRotation(_initialForward), _triggerParticleReference, _initialForward, _speed, new DelegateBank.Void_GameObject(OnTriggerCollision), false, 18);
+        ProjectileManager.LaunchHomingProjectile(_enemy, _homingFactor, SpawnPos, Quaternion.LookRotation(_initialForward), _triggerParticleReference, _initialForward, _speed, new DelegateBank.Void_GameObject(OnTriggerCollision), false, Constants.PLAYER_ATTACK_LAYER);
     }
 
     private void Fire3Projectiles()
     {
         Vector3 _initialForward = _owner.transform.forward + (_owner.transform.forward + _owner.transform.right) * 0.2f;
         CombatActor _enemy = ActorManager.GetInstance().GetEnemyBestLineOfSight(_owner.transform.position, _initialForward, 0f);
-        ProjectileManager.LaunchHomingProjectile(_enemy, _homingFactor, SpawnPos, Quaternion.LookRotation(_initialForward), _triggerParticleReference, _initialForward, _speed, new DelegateBank.Void_GameObject(OnTriggerCollision), false, 18);
+        ProjectileManager.LaunchHomingProjectile(_enemy, _homingFactor, SpawnPos, Quaternion.LookRotation(_initialForward), _triggerParticleReference, _initialForward, _speed, new DelegateBank.Void_GameObject(OnTriggerCollision), false, Constants.PLAYER_ATTACK_LAYER);
 
         _initialForward = _owner.transform.forward + (_owner.transform.forward - _owner.transform.right) * 0.2f;
         _enemy = ActorManager.GetInstance().GetEnemyBestLineOfSight(_owner.transform.position, _initialForward, 0f);
-        ProjectileManager.LaunchHomingProjectile(_enemy, _homingFactor, SpawnPos, Quaternion.LookRotation(_initialForward), _triggerParticleReference, _initialForward, _speed, new DelegateBank.Void_GameObject(OnTriggerCollision), false, 18);
+        ProjectileManager.LaunchHomingProjectile(_enemy, _homingFactor, SpawnPos, Quaternion.LookRotation(_initialForward), _triggerParticleReference, _initialForward, _speed, new DelegateBank.Void_GameObject(OnTriggerCollision), false, Constants.PLAYER_ATTACK_LAYER);
 
         // Third dagger flies straight ahead on top of the two angled ones.
         _initialForward = _owner.transform.forward;
         _enemy = ActorManager.GetInstance().GetEnemyBestLineOfSight(_owner.transform.position, _initialForward, 0f);
-        ProjectileManager.LaunchHomingProjectile(_enemy, _homingFactor, SpawnPos, Quaternion.LookRotation(_initialForward), _triggerParticleReference, _initialForward, _speed, new DelegateBank.Void_GameObject(OnTriggerCollision), false, 18);
+        ProjectileManager.LaunchHomingProjectile(_enemy, _homingFactor, SpawnPos, Quaternion.LookRotation(_initialForward), _triggerParticleReference, _initialForward, _speed, new DelegateBank.Void_GameObject(OnTriggerCollision), false, Constants.PLAYER_ATTACK_LAYER);
     }
 
     protected void OnTriggerCollision(GameObject obj)

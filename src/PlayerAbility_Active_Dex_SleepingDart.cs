@@ -288,7 +288,7 @@ public class PlayerAbility_Active_Dex_SleepingDart : PlayerAbility_Active
         // facing.
         Transform _target = _enemy != null ? _enemy.chest : null;
         // Homing factor 0.7 is much weaker than PoisonDagger's 2, so the dart turns slowly.
-        ProjectileManager.LaunchHomingProjectile(_target, 0.7f, _owner.chest.position, Quaternion.LookRotation(_owner.transform.forward), _triggerParticleReference, _owner.transform.forward, 24f, new DelegateBank.Void_GameObject(OnTriggerCollision), false, 18);
+        ProjectileManager.LaunchHomingProjectile(_target, 0.7f, _owner.chest.position, Quaternion.LookRotation(_owner.transform.forward), _triggerParticleReference, _owner.transform.forward, 24f, new DelegateBank.Void_GameObject(OnTriggerCollision), false, Constants.PLAYER_ATTACK_LAYER);
 	}
 
     protected void OnTriggerCollision(GameObject obj)

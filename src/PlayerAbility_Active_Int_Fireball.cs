@@ -134,7 +134,7 @@ public class PlayerAbility_Active_Int_Fireball : PlayerAbility_Active_Primary{
 				Transform target = (actor != null) ? actor.chest : null;
 				//Launch and forget about it,
 				//Launch new fireball
-				ProjectileManager.LaunchHomingProjectile(target, 1.0f, _owner.chest.position+(_owner.transform.forward*2.0f), Quaternion.LookRotation(_owner.transform.forward), _triggerParticleReference, _owner.transform.forward, 24.0f, OnTriggerCollision, false, 18);
+				ProjectileManager.LaunchHomingProjectile(target, 1.0f, _owner.chest.position+(_owner.transform.forward*2.0f), Quaternion.LookRotation(_owner.transform.forward), _triggerParticleReference, _owner.transform.forward, 24.0f, OnTriggerCollision, false, Constants.PLAYER_ATTACK_LAYER);
 			}
 			//Else, we already struck!. Are we finished or queued to a different ability
 			else

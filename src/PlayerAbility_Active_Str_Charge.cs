@@ -332,11 +332,11 @@ public class PlayerAbility_Active_Str_Charge : PlayerAbility_Active
         // 3.34).
         pos.y += 1.67f;
         GameObject trigger = (GameObject)GameObject.Instantiate(_capsuleTrigger, pos, Quaternion.identity);
-        trigger.layer = 18;
+        trigger.layer = Constants.PLAYER_ATTACK_LAYER;
 
         // The capsule is parented to the player so that it moves with the dash.
         trigger.transform.parent = _owner.transform;
-        trigger.GetComponent<AbilityTrigger>().Activate(OnTriggerCollision, null, null, new Vector3(0.75f, 3.34f, 0.75f), new Vector3(0.75f, 3.34f, 0.75f), 0.2f, 18);
+        trigger.GetComponent<AbilityTrigger>().Activate(OnTriggerCollision, null, null, new Vector3(0.75f, 3.34f, 0.75f), new Vector3(0.75f, 3.34f, 0.75f), 0.2f, Constants.PLAYER_ATTACK_LAYER);
 
         // Four trail effects follow the body, the two hands and the feet. All four are destroyed
         // in OnDeactivate.

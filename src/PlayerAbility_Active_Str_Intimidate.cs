@@ -316,7 +316,7 @@ public class PlayerAbility_Active_Str_Intimidate : PlayerAbility_Active
 
         // The sphere grows from 0.1 up to the range diameter. For example, with a radius of 15 it
         // ends at a size of 30. Both the first and third callbacks lead to OnTriggerCollision.
-        trigger.GetComponent<AbilityTrigger>().Activate(OnTriggerCollision,null, OnTriggerCollision, new Vector3(0.1f,0.1f,0.1f), new Vector3(GetRange_Internal(CurrentLevel) * 2.0f, GetRange_Internal(CurrentLevel) * 2.0f, GetRange_Internal(CurrentLevel) * 2.0f), 0.4f, 18);
+        trigger.GetComponent<AbilityTrigger>().Activate(OnTriggerCollision,null, OnTriggerCollision, new Vector3(0.1f,0.1f,0.1f), new Vector3(GetRange_Internal(CurrentLevel) * 2.0f, GetRange_Internal(CurrentLevel) * 2.0f, GetRange_Internal(CurrentLevel) * 2.0f), 0.4f, Constants.PLAYER_ATTACK_LAYER);
 
         if (_owner.PlayerStats.IsDualWielding)
 	 {

@@ -2270,7 +2270,7 @@ public class PlayerEnemy : CombatActor
 	protected bool HasLineOfSight()
 	{
 		// Any hit on layers 11 or 17 between the chest and the target blocks line of sight.
-		if(Physics.Raycast(chest.position, DirectionToTarget, DistanceToTarget, (1 << 11) | (1 << 17)))
+		if(Physics.Raycast(chest.position, DirectionToTarget, DistanceToTarget, (1 << Constants.ARCHITECTURE_LAYER) | (1 << Constants.VEGETATION_LAYER)))
 		{
 			return false;
 		}

@@ -251,7 +251,7 @@ public class PlayerEnemyAbility_Active_Dex_Flurry : PlayerEnemyAbility_Active
         toLaunch.z = FuzzyLogic.Defuzzify(dot, dotReduction.z, _owner.transform.forward.z);
         // The thrown daggers are visual only: no hit callback is passed and damage comes from
         // HitEnemies.
-        ProjectileManager.LaunchProjectile(_triggerParticleReference, _SpawnPos, Quaternion.LookRotation(toLaunch), toLaunch, DAGGER_SPEED, null, legacyParticles: false, layer: 20, isPenetratingShot: true, maxDistance: _hitRange);
+        ProjectileManager.LaunchProjectile(_triggerParticleReference, _SpawnPos, Quaternion.LookRotation(toLaunch), toLaunch, DAGGER_SPEED, null, legacyParticles: false, layer: Constants.PARTICLE_LAYER, isPenetratingShot: true, maxDistance: _hitRange);
         _posOrNeg *= -1;
     }
 

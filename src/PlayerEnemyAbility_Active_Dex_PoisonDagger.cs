@@ -216,8 +216,8 @@ public class PlayerEnemyAbility_Active_Dex_PoisonDagger : PlayerEnemyAbility_Act
         // Homes only when the target is inside the front cone; otherwise the dagger flies
         // straight.
         CombatActor _homingTarget = _owner.TargetDotProduct >= 0.5f ? _owner.Target : null;
-        HomingProjectile proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(_owner.transform.forward), _triggerParticleReference, _owner.transform.forward, _speed, OnTriggerCollision, false, 19);
-        proj.gameObject.layer = 19;
+        HomingProjectile proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(_owner.transform.forward), _triggerParticleReference, _owner.transform.forward, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
+        proj.gameObject.layer = Constants.ENEMY_ATTACK_LAYER;
     }
     private void Fire2Projectiles()
     {
@@ -226,32 +226,32 @@ public class PlayerEnemyAbility_Active_Dex_PoisonDagger : PlayerEnemyAbility_Act
         // Each dagger checks homing against its own launch direction, so a side dagger may home
         // while the other does not.
         CombatActor _homingTarget = Vector3.Dot(toTarget, Vector3.Normalize(_owner.Target.transform.position - (SpawnPos))) >= 0.5f ? _owner.Target : null;
-        HomingProjectile proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(toTarget), _triggerParticleReference, toTarget, _speed, OnTriggerCollision, false, 19);
-        proj.gameObject.layer = 19;
+        HomingProjectile proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(toTarget), _triggerParticleReference, toTarget, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
+        proj.gameObject.layer = Constants.ENEMY_ATTACK_LAYER;
 
         toTarget = _owner.transform.forward + (_owner.transform.forward - _owner.transform.right) * 0.2f;
         _homingTarget = Vector3.Dot(toTarget, Vector3.Normalize(_owner.Target.transform.position - (SpawnPos))) >= 0.5f ? _owner.Target : null;
-        proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(toTarget), _triggerParticleReference, toTarget, _speed, OnTriggerCollision, false, 19);
-        proj.gameObject.layer = 19;
+        proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(toTarget), _triggerParticleReference, toTarget, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
+        proj.gameObject.layer = Constants.ENEMY_ATTACK_LAYER;
     }
     private void Fire3Projectiles()
     {
 
         Vector3 toTarget = _owner.transform.forward + (_owner.transform.forward + _owner.transform.right) * 0.2f;
         CombatActor _homingTarget = Vector3.Dot(toTarget, Vector3.Normalize(_owner.Target.transform.position - (SpawnPos))) >= 0.5f ? _owner.Target : null;
-        HomingProjectile proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(toTarget), _triggerParticleReference, toTarget, _speed, OnTriggerCollision, false, 19);
-        proj.gameObject.layer = 19;
+        HomingProjectile proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(toTarget), _triggerParticleReference, toTarget, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
+        proj.gameObject.layer = Constants.ENEMY_ATTACK_LAYER;
 
         toTarget = _owner.transform.forward + (_owner.transform.forward - _owner.transform.right) * 0.2f;
         _homingTarget = Vector3.Dot(toTarget, Vector3.Normalize(_owner.Target.transform.position - (SpawnPos))) >= 0.5f ? _owner.Target : null;
-        proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(toTarget), _triggerParticleReference, toTarget, _speed, OnTriggerCollision, false, 19);
-        proj.gameObject.layer = 19;
+        proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(toTarget), _triggerParticleReference, toTarget, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
+        proj.gameObject.layer = Constants.ENEMY_ATTACK_LAYER;
 
         // The third dagger flies straight ahead between the two angled ones.
         toTarget = _owner.transform.forward;
         _homingTarget = Vector3.Dot(toTarget, Vector3.Normalize(_owner.Target.transform.position - (SpawnPos))) >= 0.5f ? _owner.Target : null;
-        proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(toTarget), _triggerParticleReference, toTarget, _speed, OnTriggerCollision, false, 19);
-        proj.gameObject.layer = 19;
+        proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(toTarget), _triggerParticleReference, toTarget, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
+        proj.gameObject.layer = Constants.ENEMY_ATTACK_LAYER;
     }
 
     protected void OnTriggerCollision(GameObject obj)

@@ -175,8 +175,8 @@ public class PlayerEnemyAbility_Active_Dex_SleepingDart : PlayerEnemyAbility_Act
         CombatActor _homingTarget = _owner.TargetDotProduct >= 0.5f ? _owner.Target : null;
         // Homing strength here is 0.7, weaker than the poison dagger's 2.0, so the dart turns more
         // slowly.
-        HomingProjectile proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, 0.7f, _owner.chest.position, Quaternion.LookRotation(_owner.transform.forward), _triggerParticleReference, _owner.transform.forward, 24.0f, OnTriggerCollision, false, 19);
-        proj.gameObject.layer = 19;
+        HomingProjectile proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, 0.7f, _owner.chest.position, Quaternion.LookRotation(_owner.transform.forward), _triggerParticleReference, _owner.transform.forward, 24.0f, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
+        proj.gameObject.layer = Constants.ENEMY_ATTACK_LAYER;
     }
 
     protected void OnTriggerCollision(GameObject obj)

@@ -85,7 +85,7 @@ public class PlayerEnemyAbility_Active_Int_Fireball : PlayerEnemyAbility_Active_
 				_triggered = true;
 				// Spawned 2 units in front of the chest along the facing direction, so the
 				// projectile starts clear of the caster's own body.
-				ProjectileManager.LaunchHomingProjectile(_owner.Target, 1.0f, _owner.chest.position + _owner.transform.forward * 2.0f, Quaternion.LookRotation(_owner.transform.forward), _triggerParticleReference, _owner.transform.forward, 24.0f, new DelegateBank.Void_GameObject(OnTriggerCollision), false, 19);
+				ProjectileManager.LaunchHomingProjectile(_owner.Target, 1.0f, _owner.chest.position + _owner.transform.forward * 2.0f, Quaternion.LookRotation(_owner.transform.forward), _triggerParticleReference, _owner.transform.forward, 24.0f, new DelegateBank.Void_GameObject(OnTriggerCollision), false, Constants.ENEMY_ATTACK_LAYER);
 			}
 			else if(_owner.AnimationComponent[_animationName].normalizedTime >= 0.9f || !_owner.AnimationComponent.IsPlaying(_animationName))
 			{

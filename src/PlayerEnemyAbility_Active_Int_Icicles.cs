@@ -242,13 +242,13 @@ public class PlayerEnemyAbility_Active_Int_Icicles : PlayerEnemyAbility_Active
     // A vector of forward + (forward ± right) * k tilts the shot sideways by about atan(k / (1 +
     // k)). For k = 0.2 that is roughly 9.5 degrees; for k = 0.1, roughly 5.2 degrees.
     Vector3 fireDir = _owner.transform.forward + ( ( _owner.transform.forward + _owner.transform.right ) * 0.2f );
-    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, 19, false, MaxRange );
+    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER, false, MaxRange );
 
     fireDir = _owner.transform.forward + ( ( _owner.transform.forward - _owner.transform.right ) * 0.2f );
-    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, 19, false, MaxRange );
+    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER, false, MaxRange );
 
     fireDir = _owner.transform.forward;
-    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, 19, false, MaxRange );
+    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER, false, MaxRange );
   }
 
   private void Fire4Projectiles ()
@@ -256,33 +256,33 @@ public class PlayerEnemyAbility_Active_Int_Icicles : PlayerEnemyAbility_Active
     // An even count has no centre shard, so it uses two inner pairs at k = 0.1 and two outer at k
     // = 0.2.
     Vector3 fireDir = _owner.transform.forward + ( ( _owner.transform.forward + _owner.transform.right ) * 0.1f );
-    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, 19, false, MaxRange );
+    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER, false, MaxRange );
 
     fireDir = _owner.transform.forward + ( ( _owner.transform.forward - _owner.transform.right ) * 0.1f );
-    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, 19, false, MaxRange );
+    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER, false, MaxRange );
 
     fireDir = _owner.transform.forward + ( ( _owner.transform.forward + _owner.transform.right ) * 0.2f );
-    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, 19, false, MaxRange );
+    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER, false, MaxRange );
     
     fireDir = _owner.transform.forward + ( ( _owner.transform.forward - _owner.transform.right ) * 0.2f );
-    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, 19, false, MaxRange );
+    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER, false, MaxRange );
   }
 
   private void Fire5Projectiles ()
   {
     Vector3 fireDir = _owner.transform.forward + ( ( _owner.transform.forward + _owner.transform.right ) * 0.1f );
-    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, 19, false, MaxRange );
+    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER, false, MaxRange );
 
     fireDir = _owner.transform.forward + ( ( _owner.transform.forward - _owner.transform.right ) * 0.1f );
-    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, 19, false, MaxRange );
+    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER, false, MaxRange );
 
     fireDir = _owner.transform.forward;
-    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, 19, false, MaxRange );
+    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER, false, MaxRange );
 
     fireDir = _owner.transform.forward + ( ( _owner.transform.forward + _owner.transform.right ) * 0.2f );
-    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, 19, false, MaxRange );
+    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER, false, MaxRange );
     
     fireDir = _owner.transform.forward + ( ( _owner.transform.forward - _owner.transform.right ) * 0.2f );
-    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, 19, false, MaxRange );
+    ProjectileManager.LaunchProjectile( _triggerParticleReference, SpawnPos, Quaternion.LookRotation( fireDir ), fireDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER, false, MaxRange );
   }
 }

@@ -225,7 +225,7 @@ public class PlayerEnemyAbility_Active_Int_Poison : PlayerEnemyAbility_Active
     GameObject obj = ( GameObject ) GameObject.Instantiate( _sphereTrigger, worldPos, Quaternion.identity );
     AbilityTrigger trigger = obj.GetComponent< AbilityTrigger >();
     // The trigger spans 10 units on each axis and lives for 3 s.
-    trigger.Activate( TriggerEnter, null, null, new Vector3( 10f, 10f, 10f ), new Vector3( 10f, 10f, 10f ), 3f, 19 );
+    trigger.Activate( TriggerEnter, null, null, new Vector3( 10f, 10f, 10f ), new Vector3( 10f, 10f, 10f ), 3f, Constants.ENEMY_ATTACK_LAYER );
     ParticleManager.GetInstance().SpawnParticle( "Particles/Jane_DeathVial_Pool", worldPos );
   }
 

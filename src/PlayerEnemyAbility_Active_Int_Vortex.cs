@@ -275,7 +275,7 @@ public class PlayerEnemyAbility_Active_Int_Vortex : PlayerEnemyAbility_Active
             _sphereCollider = ( GameObject ) GameObject.Instantiate( _sphereColliderResource, _finalPos, Quaternion.identity );
             // The pull trigger is 20 units across, larger than the vial's, and uses enter for stun
             // and stay for pull.
-            _sphereCollider.GetComponent< AbilityTrigger >().Activate( VortexEnter, VortexPull, null, new Vector3( 20f, 20f, 20f ), 19 );
+            _sphereCollider.GetComponent< AbilityTrigger >().Activate( VortexEnter, VortexPull, null, new Vector3( 20f, 20f, 20f ), Constants.ENEMY_ATTACK_LAYER );
           }
         }
         else if ( !_aoeDone ) // working

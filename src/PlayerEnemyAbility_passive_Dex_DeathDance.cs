@@ -75,7 +75,7 @@ public class PlayerEnemyAbility_Passive_Dex_DeathDance : PlayerEnemyAbility_Pass
 		_trigger = ((GameObject)Object.Instantiate(_sphereTrigger, _owner.transform.position, Quaternion.identity)).GetComponent<AbilityTrigger>();
 		// The trigger size is the diameter, twice the radius, on all three axes; it lasts as long
 		// as the buff.
-		_trigger.Activate(TriggerEnter, null, null, new Vector3(GetRadius_Internal( CurrentLevel ) * 2.0f, GetRadius_Internal( CurrentLevel ) * 2.0f, GetRadius_Internal( CurrentLevel ) * 2.0f), new Vector3(GetRadius_Internal( CurrentLevel ) * 2.0f, GetRadius_Internal( CurrentLevel ) * 2.0f, GetRadius_Internal( CurrentLevel ) * 2.0f), duration, 19);
+		_trigger.Activate(TriggerEnter, null, null, new Vector3(GetRadius_Internal( CurrentLevel ) * 2.0f, GetRadius_Internal( CurrentLevel ) * 2.0f, GetRadius_Internal( CurrentLevel ) * 2.0f), new Vector3(GetRadius_Internal( CurrentLevel ) * 2.0f, GetRadius_Internal( CurrentLevel ) * 2.0f, GetRadius_Internal( CurrentLevel ) * 2.0f), duration, Constants.ENEMY_ATTACK_LAYER);
 		// Parented to the owner so the sphere moves with it.
 		_trigger.transform.parent = _owner.transform;
 	}

@@ -72,7 +72,7 @@ public class PvpArenaEndMatchMenu : BaseMenu
 		// The menu stack is cleared before the level load, so no menu from the arena stays open
 		// afterwards.
 		InterfaceManager.GetInstance().ClearMenuStack();
-		LevelLoader.LoadLevel(3, false, 0f);
+		LevelLoader.LoadLevel(Constants.TOWN_SCENE, false, 0f);
 	}
 
 	private void Rematch()
@@ -80,7 +80,7 @@ public class PvpArenaEndMatchMenu : BaseMenu
 		InterfaceManager.GetInstance().ClearMenuStack();
 		// The player is respawned in place before the level is reloaded.
 		ActorManager.Player.Respawn(DeathMenu.RespawnLocation.HERE, true);
-		LevelLoader.LoadLevel(22, false, 0f);
+		LevelLoader.LoadLevel(Constants.PVP_ARENA, false, 0f);
 	}
 
 	private void BackToMainScreen()

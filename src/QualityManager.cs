@@ -33,16 +33,16 @@ public static class QualityManager {
                 switch (Application.loadedLevel) {
                     // Index 4 maps to the _01 profile. Each following index moves up one suffix,
                     // up to index 7 with _04.
-                    case 4:
+                    case Constants.JUNGLE_01:
                         ((GameObject)Resources.Load("Quality/Jungle/JungleQuality_01_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 5:
+                    case Constants.JUNGLE_02:
                         ((GameObject)Resources.Load("Quality/Jungle/JungleQuality_02_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 6:
+                    case Constants.JUNGLE_03:
                         ((GameObject)Resources.Load("Quality/Jungle/JungleQuality_03_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 7:
+                    case Constants.JUNGLE_04:
                         ((GameObject)Resources.Load("Quality/Jungle/JungleQuality_04_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
                 }
@@ -50,16 +50,16 @@ public static class QualityManager {
                 ((GameObject)Resources.Load("Quality/Desert/DesertQuality_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                 switch (Application.loadedLevel) {
                     // Desert starts at index 8, so _01 is 8 and _04 is 11.
-                    case 8:
+                    case Constants.DESERT_01:
                         ((GameObject)Resources.Load("Quality/Desert/DesertQuality_01_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 9:
+                    case Constants.DESERT_02:
                         ((GameObject)Resources.Load("Quality/Desert/DesertQuality_02_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 10:
+                    case Constants.DESERT_03:
                         ((GameObject)Resources.Load("Quality/Desert/DesertQuality_03_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 11:
+                    case Constants.DESERT_04:
                         ((GameObject)Resources.Load("Quality/Desert/DesertQuality_04_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
                 }
@@ -67,16 +67,16 @@ public static class QualityManager {
                 ((GameObject)Resources.Load("Quality/Cave/CaveQuality_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                 switch (Application.loadedLevel) {
                     // Cave starts at index 12, so _01 is 12 and _04 is 15.
-                    case 12:
+                    case Constants.CAVE_01:
                         ((GameObject)Resources.Load("Quality/Cave/CaveQuality_01_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 13:
+                    case Constants.CAVE_02:
                         ((GameObject)Resources.Load("Quality/Cave/CaveQuality_02_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 14:
+                    case Constants.CAVE_03:
                         ((GameObject)Resources.Load("Quality/Cave/CaveQuality_03_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 15:
+                    case Constants.CAVE_04:
                         ((GameObject)Resources.Load("Quality/Cave/CaveQuality_04_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
                 }
@@ -88,16 +88,16 @@ public static class QualityManager {
                 // named Arctic_0N rather than ArcticQuality_0N, and the paths must match that name
                 // exactly.
                 switch (Application.loadedLevel) {
-                    case 17:
+                    case Constants.ARCTIC_01:
                         ((GameObject)Resources.Load("Quality/Arctic/Arctic_01_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 18:
+                    case Constants.ARCTIC_02:
                         ((GameObject)Resources.Load("Quality/Arctic/Arctic_02_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 19:
+                    case Constants.ARCTIC_03:
                         ((GameObject)Resources.Load("Quality/Arctic/Arctic_03_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 20:
+                    case Constants.ARCTIC_04:
                         ((GameObject)Resources.Load("Quality/Arctic/Arctic_04_HD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
                 }
@@ -121,16 +121,16 @@ public static class QualityManager {
                 ((GameObject)Resources.Load("Quality/Jungle/JungleQuality_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                 // The Jungle levels use the same indices 4 to 7 as the high-resolution branch.
                 switch (Application.loadedLevel) {
-                    case 4:
+                    case Constants.JUNGLE_01:
                         ((GameObject)Resources.Load("Quality/Jungle/JungleQuality_01_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 5:
+                    case Constants.JUNGLE_02:
                         ((GameObject)Resources.Load("Quality/Jungle/JungleQuality_02_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 6:
+                    case Constants.JUNGLE_03:
                         ((GameObject)Resources.Load("Quality/Jungle/JungleQuality_03_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 7:
+                    case Constants.JUNGLE_04:
                         ((GameObject)Resources.Load("Quality/Jungle/JungleQuality_04_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
                 }
@@ -138,16 +138,16 @@ public static class QualityManager {
                 ((GameObject)Resources.Load("Quality/Desert/DesertQuality_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                 // The Desert levels use the same indices 8 to 11 as the high-resolution branch.
                 switch (Application.loadedLevel) {
-                    case 8:
+                    case Constants.DESERT_01:
                         ((GameObject)Resources.Load("Quality/Desert/DesertQuality_01_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 9:
+                    case Constants.DESERT_02:
                         ((GameObject)Resources.Load("Quality/Desert/DesertQuality_02_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 10:
+                    case Constants.DESERT_03:
                         ((GameObject)Resources.Load("Quality/Desert/DesertQuality_03_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 11:
+                    case Constants.DESERT_04:
                         ((GameObject)Resources.Load("Quality/Desert/DesertQuality_04_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
                 }
@@ -155,16 +155,16 @@ public static class QualityManager {
                 ((GameObject)Resources.Load("Quality/Cave/CaveQuality_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                 // The Cave levels use the same indices 12 to 15 as the high-resolution branch.
                 switch (Application.loadedLevel) {
-                    case 12:
+                    case Constants.CAVE_01:
                         ((GameObject)Resources.Load("Quality/Cave/CaveQuality_01_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 13:
+                    case Constants.CAVE_02:
                         ((GameObject)Resources.Load("Quality/Cave/CaveQuality_02_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 14:
+                    case Constants.CAVE_03:
                         ((GameObject)Resources.Load("Quality/Cave/CaveQuality_03_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 15:
+                    case Constants.CAVE_04:
                         ((GameObject)Resources.Load("Quality/Cave/CaveQuality_04_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
                 }
@@ -175,16 +175,16 @@ public static class QualityManager {
                 // The Arctic levels use the same indices 17 to 20 and the same Arctic_0N naming as
                 // the high-resolution branch.
                 switch (Application.loadedLevel) {
-                    case 17:
+                    case Constants.ARCTIC_01:
                         ((GameObject)Resources.Load("Quality/Arctic/Arctic_01_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 18:
+                    case Constants.ARCTIC_02:
                         ((GameObject)Resources.Load("Quality/Arctic/Arctic_02_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 19:
+                    case Constants.ARCTIC_03:
                         ((GameObject)Resources.Load("Quality/Arctic/Arctic_03_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
-                    case 20:
+                    case Constants.ARCTIC_04:
                         ((GameObject)Resources.Load("Quality/Arctic/Arctic_04_SD")).GetComponent<Quality_AssetList>().InitializeAssets(true);
                         break;
                 }

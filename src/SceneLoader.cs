@@ -54,7 +54,7 @@ public class SceneLoader : UnityEngine.MonoBehaviour {
 			// The flag ensures LoadLevel is requested only once despite Update running each frame.
 			_unpackingResources = true;
 			SetStatusLabelText ("Loading...");
-			UnityEngine.Application.LoadLevel(1);
+			UnityEngine.Application.LoadLevel(Constants.MAIN_MENU_SCENE);
 		}
 	}
 

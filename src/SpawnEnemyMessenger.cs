@@ -79,7 +79,7 @@ public class SpawnEnemyMessenger : MonoBehaviour {
 				// On level 4, Magic entries are rewritten to Random, and the Random branch then
 				// gives magic zero weight. The rewrite persists in the container for the life of
 				// this object.
-				if(spawnContainers[i].enemyType == SpawnType.Magic && Application.loadedLevel == 4)
+				if(spawnContainers[i].enemyType == SpawnType.Magic && Application.loadedLevel == Constants.JUNGLE_01)
 					spawnContainers[i].enemyType = SpawnType.Random;
 				switch(spawnContainers[i].enemyType) {
 					case SpawnType.Random:
@@ -92,7 +92,7 @@ public class SpawnEnemyMessenger : MonoBehaviour {
 						if(spawnContainers[i].melee)
 							levels[1] = 1;
 						if(spawnContainers[i].magic)
-							if(Application.loadedLevel != 4)
+							if(Application.loadedLevel != Constants.JUNGLE_01)
 								levels[2]=1;
 							else
 								levels[2]=0;

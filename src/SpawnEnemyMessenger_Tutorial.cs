@@ -73,7 +73,7 @@ public class SpawnEnemyMessenger_Tutorial : MonoBehaviour {
 		for(int i=0;i<spawnContainers.Length;i++){	
 			if(spawnContainers[i].spawnPosTransform) {
 				Enemy.EnemyType typeToSpawn=Enemy.EnemyType.None;
-				if(spawnContainers[i].enemyType == SpawnType.Magic && Application.loadedLevel == 4)
+				if(spawnContainers[i].enemyType == SpawnType.Magic && Application.loadedLevel == Constants.JUNGLE_01)
 					spawnContainers[i].enemyType = SpawnType.Random;
 				switch(spawnContainers[i].enemyType) {
 					case SpawnType.Random:
@@ -83,7 +83,7 @@ public class SpawnEnemyMessenger_Tutorial : MonoBehaviour {
 						if(spawnContainers[i].melee)
 							levels[1] = 1;
 						if(spawnContainers[i].magic)
-							if(Application.loadedLevel != 4)
+							if(Application.loadedLevel != Constants.JUNGLE_01)
 								levels[2]=1;
 							else
 								levels[2]=0;

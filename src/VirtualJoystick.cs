@@ -174,7 +174,7 @@ public class VirtualJoystick: MonoBehaviour {
 		if(_isEnabled) {
 			if(UICamera.currentTouch.pressed == null ||
 				UICamera.currentTouch.pressed == gameObject ||
-				UICamera.currentTouch.pressed.layer != 8)
+				UICamera.currentTouch.pressed.layer != Constants.GUI_LAYER)
 				return true;
 			else return false;
 		} else return false;

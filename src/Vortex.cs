@@ -486,7 +486,7 @@ public class VortexContainer
                     _sphereCollider = (GameObject)UnityEngine.Object.Instantiate(_sphereColliderResource, _finalPos, Quaternion.identity);
                     // The trigger is 20 units across per axis, larger than the 10-unit landing
                     // offset but matching VORTEX_RANGE as a radius.
-                    _sphereCollider.GetComponent<AbilityTrigger>().Activate(VortexEnter, VortexPull, null, new Vector3(20f, 20f, 20f), 18);
+                    _sphereCollider.GetComponent<AbilityTrigger>().Activate(VortexEnter, VortexPull, null, new Vector3(20f, 20f, 20f), Constants.PLAYER_ATTACK_LAYER);
                 }
             }
             else if (!_aoeDone)

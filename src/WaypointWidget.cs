@@ -63,7 +63,7 @@ public class WaypointWidget : BaseWidget
 		// Special locking when you get the newspaper, but haven't returned to town yet.
 		if( ( QuestManager.currentQuestObjective == QuestManager.QuestObjective.ENTER_JUNGLE_LVL_02 ||
 		      QuestManager.currentQuestObjective == QuestManager.QuestObjective.RETURN_TO_TOWN_02 ) &&
-			Application.loadedLevel == 5 && _levelId != 3 )
+			Application.loadedLevel == Constants.JUNGLE_02 && _levelId != 3 )
 		{
 			_isLocked = true;
 		}
@@ -90,7 +90,7 @@ public class WaypointWidget : BaseWidget
 
 			// Travel from level 3 first checks storage; when either equipment or gems is full the
 			// player gets a warning and no exit menu.
-			if( Application.loadedLevel == 3 )
+			if( Application.loadedLevel == Constants.TOWN_SCENE )
 			{
 				int currentEquipment = ActorManager.Player.storage.GetEquipmentCount();
 				int currentGems = ActorManager.Player.storage.GetGemCount();
