@@ -26,12 +26,12 @@ internal static class Program
 		ExceptionWatch exceptions = new ExceptionWatch(Console.Error);
 		Console.SetError(exceptions);
 
-		Application.RegisterScene(0, "SceneLoader", BuildSceneLoader);
-		Application.RegisterScene(1, "MainScene", BuildTitle);
+		Application.RegisterScene(Constants.SCENE_LOADER, "SceneLoader", BuildSceneLoader);
+		Application.RegisterScene(Constants.MAIN_MENU_SCENE, "MainScene", BuildTitle);
 		RegisterPrefabs();
 
 		Console.WriteLine("data folder: " + dataPath);
-		Application.LoadLevel(0);
+		Application.LoadLevel(Constants.SCENE_LOADER);
 		EngineLoop.RunFrame();
 
 		int level = -1;
@@ -50,7 +50,7 @@ internal static class Program
 				level = Application.loadedLevel;
 				Console.WriteLine("scene " + level + " loaded: " + Application.loadedLevelName);
 			}
-			if (level == 0 && _loader && _loader.downloadButtonParent.activeSelf)
+			if (level == Constants.SCENE_LOADER && _loader && _loader.downloadButtonParent.activeSelf)
 			{
 				// what the button's NGUI message does: call FetchOBB on the SceneLoader
 				Console.WriteLine("> pressing the download button");

@@ -73,7 +73,7 @@ public class EnemyAbility_Desert_Magic_Heal : EnemyAbility_Active
 						}
 						else
 						{
-							lowestRatio = ( (float)enemies[i].GetCurrentHealth() / (float)enemies[i].Stats.MaxHealth < (float)lowestRatio.GetCurrentHealth() / (float)lowestRatio.Stats.MaxHealth ) ? enemies[i] : lowestRatio;
+							lowestRatio = ( (float)enemies[i].GetCurrentHealth() / enemies[i].Stats.MaxHealth < (float)lowestRatio.GetCurrentHealth() / lowestRatio.Stats.MaxHealth ) ? enemies[i] : lowestRatio;
 						}
 					}
 

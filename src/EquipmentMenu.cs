@@ -243,7 +243,7 @@ public class EquipmentMenu : BaseMenu {
 	/// the player, at most 40, Rare quality or better.
 	/// </summary>
 	private static InvEquipmentItem RollInAppItem(LootManager.ItemSlot slot) {
-		int itemLevel = Mathf.Min(ActorManager.Player.Stats.CurrentLevel + 3, Constants.MAX_PLAYER_LEVEL);
+		int itemLevel = Mathf.Min(ActorManager.Player.Stats.CurrentLevel + Constants.INAPP_ITEM_LEVEL_DIFFERENCE, Constants.MAX_PLAYER_LEVEL);
 		LootManager.ItemQuality quality = LootManager.RollForQuality_Random_NoCommonOrMagic();
 		
 		if(slot == LootManager.ItemSlot.MainHand) {
@@ -311,7 +311,7 @@ public class EquipmentMenu : BaseMenu {
 		UINavigableControl previous = null;
 		for(int i = 0; i < rows.Count; i++) {
 			UINavigableControl current = rows[i].GetComponent<InventoryEquipmentWidget>();
-			current.Initialize(null, inventoryScrollList, false, rows.Count == 1 ? 0f : ((float)i) / ((float)(rows.Count - 1)));
+			current.Initialize(null, inventoryScrollList, false, rows.Count == 1 ? 0f : (float)i / (rows.Count - 1));
 			current.OnUpControl = previous;
 			if(previous != null) {
 				previous.OnDownControl = current;
