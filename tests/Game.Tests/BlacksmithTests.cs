@@ -128,7 +128,7 @@ public class BlacksmithTests : GameTest
 		int[] expected = baseStats.ToArray();
 		foreach (ItemAffix affix in gem.affixes)
 		{
-			expected[(int)affix.affixType] += (int)affix.rolledAmount;
+			expected[(int)affix.affixType] += affix.rolledAmount;
 		}
 		Assert.Equal(expected, MainStats());
 		AssertNoErrors();

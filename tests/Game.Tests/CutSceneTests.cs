@@ -89,7 +89,7 @@ public class CutSceneTests : GameTest
 		GameObject banner = null, torch = null, rubble = null;
 		Transform ambush = null, bench = null, crateAt = null, bannerTo = null, playerAt = null;
 		CutScene scene = null;
-		PlayerActor player = BuildLevel(4, "jungle_01_01", () =>
+		PlayerActor player = BuildLevel(Constants.JUNGLE_01, "jungle_01_01", () =>
 		{
 			ambush = Point("Ambush", 0f, 15f);
 			bench = Point("Bench", -6f, 4f);
@@ -145,7 +145,7 @@ public class CutSceneTests : GameTest
 			}
 			leashed |= ambusher is object && ambusher.IsInState("leash");
 			slowed |= Time.timeScale == 0.5f;
-			hidden |= neznarf.gameObject.layer == 14;
+			hidden |= neznarf.gameObject.layer == Constants.CULLED_LAYER;
 		}
 
 		Assert.False(CutSceneManager.HasActiveCutScene);
@@ -162,7 +162,7 @@ public class CutSceneTests : GameTest
 		Assert.True(Vector3.Distance(bench.position, neznarf.transform.position) <= 2f);
 		// Hidden during the scene (the invisible layer), shown again when the quest moved on.
 		Assert.True(hidden);
-		Assert.Equal(9, neznarf.gameObject.layer);
+		Assert.Equal(Constants.NPC_LAYER, neznarf.gameObject.layer);
 		Assert.Contains(neznarf.NavAgent.destination, new[] { new Vector3(-6f, 0f, 6f), new Vector3(-4f, 0f, 4f) });
 		Assert.Contains(Object.FindObjectsOfType(typeof(GameObject)), o => o.name == "Crate");
 		Assert.Contains(Object.FindObjectsOfType(typeof(ParticleSystem)), p => ((ParticleSystem)p).transform.position == crateAt.position + Vector3.up);

@@ -13,7 +13,6 @@ using SocketType = LootManager.SocketType;
 /// </summary>
 public class LootTests : GameTest
 {
-	private const int Jungle01 = 4;
 
 	// A chest tapped within reach drops 1-3 items of one level and 2-5 piles of level..5*level-1 gold, once.
 	[Fact]
@@ -122,7 +121,7 @@ public class LootTests : GameTest
 	// The core world in the first jungle level with the drop prefabs, GameManager ticking LootManager each frame.
 	private static PlayerActor CreateWorld()
 	{
-		World.EnterLevel(Jungle01, "jungle_01_01");
+		World.EnterLevel(Constants.JUNGLE_01, "jungle_01_01");
 		World.RegisterDropPrefabs();
 		PlayerActor player = World.CreateCoreWorld();
 		GameManager.CreateInstance();

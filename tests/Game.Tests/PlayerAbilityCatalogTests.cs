@@ -660,7 +660,7 @@ public class PlayerAbilityCatalogTests : GameTest
 
 	private int Max
 	{
-		get { return (int)_player.PlayerStats.MaxEnergy; }
+		get { return _player.PlayerStats.MaxEnergy; }
 	}
 
 	/// <summary>The ability's energy went when it started and its cooldown runs now that it has ended.</summary>

@@ -10,7 +10,6 @@ using Xunit;
 /// </summary>
 public class PvpAbilityCatalogTests : GameTest
 {
-	private const int PvpArena = 22;
 
 	/// <summary>What an active ability may do to the player or the opponent, as seen in the fight.</summary>
 	[Flags]
@@ -358,7 +357,7 @@ public class PvpAbilityCatalogTests : GameTest
 	/// </summary>
 	private static PlayerActor BuildArenaLevel(int level)
 	{
-		World.EnterLevel(PvpArena, "pvpArena");
+		World.EnterLevel(Constants.PVP_ARENA, "pvpArena");
 		World.RegisterGearMeshes();
 		World.RegisterPlayerPrefab().AddComponent<SphereCollider>();
 		World.RegisterPvpPrefabs();

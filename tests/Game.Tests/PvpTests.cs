@@ -10,7 +10,6 @@ using MenuType = InterfaceManager.MenuType;
 /// </summary>
 public class PvpTests : GameTest
 {
-	private const int PvpArena = 22;
 
 	// Rule: the menu's roll gives an opponent within one level of the player; BeginMatch makes the next
 	// arena a PvP match against exactly that opponent and loads it.
@@ -28,7 +27,7 @@ public class PvpTests : GameTest
 		EngineLoop.RunFrames(80);
 		Assert.NotEqual("ROLLING NEW OPPONENT...", menu.statsLabel.text);
 
-		Application.RegisterScene(PvpArena, "pvpArena", () => World.BuildSceneCore());
+		Application.RegisterScene(Constants.PVP_ARENA, "pvpArena", () => World.BuildSceneCore());
 		menu.SendMessage("BeginMatch");
 		Assert.Equal(0, ui.numActiveMenus);
 		PlayerEnemy.PlayerEnemyDataContainer opponent = ArenaManager.pvpOpponentData;
@@ -114,7 +113,7 @@ public class PvpTests : GameTest
 	/// <summary>A level-1 player in the PvP arena against a random opponent, the match started (GameManager ticking).</summary>
 	private static PlayerActor StartMatch()
 	{
-		PlayerActor player = BuildLevel(PvpArena, "pvpArena");
+		PlayerActor player = BuildLevel(Constants.PVP_ARENA, "pvpArena");
 		ArenaManager.SetAsPvpMatch();
 		ArenaManager.SetOpponent(PlayerEnemy.GetRandomOpponent(1));
 		BuildArena();

@@ -38,7 +38,7 @@ public class StatusEffectTests : GameTest
 	public void StunHoldsBackAbilitiesAndTheNextStunIsShorter()
 	{
 		PlayerActor player = Level();
-		PlayerAbility_Active protection = World.EquipProtection(player);
+		World.EquipProtection(player);
 		int energy = player.GetCurrentEnergy();
 
 		Effects.AddDebuff(player, Debuff.DebuffType.STUN, 2f);
@@ -103,7 +103,7 @@ public class StatusEffectTests : GameTest
 
 	private static PlayerActor Level()
 	{
-		World.EnterLevel(4, "level4");
+		World.EnterLevel(Constants.JUNGLE_01, "level4");
 		PlayerActor player = World.CreateCoreWorld();
 		GameManager.CreateInstance();
 		return player;

@@ -12,7 +12,6 @@ using MaterialType = BreakableObject.MaterialType;
 /// </summary>
 public class WorldObjectTests : GameTest
 {
-	private const int Jungle01 = 4;
 	private const string PotPieces = "Breakables/Prefabs/Pot_Broken1";
 
 	// Rule: an attack smashes every breakable on screen in its range once: each drops loot of about the
@@ -268,7 +267,7 @@ public class WorldObjectTests : GameTest
 	/// ticking, the drop prefabs and the pot's broken pieces (three rigid, collidable shards).</summary>
 	private static PlayerActor CreateJungleWorld()
 	{
-		World.EnterLevel(Jungle01, "jungle_01_01");
+		World.EnterLevel(Constants.JUNGLE_01, "jungle_01_01");
 		World.RegisterDropPrefabs();
 		GameObject pieces = Resources.CreatePrefab(PotPieces);
 		for (int i = 0; i < 3; i++)
