@@ -76,7 +76,7 @@ public class ArenaTests : GameTest
 		wave1.SendMessage("Buy");
 		Assert.False(InterfaceManager.GetInstance().confirmationMenu.isOpen);
 		CloseNotice("informative4");
-		Assert.Equal(3, Application.loadedLevel);
+		Assert.Equal(Constants.TOWN_SCENE, Application.loadedLevel);
 
 		player.AddGold(150u);
 		wave1.SendMessage("Buy");
@@ -149,7 +149,7 @@ public class ArenaTests : GameTest
 		World.EnterLevel(Constants.TOWN_SCENE, "town_01_01");
 		PlayerActor player = World.CreateCoreWorld();
 		GameManager.CreateInstance();
-		Application.RegisterScene(2, "LoadingScene", () => new GameObject("Progress").AddComponent<UISlider>());
+		Application.RegisterScene(Constants.LOADING_SCENE, "LoadingScene", () => new GameObject("Progress").AddComponent<UISlider>());
 		Application.RegisterScene(Constants.ARENA, ArenaName, () =>
 		{
 			BuildArena();

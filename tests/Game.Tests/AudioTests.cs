@@ -152,7 +152,7 @@ public class AudioTests : GameTest
 	/// kinematic rigidbody with a collider, as physics triggers need.</summary>
 	private static PlayerActor CreateWorld()
 	{
-		World.EnterLevel(4, "jungle_01_01");
+		World.EnterLevel(Constants.JUNGLE_01, "jungle_01_01");
 		PlayerActor player = World.CreateCoreWorld();
 		GameManager.CreateInstance();
 		player.gameObject.AddComponent<SphereCollider>();

@@ -132,7 +132,7 @@ public class CloudSaveTests : GameTest
 	{
 		World.RegisterMenuPrefab<GooglePlayMenu>("GUI/Menus/GooglePlayMenu");
 		World.RegisterMenuPrefab<SyncConflictMenu>("GUI/Menus/SyncConflictMenu");
-		Application.RegisterScene(2, "LoadingScene", null);
+		Application.RegisterScene(Constants.LOADING_SCENE, "LoadingScene", null);
 		Application.RegisterScene(Constants.TOWN_SCENE, "town_01_01", null);
 
 		InterfaceManager.GetInstance().PushMenu(MenuType.GooglePlay);

@@ -13,7 +13,7 @@ public class CombatTests : GameTest
 	[Fact]
 	public void KillingAnEnemyAwardsItsXpOnceAndCountsTheKill()
 	{
-		PlayerActor player = Level(4);
+		PlayerActor player = Level(Constants.JUNGLE_01);
 		Enemy enemy = SpawnEnemy(1, Enemy.EnemyDifficulty.Normal);
 		int health = enemy.GetCurrentHealth();
 
@@ -37,7 +37,7 @@ public class CombatTests : GameTest
 	[Fact]
 	public void ArenaKillGivesNoXp()
 	{
-		PlayerActor player = Level(21);
+		PlayerActor player = Level(Constants.ARENA);
 		Enemy enemy = SpawnEnemy(1, Enemy.EnemyDifficulty.Normal);
 
 		enemy.TakeDamage(player, enemy.GetCurrentHealth(), DmgType.UNMITIGATABLE);
@@ -50,7 +50,7 @@ public class CombatTests : GameTest
 	[Fact]
 	public void ArmorMitigatesHitsOnThePlayerByLevel()
 	{
-		PlayerActor player = Level(4);
+		PlayerActor player = Level(Constants.JUNGLE_01);
 		for (int i = 1; i < 10; i++)
 		{
 			player.LevelUp();
@@ -71,7 +71,7 @@ public class CombatTests : GameTest
 	[Fact]
 	public void DodgeBlockAndUntouchablePlayerStopHits()
 	{
-		PlayerActor player = Level(4);
+		PlayerActor player = Level(Constants.JUNGLE_01);
 		Enemy enemy = SpawnEnemy(1, Enemy.EnemyDifficulty.Normal);
 		Enemy dodged = null, blocked = null;
 		player.onAttackDodgedEvent += e => dodged = e;
@@ -98,7 +98,7 @@ public class CombatTests : GameTest
 	[Fact]
 	public void ReflectionHitsTheAssailantAndAFullShieldAbsorbsTheHit()
 	{
-		PlayerActor player = Level(4);
+		PlayerActor player = Level(Constants.JUNGLE_01);
 		Enemy enemy = SpawnEnemy(1, Enemy.EnemyDifficulty.Normal);
 		player.Stats.ModifyStat(AffixType.Damage_Reflection, 50f, false);
 		int enemyHealth = enemy.GetCurrentHealth();
@@ -118,7 +118,7 @@ public class CombatTests : GameTest
 	[Fact]
 	public void PlayerHitOnEliteGetsTheEliteBonusAndRecordsTheCrit()
 	{
-		PlayerActor player = Level(4);
+		PlayerActor player = Level(Constants.JUNGLE_01);
 		Enemy elite = SpawnEnemy(1, Enemy.EnemyDifficulty.Elite);
 		player.Stats.ModifyStat(AffixType.Increased_Dmg_Vs_Elites, 50f, false);
 		int health = elite.GetCurrentHealth();

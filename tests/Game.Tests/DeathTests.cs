@@ -13,7 +13,7 @@ public class DeathTests : GameTest
 	[Fact]
 	public void LethalHitOpensDeathMenuAndPaidReviveBringsPlayerBackInvulnerable()
 	{
-		PlayerActor player = Level(4);
+		PlayerActor player = Level(Constants.JUNGLE_01);
 		player.AddRoyalCoins(1u);
 
 		player.TakeDamage(null, player.Stats.MaxHealth, BaseAbility.DmgType.UNMITIGATABLE);
@@ -40,7 +40,7 @@ public class DeathTests : GameTest
 	[Fact]
 	public void ReviveWithoutCoinsOpensInAppMenuAndKeepsPlayerDead()
 	{
-		PlayerActor player = Level(4);
+		PlayerActor player = Level(Constants.JUNGLE_01);
 		player.TakeDamage(null, player.Stats.MaxHealth, BaseAbility.DmgType.UNMITIGATABLE);
 
 		Menu.SendMessage("Revive");
@@ -56,7 +56,7 @@ public class DeathTests : GameTest
 	[Fact]
 	public void ReviveInTownIsFree()
 	{
-		PlayerActor player = Level(3);
+		PlayerActor player = Level(Constants.TOWN_SCENE);
 		player.TakeDamage(null, player.Stats.MaxHealth, BaseAbility.DmgType.UNMITIGATABLE);
 
 		Menu.SendMessage("Revive");
@@ -69,8 +69,8 @@ public class DeathTests : GameTest
 	[Fact]
 	public void BackToTownDiscardsLootCacheAndLoadsTown()
 	{
-		PlayerActor player = Level(4);
-		Application.RegisterScene(2, "LoadingScene", null);
+		PlayerActor player = Level(Constants.JUNGLE_01);
+		Application.RegisterScene(Constants.LOADING_SCENE, "LoadingScene", null);
 		Application.RegisterScene(Constants.TOWN_SCENE, "town_01_01", null);
 		player.lootCache.AddItem(LootManager.RollNewArmorItem(5, LootManager.ItemQuality.Rare, LootManager.ItemSlot.Helm));
 		player.TakeDamage(null, player.Stats.MaxHealth, BaseAbility.DmgType.UNMITIGATABLE);
@@ -87,7 +87,7 @@ public class DeathTests : GameTest
 	[Fact]
 	public void OfferIsKeptUntilBoughtAndCostsItsQualitysPrice()
 	{
-		PlayerActor player = Level(4);
+		PlayerActor player = Level(Constants.JUNGLE_01);
 		player.AddRoyalCoins(20u);
 		player.TakeDamage(null, player.Stats.MaxHealth, BaseAbility.DmgType.UNMITIGATABLE);
 		DeathMenu menu = InterfaceManager.GetInstance().deathMenu;

@@ -22,7 +22,7 @@ public class InAppTests : GameTest
 		World.RegisterMenuPrefab<InAppMenu_Dynamic>("GUI/Menus/InAppMenu_Dynamic");
 		World.RegisterMenuPrefab<ClaimLootCacheMenu>("GUI/Menus/ClaimLootCacheMenu");
 		World.AutoWire<LoadingPanel>(Resources.CreatePrefab("GUI/Menus/LoadingPanel"));
-		World.EnterLevel(3, "town_01_01");
+		World.EnterLevel(Constants.TOWN_SCENE, "town_01_01");
 		_player = World.CreateCoreWorld();
 		Localization.instance.Load("English", "informative14 = Not enough royal coins for the {0}");
 	}

@@ -115,7 +115,7 @@ public class InputTests : GameTest
 	/// camera sends keys), with the cut scene HUD and the main menu (a collider on each button it re-enables).</summary>
 	private static PlayerActor Level()
 	{
-		World.EnterLevel(4, "level4");
+		World.EnterLevel(Constants.JUNGLE_01, "level4");
 		new GameObject("InputManager").AddComponent<InputManager>();
 		World.AutoWire<CutSceneHeadsUpDisplay>(Resources.CreatePrefab("GUI/CutScenes/CutSceneHUD"));
 		MainMenu menu = World.RegisterMenuPrefab<MainMenu>(World.MainMenuPath);

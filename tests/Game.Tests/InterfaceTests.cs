@@ -11,7 +11,7 @@ public class InterfaceTests : GameTest
 	/// <summary>A jungle level with the core world, the main and options menus, and a GameManager ticking it.</summary>
 	private static InterfaceManager BuildWorld()
 	{
-		World.EnterLevel(4, "jungle_01_01");
+		World.EnterLevel(Constants.JUNGLE_01, "jungle_01_01");
 		RegisterMainMenu();
 		World.RegisterMenuPrefab<OptionsMenu>("GUI/Menus/Options/OptionsMenu");
 		World.CreateCoreWorld();

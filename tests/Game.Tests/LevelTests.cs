@@ -22,20 +22,20 @@ public class LevelTests : GameTest
 		{
 			Resources.CreatePrefab("Quality/" + profile + "_HD").AddComponent<Quality_AssetList>();
 		}
-		Application.RegisterScene(1, "MainScene", null);
-		Application.RegisterScene(2, "LoadingScene", () => new GameObject("Progress").AddComponent<UISlider>());
-		Application.RegisterScene(4, "jungle_01_01", BuildLevel);
+		Application.RegisterScene(Constants.MAIN_MENU_SCENE, "MainScene", null);
+		Application.RegisterScene(Constants.LOADING_SCENE, "LoadingScene", () => new GameObject("Progress").AddComponent<UISlider>());
+		Application.RegisterScene(Constants.JUNGLE_01, "jungle_01_01", BuildLevel);
 		// Spelt as the trial check lists it: only the trial would send this name elsewhere.
-		Application.RegisterScene(5, "Jungle_01_02", BuildLevel);
-		Application.RegisterScene(6, "jungle_01_03", BuildLevel);
-		Application.RegisterScene(23, "EndTrialScene", null);
+		Application.RegisterScene(Constants.JUNGLE_02, "Jungle_01_02", BuildLevel);
+		Application.RegisterScene(Constants.JUNGLE_03, "jungle_01_03", BuildLevel);
+		Application.RegisterScene(Constants.TRIAL_SCENE, "EndTrialScene", null);
 	}
 
 	// A gameplay scene sets the whole game up by itself and puts the player at the level's waypoint.
 	[Fact]
 	public void LoadingAGameplaySceneInitializesEveryManagerAndPlacesThePlayer()
 	{
-		Application.LoadLevel(4);
+		Application.LoadLevel(Constants.JUNGLE_01);
 		EngineLoop.RunFrames(2);
 
 		Assert.False(EngineLoop.QuitRequested, Errors);
@@ -52,7 +52,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void TravelSavesThenLoadsTheAskedLevelAtTheAskedBorder()
 	{
-		Application.LoadLevel(4);
+		Application.LoadLevel(Constants.JUNGLE_01);
 		EngineLoop.RunFrames(2);
 		PlayerActor player = ActorManager.Player;
 		int loaded = 0;
@@ -73,9 +73,9 @@ public class LevelTests : GameTest
 		Assert.Equal(player.Stats.CurrentLevel, JungleMapData.Instance.GetCurrentLevelContainer().beginningLevel);
 		Assert.True(LabelShows("gameSavedLabel"));
 
-		LevelLoader.LoadLevel(6, false);
+		LevelLoader.LoadLevel(Constants.JUNGLE_03, false);
 		EngineLoop.RunFrames(4);
-		Assert.Equal(6, Application.loadedLevel);
+		Assert.Equal(Constants.JUNGLE_03, Application.loadedLevel);
 		Assert.Equal(2, loaded);
 		AssertNoErrors();
 	}
@@ -85,14 +85,14 @@ public class LevelTests : GameTest
 	public void QuitToMainMenuSavesAndResetsDifficultyAndQuest()
 	{
 		Constants.gameDifficulty = Constants.Difficulty.HARD;
-		Application.LoadLevel(4);
+		Application.LoadLevel(Constants.JUNGLE_01);
 		EngineLoop.RunFrames(2);
 		QuestManager.currentQuestObjective = QuestManager.QuestObjective.RETURN_TO_TOWN_01;
 
 		GameManager.QuitToMainMenu();
 		EngineLoop.RunFrames(4);
 
-		Assert.Equal(1, Application.loadedLevel);
+		Assert.Equal(Constants.MAIN_MENU_SCENE, Application.loadedLevel);
 		Assert.True(SaveData.localSaveFileExists);
 		Assert.Equal(Constants.Difficulty.NORMAL, Constants.gameDifficulty);
 		Assert.Equal(QuestManager.QuestObjective.NOTHING, QuestManager.currentQuestObjective);
@@ -106,9 +106,9 @@ public class LevelTests : GameTest
 	public void PauseSavesSchedulesRemindersAndFreezesTheGameUntilResumed()
 	{
 		Constants.STAMINA_DISABLED = false;
-		Application.LoadLevel(4);
+		Application.LoadLevel(Constants.JUNGLE_01);
 		EngineLoop.RunFrames(2);
-		LevelLoader.LoadLevel(6, false);
+		LevelLoader.LoadLevel(Constants.JUNGLE_03, false);
 		EngineLoop.RunFrames(4);
 		Assert.Equal(ActorManager.Player.maxStamina - 1, ActorManager.Player.staminaRemaining);
 		DeleteSaves();
@@ -133,7 +133,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void QuitWithFullStaminaSavesAndSchedulesOnlyTheLaterReminders()
 	{
-		Application.LoadLevel(4);
+		Application.LoadLevel(Constants.JUNGLE_01);
 		EngineLoop.RunFrames(2);
 		Assert.True(ActorManager.Player.staminaIsFull);
 

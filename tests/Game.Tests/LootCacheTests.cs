@@ -163,7 +163,7 @@ public class LootCacheTests : GameTest
 	// these jobs open and of the reveal effect.
 	private static PlayerActor CreateWorld()
 	{
-		World.EnterLevel(4, "jungle_01_01");
+		World.EnterLevel(Constants.JUNGLE_01, "jungle_01_01");
 		ClaimLootCacheMenu claim = World.RegisterMenuPrefab<ClaimLootCacheMenu>("GUI/Menus/ClaimLootCacheMenu");
 		World.AutoWire<CurrentlyEquippedWidget>(claim.equipmentWidget.gameObject);
 		World.AutoWire<InventoryGemWidget>(claim.gemWidget.gameObject);

@@ -23,9 +23,9 @@ public class MapDataTests : GameTest
 		}
 		// The drop objects LootManager pools and the meshes they lie on the ground as.
 		World.RegisterDropPrefabs();
-		Application.RegisterScene(2, "LoadingScene", () => new GameObject("Progress").AddComponent<UISlider>());
-		Application.RegisterScene(8, "desert_01_01", BuildLevel);
-		Application.RegisterScene(9, "desert_01_02", BuildLevel);
+		Application.RegisterScene(Constants.LOADING_SCENE, "LoadingScene", () => new GameObject("Progress").AddComponent<UISlider>());
+		Application.RegisterScene(Constants.DESERT_01, "desert_01_01", BuildLevel);
+		Application.RegisterScene(Constants.DESERT_02, "desert_01_02", BuildLevel);
 	}
 
 	// Rule: leaving a level records the highest player level reached there, entering one the lowest level it
@@ -33,25 +33,25 @@ public class MapDataTests : GameTest
 	[Fact]
 	public void TravelRecordsEachLevelsLowestEntryAndHighestExitLevel()
 	{
-		Application.LoadLevel(8);
+		Application.LoadLevel(Constants.DESERT_01);
 		EngineLoop.RunFrames(2);
 		PlayerActor player = ActorManager.Player;
 		player.LevelUp();
 		player.LevelUp();
 
-		Travel(9);
-		Container desert1 = DesertMapData.Instance.GetMapDataContainer(8);
-		Container desert2 = DesertMapData.Instance.GetMapDataContainer(9);
+		Travel(Constants.DESERT_02);
+		Container desert1 = DesertMapData.Instance.GetMapDataContainer(Constants.DESERT_01);
+		Container desert2 = DesertMapData.Instance.GetMapDataContainer(Constants.DESERT_02);
 		Assert.Equal(3, desert1.endingLevel);
 		Assert.Equal(3, desert2.beginningLevel);
 
 		player.LevelUp();
-		Travel(8);
+		Travel(Constants.DESERT_01);
 		Assert.Equal(4, desert2.endingLevel);
 		Assert.Equal(4, desert1.beginningLevel);
 
 		player.LevelUp();
-		Travel(9);
+		Travel(Constants.DESERT_02);
 		Assert.Equal(5, desert1.endingLevel);
 		Assert.Equal(3, desert2.beginningLevel);
 		Assert.Null(JungleMapData.Instance);
@@ -64,22 +64,22 @@ public class MapDataTests : GameTest
 	[Fact]
 	public void DropsLeftInALevelComeBackOnTheNextVisitOnlyOnce()
 	{
-		Application.LoadLevel(8);
+		Application.LoadLevel(Constants.DESERT_01);
 		EngineLoop.RunFrames(2);
 		InvEquipmentItem helm = LootManager.RollNewArmorItem(5, LootManager.ItemQuality.Rare, LootManager.ItemSlot.Helm);
 		LootManager.SpawnLoot(new InvBaseItem[] { helm }, new uint[] { 77u }, FarAway);
 		EngineLoop.RunFrame();
 		Vector3 lay = Assert.Single(LootManager.GetInstance().GetLootDropArray()).position;
 
-		Travel(9);
-		Travel(8);
+		Travel(Constants.DESERT_02);
+		Travel(Constants.DESERT_01);
 		LootManager.DroppedLootContainer loot = Assert.Single(LootManager.GetInstance().GetLootDropArray());
 		Assert.Same(helm, loot.item);
 		Assert.Equal(lay, loot.position);
 		Assert.Equal(77u, Assert.Single(LootManager.GetInstance().GetGoldDropArray()).amount);
 
-		Travel(9);
-		Travel(8);
+		Travel(Constants.DESERT_02);
+		Travel(Constants.DESERT_01);
 		Assert.Same(helm, Assert.Single(LootManager.GetInstance().GetLootDropArray()).item);
 		Assert.Single(LootManager.GetInstance().GetGoldDropArray());
 		AssertNoErrors();
@@ -91,14 +91,14 @@ public class MapDataTests : GameTest
 	[Fact]
 	public void BossItemDiscardClearsOnlyTheLeftZonesBossLevelOnceAndPauseDiscardsAll()
 	{
-		Application.LoadLevel(8);
+		Application.LoadLevel(Constants.DESERT_01);
 		EngineLoop.RunFrames(2);
-		Travel(9);
+		Travel(Constants.DESERT_02);
 		Container boss = Stored(DesertMapData.Instance, Constants.DESERT_04);
 		Container other = Stored(DesertMapData.Instance, Constants.DESERT_03);
 
 		GameManager.GetInstance().ClearItemDataOnLevelLoad = true;
-		Travel(8);
+		Travel(Constants.DESERT_01);
 		Assert.Null(boss.lootDrops);
 		Assert.Null(boss.chestInfo);
 		Assert.NotNull(boss.activeEnemies);
@@ -107,7 +107,7 @@ public class MapDataTests : GameTest
 		Assert.False(GameManager.GetInstance().ClearItemDataOnLevelLoad);
 
 		boss = Stored(DesertMapData.Instance, Constants.DESERT_04);
-		Travel(9);
+		Travel(Constants.DESERT_02);
 		Assert.NotNull(boss.lootDrops);
 
 		EngineLoop.SendApplicationPause(true);

@@ -90,7 +90,7 @@ public class MiniQuestTests : GameTest
 	/// <summary>A jungle level with the core world and the mini-quest menu and widget prefabs.</summary>
 	private static PlayerActor BuildWorld()
 	{
-		World.EnterLevel(4, "jungle_01_01");
+		World.EnterLevel(Constants.JUNGLE_01, "jungle_01_01");
 		World.RegisterMenuPrefab<MiniQuestMenu>(MenuPath);
 		World.AutoWire<MiniQuestWidget>(Resources.CreatePrefab(WidgetPath));
 		return World.CreateCoreWorld();

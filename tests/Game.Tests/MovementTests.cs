@@ -59,7 +59,7 @@ public class MovementTests : GameTest
 	/// and has an outline 128 units wide, as the HUD prefab sets them.</summary>
 	private static PlayerActor Level()
 	{
-		World.EnterLevel(4, "level4");
+		World.EnterLevel(Constants.JUNGLE_01, "level4");
 		VirtualJoystick joystick = World.RegisterHudPrefab().virtualJoystick.GetComponent<VirtualJoystick>();
 		joystick.methodToCall = "SetMoveParams";
 		joystick.outlineSprite.transform.localScale = new Vector3(128f, 128f, 1f);

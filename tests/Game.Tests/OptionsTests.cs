@@ -48,7 +48,7 @@ public class OptionsTests : GameTest
 
 		NewSession();
 		RegisterTitle();
-		Application.LoadLevel(1);
+		Application.LoadLevel(Constants.MAIN_MENU_SCENE);
 		EngineLoop.RunFrame();
 		Assert.True(Constants.showGoldText);
 		Assert.True(Constants.LOCK_JOYSTICK);
@@ -104,7 +104,7 @@ public class OptionsTests : GameTest
 	/// <summary>The title (scene 1: scene core and the title menu with its intro panels) and the prefabs it loads.</summary>
 	private static void RegisterTitle()
 	{
-		Application.RegisterScene(1, "MainScene", () =>
+		Application.RegisterScene(Constants.MAIN_MENU_SCENE, "MainScene", () =>
 		{
 			Constants constants = World.BuildSceneCore();
 			GameStartMenu title = World.AutoWire<GameStartMenu>(World.Child(constants.uiCamera.gameObject, "GameStartMenu"));

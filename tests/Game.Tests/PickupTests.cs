@@ -108,7 +108,7 @@ public class PickupTests : GameTest
 	// drop prefabs with every ground mesh (a renderer and the LootDropMessenger a tap reaches).
 	private static PlayerActor CreateWorld()
 	{
-		World.EnterLevel(4, "jungle_01_01");
+		World.EnterLevel(Constants.JUNGLE_01, "jungle_01_01");
 		World.RegisterDropPrefabs();
 		PlayerActor player = World.CreateCoreWorld();
 		GameManager.CreateInstance();

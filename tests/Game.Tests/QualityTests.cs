@@ -30,13 +30,13 @@ public class QualityTests : GameTest, IDisposable
 		Profile("Desert/DesertQuality_HD", reference, area);
 		Profile("Desert/DesertQuality_02_HD", reference, level);
 		Profile("Desert/DesertQuality_01_HD", reference, other);
-		Application.RegisterScene(9, "desert_01_02", () =>
+		Application.RegisterScene(Constants.DESERT_02, "desert_01_02", () =>
 		{
 			World.BuildSceneCore();
 			new GameObject("LevelInitializer").AddComponent<LevelInitializer>();
 		});
 
-		Application.LoadLevel(9);
+		Application.LoadLevel(Constants.DESERT_02);
 		EngineLoop.RunFrames(2);
 
 		Assert.False(EngineLoop.QuitRequested, Errors);

@@ -30,7 +30,7 @@ public class QuestTests : GameTest
 	[Fact]
 	public void PassThroughObjectiveHandsOnAndTheTownLoadPlaysTheCutSceneThatContinuesTheChain()
 	{
-		BuildLevel(4, "jungle_01_01");
+		BuildLevel(Constants.JUNGLE_01, "jungle_01_01");
 		QuestManager.BeginObjective(Objective.TALK_TO_NEZNARF_04);
 		Assert.Equal(Objective.ENTER_JUNGLE_LVL_01_02, QuestManager.currentQuestObjective);
 		Assert.Equal(Objective.TALK_TO_NEZNARF_04, QuestManager.previousObjective);
@@ -56,7 +56,7 @@ public class QuestTests : GameTest
 	[Fact]
 	public void TriggerCompletesOnlyItsOwnObjectiveAndHardKeepsItsOwnCheckpoint()
 	{
-		PlayerActor player = BuildLevel(7, "jungle_01_04", "ApproachJungleBoss_End");
+		PlayerActor player = BuildLevel(Constants.JUNGLE_04, "jungle_01_04", "ApproachJungleBoss_End");
 		Objective normal = QuestManager.checkpointObjective_normal;
 		Constants.gameDifficulty = Constants.Difficulty.HARD;
 		QuestManager.BeginObjective(Objective.APPROACH_JUNGLE_BOSS);
@@ -85,7 +85,7 @@ public class QuestTests : GameTest
 	{
 		// The next objective points at the character portrait with the highlight arrow.
 		World.Child(Resources.CreatePrefab("GUI/HighlightArrow"), "Sprite").AddComponent<UISprite>();
-		PlayerActor player = BuildLevel(4, "jungle_01_01");
+		PlayerActor player = BuildLevel(Constants.JUNGLE_01, "jungle_01_01");
 		QuestManager.BeginObjective(Objective.PICKUP_ITEMS);
 		Assert.True(LootManager.canPickupLoot);
 

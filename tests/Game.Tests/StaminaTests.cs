@@ -114,7 +114,7 @@ public class StaminaTests : GameTest
 	{
 		Constants.STAMINA_DISABLED = false;
 		TimeManager.SyncTimeWithServer(true);
-		World.EnterLevel(6, "jungle_01_03");
+		World.EnterLevel(Constants.JUNGLE_03, "jungle_01_03");
 		World.RegisterMenuPrefab<ExitLevelMenu>("GUI/Menus/ExitLevelMenu");
 		World.RegisterMenuPrefab<RefillStaminaMenu>("GUI/Menus/RefillStaminaMenu");
 		World.RegisterMenuPrefab<InAppMenu_Dynamic>("GUI/Menus/InAppMenu_Dynamic");

@@ -22,19 +22,19 @@ public class StartTests : GameTest
 	[Fact]
 	public void WithoutExpansionFileTheDownloadIsOfferedThenTheTitleOpens()
 	{
-		Application.LoadLevel(0);
+		Application.LoadLevel(Constants.SCENE_LOADER);
 		EngineLoop.RunFrames(2);
 		SceneLoader loader = (SceneLoader)Object.FindObjectOfType(typeof(SceneLoader));
 		Assert.True(loader.downloadButtonParent.activeSelf);
 		Assert.True(loader.statusLabel.gameObject.activeSelf);
 		EngineLoop.RunFrames(5);
-		Assert.Equal(0, Application.loadedLevel);
+		Assert.Equal(Constants.SCENE_LOADER, Application.loadedLevel);
 
 		loader.SendMessage("FetchOBB");
 		Assert.False(loader.downloadButtonParent.activeSelf);
 		EngineLoop.RunFrames(2);
 
-		Assert.Equal(1, Application.loadedLevel);
+		Assert.Equal(Constants.MAIN_MENU_SCENE, Application.loadedLevel);
 		Assert.True(GameStartMenu.Instance.isOpen);
 		Assert.False(GameStartMenu.introPlaying);
 		AssertNoErrors();
@@ -47,14 +47,14 @@ public class StartTests : GameTest
 	{
 		GooglePlayDownloader.FetchOBB();
 		Constants.showXPText = false;
-		Application.LoadLevel(0);
+		Application.LoadLevel(Constants.SCENE_LOADER);
 		EngineLoop.RunFrame();
 		SceneLoader loader = (SceneLoader)Object.FindObjectOfType(typeof(SceneLoader));
 		EngineLoop.RunFrame();
 		Assert.False(loader.downloadButtonParent.activeSelf);
 		EngineLoop.RunFrame();
 
-		Assert.Equal(1, Application.loadedLevel);
+		Assert.Equal(Constants.MAIN_MENU_SCENE, Application.loadedLevel);
 		Assert.True(GameStartMenu.Instance.isOpen);
 		Assert.True(Constants.showXPText);
 		Assert.False(EngineLoop.QuitRequested);
@@ -132,7 +132,7 @@ public class StartTests : GameTest
 		InterfaceManager.GetInstance().confirmationMenu.SendMessage("Confirm");
 		EngineLoop.RunFrames(4);
 
-		Assert.Equal(1, Application.loadedLevel);
+		Assert.Equal(Constants.MAIN_MENU_SCENE, Application.loadedLevel);
 		Assert.Empty(Directory.GetFiles(dataPath));
 		GameStartMenu.Instance.SendMessage("StartGame");
 		Assert.Equal("gameStartMenu_newGame", GameStartMenu.Instance.ConfirmationMenu.bodyLabel.text);
@@ -168,10 +168,10 @@ public class StartTests : GameTest
 	/// asset lists (HD: the stand-in device has 1 GB), the generic menus and the difficulty menu.</summary>
 	private static void RegisterStartScenes()
 	{
-		Application.RegisterScene(0, "SceneLoader", () => World.AutoWire<SceneLoader>(new GameObject("SceneLoader")));
-		Application.RegisterScene(1, "MainScene", BuildTitle);
-		Application.RegisterScene(2, "LoadingScene", () => new GameObject("Progress").AddComponent<UISlider>());
-		Application.RegisterScene(3, TownName, null);
+		Application.RegisterScene(Constants.SCENE_LOADER, "SceneLoader", () => World.AutoWire<SceneLoader>(new GameObject("SceneLoader")));
+		Application.RegisterScene(Constants.MAIN_MENU_SCENE, "MainScene", BuildTitle);
+		Application.RegisterScene(Constants.LOADING_SCENE, "LoadingScene", () => new GameObject("Progress").AddComponent<UISlider>());
+		Application.RegisterScene(Constants.TOWN_SCENE, TownName, null);
 		foreach (string set in new[] { "Atlases", "iPhoneWide", "iPhone", "iPad" })
 		{
 			Resources.CreatePrefab("Quality/MainScene/MainSceneQuality_" + set + "_HD").AddComponent<Quality_AssetList>();
@@ -193,7 +193,7 @@ public class StartTests : GameTest
 
 	private static GameStartMenu OpenTitle()
 	{
-		Application.LoadLevel(1);
+		Application.LoadLevel(Constants.MAIN_MENU_SCENE);
 		EngineLoop.RunFrame();
 		return GameStartMenu.Instance;
 	}

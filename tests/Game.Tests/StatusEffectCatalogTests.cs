@@ -279,7 +279,7 @@ public class StatusEffectCatalogTests : GameTest
 	/// <summary>A core world in a level, ticked once so the weapon loadout buff is on.</summary>
 	private static PlayerActor Level()
 	{
-		World.EnterLevel(4, "level4");
+		World.EnterLevel(Constants.JUNGLE_01, "level4");
 		PlayerActor player = World.CreateCoreWorld();
 		GameManager.CreateInstance();
 		EngineLoop.RunFrame();

@@ -30,7 +30,7 @@ public class TutorialTests : GameTest
 	[Fact]
 	public void FirstPlayOverlayPointsAtTheHudAndATapAfterASecondDismissesIt()
 	{
-		World.EnterLevel(4, "jungle_01_01", () => new GameObject("FirstPlay_New").AddComponent<CutScene>().id = "FirstPlay_New");
+		World.EnterLevel(Constants.JUNGLE_01, "jungle_01_01", () => new GameObject("FirstPlay_New").AddComponent<CutScene>().id = "FirstPlay_New");
 		World.CreateCoreWorld();
 		GameManager.CreateInstance();
 		HeadsUpDisplay hud = InterfaceManager.GetInstance().HUD;
@@ -100,7 +100,7 @@ public class TutorialTests : GameTest
 		GameObject prefab = Resources.CreatePrefab("Characters/Jungle/Prefabs/Melee");
 		World.AutoWire<MeleeEnemy_Jungle_Melee>(prefab);
 		World.Child(prefab, "Model").AddComponent<Animation>();
-		World.EnterLevel(5, "jungle_01_02");
+		World.EnterLevel(Constants.JUNGLE_02, "jungle_01_02");
 		World.CreateCoreWorld();
 		GameManager.CreateInstance();
 		Constants.Instance.enemyStyle = Constants.EnemyStyle.JUNGLE;

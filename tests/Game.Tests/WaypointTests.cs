@@ -18,7 +18,7 @@ public class WaypointTests : GameTest
 	[Fact]
 	public void WaypointRecordsItsLevelAndOpensTheMenuWithHigherLevelsLocked()
 	{
-		PlayerActor player = BuildLevel(6, "jungle_01_03");
+		PlayerActor player = BuildLevel(Constants.JUNGLE_03, "jungle_01_03");
 		Waypoint waypoint = AddWaypoint();
 		EngineLoop.RunFrame();
 		Assert.True(player.HasDiscoveredWaypoint(6));
@@ -70,13 +70,13 @@ public class WaypointTests : GameTest
 		jungle.SendMessage("Port");
 		Assert.Equal(MenuType.ExitLevel, ui.currentMenuType);
 
-		Application.RegisterScene(6, "jungle_01_03", () => World.BuildSceneCore());
+		Application.RegisterScene(Constants.JUNGLE_03, "jungle_01_03", () => World.BuildSceneCore());
 		ActorManager.SpawnPoint = Constants.SpawnLocation.PORTAL_LOCATION;
 		ui.exitLevelMenu.SendMessage("ConfirmTravel");
 		Assert.Equal(0, ui.numActiveMenus);
 		Assert.Equal(Constants.SpawnLocation.WAYPOINT, ActorManager.SpawnPoint);
 		EngineLoop.RunFrames(5);
-		Assert.Equal(6, Application.loadedLevel);
+		Assert.Equal(Constants.JUNGLE_03, Application.loadedLevel);
 		AssertNoErrors();
 	}
 
