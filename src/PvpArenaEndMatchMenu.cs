@@ -25,8 +25,8 @@ public class PvpArenaEndMatchMenu : BaseMenu
 	{
 		// Uses GameManager's realTimeDelta when a GameManager exists. Otherwise it falls back to
 		// fixedDeltaTime, so the paper doll still advances by a fixed step each frame.
-		float num = ((!GameManager.hasInstance) ? Time.fixedDeltaTime : GameManager.GetInstance().realTimeDelta);
-		paperDoll.TickPaperDoll(num);
+		float deltaTime = ((!GameManager.hasInstance) ? Time.fixedDeltaTime : GameManager.GetInstance().realTimeDelta);
+		paperDoll.TickPaperDoll(deltaTime);
 	}
 
 	public override void Initialize()
@@ -106,94 +106,94 @@ public class PvpArenaEndMatchMenu : BaseMenu
 		// item's affixes on top.
 		PlayerEnemyStats playerEnemyStats = new PlayerEnemyStats(null, pvpOpponentData.level);
 		// Empty equipment slots are null and are skipped without adding anything.
-		InvEquipmentItem[] array = new InvEquipmentItem[9]
+		InvEquipmentItem[] items = new InvEquipmentItem[9]
 		{
 			pvpOpponentData.mainHand, pvpOpponentData.offHand, pvpOpponentData.helm, pvpOpponentData.chest, pvpOpponentData.gloves, pvpOpponentData.legs, pvpOpponentData.boots, pvpOpponentData.ring,
 			pvpOpponentData.neck
 		};
-		int num = 0;
-		while (num < array.Length)
+		int itemIndex = 0;
+		while (itemIndex < items.Length)
 		{
-			if (array[num] != null)
+			if (items[itemIndex] != null)
 			{
 				// A HeldItem can sit in either hand. Its slot is resolved by reference identity
 				// against mainHand and offHand, so stats are applied for the hand it is actually
 				// in.
-				LootManager.ItemSlot itemSlot = array[num].Slot;
+				LootManager.ItemSlot itemSlot = items[itemIndex].Slot;
 				if (itemSlot == LootManager.ItemSlot.HeldItem)
 				{
-					if (array[num] == pvpOpponentData.mainHand)
+					if (items[itemIndex] == pvpOpponentData.mainHand)
 					{
 						itemSlot = LootManager.ItemSlot.MainHand;
 					}
-					else if (array[num] == pvpOpponentData.offHand)
+					else if (items[itemIndex] == pvpOpponentData.offHand)
 					{
 						itemSlot = LootManager.ItemSlot.OffHand;
 					}
 				}
 				// The last argument is false for an item's own affixes and true for gem affixes.
 				// That way IncrementStats can tell the two sources apart.
-				playerEnemyStats.IncrementStats(itemSlot, array[num].affixes.ToArray(), false);
+				playerEnemyStats.IncrementStats(itemSlot, items[itemIndex].affixes.ToArray(), false);
 				// Items without sockets, empty sockets and gems with no affixes add nothing.
-				if (array[num].sockets != null && array[num].sockets.Length > 0)
+				if (items[itemIndex].sockets != null && items[itemIndex].sockets.Length > 0)
 				{
-					for (int i = 0; i < array[num].sockets.Length; i++)
+					for (int i = 0; i < items[itemIndex].sockets.Length; i++)
 					{
-						if (array[num].sockets[i].socketedGem != null && array[num].sockets[i].socketedGem.affixes != null && array[num].sockets[i].socketedGem.affixes.Count > 0)
+						if (items[itemIndex].sockets[i].socketedGem != null && items[itemIndex].sockets[i].socketedGem.affixes != null && items[itemIndex].sockets[i].socketedGem.affixes.Count > 0)
 						{
-							playerEnemyStats.IncrementStats(itemSlot, array[num].sockets[i].socketedGem.affixes.ToArray(), true);
+							playerEnemyStats.IncrementStats(itemSlot, items[itemIndex].sockets[i].socketedGem.affixes.ToArray(), true);
 						}
 					}
 				}
 			}
-			num++;
+			itemIndex++;
 		}
 		// Each opponent stat is compared with the current player's stat. It is wrapped in yellow
 		// [FFFF00]…[-] only when strictly greater, so equal or lower values stay plain.
 		PlayerActorStats playerStats = ActorManager.Player.PlayerStats;
-		string text = ((playerEnemyStats.CurrentLevel > playerStats.CurrentLevel) ? ("Level: [FFFF00]" + playerEnemyStats.CurrentLevel + "[-]\n") : ("Level: " + playerEnemyStats.CurrentLevel + "\n"));
-		text += ((playerEnemyStats.MaxHealth > playerStats.MaxHealth) ? ("Max Health: [FFFF00]" + playerEnemyStats.MaxHealth + "[-]\n") : ("Max Health: " + playerEnemyStats.MaxHealth + "\n"));
-		text += ((playerEnemyStats.MaxEnergy > playerStats.MaxEnergy) ? ("Max Energy: [FFFF00]" + playerEnemyStats.MaxEnergy + "[-]\n") : ("Max Energy: " + playerEnemyStats.MaxEnergy + "\n"));
-		text += ((playerEnemyStats.Strength > playerStats.Strength) ? ("Strength: [FFFF00]" + playerEnemyStats.Strength + "[-]\n") : ("Strength: " + playerEnemyStats.Strength + "\n"));
-		text += ((playerEnemyStats.Dexterity > playerStats.Dexterity) ? ("Dexterity: [FFFF00]" + playerEnemyStats.Dexterity + "[-]\n") : ("Dexterity: " + playerEnemyStats.Dexterity + "\n"));
-		text += ((playerEnemyStats.Intelligence > playerStats.Intelligence) ? ("Intelligence: [FFFF00]" + playerEnemyStats.Intelligence + "[-]\n") : ("Intelligence: " + playerEnemyStats.Intelligence + "\n"));
+		string generalStats = ((playerEnemyStats.CurrentLevel > playerStats.CurrentLevel) ? ("Level: [FFFF00]" + playerEnemyStats.CurrentLevel + "[-]\n") : ("Level: " + playerEnemyStats.CurrentLevel + "\n"));
+		generalStats += ((playerEnemyStats.MaxHealth > playerStats.MaxHealth) ? ("Max Health: [FFFF00]" + playerEnemyStats.MaxHealth + "[-]\n") : ("Max Health: " + playerEnemyStats.MaxHealth + "\n"));
+		generalStats += ((playerEnemyStats.MaxEnergy > playerStats.MaxEnergy) ? ("Max Energy: [FFFF00]" + playerEnemyStats.MaxEnergy + "[-]\n") : ("Max Energy: " + playerEnemyStats.MaxEnergy + "\n"));
+		generalStats += ((playerEnemyStats.Strength > playerStats.Strength) ? ("Strength: [FFFF00]" + playerEnemyStats.Strength + "[-]\n") : ("Strength: " + playerEnemyStats.Strength + "\n"));
+		generalStats += ((playerEnemyStats.Dexterity > playerStats.Dexterity) ? ("Dexterity: [FFFF00]" + playerEnemyStats.Dexterity + "[-]\n") : ("Dexterity: " + playerEnemyStats.Dexterity + "\n"));
+		generalStats += ((playerEnemyStats.Intelligence > playerStats.Intelligence) ? ("Intelligence: [FFFF00]" + playerEnemyStats.Intelligence + "[-]\n") : ("Intelligence: " + playerEnemyStats.Intelligence + "\n"));
 		// The last line of each section has no trailing newline, because the sections are joined
 		// with "\n\n" below.
-		text = text + ((playerEnemyStats.Vitality > playerStats.Vitality) ? ("Vitality: [FFFF00]" + playerEnemyStats.Vitality + "[-]") : ("Vitality: " + playerEnemyStats.Vitality));
-		string text2 = "Damage: ";
+		generalStats = generalStats + ((playerEnemyStats.Vitality > playerStats.Vitality) ? ("Vitality: [FFFF00]" + playerEnemyStats.Vitality + "[-]") : ("Vitality: " + playerEnemyStats.Vitality));
+		string offensiveStats = "Damage: ";
 		// Damage is a min–max pair, each value formatted with N0. For example, 1234.6 shows as
 		// "1,235" in a culture that uses a comma group separator.
-		text2 += ((playerEnemyStats.Damage.x > playerStats.Damage.x) ? ("[FFFF00]" + playerEnemyStats.Damage.x.ToString("N0") + "[-] - ") : (playerEnemyStats.Damage.x.ToString("N0") + "-"));
-		text2 += ((playerEnemyStats.Damage.y > playerStats.Damage.y) ? ("[FFFF00]" + playerEnemyStats.Damage.y.ToString("N0") + "[-]") : playerEnemyStats.Damage.y.ToString("N0"));
-		text2 = text2 + "\n";
-		text2 = text2 + ((playerEnemyStats.PhysicalDamage > playerStats.PhysicalDamage) ? ("Physical Damage: [FFFF00]" + playerEnemyStats.PhysicalDamage + "[-]\n") : ("Physical Damage: " + playerEnemyStats.PhysicalDamage + "\n"));
-		text2 = text2 + ((playerEnemyStats.MagicDamage > playerStats.MagicDamage) ? ("Magic Damage: [FFFF00]" + playerEnemyStats.MagicDamage + "[-]\n") : ("Magic Damage: " + playerEnemyStats.MagicDamage + "\n"));
-		text2 = text2 + ((playerEnemyStats.HasteRating > playerStats.HasteRating) ? ("Haste Rating: [FFFF00]" + playerEnemyStats.HasteRating + "[-]\n") : ("Haste Rating: " + playerEnemyStats.HasteRating + "\n"));
-		text2 = text2 + ((playerEnemyStats.AttackSpeed > playerStats.AttackSpeed) ? ("Attack Speed: [FFFF00]" + playerEnemyStats.PhysicalAttackSpeed + "[-]\n") : ("Attack Speed: " + playerEnemyStats.PhysicalAttackSpeed + "\n"));
-		text2 = text2 + ((playerEnemyStats.MagicAttackSpeed > playerStats.MagicAttackSpeed) ? ("Cast Speed: [FFFF00]" + playerEnemyStats.MagicAttackSpeed + "[-]\n") : ("Cast Speed: " + playerEnemyStats.MagicAttackSpeed + "\n"));
-		text2 = text2 + ((playerEnemyStats.ArmorPenetrationRating > playerStats.ArmorPenetrationRating) ? ("Armor Penetration Rating: [FFFF00]" + playerEnemyStats.ArmorPenetrationRating + "[-]\n") : ("Armor Penetration Rating: " + playerEnemyStats.ArmorPenetrationRating + "\n"));
-		text2 = text2 + ((playerEnemyStats.ArmorPenetration > playerStats.ArmorPenetration) ? ("Attacks Ignore [FFFF00]" + playerEnemyStats.ArmorPenetration + "% of Armor[-]\n") : ("Attacks Ignore " + playerEnemyStats.ArmorPenetration + "% of Armor\n"));
-		text2 = text2 + ((playerEnemyStats.CritRating > playerStats.CritRating) ? ("Crit Rating: [FFFF00]" + playerEnemyStats.CritRating + "[-]\n") : ("Crit Rating: " + playerEnemyStats.CritRating + "\n"));
-		text2 = text2 + ((playerEnemyStats.CritChance > playerStats.CritChance) ? ("Crit Chance: [FFFF00]" + playerEnemyStats.CritChance + "[-]\n") : ("Crit Chance: " + playerEnemyStats.CritChance + "\n"));
-		text2 = text2 + ((playerEnemyStats.CritDamage > playerStats.CritDamage) ? ("Crit Damage: [FFFF00]" + playerEnemyStats.CritDamage + "[-]\n") : ("Crit Damage: " + playerEnemyStats.CritDamage + "\n"));
-		text2 = text2 + ((playerEnemyStats.Energy_Regen > playerStats.Energy_Regen) ? ("Energy Regen: [FFFF00]" + playerEnemyStats.Energy_Regen + "[-]\n") : ("Energy Regen: " + playerEnemyStats.Energy_Regen + "\n"));
-		text2 = text2 + ((playerEnemyStats.Energy_On_Hit > playerStats.Energy_On_Hit) ? ("Energy Per Hit: [FFFF00]" + playerEnemyStats.Energy_On_Hit + "[-]\n") : ("Energy Per Hit: " + playerEnemyStats.Energy_On_Hit + "\n"));
-		text2 = text2 + ((playerEnemyStats.LifeSteal > playerStats.LifeSteal) ? ("Life Steal: [FFFF00]" + playerEnemyStats.LifeSteal + "[-]\n") : ("Life Steal: " + playerEnemyStats.LifeSteal + "\n"));
-		text2 = text2 + ((playerEnemyStats.StunChance > playerStats.StunChance) ? ("Chance To Stun On Hit: [FFFF00]" + playerEnemyStats.StunChance + "[-]\n") : ("Chance To Stun On Hit: " + playerEnemyStats.StunChance + "\n"));
-		text2 = text2 + ((playerEnemyStats.SlowChance > playerStats.SlowChance) ? ("Chance To Slow On Hit: [FFFF00]" + playerEnemyStats.SlowChance + "[-]\n") : ("Chance To Slow On Hit: " + playerEnemyStats.SlowChance + "\n"));
-		text2 = text2 + ((playerEnemyStats.MovementSpeed > playerStats.MovementSpeed) ? ("Movement Speed: [FFFF00]" + playerEnemyStats.MovementSpeed + "[-]") : ("Movement Speed: " + playerEnemyStats.MovementSpeed));
-		string text3 = ((playerEnemyStats.Armor > playerStats.Armor) ? ("Armor: [FFFF00]" + playerEnemyStats.Armor + "[-]\n") : ("Armor: " + playerEnemyStats.Armor + "\n"));
-		text3 += ((playerEnemyStats.DodgeRating > playerStats.DodgeRating) ? ("Dodge Rating: [FFFF00]" + playerEnemyStats.DodgeRating + "[-]\n") : ("Dodge Rating: " + playerEnemyStats.DodgeRating + "\n"));
-		text3 += ((playerEnemyStats.DodgeChance > playerStats.DodgeChance) ? ("Dodge Chance: [FFFF00]" + playerEnemyStats.DodgeChance + "[-]\n") : ("Dodge Chance: " + playerEnemyStats.DodgeChance + "\n"));
-		text3 += ((playerEnemyStats.HP_Regen > playerStats.HP_Regen) ? ("HP Regen: [FFFF00]" + playerEnemyStats.HP_Regen + "[-]\n") : ("HP Regen: " + playerEnemyStats.HP_Regen + "\n"));
-		text3 += ((playerEnemyStats.Damage_Reflection > playerStats.Damage_Reflection) ? ("Damage Reflection: [FFFF00]" + playerEnemyStats.Damage_Reflection + "[-]\n") : ("Damage Reflection: " + playerEnemyStats.Damage_Reflection + "\n"));
-		text3 += ((playerEnemyStats.PotionEffectiveness > playerStats.PotionEffectiveness) ? ("Potion Effectiveness: [FFFF00]" + playerEnemyStats.PotionEffectiveness + "[-]\n") : ("Potion Effectiveness: " + playerEnemyStats.PotionEffectiveness + "\n"));
-		text3 += ((playerEnemyStats.Physical_Dmg_Reduction > playerStats.Physical_Dmg_Reduction) ? ("Physical Damage Reduction: [FFFF00]" + playerEnemyStats.Physical_Dmg_Reduction + "[-]\n") : ("Physical Damage Reduction: " + playerEnemyStats.Physical_Dmg_Reduction + "\n"));
-		text3 += ((playerEnemyStats.Magic_Dmg_Reduction > playerStats.Magic_Dmg_Reduction) ? ("Magic Damage Reduction: [FFFF00]" + playerEnemyStats.Magic_Dmg_Reduction + "[-]\n") : ("Magic Damage Reduction: " + playerEnemyStats.Magic_Dmg_Reduction + "\n"));
-		text3 += ((playerEnemyStats.ReducedMovementImpairs > playerStats.ReducedMovementImpairs) ? ("Movement Impairs Reduction: [FFFF00]" + playerEnemyStats.ReducedMovementImpairs + "[-]") : ("Movement Impairs Reduction: " + playerEnemyStats.ReducedMovementImpairs));
+		offensiveStats += ((playerEnemyStats.Damage.x > playerStats.Damage.x) ? ("[FFFF00]" + playerEnemyStats.Damage.x.ToString("N0") + "[-] - ") : (playerEnemyStats.Damage.x.ToString("N0") + "-"));
+		offensiveStats += ((playerEnemyStats.Damage.y > playerStats.Damage.y) ? ("[FFFF00]" + playerEnemyStats.Damage.y.ToString("N0") + "[-]") : playerEnemyStats.Damage.y.ToString("N0"));
+		offensiveStats = offensiveStats + "\n";
+		offensiveStats = offensiveStats + ((playerEnemyStats.PhysicalDamage > playerStats.PhysicalDamage) ? ("Physical Damage: [FFFF00]" + playerEnemyStats.PhysicalDamage + "[-]\n") : ("Physical Damage: " + playerEnemyStats.PhysicalDamage + "\n"));
+		offensiveStats = offensiveStats + ((playerEnemyStats.MagicDamage > playerStats.MagicDamage) ? ("Magic Damage: [FFFF00]" + playerEnemyStats.MagicDamage + "[-]\n") : ("Magic Damage: " + playerEnemyStats.MagicDamage + "\n"));
+		offensiveStats = offensiveStats + ((playerEnemyStats.HasteRating > playerStats.HasteRating) ? ("Haste Rating: [FFFF00]" + playerEnemyStats.HasteRating + "[-]\n") : ("Haste Rating: " + playerEnemyStats.HasteRating + "\n"));
+		offensiveStats = offensiveStats + ((playerEnemyStats.AttackSpeed > playerStats.AttackSpeed) ? ("Attack Speed: [FFFF00]" + playerEnemyStats.PhysicalAttackSpeed + "[-]\n") : ("Attack Speed: " + playerEnemyStats.PhysicalAttackSpeed + "\n"));
+		offensiveStats = offensiveStats + ((playerEnemyStats.MagicAttackSpeed > playerStats.MagicAttackSpeed) ? ("Cast Speed: [FFFF00]" + playerEnemyStats.MagicAttackSpeed + "[-]\n") : ("Cast Speed: " + playerEnemyStats.MagicAttackSpeed + "\n"));
+		offensiveStats = offensiveStats + ((playerEnemyStats.ArmorPenetrationRating > playerStats.ArmorPenetrationRating) ? ("Armor Penetration Rating: [FFFF00]" + playerEnemyStats.ArmorPenetrationRating + "[-]\n") : ("Armor Penetration Rating: " + playerEnemyStats.ArmorPenetrationRating + "\n"));
+		offensiveStats = offensiveStats + ((playerEnemyStats.ArmorPenetration > playerStats.ArmorPenetration) ? ("Attacks Ignore [FFFF00]" + playerEnemyStats.ArmorPenetration + "% of Armor[-]\n") : ("Attacks Ignore " + playerEnemyStats.ArmorPenetration + "% of Armor\n"));
+		offensiveStats = offensiveStats + ((playerEnemyStats.CritRating > playerStats.CritRating) ? ("Crit Rating: [FFFF00]" + playerEnemyStats.CritRating + "[-]\n") : ("Crit Rating: " + playerEnemyStats.CritRating + "\n"));
+		offensiveStats = offensiveStats + ((playerEnemyStats.CritChance > playerStats.CritChance) ? ("Crit Chance: [FFFF00]" + playerEnemyStats.CritChance + "[-]\n") : ("Crit Chance: " + playerEnemyStats.CritChance + "\n"));
+		offensiveStats = offensiveStats + ((playerEnemyStats.CritDamage > playerStats.CritDamage) ? ("Crit Damage: [FFFF00]" + playerEnemyStats.CritDamage + "[-]\n") : ("Crit Damage: " + playerEnemyStats.CritDamage + "\n"));
+		offensiveStats = offensiveStats + ((playerEnemyStats.Energy_Regen > playerStats.Energy_Regen) ? ("Energy Regen: [FFFF00]" + playerEnemyStats.Energy_Regen + "[-]\n") : ("Energy Regen: " + playerEnemyStats.Energy_Regen + "\n"));
+		offensiveStats = offensiveStats + ((playerEnemyStats.Energy_On_Hit > playerStats.Energy_On_Hit) ? ("Energy Per Hit: [FFFF00]" + playerEnemyStats.Energy_On_Hit + "[-]\n") : ("Energy Per Hit: " + playerEnemyStats.Energy_On_Hit + "\n"));
+		offensiveStats = offensiveStats + ((playerEnemyStats.LifeSteal > playerStats.LifeSteal) ? ("Life Steal: [FFFF00]" + playerEnemyStats.LifeSteal + "[-]\n") : ("Life Steal: " + playerEnemyStats.LifeSteal + "\n"));
+		offensiveStats = offensiveStats + ((playerEnemyStats.StunChance > playerStats.StunChance) ? ("Chance To Stun On Hit: [FFFF00]" + playerEnemyStats.StunChance + "[-]\n") : ("Chance To Stun On Hit: " + playerEnemyStats.StunChance + "\n"));
+		offensiveStats = offensiveStats + ((playerEnemyStats.SlowChance > playerStats.SlowChance) ? ("Chance To Slow On Hit: [FFFF00]" + playerEnemyStats.SlowChance + "[-]\n") : ("Chance To Slow On Hit: " + playerEnemyStats.SlowChance + "\n"));
+		offensiveStats = offensiveStats + ((playerEnemyStats.MovementSpeed > playerStats.MovementSpeed) ? ("Movement Speed: [FFFF00]" + playerEnemyStats.MovementSpeed + "[-]") : ("Movement Speed: " + playerEnemyStats.MovementSpeed));
+		string defensiveStats = ((playerEnemyStats.Armor > playerStats.Armor) ? ("Armor: [FFFF00]" + playerEnemyStats.Armor + "[-]\n") : ("Armor: " + playerEnemyStats.Armor + "\n"));
+		defensiveStats += ((playerEnemyStats.DodgeRating > playerStats.DodgeRating) ? ("Dodge Rating: [FFFF00]" + playerEnemyStats.DodgeRating + "[-]\n") : ("Dodge Rating: " + playerEnemyStats.DodgeRating + "\n"));
+		defensiveStats += ((playerEnemyStats.DodgeChance > playerStats.DodgeChance) ? ("Dodge Chance: [FFFF00]" + playerEnemyStats.DodgeChance + "[-]\n") : ("Dodge Chance: " + playerEnemyStats.DodgeChance + "\n"));
+		defensiveStats += ((playerEnemyStats.HP_Regen > playerStats.HP_Regen) ? ("HP Regen: [FFFF00]" + playerEnemyStats.HP_Regen + "[-]\n") : ("HP Regen: " + playerEnemyStats.HP_Regen + "\n"));
+		defensiveStats += ((playerEnemyStats.Damage_Reflection > playerStats.Damage_Reflection) ? ("Damage Reflection: [FFFF00]" + playerEnemyStats.Damage_Reflection + "[-]\n") : ("Damage Reflection: " + playerEnemyStats.Damage_Reflection + "\n"));
+		defensiveStats += ((playerEnemyStats.PotionEffectiveness > playerStats.PotionEffectiveness) ? ("Potion Effectiveness: [FFFF00]" + playerEnemyStats.PotionEffectiveness + "[-]\n") : ("Potion Effectiveness: " + playerEnemyStats.PotionEffectiveness + "\n"));
+		defensiveStats += ((playerEnemyStats.Physical_Dmg_Reduction > playerStats.Physical_Dmg_Reduction) ? ("Physical Damage Reduction: [FFFF00]" + playerEnemyStats.Physical_Dmg_Reduction + "[-]\n") : ("Physical Damage Reduction: " + playerEnemyStats.Physical_Dmg_Reduction + "\n"));
+		defensiveStats += ((playerEnemyStats.Magic_Dmg_Reduction > playerStats.Magic_Dmg_Reduction) ? ("Magic Damage Reduction: [FFFF00]" + playerEnemyStats.Magic_Dmg_Reduction + "[-]\n") : ("Magic Damage Reduction: " + playerEnemyStats.Magic_Dmg_Reduction + "\n"));
+		defensiveStats += ((playerEnemyStats.ReducedMovementImpairs > playerStats.ReducedMovementImpairs) ? ("Movement Impairs Reduction: [FFFF00]" + playerEnemyStats.ReducedMovementImpairs + "[-]") : ("Movement Impairs Reduction: " + playerEnemyStats.ReducedMovementImpairs));
 		// The label is built from three sections in fixed order: general, offensive, defensive.
 		// Each has a green header.
-		statsLabel.text = "[00FF00]General Stats:[-]\n" + text + "\n\n[00FF00]Offensive Stats:[-]\n" + text2 + "\n\n[00FF00]Defensive Stats:[-]\n" + text3;
+		statsLabel.text = "[00FF00]General Stats:[-]\n" + generalStats + "\n\n[00FF00]Offensive Stats:[-]\n" + offensiveStats + "\n\n[00FF00]Defensive Stats:[-]\n" + defensiveStats;
 	}
 
 	private void UpdateAbilityIcons()
@@ -203,66 +203,66 @@ public class PvpArenaEndMatchMenu : BaseMenu
 		// activeAbilities therefore needs at least four entries.
 		for (int i = 1; i < 4; i++)
 		{
-			// A name that matches no case leaves text null, and the matching icon is then hidden
+			// A name that matches no case leaves iconLabel null, and the matching icon is then hidden
 			// instead of showing an old sprite.
-			string text = null;
+			string iconLabel = null;
 			if (pvpOpponentData.activeAbilities[i] != null)
 			{
 				switch (pvpOpponentData.activeAbilities[i].abilityName)
 				{
 				case "Against All Odds":
-					text = "pylon_GUI_icon_AgainstAllOdds";
+					iconLabel = "pylon_GUI_icon_AgainstAllOdds";
 					break;
 				case "Charge":
-					text = "pylon_GUI_icon_charge";
+					iconLabel = "pylon_GUI_icon_charge";
 					break;
 				case "Roar":
-					text = "pylon_GUI_icon_Roar";
+					iconLabel = "pylon_GUI_icon_Roar";
 					break;
 				case "Obliterate":
-					text = "pylon_GUI_icon_obliterate";
+					iconLabel = "pylon_GUI_icon_obliterate";
 					break;
 				case "Protection":
-					text = "pylon_GUI_icon_protection";
+					iconLabel = "pylon_GUI_icon_protection";
 					break;
 				case "Whirlwind":
-					text = "pylon_GUI_icon_whirlwind";
+					iconLabel = "pylon_GUI_icon_whirlwind";
 					break;
 				case "Backstab":
-					text = "pylon_GUI_icon_BackStab";
+					iconLabel = "pylon_GUI_icon_BackStab";
 					break;
 				case "Blur":
-					text = "pylon_GUI_icon_blur";
+					iconLabel = "pylon_GUI_icon_blur";
 					break;
 				case "Evasion":
-					text = "pylon_GUI_icon_evasion";
+					iconLabel = "pylon_GUI_icon_evasion";
 					break;
 				case "Flurry":
-					text = "pylon_GUI_icon_flurry";
+					iconLabel = "pylon_GUI_icon_flurry";
 					break;
 				case "Poison Dagger":
-					text = "pylon_GUI_icon_poisonDagger";
+					iconLabel = "pylon_GUI_icon_poisonDagger";
 					break;
 				case "Sleeping Dart":
-					text = "pylon_GUI_icon_sleepingDart";
+					iconLabel = "pylon_GUI_icon_sleepingDart";
 					break;
 				case "Acid Burn":
-					text = "pylon_GUI_icon_AcidBurn";
+					iconLabel = "pylon_GUI_icon_AcidBurn";
 					break;
 				case "Heal":
-					text = "pylon_GUI_icon_Heal";
+					iconLabel = "pylon_GUI_icon_Heal";
 					break;
 				case "Icicles":
-					text = "pylon_GUI_icon_icicles";
+					iconLabel = "pylon_GUI_icon_icicles";
 					break;
 				case "Death Vial":
-					text = "pylon_GUI_icon_deathVial";
+					iconLabel = "pylon_GUI_icon_deathVial";
 					break;
 				case "Vortex":
-					text = "pylon_GUI_icon_Vortex";
+					iconLabel = "pylon_GUI_icon_Vortex";
 					break;
 				case "Wind Storm":
-					text = "pylon_GUI_icon_windStorm";
+					iconLabel = "pylon_GUI_icon_windStorm";
 					break;
 				}
 			}
@@ -270,9 +270,9 @@ public class PvpArenaEndMatchMenu : BaseMenu
 			// therefore never leaves an icon from a previous opponent visible.
 			if (i == 1)
 			{
-				if (!string.IsNullOrEmpty(text))
+				if (!string.IsNullOrEmpty(iconLabel))
 				{
-					activeAbil1.spriteName = text;
+					activeAbil1.spriteName = iconLabel;
 					activeAbil1.enabled = true;
 				}
 				else
@@ -282,9 +282,9 @@ public class PvpArenaEndMatchMenu : BaseMenu
 			}
 			else if (i == 2)
 			{
-				if (!string.IsNullOrEmpty(text))
+				if (!string.IsNullOrEmpty(iconLabel))
 				{
-					activeAbil2.spriteName = text;
+					activeAbil2.spriteName = iconLabel;
 					activeAbil2.enabled = true;
 				}
 				else
@@ -292,9 +292,9 @@ public class PvpArenaEndMatchMenu : BaseMenu
 					activeAbil2.enabled = false;
 				}
 			}
-			else if (!string.IsNullOrEmpty(text))
+			else if (!string.IsNullOrEmpty(iconLabel))
 			{
-				activeAbil3.spriteName = text;
+				activeAbil3.spriteName = iconLabel;
 				activeAbil3.enabled = true;
 			}
 			else
@@ -305,46 +305,46 @@ public class PvpArenaEndMatchMenu : BaseMenu
 		// Passive abilities use indices 0 to 2, so passiveAbilities needs at least three entries.
 		for (int j = 0; j < 3; j++)
 		{
-			string text2 = null;
+			string iconLabel = null;
 			// A null or unrecognised passive hides its icon, the same way as for active abilities.
 			if (pvpOpponentData.passiveAbilities[j] != null)
 			{
 				switch (pvpOpponentData.passiveAbilities[j].abilityName)
 				{
 				case "Cunning":
-					text2 = "pylon_GUI_icon_Cunning";
+					iconLabel = "pylon_GUI_icon_Cunning";
 					break;
 				case "Death Dance":
-					text2 = "pylon_GUI_icon_DeathDance";
+					iconLabel = "pylon_GUI_icon_DeathDance";
 					break;
 				case "Open Wounds":
-					text2 = "pylon_GUI_icon_OpenWounds";
+					iconLabel = "pylon_GUI_icon_OpenWounds";
 					break;
 				case "Clarity":
-					text2 = "pylon_GUI_icon_Clarity";
+					iconLabel = "pylon_GUI_icon_Clarity";
 					break;
 				case "Harmony":
-					text2 = "pylon_GUI_icon_Harmony";
+					iconLabel = "pylon_GUI_icon_Harmony";
 					break;
 				case "Recovery":
-					text2 = "pylon_GUI_icon_QuickRecovery";
+					iconLabel = "pylon_GUI_icon_QuickRecovery";
 					break;
 				case "Bloodlust":
-					text2 = "pylon_GUI_icon_BloodLust";
+					iconLabel = "pylon_GUI_icon_BloodLust";
 					break;
 				case "No Mercy":
-					text2 = "pylon_GUI_icon_NoMercy";
+					iconLabel = "pylon_GUI_icon_NoMercy";
 					break;
 				case "Riddle of Steel":
-					text2 = "pylon_GUI_icon_RiddleOfSteel";
+					iconLabel = "pylon_GUI_icon_RiddleOfSteel";
 					break;
 				}
 			}
 			if (j == 0)
 			{
-				if (!string.IsNullOrEmpty(text2))
+				if (!string.IsNullOrEmpty(iconLabel))
 				{
-					passiveAbil1.spriteName = text2;
+					passiveAbil1.spriteName = iconLabel;
 					passiveAbil1.enabled = true;
 				}
 				else
@@ -354,9 +354,9 @@ public class PvpArenaEndMatchMenu : BaseMenu
 			}
 			else if (j == 1)
 			{
-				if (!string.IsNullOrEmpty(text2))
+				if (!string.IsNullOrEmpty(iconLabel))
 				{
-					passiveAbil2.spriteName = text2;
+					passiveAbil2.spriteName = iconLabel;
 					passiveAbil2.enabled = true;
 				}
 				else
@@ -364,9 +364,9 @@ public class PvpArenaEndMatchMenu : BaseMenu
 					passiveAbil2.enabled = false;
 				}
 			}
-			else if (!string.IsNullOrEmpty(text2))
+			else if (!string.IsNullOrEmpty(iconLabel))
 			{
-				passiveAbil3.spriteName = text2;
+				passiveAbil3.spriteName = iconLabel;
 				passiveAbil3.enabled = true;
 			}
 			else

@@ -204,13 +204,13 @@ public class VendorMenu_Blacksmith : VendorMenu_Base
 	}
 
 	/// <summary>
-	/// Rebuilds the table for the Weapons or Armor tab. With the Gems filter, array2 stays null and
+	/// Rebuilds the table for the Weapons or Armor tab. With the Gems filter, widgets stays null and
 	/// the table is left empty.
 	/// </summary>
 	private void PopulateVendorTable_Equipment(bool resetPanelPos)
 	{
 		ClearTable();
-		ReforgeWidgetContainer[] array2 = null;
+		ReforgeWidgetContainer[] widgets = null;
 		switch (_currentSlotFilter)
 		{
 		case ReforgeType.Weapons:
@@ -218,31 +218,31 @@ public class VendorMenu_Blacksmith : VendorMenu_Base
 			// Weapons can be reforged from storage too, so equipped gear comes first and storage
 			// follows. With 3 equipped and 5 stored, indices 0 to 2 are equipped and 3 to 7 are
 			// storage.
-			InvEquipmentItem[] array5 = ActorManager.Player.equipment.GetEquippedGear();
+			InvEquipmentItem[] equippedGear = ActorManager.Player.equipment.GetEquippedGear();
 			InvEquipmentItem[] equipmentStorage = ActorManager.Player.storage.GetEquipmentStorage();
-			InvEquipmentItem[] array6 = new InvEquipmentItem[array5.Length + equipmentStorage.Length];
-			for (int j = 0; j < array6.Length; j++)
+			InvEquipmentItem[] reforgeableItems = new InvEquipmentItem[equippedGear.Length + equipmentStorage.Length];
+			for (int j = 0; j < reforgeableItems.Length; j++)
 			{
-				if (j < array5.Length)
+				if (j < equippedGear.Length)
 				{
-					array6[j] = array5[j];
+					reforgeableItems[j] = equippedGear[j];
 				}
 				else
 				{
-					array6[j] = equipmentStorage[j - array5.Length];
+					reforgeableItems[j] = equipmentStorage[j - equippedGear.Length];
 				}
 			}
-			array2 = GetWidgetArray(array6);
+			widgets = GetWidgetArray(reforgeableItems);
 			break;
 		}
 		// Armour is taken from equipped gear only.
 		case ReforgeType.Armor:
-			array2 = GetWidgetArray(ActorManager.Player.equipment.GetEquippedGear());
+			widgets = GetWidgetArray(ActorManager.Player.equipment.GetEquippedGear());
 			break;
 		}
-		if (array2 != null && array2.Length > 0)
+		if (widgets != null && widgets.Length > 0)
 		{
-			for (int i = 0; i < array2.Length; i++)
+			for (int i = 0; i < widgets.Length; i++)
 			{
 				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(_reforgeWidgetResource);
 				vendorTable.children.Add(gameObject.transform);
@@ -251,7 +251,7 @@ public class VendorMenu_Blacksmith : VendorMenu_Base
 				gameObject.transform.localScale = Vector3.one;
 				ReforgeWidget component = gameObject.GetComponent<ReforgeWidget>();
 				component.mainPanel.SetClipRangePartner(mainPanel);
-				component.Initialize(array2[i].item, array2[i].tier, array2[i].slot, InvHeldEquipmentItem.HeldItemType.NONE);
+				component.Initialize(widgets[i].item, widgets[i].tier, widgets[i].slot, InvHeldEquipmentItem.HeldItemType.NONE);
 				// The equipment list shows no gold cost on the row itself; the gem list keeps it.
 				component.goldIcon.gameObject.SetActive(value: false);
 				component.goldLabel.gameObject.SetActive(value: false);
@@ -271,22 +271,22 @@ public class VendorMenu_Blacksmith : VendorMenu_Base
 		ClearTable();
 		InvGem[] equippedGems = ActorManager.Player.equipment.GetEquippedGems();
 		InvGem[] gemStorage = ActorManager.Player.storage.GetGemStorage();
-		InvGem[] array = new InvGem[equippedGems.Length + gemStorage.Length];
-		for (int i = 0; i < array.Length; i++)
+		InvGem[] gems = new InvGem[equippedGems.Length + gemStorage.Length];
+		for (int i = 0; i < gems.Length; i++)
 		{
 			if (i < equippedGems.Length)
 			{
-				array[i] = equippedGems[i];
+				gems[i] = equippedGems[i];
 			}
 			else
 			{
-				array[i] = gemStorage[i - equippedGems.Length];
+				gems[i] = gemStorage[i - equippedGems.Length];
 			}
 		}
-		ReforgeWidgetContainer[] array2 = GetWidgetArray(array);
-		if (array2 != null && array2.Length > 0)
+		ReforgeWidgetContainer[] widgets = GetWidgetArray(gems);
+		if (widgets != null && widgets.Length > 0)
 		{
-			for (int j = 0; j < array2.Length; j++)
+			for (int j = 0; j < widgets.Length; j++)
 			{
 				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(_reforgeWidgetResource);
 				vendorTable.children.Add(gameObject.transform);
@@ -295,7 +295,7 @@ public class VendorMenu_Blacksmith : VendorMenu_Base
 				gameObject.transform.localScale = Vector3.one;
 				ReforgeWidget component = gameObject.GetComponent<ReforgeWidget>();
 				component.mainPanel.SetClipRangePartner(mainPanel);
-				component.Initialize(array2[j].item, array2[j].tier, array2[j].slot, InvHeldEquipmentItem.HeldItemType.NONE);
+				component.Initialize(widgets[j].item, widgets[j].tier, widgets[j].slot, InvHeldEquipmentItem.HeldItemType.NONE);
 				component.mainHook.hookTo = BG;
 				SoldaTia.UpdateUIHooks(gameObject);
 			}
@@ -446,25 +446,25 @@ public class VendorMenu_Blacksmith : VendorMenu_Base
 		// Gold is taken before the weapon is unequipped and rerolled.
 		ActorManager.Player.RemoveGold(cost);
 		playerGoldLabel.text = ActorManager.Player.GetGold().ToString("N0");
-		bool flag = false;
-		bool flag2 = false;
+		bool wasInMainHand = false;
+		bool wasInOffHand = false;
 		// Unequips the weapon from whichever hand holds it and remembers which one, so it can be
 		// re-equipped after the reroll.
 		if (ActorManager.Player.equipment.GetItemFromSlot(LootManager.ItemSlot.MainHand) == item)
 		{
 			ActorManager.Player.equipment.Equip(null, LootManager.ItemSlot.MainHand);
-			flag = true;
+			wasInMainHand = true;
 		}
 		else if (ActorManager.Player.equipment.GetItemFromSlot(LootManager.ItemSlot.OffHand) == item)
 		{
 			ActorManager.Player.equipment.Equip(null, LootManager.ItemSlot.OffHand);
-			flag2 = true;
+			wasInOffHand = true;
 		}
 		item.heldType = newWeaponType;
 		LootManager.RerollWeapon(item);
 		// A shield is not put back in the main hand. If a main-hand weapon becomes two-handed, the
 		// off hand is emptied.
-		if (flag && item.heldType != InvHeldEquipmentItem.HeldItemType.SHIELD)
+		if (wasInMainHand && item.heldType != InvHeldEquipmentItem.HeldItemType.SHIELD)
 		{
 			ActorManager.Player.equipment.Equip(item, LootManager.ItemSlot.MainHand);
 			if (item.RequiresTwoHands())
@@ -476,7 +476,7 @@ public class VendorMenu_Blacksmith : VendorMenu_Base
 				}
 			}
 		}
-		else if (flag2 && !item.RequiresTwoHands())
+		else if (wasInOffHand && !item.RequiresTwoHands())
 		{
 			ActorManager.Player.equipment.Equip(item, LootManager.ItemSlot.OffHand);
 		}
