@@ -130,29 +130,29 @@ public class AbilityMenu : BaseMenu
 		// passive slots among the child AbilitySlots.
 		_activeHighlightArrows = new GameObject[3];
 		_passiveHighlightArrows = new GameObject[3];
-		int num = 0;
-		int num2 = 0;
+		int passiveArrowIndex = 0;
+		int activeArrowIndex = 0;
 		for (int i = 0; i < _abilitySlots.Length; i++)
 		{
 			if (_abilitySlots[i].abilityType == AbilitySlot.AbilType.ACTIVE)
 			{
-				_activeHighlightArrows[num2] = (GameObject)UnityEngine.Object.Instantiate(ResourceManager.GetResource("GUI/HighlightArrow"));
-				_activeHighlightArrows[num2].transform.parent = _abilitySlots[i].transform;
-				_activeHighlightArrows[num2].transform.localScale = Vector3.one;
+				_activeHighlightArrows[activeArrowIndex] = (GameObject)UnityEngine.Object.Instantiate(ResourceManager.GetResource("GUI/HighlightArrow"));
+				_activeHighlightArrows[activeArrowIndex].transform.parent = _abilitySlots[i].transform;
+				_activeHighlightArrows[activeArrowIndex].transform.localScale = Vector3.one;
 				// Places the arrow one icon-width to the left of the slot, pulled toward the
 				// camera by 20 units so it draws in front.
-				_activeHighlightArrows[num2].transform.localPosition = new Vector3(0f - _abilitySlots[i].iconSprite.transform.localScale.x, 0f, -20f);
-				_activeHighlightArrows[num2].SetActive(false);
-				num2++;
+				_activeHighlightArrows[activeArrowIndex].transform.localPosition = new Vector3(0f - _abilitySlots[i].iconSprite.transform.localScale.x, 0f, -20f);
+				_activeHighlightArrows[activeArrowIndex].SetActive(false);
+				activeArrowIndex++;
 			}
 			else if (_abilitySlots[i].abilityType == AbilitySlot.AbilType.PASSIVE)
 			{
-				_passiveHighlightArrows[num] = (GameObject)UnityEngine.Object.Instantiate(ResourceManager.GetResource("GUI/HighlightArrow"));
-				_passiveHighlightArrows[num].transform.parent = _abilitySlots[i].transform;
-				_passiveHighlightArrows[num].transform.localScale = Vector3.one;
-				_passiveHighlightArrows[num].transform.localPosition = new Vector3(0f - _abilitySlots[i].iconSprite.transform.localScale.x, 0f, -20f);
-				_passiveHighlightArrows[num].SetActive(false);
-				num++;
+				_passiveHighlightArrows[passiveArrowIndex] = (GameObject)UnityEngine.Object.Instantiate(ResourceManager.GetResource("GUI/HighlightArrow"));
+				_passiveHighlightArrows[passiveArrowIndex].transform.parent = _abilitySlots[i].transform;
+				_passiveHighlightArrows[passiveArrowIndex].transform.localScale = Vector3.one;
+				_passiveHighlightArrows[passiveArrowIndex].transform.localPosition = new Vector3(0f - _abilitySlots[i].iconSprite.transform.localScale.x, 0f, -20f);
+				_passiveHighlightArrows[passiveArrowIndex].SetActive(false);
+				passiveArrowIndex++;
 			}
 		}
 		UpdateHooks();

@@ -80,10 +80,10 @@ public class EnemyAbility_Arctic_Pack_DoubleSwipe : EnemyAbility_Active
 				{
 					return;
 				}
-				float num = Vector3.Dot(_owner.transform.forward, _owner.DirectionToTarget);
+				float dot = Vector3.Dot(_owner.transform.forward, _owner.DirectionToTarget);
 				// A dot product of zero or more means the target is within 90 degrees of the
 				// owner's forward direction.
-				if (num >= 0f)
+				if (dot >= 0f)
 				{
 					OnEnemyHit(_owner.GetTarget());
 				}
@@ -115,15 +115,15 @@ public class EnemyAbility_Arctic_Pack_DoubleSwipe : EnemyAbility_Active
 			return;
 		}
 		bool isCritical = false;
-		int num = CalculateDamage(out isCritical);
+		int damage = CalculateDamage(out isCritical);
 		// Damage doubles against a target that is rooted, frozen, slowed or stunned.
 		if (StatusEffectManager.GetInstance().ActorHasDebuff(actor, Debuff.DebuffType.ROOT, Debuff.DebuffType.FROZEN, Debuff.DebuffType.SLOW, Debuff.DebuffType.STUN))
 		{
-			num *= 2;
+			damage *= 2;
 		}
-		if (actor.WillTakeDamage(_owner, num, true, true))
+		if (actor.WillTakeDamage(_owner, damage, true, true))
 		{
-			actor.TakeDamage(_owner, num, _damageType, isCritical, false, 0.35f);
+			actor.TakeDamage(_owner, damage, _damageType, isCritical, false, 0.35f);
 			ParticleManager.GetInstance().SpawnBloodParticle(actor.chest.position);
 			_owner.OnTargetHit();
 		}

@@ -75,8 +75,8 @@ public class EnemyAbility_Arctic_Pack_Swipe : EnemyAbility_Active
 				{
 					return;
 				}
-				float num = Vector3.Dot(_owner.transform.forward, _owner.DirectionToTarget);
-				if (num >= 0f)
+				float dot = Vector3.Dot(_owner.transform.forward, _owner.DirectionToTarget);
+				if (dot >= 0f)
 				{
 					OnEnemyHit(_owner.GetTarget());
 				}
@@ -97,15 +97,15 @@ public class EnemyAbility_Arctic_Pack_Swipe : EnemyAbility_Active
 			return;
 		}
 		bool isCritical = false;
-		int num = CalculateDamage(out isCritical);
+		int damage = CalculateDamage(out isCritical);
 		// Already impaired targets take double damage.
 		if (StatusEffectManager.GetInstance().ActorHasDebuff(actor, Debuff.DebuffType.ROOT, Debuff.DebuffType.FROZEN, Debuff.DebuffType.SLOW, Debuff.DebuffType.STUN))
 		{
-			num *= 2;
+			damage *= 2;
 		}
-		if (actor.WillTakeDamage(_owner, num, true, true))
+		if (actor.WillTakeDamage(_owner, damage, true, true))
 		{
-			actor.TakeDamage(_owner, num, _damageType, isCritical, false, 0f);
+			actor.TakeDamage(_owner, damage, _damageType, isCritical, false, 0f);
 			ParticleManager.GetInstance().SpawnBloodParticle(actor.chest.position);
 			_owner.OnTargetHit();
 			// The slow is only rolled after damage actually applies.

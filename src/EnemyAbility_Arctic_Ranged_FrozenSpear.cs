@@ -99,10 +99,10 @@ public class EnemyAbility_Arctic_Ranged_FrozenSpear : EnemyAbility_Active
 		if (component != null)
 		{
 			bool isCritical = false;
-			int num = CalculateDamage(out isCritical);
-			if (component.WillTakeDamage(_owner, num, true, true))
+			int damage = CalculateDamage(out isCritical);
+			if (component.WillTakeDamage(_owner, damage, true, true))
 			{
-				component.TakeDamage(_owner, num, _damageType, isCritical, false, 0f);
+				component.TakeDamage(_owner, damage, _damageType, isCritical, false, 0f);
 				_owner.OnTargetHit();
 				// Freeze is applied only when damage goes through.
 				StatusEffectManager.GetInstance().AddDebuff(component, Debuff.DebuffType.FROZEN, 1f, null, null);

@@ -81,8 +81,8 @@ public class EnemyAbility_Arctic_Swarm_Sting : EnemyAbility_Active
 				{
 					return;
 				}
-				float num = Vector3.Dot(_owner.transform.forward, _owner.DirectionToTarget);
-				if (num >= 0f)
+				float dot = Vector3.Dot(_owner.transform.forward, _owner.DirectionToTarget);
+				if (dot >= 0f)
 				{
 					OnEnemyHit(_owner.GetTarget());
 				}
@@ -99,10 +99,10 @@ public class EnemyAbility_Arctic_Swarm_Sting : EnemyAbility_Active
 		if (actor != null)
 		{
 			bool isCritical = false;
-			int num = CalculateDamage(out isCritical);
-			if (actor.WillTakeDamage(_owner, num, true, true))
+			int damage = CalculateDamage(out isCritical);
+			if (actor.WillTakeDamage(_owner, damage, true, true))
 			{
-				actor.TakeDamage(_owner, num, _damageType, isCritical, false, 0f);
+				actor.TakeDamage(_owner, damage, _damageType, isCritical, false, 0f);
 				_owner.OnTargetHit();
 				// The slow is added on every hit that deals damage, with no chance roll.
 				StatusEffectManager.GetInstance().AddDebuff(_owner, actor, Debuff.DebuffType.SLOW, 1f, 10f, null, null);

@@ -73,23 +73,23 @@ public class EnemyAbility_Arctic_Swarm_WindChill : EnemyAbility_Active
 
 	private void CastBlizzard()
 	{
-		GameObject gameObject = ParticleManager.GetInstance().SpawnParticle(_triggerParticleReference, _owner.GetTarget().transform.position, Quaternion.LookRotation(_owner.transform.forward), true, null, true);
-		GameObject gameObject2 = (GameObject)Object.Instantiate(_sphereTrigger, gameObject.transform.position, Quaternion.identity);
+		GameObject particle = ParticleManager.GetInstance().SpawnParticle(_triggerParticleReference, _owner.GetTarget().transform.position, Quaternion.LookRotation(_owner.transform.forward), true, null, true);
+		GameObject trigger = (GameObject)Object.Instantiate(_sphereTrigger, particle.transform.position, Quaternion.identity);
 		// The trigger's 5-unit size matches _aoeRadius and it lasts 3 seconds.
-		gameObject2.GetComponent<AbilityTrigger>().Activate(AoEEnter, null, AoEExit, new Vector3(5f, 5f, 5f), new Vector3(5f, 5f, 5f), 3f, Constants.ENEMY_ATTACK_LAYER);
+		trigger.GetComponent<AbilityTrigger>().Activate(AoEEnter, null, AoEExit, new Vector3(5f, 5f, 5f), new Vector3(5f, 5f, 5f), 3f, Constants.ENEMY_ATTACK_LAYER);
 		// Ticks every 0.5 s; each tick calls OnDotHit on every victim inside.
 		AoEManager.GetInstance().AddAoE(_aoeId, OnDotHit, 0.5f, true);
-		AoEManager.GetInstance().AddColliderToAoE(_aoeId, gameObject2);
+		AoEManager.GetInstance().AddColliderToAoE(_aoeId, trigger);
 	}
 
 	protected void OnDotHit(CombatActor actor)
 	{
 		bool isCritical = false;
 		// Each tick deals half weapon damage and freezes for one second.
-		int num = CalculateDamage(0.5f, out isCritical);
-		if (actor.WillTakeDamage(_owner, num, true, true))
+		int damage = CalculateDamage(0.5f, out isCritical);
+		if (actor.WillTakeDamage(_owner, damage, true, true))
 		{
-			actor.TakeDamage(_owner, num, DmgType.MAGICAL, isCritical, false, 0f);
+			actor.TakeDamage(_owner, damage, DmgType.MAGICAL, isCritical, false, 0f);
 			StatusEffectManager.GetInstance().AddDebuff(actor, Debuff.DebuffType.FROZEN, 1f, null, null);
 			ParticleManager.GetInstance().SpawnParticle(_impactParticleReference, actor.chest.position, Quaternion.identity, true, actor.chest, true);
 		}

@@ -31,14 +31,14 @@ public class EnemyAbility_Cave_Alpha_Punch : EnemyAbility_Active
 		// At AbilitySpeed 2 the cooldown drops to 0.25 s.
 		_cooldown = 0.5f / AbilitySpeed;
 		// Random.Range with integers excludes the upper bound, so the result is 0 or 1.
-		int num = Random.Range(0, 2);
-		if (num == 0)
+		int side = Random.Range(0, 2);
+		if (side == 0)
 		{
 			_isLeftAttack = false;
 			_animationName = "AttackRight";
 			ParticleManager.GetInstance().SpawnParticle(_triggerParticleReference, _owner.mainHand.position, Quaternion.identity, true, _owner.mainHand, true);
 		}
-		else if (num == 1)
+		else if (side == 1)
 		{
 			_isLeftAttack = true;
 			_animationName = "AttackLeft";
@@ -111,8 +111,8 @@ public class EnemyAbility_Cave_Alpha_Punch : EnemyAbility_Active
 				{
 					return;
 				}
-				float num = Vector3.Dot(_owner.transform.forward, _owner.DirectionToTarget);
-				if (num >= 0f)
+				float dot = Vector3.Dot(_owner.transform.forward, _owner.DirectionToTarget);
+				if (dot >= 0f)
 				{
 					OnEnemyHit(_owner.GetTarget());
 				}
@@ -131,16 +131,16 @@ public class EnemyAbility_Cave_Alpha_Punch : EnemyAbility_Active
 			return;
 		}
 		bool isCritical = false;
-		int num = CalculateDamage(out isCritical);
-		if (actor.WillTakeDamage(_owner, num, true, true))
+		int damage = CalculateDamage(out isCritical);
+		if (actor.WillTakeDamage(_owner, damage, true, true))
 		{
-			actor.TakeDamage(_owner, num, _damageType, isCritical, false, 0f);
+			actor.TakeDamage(_owner, damage, _damageType, isCritical, false, 0f);
 			ParticleManager.GetInstance().SpawnBloodParticle(actor.chest.position);
 			_owner.OnTargetHit();
 			AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, (AudioClip)ResourceManager.GetResource("Sounds/Global/all_action_sfx_bluntHitSound_02"), 1f, 1f, 0f);
 			// The integer range excludes 2, so the blood sound index is 1.
-			int num2 = NGUITools.RandomRange(1, 2);
-			AudioManager.GetInstance().PlaySound(actor.transform, (AudioClip)ResourceManager.GetResource("Sounds/Global/all_action_sfx_bloodyHitSound_0" + num2), 1f, Random.Range(0.85f, 1.15f), 0f);
+			int soundIndex = NGUITools.RandomRange(1, 2);
+			AudioManager.GetInstance().PlaySound(actor.transform, (AudioClip)ResourceManager.GetResource("Sounds/Global/all_action_sfx_bloodyHitSound_0" + soundIndex), 1f, Random.Range(0.85f, 1.15f), 0f);
 			// A critical hit from the left hand enrages the owner, and one from the right hand
 			// enrages the pack; the cast assumes the owner is an alpha.
 			if (isCritical)

@@ -95,10 +95,10 @@ public class EnemyAbility_Cave_Alpha_Stomp : EnemyAbility_Active
 			if (component != null)
 			{
 				bool isCritical = false;
-				int num = CalculateDamage(out isCritical);
-				if (component.WillTakeDamage(_owner, num, true, true))
+				int damage = CalculateDamage(out isCritical);
+				if (component.WillTakeDamage(_owner, damage, true, true))
 				{
-					component.TakeDamage(_owner, num, _damageType, isCritical, false, 0f);
+					component.TakeDamage(_owner, damage, _damageType, isCritical, false, 0f);
 					ParticleManager.GetInstance().SpawnBloodParticle(component.chest.position);
 					_owner.OnTargetHit();
 					// Knockback pushes the target away from the owner's position, not along the

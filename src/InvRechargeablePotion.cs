@@ -414,30 +414,30 @@ public class InvRechargeablePotion : ISerializable
 				{
 					// Damage scales in steps: e.g. 100 base, 50 main stat gives 150, 20 magic
 					// damage gives 180, then times 0.5 at rank 1 gives 90.
-					float num = _owner.PlayerStats.Damage.y;
-					num += num * (_owner.PlayerStats.HighestMainStatValue / 100f);
-					num += num * (_owner.PlayerStats.MagicDamage / 100f);
-					num *= GetAoeDamage();
-					bool flag = SoldaTia.RollForSuccess(_owner.Stats.CritChance / 100f);
-					if (flag)
+					float damage = _owner.PlayerStats.Damage.y;
+					damage += damage * (_owner.PlayerStats.HighestMainStatValue / 100f);
+					damage += damage * (_owner.PlayerStats.MagicDamage / 100f);
+					damage *= GetAoeDamage();
+					bool isCritical = SoldaTia.RollForSuccess(_owner.Stats.CritChance / 100f);
+					if (isCritical)
 					{
 						// On a crit the damage is multiplied by crit damage as a percentage and
 						// rounded, e.g. 90 at 150 gives 135.
-						num = Mathf.RoundToInt(num * (_owner.Stats.CritDamage / 100f));
+						damage = Mathf.RoundToInt(damage * (_owner.Stats.CritDamage / 100f));
 					}
-					int dmg = Mathf.RoundToInt(num);
-					_owner.OnDamageInflicted(allEnemiesInRange[i], BaseAbility.DmgType.MAGICAL, ref dmg, flag, 1f);
+					int dmg = Mathf.RoundToInt(damage);
+					_owner.OnDamageInflicted(allEnemiesInRange[i], BaseAbility.DmgType.MAGICAL, ref dmg, isCritical, 1f);
 				}
 			}
 		}
 		if (_stunRank > 0)
 		{
-			CombatActor[] allEnemiesInRange2 = ActorManager.GetInstance().GetAllEnemiesInRange(_owner.transform.position, 10f);
-			if (allEnemiesInRange2 != null && allEnemiesInRange2.Length > 0)
+			CombatActor[] allEnemiesInRange = ActorManager.GetInstance().GetAllEnemiesInRange(_owner.transform.position, 10f);
+			if (allEnemiesInRange != null && allEnemiesInRange.Length > 0)
 			{
-				for (int j = 0; j < allEnemiesInRange2.Length; j++)
+				for (int j = 0; j < allEnemiesInRange.Length; j++)
 				{
-					StatusEffectManager.GetInstance().AddDebuff(allEnemiesInRange2[j], Debuff.DebuffType.STUN, GetStunDuration());
+					StatusEffectManager.GetInstance().AddDebuff(allEnemiesInRange[j], Debuff.DebuffType.STUN, GetStunDuration());
 				}
 			}
 		}

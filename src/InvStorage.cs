@@ -80,7 +80,7 @@ public class InvStorage
 			}
 			else
 			{
-				bool flag = false;
+				bool inserted = false;
 				for (int i = 0; i < _equipmentStorage.Count; i++)
 				{
 					// Strictly greater, so an equal roll goes after existing items with that
@@ -88,11 +88,11 @@ public class InvStorage
 					if (item.affixes != null && item.affixes.Count > 0 && _equipmentStorage[i].affixes != null && _equipmentStorage[i].affixes.Count > 0 && item.affixes[0].rolledAmount > _equipmentStorage[i].affixes[0].rolledAmount)
 					{
 						_equipmentStorage.Insert(i, item);
-						flag = true;
+						inserted = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!inserted)
 				{
 					_equipmentStorage.Add(item);
 				}

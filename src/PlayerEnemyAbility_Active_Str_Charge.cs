@@ -314,8 +314,8 @@ public class PlayerEnemyAbility_Active_Str_Charge : PlayerEnemyAbility_Active
 					(Transform)null );
 				
 				// Play random sound effect
-				int num = NGUITools.RandomRange( 1, 2 );            
-				AudioManager.GetInstance().PlaySound( actor.transform, (AudioClip)ResourceManager.GetResource( "Sounds/Global/all_action_sfx_bloodyHitSound_0" + num ), 1f, Random.Range( 0.85f, 1.15f ), 0f );
+				int soundIndex = NGUITools.RandomRange( 1, 2 );            
+				AudioManager.GetInstance().PlaySound( actor.transform, (AudioClip)ResourceManager.GetResource( "Sounds/Global/all_action_sfx_bloodyHitSound_0" + soundIndex ), 1f, Random.Range( 0.85f, 1.15f ), 0f );
 			}
 		}
 	}
