@@ -608,48 +608,48 @@ public class PlayerAbility_Active_Int_Icicles : PlayerAbility_Active
         // factor of 0.2 gives forward*1.2 ± right*0.2, about 9.5° off centre, and 0.1 gives about
         // 5.2°. LookRotation only uses the direction, so the extra length does not matter.
         Vector3 dest = _owner.transform.forward + (_owner.transform.forward + _owner.transform.right) * 0.2f;
-        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, 28f);
+        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, Constants.MAX_PROJECTILE_DISTANCE);
 
         dest = _owner.transform.forward + (_owner.transform.forward - _owner.transform.right) * 0.2f;
-        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, 28f);
+        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, Constants.MAX_PROJECTILE_DISTANCE);
 
         dest = _owner.transform.forward;
-        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, 28f);
+        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, Constants.MAX_PROJECTILE_DISTANCE);
 	}
 
 	private void Fire4Projectiles()
 	{
         Vector3 dest = _owner.transform.forward + (_owner.transform.forward + _owner.transform.right) * 0.1f;
-        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, 28f);
+        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, Constants.MAX_PROJECTILE_DISTANCE);
 
         dest = _owner.transform.forward + (_owner.transform.forward - _owner.transform.right) * 0.1f;
-        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, 28f);
+        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, Constants.MAX_PROJECTILE_DISTANCE);
 
         // The four-projectile pattern has no centre shot. It fires two inner icicles at ±0.1 and
         // two outer ones at ±0.2.
         dest = _owner.transform.forward + (_owner.transform.forward + _owner.transform.right) * 0.2f;
-        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, 28f);
+        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, Constants.MAX_PROJECTILE_DISTANCE);
 
         dest = _owner.transform.forward + (_owner.transform.forward - _owner.transform.right) * 0.2f;
-        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, 28f);
+        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, Constants.MAX_PROJECTILE_DISTANCE);
 	}
 
 	private void Fire5Projectiles()
 	{
         Vector3 dest = _owner.transform.forward + (_owner.transform.forward + _owner.transform.right) * 0.1f;
-        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, 28f);
+        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, Constants.MAX_PROJECTILE_DISTANCE);
 
         dest = _owner.transform.forward + (_owner.transform.forward - _owner.transform.right) * 0.1f;
-        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, 28f);
+        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, Constants.MAX_PROJECTILE_DISTANCE);
 
         dest = _owner.transform.forward;
-        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, 28f);
+        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, Constants.MAX_PROJECTILE_DISTANCE);
 
         dest = _owner.transform.forward + (_owner.transform.forward + _owner.transform.right) * 0.2f;
-        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, 28f);
+        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, Constants.MAX_PROJECTILE_DISTANCE);
 
         dest = _owner.transform.forward + (_owner.transform.forward - _owner.transform.right) * 0.2f;
-        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, 28f);
+        ProjectileManager.LaunchProjectile(_triggerParticleReference, SpawnPos, Quaternion.LookRotation(dest), dest, _speed, OnTriggerCollision, false,  Constants.PLAYER_ATTACK_LAYER, false, Constants.MAX_PROJECTILE_DISTANCE);
 	}
 }
 

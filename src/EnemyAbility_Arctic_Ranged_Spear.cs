@@ -72,7 +72,7 @@ public class EnemyAbility_Arctic_Ranged_Spear : EnemyAbility_Active
 				_triggered = true;
 				// The throw is skipped if no target exists at launch time.
 				if (_owner.GetTarget() != null)
-					ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.mainHand.position, Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position)), Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position), 24f, OnProjectileHit, false, Constants.ENEMY_ATTACK_LAYER, false, 28f);
+					ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.mainHand.position, Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position)), Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position), 24f, OnProjectileHit, false, Constants.ENEMY_ATTACK_LAYER, false, Constants.MAX_PROJECTILE_DISTANCE);
 			}
 			else if (!_owner.AnimationComponent.IsPlaying(_animationName))
 			{

@@ -73,7 +73,7 @@ public class EnemyAbility_Cave_Ranged_ThrowSpear : EnemyAbility_Active
                 // Aimed at the target's chest from the main hand at the moment of release, not at
                 // activation, so a moving target is tracked through the wind-up.
                 if (_owner.GetTarget() != null)
-                    ProjectileManager.LaunchProjectile(this._triggerParticleReference, _owner.mainHand.position, Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position)), Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position), 24.0f, OnProjectileCollide, false, Constants.ENEMY_ATTACK_LAYER, false, 28.0f);
+                    ProjectileManager.LaunchProjectile(this._triggerParticleReference, _owner.mainHand.position, Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position)), Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position), 24.0f, OnProjectileCollide, false, Constants.ENEMY_ATTACK_LAYER, false, Constants.MAX_PROJECTILE_DISTANCE);
             }
             else // this is every update after we've triggered the attack
             {

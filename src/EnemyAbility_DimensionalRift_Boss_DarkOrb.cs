@@ -79,7 +79,7 @@ public class EnemyAbility_DimensionalRift_Boss_DarkOrb : EnemyAbility_Active
                     ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.mainHand.position, 
                         Quaternion.LookRotation(Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position)), 
                         Vector3.Normalize(_owner.GetTarget().chest.position - _owner.mainHand.position), 24f, 
-                        OnProjectileHit, false, Constants.ENEMY_ATTACK_LAYER, false, 28f);
+                        OnProjectileHit, false, Constants.ENEMY_ATTACK_LAYER, false, Constants.MAX_PROJECTILE_DISTANCE);
             }
             else //After the animation has ended
             {

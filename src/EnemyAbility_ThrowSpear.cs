@@ -86,7 +86,7 @@ public class EnemyAbility_ThrowSpear : EnemyAbility_Active
 				                                   false,
 				                                   Constants.ENEMY_ATTACK_LAYER,
 				                                   false,
-				                                   28f);
+				                                   Constants.MAX_PROJECTILE_DISTANCE);
 			}
 			else {
 				if(!this._owner.AnimationComponent.IsPlaying(this._animationName))

@@ -25,7 +25,7 @@ public class LegendaryAbility_Twister : BaseLegendaryAbility
             if (enemies != null && enemies.Length > 0)
             {
                 // Fired along the player's facing; each touched object goes to OnProjectileHit.
-                ProjectileManager.LaunchProjectile("Particles/Legendary_Tornado", ActorManager.Player.transform.position, Quaternion.identity, ActorManager.Player.transform.forward, 12f, OnProjectileHit, false, Constants.PLAYER_ATTACK_LAYER, true, 28f);
+                ProjectileManager.LaunchProjectile("Particles/Legendary_Tornado", ActorManager.Player.transform.position, Quaternion.identity, ActorManager.Player.transform.forward, 12f, OnProjectileHit, false, Constants.PLAYER_ATTACK_LAYER, true, Constants.MAX_PROJECTILE_DISTANCE);
             }
 
             InterfaceManager.GetInstance().ShowCombatText(ScrollingCombatText.CombatTextType.NOTIFICATION, ActorManager.Player, Color.white, Localization.instance.Get("combatText14"));

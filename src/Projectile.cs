@@ -29,7 +29,7 @@ public class Projectile : MonoBehaviour
     }
 
     public void Launch(Vector3 dir, float speed, DelegateBank.Void_GameObject triggerEnter, bool legacyParticles,
-                       bool isPenetratingShot = false, float maxDistance = 28f)
+                       bool isPenetratingShot = false, float maxDistance = Constants.MAX_PROJECTILE_DISTANCE)
     {
         if (!gameObject.activeSelf)
         {

@@ -63,7 +63,7 @@ public class ProjectileManager : MonoBehaviour
 		}
 	}
 	
-	public static Projectile LaunchProjectile(string particleRef, Vector3 spawnPos, Quaternion spawnRot, Vector3 direction, float speed, DelegateBank.Void_GameObject triggerEnter, bool legacyParticles, int layer, bool isPenetratingShot = false, float maxDistance = 28f)
+	public static Projectile LaunchProjectile(string particleRef, Vector3 spawnPos, Quaternion spawnRot, Vector3 direction, float speed, DelegateBank.Void_GameObject triggerEnter, bool legacyParticles, int layer, bool isPenetratingShot = false, float maxDistance = Constants.MAX_PROJECTILE_DISTANCE)
     {
 		if(!string.IsNullOrEmpty(particleRef))
 		{
