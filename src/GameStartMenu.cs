@@ -470,7 +470,7 @@ public class GameStartMenu : BaseMenu
 	private static IEnumerator SignInTimeoutRoutine()
 	{
 		float time = 0f;
-		while (time < 60f)
+		while (time < Constants.GOOGLE_PLAY_TIMEOUT)
 		{
 			time += Time.deltaTime;
 			yield return null;

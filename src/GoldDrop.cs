@@ -88,7 +88,7 @@ public class GoldDrop : BaseDrop
                 playerPos.x = ActorManager.Player.transform.position.x; playerPos.y = ActorManager.Player.transform.position.z;
 
                 // Distance is measured on X and Z only, so height differences do not block pickup.
-                if (Vector2.Distance(meshPos, playerPos) <= 7.5f)
+                if (Vector2.Distance(meshPos, playerPos) <= Constants.GOLD_PICKUP_RANGE)
                 {
                     _slideTime += deltaTime;
 
@@ -134,7 +134,7 @@ public class GoldDrop : BaseDrop
                 mPos.x = transform.position.x; mPos.y = transform.position.z;
                 pPos.x = ActorManager.Player.transform.position.x; pPos.y = ActorManager.Player.transform.position.z;
 
-                if (Vector2.Distance(mPos, pPos) <= 7.5f)
+                if (Vector2.Distance(mPos, pPos) <= Constants.GOLD_PICKUP_RANGE)
                 {
                     _slideTime += deltaTime;
 

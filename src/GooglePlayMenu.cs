@@ -264,7 +264,7 @@ public class GooglePlayMenu : BaseMenu
 
         // Uses real time when a GameManager exists, so the timeout still runs while the game is
         // paused.
-        while(time < 60f) // one minute
+        while(time < Constants.GOOGLE_PLAY_TIMEOUT)
         {
             time += GameManager.hasInstance ? GameManager.GetInstance().realTimeDelta : Time.deltaTime;
 

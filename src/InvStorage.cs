@@ -230,9 +230,9 @@ public class InvStorage
 		// Adding near the uint limit can wrap before the cap check, so the cap only holds for sums
 		// under 2^32.
 		_royalCoins += amount;
-		if (_royalCoins >= 100000000)
+		if (_royalCoins >= Constants.MAX_ROYAL_COINS)
 		{
-			_royalCoins = 100000000u;
+			_royalCoins = Constants.MAX_ROYAL_COINS;
 		}
 	}
 
@@ -249,9 +249,9 @@ public class InvStorage
 	public void AddGold(uint amount)
 	{
 		_gold += amount;
-		if (_gold >= 100000000)
+		if (_gold >= Constants.MAX_GOLD)
 		{
-			_gold = 100000000u;
+			_gold = Constants.MAX_GOLD;
 		}
 	}
 
@@ -267,9 +267,9 @@ public class InvStorage
 	public void AddArenaPoints(uint amount)
 	{
 		_arenaPoints += amount;
-		if (_arenaPoints >= 100000000)
+		if (_arenaPoints >= Constants.MAX_ARENA_POINTS)
 		{
-			_arenaPoints = 100000000u;
+			_arenaPoints = Constants.MAX_ARENA_POINTS;
 		}
 	}
 

@@ -411,7 +411,7 @@ public class PlayerActorStats : CombatActorStats
         _potionEffectiveness.baseValue = 100;
 
         // Crit damage starts at 175, presumably as a percent of a normal hit, before gear.
-        _critDamage.baseValue = 175;
+        _critDamage.baseValue = Constants.DEFAULT_CRIT_MULTIPLIER;
 
     }
     //gears

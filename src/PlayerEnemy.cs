@@ -2632,7 +2632,7 @@ public class PlayerEnemy : CombatActor
 		PlayerEnemyDataContainer data = new PlayerEnemyDataContainer();
 		
 		// Level
-		data.level = Mathf.Clamp(NGUITools.RandomRange(playerLevel - 1, playerLevel + 1), 1, 40);
+		data.level = Mathf.Clamp(NGUITools.RandomRange(playerLevel - 1, playerLevel + 1), 1, Constants.MAX_PLAYER_LEVEL);
 		
 		// Weapons
 		RollWeapons(data.level, out data.mainHand, out data.offHand);
@@ -2865,7 +2865,7 @@ public class PlayerEnemy : CombatActor
 		{
 			// The item level is drawn from level-4..level+2 and clamped to 1..40. The held type is
 			// one of the first six HeldItemType values.
-			InvHeldEquipmentItem item = LootManager.RollNewHeldItem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, 40), GetRandomQuality(currentLevel), (HeldItemType)NGUITools.RandomRange(0, 5));
+			InvHeldEquipmentItem item = LootManager.RollNewHeldItem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, Constants.MAX_PLAYER_LEVEL), GetRandomQuality(currentLevel), (HeldItemType)NGUITools.RandomRange(0, 5));
 			
 			// Shields are never considered for the main hand, and two-handers are never considered
 			// for the off hand. One-handed items enter both lists.
@@ -2897,7 +2897,7 @@ public class PlayerEnemy : CombatActor
 		{
 			// This runs only when every roll was a shield. The held-type range starts at 2 to
 			// exclude the first two types.
-			mainHand = LootManager.RollNewHeldItem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, 40), GetRandomQuality(currentLevel), (HeldItemType)NGUITools.RandomRange(2, 5));
+			mainHand = LootManager.RollNewHeldItem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, Constants.MAX_PLAYER_LEVEL), GetRandomQuality(currentLevel), (HeldItemType)NGUITools.RandomRange(2, 5));
 		}
 		
 		if(!mainHand.RequiresTwoHands())
@@ -2918,7 +2918,7 @@ public class PlayerEnemy : CombatActor
 			// hand, drawn from the first two held types.
 			if(offHand == null)
 			{
-				offHand = LootManager.RollNewHeldItem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, 40), GetRandomQuality(currentLevel), (HeldItemType)NGUITools.RandomRange(0, 1));
+				offHand = LootManager.RollNewHeldItem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, Constants.MAX_PLAYER_LEVEL), GetRandomQuality(currentLevel), (HeldItemType)NGUITools.RandomRange(0, 1));
 			}
 		}
 	}
@@ -2986,27 +2986,27 @@ public class PlayerEnemy : CombatActor
 		// magic at 0.5, and gives every other quality weight 0.
 		if(helm == null)
 		{
-			helm = LootManager.RollNewArmorItem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, 40), GetRandomQuality(1.0f, 0.5f, 0.0f, 0.0f, 0.0f), ItemSlot.Helm);
+			helm = LootManager.RollNewArmorItem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, Constants.MAX_PLAYER_LEVEL), GetRandomQuality(1.0f, 0.5f, 0.0f, 0.0f, 0.0f), ItemSlot.Helm);
 		}
 		
 		if(chest == null)
 		{
-			chest = LootManager.RollNewArmorItem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, 40), GetRandomQuality(1.0f, 0.5f, 0.0f, 0.0f, 0.0f), ItemSlot.Chest);
+			chest = LootManager.RollNewArmorItem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, Constants.MAX_PLAYER_LEVEL), GetRandomQuality(1.0f, 0.5f, 0.0f, 0.0f, 0.0f), ItemSlot.Chest);
 		}
 		
 		if(gloves == null)
 		{
-			gloves = LootManager.RollNewArmorItem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, 40), GetRandomQuality(1.0f, 0.5f, 0.0f, 0.0f, 0.0f), ItemSlot.Gloves);
+			gloves = LootManager.RollNewArmorItem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, Constants.MAX_PLAYER_LEVEL), GetRandomQuality(1.0f, 0.5f, 0.0f, 0.0f, 0.0f), ItemSlot.Gloves);
 		}
 		
 		if(legs == null)
 		{
-			legs = LootManager.RollNewArmorItem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, 40), GetRandomQuality(1.0f, 0.5f, 0.0f, 0.0f, 0.0f), ItemSlot.Legs);
+			legs = LootManager.RollNewArmorItem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, Constants.MAX_PLAYER_LEVEL), GetRandomQuality(1.0f, 0.5f, 0.0f, 0.0f, 0.0f), ItemSlot.Legs);
 		}
 		
 		if(boots == null)
 		{
-			boots = LootManager.RollNewArmorItem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, 40), GetRandomQuality(1.0f, 0.5f, 0.0f, 0.0f, 0.0f), ItemSlot.Boots);
+			boots = LootManager.RollNewArmorItem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, Constants.MAX_PLAYER_LEVEL), GetRandomQuality(1.0f, 0.5f, 0.0f, 0.0f, 0.0f), ItemSlot.Boots);
 		}
 	}
 	
@@ -3073,7 +3073,7 @@ public class PlayerEnemy : CombatActor
 		{
 			// The gems are requested with SocketType.None, and the rolled gem's own socketType
 			// decides which list it joins.
-			InvGem gem = LootManager.RollNewGem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, 40), GetRandomQuality(currentLevel), SocketType.None);
+			InvGem gem = LootManager.RollNewGem(Mathf.Clamp(NGUITools.RandomRange(currentLevel - 4, currentLevel + 2), 1, Constants.MAX_PLAYER_LEVEL), GetRandomQuality(currentLevel), SocketType.None);
 			
 			switch(gem.socketType)
 			{
@@ -3450,7 +3450,7 @@ public class PlayerEnemy : CombatActor
 		
 		// levelRating runs from 0.65 at the bottom of the roll range (level-4) to 1.0 at the top
 		// (level+2). It scales the damage and armor ratings but not the block rating.
-		levelRating = FuzzyLogic.Defuzzify(FuzzyLogic.IsItMax(item.itemLevel, Mathf.Max(currentLevel - 4, 1), Mathf.Min(currentLevel + 2, 40)), 0.65f, 1.0f);
+		levelRating = FuzzyLogic.Defuzzify(FuzzyLogic.IsItMax(item.itemLevel, Mathf.Max(currentLevel - 4, 1), Mathf.Min(currentLevel + 2, Constants.MAX_PLAYER_LEVEL)), 0.65f, 1.0f);
 		
 		switch(item.quality)
 		{

@@ -384,7 +384,7 @@ public class PlayerEnemyStats : CombatActorStats
         _energy.baseValue = 100.0f;
         _energyRegen.baseValue = 8.0f;
         _potionEffectiveness.baseValue = 100.0f;
-        _critDamage.baseValue = 175.0f;
+        _critDamage.baseValue = Constants.DEFAULT_CRIT_MULTIPLIER;
     }
 
     // Adds each of the affixes on an item to the appropriate container in this class
