@@ -164,7 +164,7 @@ public class DeathMenu : BaseMenu
 
         // Items roll three levels above the player, capped at 40; for example level 38 gives 40,
         // not 41.
-        int itemLevel = Mathf.Min(ActorManager.Player.Stats.CurrentLevel + 3, 40);
+        int itemLevel = Mathf.Min(ActorManager.Player.Stats.CurrentLevel + Constants.INAPP_ITEM_LEVEL_DIFFERENCE, Constants.MAX_PLAYER_LEVEL);
 
         LootManager.ItemQuality rolledQuality = LootManager.RollForQuality_Random_NoCommonOrMagic();
 
@@ -197,13 +197,13 @@ public class DeathMenu : BaseMenu
         switch (item.quality)
         {
             case LootManager.ItemQuality.Magic:
-                return 2;
+                return Constants.MAGIC_ITEM_COST;
             case LootManager.ItemQuality.Rare:
-                return 4;
+                return Constants.RARE_ITEM_COST;
             case LootManager.ItemQuality.Epic:
-                return 7;
+                return Constants.EPIC_ITEM_COST;
             case LootManager.ItemQuality.Legendary:
-                return 10;
+                return Constants.LEGENDARY_ITEM_COST;
         }
 
         return 0;
@@ -305,14 +305,14 @@ public class DeathMenu : BaseMenu
         }
         else
         {
-            if (!ActorManager.Player.HasEnoughRoyalCoins(1))
+            if (!ActorManager.Player.HasEnoughRoyalCoins(Constants.REVIVE_ROYALCOIN_COST))
             {
                 InterfaceManager.GetInstance().inAppMenu_dynamic.headerLabel.text = Localization.instance.Get("deathMenu_inAppHeader");
                 InterfaceManager.GetInstance().PushMenu(InterfaceManager.MenuType.InApp_Dynamic, null, null);
             }
             else
             {
-                ActorManager.Player.RemoveRoyalCoins(1);
+                ActorManager.Player.RemoveRoyalCoins(Constants.REVIVE_ROYALCOIN_COST);
 
                 ManagedCoroutine.Create(ReviveRoutine());
             }

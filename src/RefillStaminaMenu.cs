@@ -11,8 +11,7 @@ public class RefillStaminaMenu : BaseMenu
 	
 	public override void Open()
 	{
-		// The displayed cost of 1 must stay in step with the hard-coded 1u below.
-		costLabel.text = "x " + 1.ToString("N0");
+		costLabel.text = "x " + Constants.REFILL_STAMINA_ROYALCOIN_COST.ToString("N0");
 		
 		base.Open();
 	}
@@ -21,9 +20,9 @@ public class RefillStaminaMenu : BaseMenu
 	{
 		// Coins are removed before the refill. When the player is short, the in-app header is set
 		// before that menu is pushed.
-		if( ActorManager.Player.HasEnoughRoyalCoins(1u) )
+		if( ActorManager.Player.HasEnoughRoyalCoins(Constants.REFILL_STAMINA_ROYALCOIN_COST) )
 		{
-			ActorManager.Player.RemoveRoyalCoins(1u);
+			ActorManager.Player.RemoveRoyalCoins(Constants.REFILL_STAMINA_ROYALCOIN_COST);
 			ActorManager.Player.RefillStamina();
 			InterfaceManager.GetInstance().PopMenu();
 		}

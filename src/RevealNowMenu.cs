@@ -34,9 +34,7 @@ public class RevealNowMenu : BaseMenu
 		{
 			InitializeItems();
 			
-			// Must match the 1u charged in IdentifyLoot.
-			int royalCoinCost = 1;
-			costLabel.text = "x " + royalCoinCost.ToString("N0");
+			costLabel.text = "x " + Constants.REVEAL_LOOT_ROYALCOIN_COST.ToString("N0");
 			base.Open();
 		}
 		else
@@ -115,7 +113,7 @@ public class RevealNowMenu : BaseMenu
 		
 		// Item level is the player's level plus 3, capped at 40. Level 10 gives 13, and levels 37
 		// and above give 40.
-		int itemLevel = Mathf.Min(ActorManager.Player.Stats.CurrentLevel + 3, 40);
+		int itemLevel = Mathf.Min(ActorManager.Player.Stats.CurrentLevel + Constants.INAPP_ITEM_LEVEL_DIFFERENCE, Constants.MAX_PLAYER_LEVEL);
 		LootManager.ItemQuality quality = LootManager.RollForQuality_Random_NoCommonOrMagic();
 		
 		InvBaseItem rolledItem = null;
@@ -143,23 +141,23 @@ public class RevealNowMenu : BaseMenu
 		switch(item.quality)
 		{
 		case LootManager.ItemQuality.Magic:
-			return 2;
+			return Constants.MAGIC_ITEM_COST;
 		case LootManager.ItemQuality.Rare:
-			return 4;
+			return Constants.RARE_ITEM_COST;
 		case LootManager.ItemQuality.Epic:
-			return 7;
+			return Constants.EPIC_ITEM_COST;
 		case LootManager.ItemQuality.Legendary:
-			return 10;
+			return Constants.LEGENDARY_ITEM_COST;
 		default:
 			return 0;
 		}
 	}
 	void IdentifyLoot()
 	{
-		if( ActorManager.Player.HasEnoughRoyalCoins( 1u ) )
+		if( ActorManager.Player.HasEnoughRoyalCoins( Constants.REVEAL_LOOT_ROYALCOIN_COST ) )
 		{
 			FlurryAndroid.logEvent("identified_early");
-			ActorManager.Player.RemoveRoyalCoins(1u);
+			ActorManager.Player.RemoveRoyalCoins(Constants.REVEAL_LOOT_ROYALCOIN_COST);
 			InterfaceManager.GetInstance().PushMenu(InterfaceManager.MenuType.ClaimLootCache, null, null);
 		}
 		else

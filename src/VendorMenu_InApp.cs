@@ -254,13 +254,13 @@ public class VendorMenu_InApp : VendorMenu_Base
     switch (quality)
     {
       case LootManager.ItemQuality.Magic:
-        return 1;
+        return Constants.MAGIC_CHEST_COST;
       case LootManager.ItemQuality.Rare:
-        return 2;
+        return Constants.RARE_CHEST_COST;
       case LootManager.ItemQuality.Epic:
-        return 4;
+        return Constants.EPIC_CHEST_COST;
       case LootManager.ItemQuality.Legendary:
-        return 7;
+        return Constants.LEGENDARY_CHEST_COST;
     }
 
     return 1;
