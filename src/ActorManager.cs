@@ -207,7 +207,7 @@ public class ActorManager : MonoBehaviour {
 	/// Uses a default range of 25 units.
 	/// </summary>
 	public CombatActor GetEnemyBestLineOfSight(Vector3 pos, Vector3 direction, float minimumDotProduct = 0.5f) {
-		return GetEnemyBestLineOfSight(pos, direction, minimumDotProduct, 25.0f);
+		return GetEnemyBestLineOfSight(pos, direction, minimumDotProduct, Constants.MAX_SIGHT_RANGE);
 	}
 	
 	public CombatActor GetEnemyBestLineOfSight(Vector3 pos, Vector3 direction, float minimumDotProduct, float maxRange) {

@@ -755,7 +755,7 @@ public class LootManager : MonoBehaviour
 				// Drops within 30 units of the player get a pooled BaseDrop. Drops further away
 				// give theirs back to the pool and keep only position and rotation, so the number
 				// of live objects follows what is nearby rather than everything dropped.
-				if ( Vector3.Distance( ActorManager.Player.transform.position, lootDrop.Value.position ) <= 30f ) // gather all in distance
+				if ( Vector3.Distance( ActorManager.Player.transform.position, lootDrop.Value.position ) <= Constants.LOOT_VISIBLE_RANGE ) // gather all in distance
 				{
 					if ( ! lootDrop.Value.beingRendered ) //should be rendered, is not rendered
 					{
@@ -3362,7 +3362,7 @@ public class LootManager : MonoBehaviour
                 // Only drops that are close, on screen and not already in an animation count. A
                 // drop produced by an earlier consume is never fed back in, so consumes do not
                 // chain.
-                if ( Vector3.Distance( ActorManager.Player.transform.position, lootDrop.Value.position ) <= 30f
+                if ( Vector3.Distance( ActorManager.Player.transform.position, lootDrop.Value.position ) <= Constants.LOOT_VISIBLE_RANGE
                     && lootDrop.Value.beingRendered && !lootDrop.Value.controlledByConsume && !lootDrop.Value.isResultOfConsume
                     && lootDrop.Value.drop != null && !lootDrop.Value.drop.needFree )
                 {

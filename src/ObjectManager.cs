@@ -54,7 +54,7 @@ public class ObjectManager : MonoBehaviour
 	
 	public BaseObject[] GetAllObjectsInLineOfSight(Vector3 pos, Vector3 direction, float minimumDotProduct)
 	{
-		return GetAllObjectsInLineOfSight(pos, direction, minimumDotProduct, 25f);
+		return GetAllObjectsInLineOfSight(pos, direction, minimumDotProduct, Constants.MAX_SIGHT_RANGE);
 	}
 	
 	public BaseObject[] GetAllObjectsInLineOfSight(Vector3 pos, Vector3 direction, float minimumDotProduct, float maxRange)
