@@ -235,7 +235,7 @@ public class Enemy_DimensionalRift_Boss : Enemy_DimensionalRift_Boss_Base
         if (ActorManager.Player.IsDead())
             ActorManager.Player.Respawn(DeathMenu.RespawnLocation.HERE);
         else
-            StatusEffectManager.GetInstance().RemoveAllDebuffsOnActor((CombatActor)ActorManager.Player);
+            StatusEffectManager.GetInstance().RemoveAllDebuffsOnActor(ActorManager.Player);
         
         AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, (AudioClip)ResourceManager.GetResource("Sounds/DimensionalRift/Boss/dimensional_rift_boss_sfx_Death"));
         

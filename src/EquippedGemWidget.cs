@@ -123,7 +123,7 @@ public class EquippedGemWidget : UINavigableControl
 		{
 			if (InterfaceManager.GetInstance().gemMenu.inventoryTable.children.Count > 0)
 			{
-				InputManager.Instance.SetCurrentButton((InterfaceManager.GetInstance().gemMenu.inventoryTable.children[0] as Component).GetComponent<InventoryGemWidget>() );
+				InputManager.Instance.SetCurrentButton(InterfaceManager.GetInstance().gemMenu.inventoryTable.children[0].GetComponent<InventoryGemWidget>() );
 			}
 			else
 			{

@@ -1549,7 +1549,7 @@ public class InputManager : IgnoreTimeScale
 		{
 			//Let the joystick get input first
 			if(InterfaceManager.GetInstance().HUD != null && InterfaceManager.GetInstance().HUD.Joystick && InterfaceManager.GetInstance().HUD.Joystick.IsEnabled)
-				InterfaceManager.GetInstance().HUD.Joystick.gameObject.SendMessage("OnClick", (object)null, SendMessageOptions.DontRequireReceiver);
+				InterfaceManager.GetInstance().HUD.Joystick.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 			
 			//if we're not in gameplay, we don't care anymore
 			if(InterfaceManager.GetInstance().currentMenuType != InterfaceManager.MenuType.None)

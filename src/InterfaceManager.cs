@@ -1450,8 +1450,8 @@ public class InterfaceManager : MonoBehaviour
 			
 			// Half height is the base scale times the label's relative size, divided by two, in
 			// the parent's local units.
-			float necr1BottomPos = necr1.transform.localPosition.y - (necr1.BaseScale.y * (float)necr1.Text.relativeSize.y / 2f);
-			float necr2TopPos = necr2.transform.localPosition.y + (necr2.BaseScale.y * (float)necr2.Text.relativeSize.y / 2f);
+			float necr1BottomPos = necr1.transform.localPosition.y - (necr1.BaseScale.y * necr1.Text.relativeSize.y / 2f);
+			float necr2TopPos = necr2.transform.localPosition.y + (necr2.BaseScale.y * necr2.Text.relativeSize.y / 2f);
 			
 			if (necr1BottomPos < necr2TopPos)
 			{

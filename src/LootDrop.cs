@@ -241,7 +241,7 @@ public class LootDrop : BaseDrop
     {
         Vector3 origin = SoldaTia.WorldToInterfacePoint(originPos);
         Vector3 destination = InterfaceManager.GetInstance().HUD.treasureCacheParent.transform.position;
-        GameObject particleObj = ParticleManager.GetInstance().SpawnParticle("Particles/ChestPickupParticle", origin, Quaternion.identity, true) as GameObject;
+        GameObject particleObj = ParticleManager.GetInstance().SpawnParticle("Particles/ChestPickupParticle", origin, Quaternion.identity, true);
         ReuseableParticle r = particleObj.GetComponent<ReuseableParticle>();
         // Finishes only on reaching the destination; if that point keeps moving away the loop
         // keeps running.

@@ -1217,7 +1217,7 @@ public class LootManager : MonoBehaviour
         {
             drop.gameObject.SetActive(true);
 
-            DroppedLootContainer newItem = new DroppedLootContainer{ drop = drop as BaseDrop, beingRendered = true, item = item, position = spawnPos, rotation = Quaternion.identity };
+            DroppedLootContainer newItem = new DroppedLootContainer{ drop = drop, beingRendered = true, item = item, position = spawnPos, rotation = Quaternion.identity };
             if ( newItem != null )
             {
                 // Initialize receives the current _lootId, and AddLootDrop stores the drop under
@@ -1283,7 +1283,7 @@ public class LootManager : MonoBehaviour
         {
             drop.gameObject.SetActive(true);
             
-            DroppedGoldContainer newItem = new DroppedGoldContainer{ drop = drop as BaseDrop, beingRendered = true, amount = amount, position = spawnPos, rotation = Quaternion.identity };
+            DroppedGoldContainer newItem = new DroppedGoldContainer{ drop = drop, beingRendered = true, amount = amount, position = spawnPos, rotation = Quaternion.identity };
             // This step has the same id contract as item drops: Initialize must run before
             // AddGoldDrop advances the counter.
             newItem.drop.Initialize( newItem.amount, newItem.position, newItem.rotation, _instance._lootId, true );
@@ -3505,13 +3505,13 @@ public class LootManager : MonoBehaviour
     private IEnumerator ConsumeRoutine ( DroppedLootContainer[] consumed, DroppedLootContainer awarded, int consumeValue )
     {
         // Make sure booty can not roll/whatever - I don't know why I used the nav mesh agent for that
-        if ( ((Component)awarded.drop).GetComponent< NavMeshAgent >() )
+        if ( awarded.drop.GetComponent< NavMeshAgent >() )
         {
-            ((Behaviour)((Component)awarded.drop).GetComponent< NavMeshAgent >()).enabled = false;
+            awarded.drop.GetComponent< NavMeshAgent >().enabled = false;
         }
 
         // Lift the loot drop object off of the ground
-        ((Component)awarded.drop).transform.position = new Vector3( awarded.position.x, awarded.position.y + 50f, awarded.position.z );
+        awarded.drop.transform.position = new Vector3( awarded.position.x, awarded.position.y + 50f, awarded.position.z );
 
         // Show hud meter, set to 0
         InterfaceManager.GetInstance().HUD.ShowConsumeMeter(false);
@@ -3606,10 +3606,10 @@ public class LootManager : MonoBehaviour
 
             moveTime -= Time.deltaTime;
             float fuzzyTime = FuzzyLogic.IsItMin( moveTime, 0, 0.5f, true );
-            Vector3 pos = ((Component)awarded.drop).transform.position;
+            Vector3 pos = awarded.drop.transform.position;
             pos.y = SoldaTia.Ease( SoldaTia.EasingMode.EaseInQuad, awarded.position.y + 50f, -50f, fuzzyTime );
 
-            ((Component)awarded.drop).transform.position = pos;
+            awarded.drop.transform.position = pos;
 
             if ( sliderVal > 0 )
             {
@@ -3621,9 +3621,9 @@ public class LootManager : MonoBehaviour
         }
 
         // Reset loot drop to ground
-        if ( ((Component)awarded.drop).GetComponent< NavMeshAgent >() ) // make sure it can roll around again - I don't know why I used the nav mesh agent for that
+        if ( awarded.drop.GetComponent< NavMeshAgent >() ) // make sure it can roll around again - I don't know why I used the nav mesh agent for that
         {
-            ((Behaviour)((Component)awarded.drop).GetComponent< NavMeshAgent >()).enabled = true;
+            awarded.drop.GetComponent< NavMeshAgent >().enabled = true;
         }
 
         // Unlock system / Free loop object if someone else wants it
@@ -3631,7 +3631,7 @@ public class LootManager : MonoBehaviour
         {
             // The stored position is updated to the player's current spot before the lock is
             // released, so the next Tick renders it there.
-            awarded.position = ((Component)ActorManager.Player).transform.position;
+            awarded.position = ActorManager.Player.transform.position;
             awarded.controlledByConsume = false;
         }
 

@@ -179,13 +179,13 @@ public class MeleeEnemy_Cave_Alpha : MeleeEnemy {
 
         // Effects are only spawned if missing, so repeated enrages do not pile up trails or auras.
         if( !_enrageTrail_left ) {
-            _enrageTrail_left = (GameObject)ParticleManager.GetInstance().SpawnParticle( ResourceManager.GetResource( "Particles/CaveAlpha_EnrageTrail" ), offHand.transform.position, Quaternion.identity, offHand );
+            _enrageTrail_left = ParticleManager.GetInstance().SpawnParticle( ResourceManager.GetResource( "Particles/CaveAlpha_EnrageTrail" ), offHand.transform.position, Quaternion.identity, offHand );
         }
         if( !_enrageTrail_right ) {        
-            _enrageTrail_right = (GameObject)ParticleManager.GetInstance().SpawnParticle( ResourceManager.GetResource( "Particles/CaveAlpha_EnrageTrail" ), mainHand.transform.position, Quaternion.identity, mainHand );
+            _enrageTrail_right = ParticleManager.GetInstance().SpawnParticle( ResourceManager.GetResource( "Particles/CaveAlpha_EnrageTrail" ), mainHand.transform.position, Quaternion.identity, mainHand );
         }
         if( !_enrageAura ) {        
-            _enrageAura = (GameObject)ParticleManager.GetInstance().SpawnParticle( ResourceManager.GetResource( "Particles/CaveAlpha_EnrageAura" ), base.transform.position, Quaternion.identity, base.transform );
+            _enrageAura = ParticleManager.GetInstance().SpawnParticle( ResourceManager.GetResource( "Particles/CaveAlpha_EnrageAura" ), base.transform.position, Quaternion.identity, base.transform );
         }
 
         // The looping sound plays each call, while EndEnrage stops the loop once by clip name.

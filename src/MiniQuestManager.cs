@@ -298,7 +298,7 @@ public static class MiniQuestManager
 	{
 		// Cast to UnityEngine.Object so Unity's overloaded equality also treats destroyed objects
 		// as null.
-		if((UnityEngine.Object)enemy == (UnityEngine.Object)null)
+		if(enemy == null)
 			return;
 		
 		// May be null; only the kill counters below check for that.
@@ -383,7 +383,7 @@ public static class MiniQuestManager
 	
 	private static void OnBreakableSmashed(BreakableObject obj)
 	{
-		if((UnityEngine.Object)obj != (UnityEngine.Object)null)
+		if(obj != null)
 		{
 			IncrementMiniQuest(_miniQuestDict["janeSmash_rank1"], 1);
 			IncrementMiniQuest(_miniQuestDict["janeSmash_rank2"], 1);

@@ -132,7 +132,7 @@ public class Mover : IgnoreTimeScale
 
         if (_currentIdx > -1 && _currentIdx < movementPath.Length)
         {
-            _currentPath = (MovePath)movementPath[_currentIdx];
+            _currentPath = movementPath[_currentIdx];
             _currentMovementDuration = 0;
             _currentDelay = 0;
 

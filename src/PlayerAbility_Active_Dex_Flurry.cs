@@ -344,7 +344,7 @@ public class PlayerAbility_Active_Dex_Flurry : PlayerAbility_Active
             else
             {
                     // we only check this if the trigger delay is complete
-                    if (!_owner.AbilityIsQueued((PlayerAbility_Active)this))
+                    if (!_owner.AbilityIsQueued(this))
                     {
                         // Once the delay is over, releasing the button (ability no longer queued)
                         // ends the channel.
@@ -426,7 +426,7 @@ public class PlayerAbility_Active_Dex_Flurry : PlayerAbility_Active
             // Slow, sound and blood are applied only when the hit is accepted.
             if (actor.WillTakeDamage(_owner, _newDamage, true, true))
             {
-                _owner.OnDamageInflicted(actor, (PlayerAbility_Active)this, ref _newDamage, wasCrit, 1f);
+                _owner.OnDamageInflicted(actor, this, ref _newDamage, wasCrit, 1f);
 
                 StatusEffectManager.GetInstance().AddDebuff(_owner, actor, Debuff.DebuffType.SLOW, SLOW_DURATION, MOVEMENT_SPEED_REDUCTION, null, null);
 

@@ -418,7 +418,7 @@ public class PlayerAbility_Active_Dex_PoisonDagger : PlayerAbility_Active
             int _newDamage = CalculateDamage(GetDamageAmount(CurrentLevel), out wasCrit);
             if (actor.WillTakeDamage(_owner, _newDamage, true, true))
             {
-                _owner.OnDamageInflicted(actor, (PlayerAbility_Active)this, ref _newDamage, wasCrit, 1f);
+                _owner.OnDamageInflicted(actor, this, ref _newDamage, wasCrit, 1f);
 
                 if (actor is Enemy)
                 {

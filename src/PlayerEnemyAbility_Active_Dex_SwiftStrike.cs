@@ -520,8 +520,8 @@ public class PlayerEnemyAbility_Active_Dex_SwiftStrike : PlayerEnemyAbility_Acti
 
 	private IEnumerator ParticleRoutine(float duration, bool renderRight, bool renderLeft)
 	{
-		GameObject l_sprite = (renderLeft && _leftHandSprite ? _leftHandSprite.GetComponentInChildren<Renderer>().gameObject : null) as GameObject;
-		GameObject r_sprite = (renderRight && _rightHandSprite ? _rightHandSprite.GetComponentInChildren<Renderer>().gameObject : null) as GameObject;
+		GameObject l_sprite = renderLeft && _leftHandSprite ? _leftHandSprite.GetComponentInChildren<Renderer>().gameObject : null;
+		GameObject r_sprite = renderRight && _rightHandSprite ? _rightHandSprite.GetComponentInChildren<Renderer>().gameObject : null;
 
 		Color c = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		

@@ -237,7 +237,7 @@ public class PlayerEnemyAbility_Active_Int_Windstorm : PlayerEnemyAbility_Active
 	{
 		StatusEffectManager.GetInstance().AddDebuff( actor, 
 				Debuff.DebuffType.STUN, 
-				(string)null,
-				(Transform)null );
+				null,
+				null );
 	}
 }

@@ -201,25 +201,25 @@ public class PlayerEnemyAbility_Active_Str_Charge : PlayerEnemyAbility_Active
 		_prevPos = _originalPos;
 
 		// Set up charge effect
-        _backTrail = (GameObject) ParticleManager.GetInstance().SpawnParticle( 
+        _backTrail = ParticleManager.GetInstance().SpawnParticle( 
 																				_triggerParticleResource, 
 																				_owner.characterCenter.position, 
 																				Quaternion.identity );
 		_backTrail.transform.parent = _owner.characterCenter;
 		
-		_offhandTrail = (GameObject) ParticleManager.GetInstance().SpawnParticle( 
+		_offhandTrail = ParticleManager.GetInstance().SpawnParticle( 
 																				_triggerParticleResource, 
 																				_owner.offHand.position, 
 																				Quaternion.identity );
 		_offhandTrail.transform.parent = _owner.offHand;
 		
-		_mainhandTrail = (GameObject) ParticleManager.GetInstance().SpawnParticle( 
+		_mainhandTrail = ParticleManager.GetInstance().SpawnParticle( 
 																				_triggerParticleResource, 
 																				_owner.mainHand.position, 
 																				Quaternion.identity );
 		_mainhandTrail.transform.parent = _owner.mainHand;
 		
-		_feetTrail = (GameObject) ParticleManager.GetInstance().SpawnParticle( 
+		_feetTrail = ParticleManager.GetInstance().SpawnParticle( 
 																				_triggerParticleResource, 
 																				_owner.transform.position, 
 																				Quaternion.identity );
@@ -310,8 +310,8 @@ public class PlayerEnemyAbility_Active_Str_Charge : PlayerEnemyAbility_Active
 				StatusEffectManager.GetInstance().AddDebuff( actor, 
 					Debuff.DebuffType.STUN, 
 					STUN_DURATION,
-					(string)null,
-					(Transform)null );
+					null,
+					null );
 				
 				// Play random sound effect
 				int soundIndex = NGUITools.RandomRange( 1, 2 );            

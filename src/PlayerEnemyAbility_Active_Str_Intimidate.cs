@@ -244,15 +244,15 @@ public class PlayerEnemyAbility_Active_Str_Intimidate : PlayerEnemyAbility_Activ
 				Debuff.DebuffType.SLOW, 
 			    slowTime,
 				MOVEMENT_SPEED_REDUCTION, 
-				(string)null,
-				(Transform)null );
+				null,
+				null );
 			
 			StatusEffectManager.GetInstance().AddDebuff( _owner, actor, 
 				Debuff.DebuffType.ARMOR, 
 			    slowTime,
 				GetArmorReduction(CurrentLevel),
-				(string)null,
-				(Transform)null );
+				null,
+				null );
 		}
 	}
 }

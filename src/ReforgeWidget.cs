@@ -83,14 +83,14 @@ public class ReforgeWidget : BaseWidget
         {
             // Compared as object references so the label stays only when this exact instance is
             // equipped in either hand.
-            if ((object)ActorManager.Player.equipment.GetItemFromSlot(LootManager.ItemSlot.MainHand) != (object)_item && (object)ActorManager.Player.equipment.GetItemFromSlot(LootManager.ItemSlot.OffHand) != (object)_item)
+            if (ActorManager.Player.equipment.GetItemFromSlot(LootManager.ItemSlot.MainHand) != _item && ActorManager.Player.equipment.GetItemFromSlot(LootManager.ItemSlot.OffHand) != _item)
             {
                 equippedLabel.enabled = false;
             }
         }
         else if (_item is InvEquipmentItem)
         {
-            if ((object)ActorManager.Player.equipment.GetItemFromSlot(((InvEquipmentItem)_item as InvEquipmentItem).Slot) != (object)_item)
+            if (ActorManager.Player.equipment.GetItemFromSlot(((InvEquipmentItem)_item).Slot) != _item)
             {
                 equippedLabel.enabled = false;
             }

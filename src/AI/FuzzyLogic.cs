@@ -167,11 +167,11 @@ namespace AI
 			float result = 0.0f;
 			for (int behaviorIndex = 0; behaviorIndex < NUM_BEHAVIORS; behaviorIndex++)
 			{
-				float behaviorResult = (float)behaviors[behaviorIndex];
+				float behaviorResult = behaviors[behaviorIndex];
 
 				for (int condIndex = 0; condIndex < NUM_CONDITIONS; condIndex++)
 				{
-					float conditionResult = (float)conditions[condIndex];
+					float conditionResult = conditions[condIndex];
 					int mask = 1 << condIndex;
 
 					// Bit n of the behavior index selects whether condition n is taken as is (bit
@@ -222,7 +222,7 @@ namespace AI
 			float total = 0.0f;
 			for (int i = 0; i < nNumConclusions; i++)
 			{
-				total += (float)conclusions[i];
+				total += conclusions[i];
 			}
 
 			// if they are all zeroed out, then no state is chosen.
