@@ -1445,18 +1445,18 @@ public class InterfaceManager : MonoBehaviour
 		int i = ctc.activeCombatText.Count - 2;
 		for (int j = i; j > -1; j--)
 		{
-			ScrollingCombatText necr1 = ctc.activeCombatText[j];
-			ScrollingCombatText necr2 = ctc.activeCombatText[j + 1];
+			ScrollingCombatText olderText = ctc.activeCombatText[j];
+			ScrollingCombatText newerText = ctc.activeCombatText[j + 1];
 			
 			// Half height is the base scale times the label's relative size, divided by two, in
 			// the parent's local units.
-			float necr1BottomPos = necr1.transform.localPosition.y - (necr1.BaseScale.y * necr1.Text.relativeSize.y / 2f);
-			float necr2TopPos = necr2.transform.localPosition.y + (necr2.BaseScale.y * necr2.Text.relativeSize.y / 2f);
+			float olderBottomPos = olderText.transform.localPosition.y - (olderText.BaseScale.y * olderText.Text.relativeSize.y / 2f);
+			float newerTopPos = newerText.transform.localPosition.y + (newerText.BaseScale.y * newerText.Text.relativeSize.y / 2f);
 			
-			if (necr1BottomPos < necr2TopPos)
+			if (olderBottomPos < newerTopPos)
 			{
-				necr1.yOffset += necr2TopPos - necr1BottomPos;
-				necr1.UpdatePosition();
+				olderText.yOffset += newerTopPos - olderBottomPos;
+				olderText.UpdatePosition();
 			}
 		}
 	}
