@@ -300,13 +300,13 @@ public class PlayerAbility_Active_Str_Intimidate : PlayerAbility_Active
     {
         _energyCost = GetEnergyCost(CurrentLevel);
         base.OnActivate();
-        GameObject bleh = ParticleManager.GetInstance().SpawnParticle(_triggerParticleReference, _owner.characterCenter.position, Quaternion.identity, true, _owner.transform, true);
+        GameObject particle = ParticleManager.GetInstance().SpawnParticle(_triggerParticleReference, _owner.characterCenter.position, Quaternion.identity, true, _owner.transform, true);
         
-        if (bleh)
+        if (particle)
         {
             // The visual grows to the diameter (twice the radius) so that it matches the trigger
             // sphere.
-            bleh.GetComponent<Scaler>().endScale = new Vector3(GetRange_Internal(CurrentLevel)*2.0f, GetRange_Internal(CurrentLevel)*2.0f, GetRange_Internal(CurrentLevel)*2.0f);
+            particle.GetComponent<Scaler>().endScale = new Vector3(GetRange_Internal(CurrentLevel)*2.0f, GetRange_Internal(CurrentLevel)*2.0f, GetRange_Internal(CurrentLevel)*2.0f);
         }
 
         AudioManager.GetInstance().PlaySound(_owner.transform, (AudioClip)ResourceManager.GetResource("Sounds/Jane/Str Abilities/Jane_Ability_sfx_roar"), 1, 1, 0);
