@@ -82,10 +82,10 @@ public static class ResourceManager {
 	public static void ClearAllResources()
 	{
 		// Duplicate the entry dictionary to ensure we don't have a collection modified error.
-		var dictionaryCopy = _resourceDictionary.Keys.ToList();
+		var keysCopy = _resourceDictionary.Keys.ToList();
 		
 		// Set each instance to null...
-		foreach(var entry in dictionaryCopy) {
+		foreach(var entry in keysCopy) {
 			// This writes values only over a copied key list, so the keys are not changed while
 			// enumerating.
 			_resourceDictionary[entry] = null;

@@ -86,25 +86,25 @@ public class SpawnEnemyMessenger : MonoBehaviour {
 						// Weights in order ranged, melee, magic, alpha, pack, swarm. Pack is
 						// always 0 and alpha gets 0.2, so with all flags set alpha is picked about
 						// 0.2 in 4.2 times.
-						float[] levels = new float[6];
+						float[] typeWeights = new float[6];
 						if(spawnContainers[i].ranged)
-							levels[0] = 1;
+							typeWeights[0] = 1;
 						if(spawnContainers[i].melee)
-							levels[1] = 1;
+							typeWeights[1] = 1;
 						if(spawnContainers[i].magic)
 							if(Application.loadedLevel != Constants.JUNGLE_01)
-								levels[2]=1;
+								typeWeights[2]=1;
 							else
-								levels[2]=0;
+								typeWeights[2]=0;
 						if(spawnContainers[i].alpha)
-							levels[3]=0.2f;
-						levels[4]=0;
+							typeWeights[3]=0.2f;
+						typeWeights[4]=0;
 						if(spawnContainers[i].swarm)
-							levels[5]=1;
+							typeWeights[5]=1;
 							
 						// ChooseState returns an index from 0 to 5, and the +1 skips
 						// EnemyType.None.
-						typeToSpawn=(Enemy.EnemyType)(AI.FuzzyLogic.ChooseState(levels.Length,levels,true)+1);
+						typeToSpawn=(Enemy.EnemyType)(AI.FuzzyLogic.ChooseState(typeWeights.Length,typeWeights,true)+1);
 						break;
 					case SpawnType.Alpha:
 						typeToSpawn = Enemy.EnemyType.Alpha;

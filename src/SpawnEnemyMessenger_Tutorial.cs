@@ -77,23 +77,23 @@ public class SpawnEnemyMessenger_Tutorial : MonoBehaviour {
 					spawnContainers[i].enemyType = SpawnType.Random;
 				switch(spawnContainers[i].enemyType) {
 					case SpawnType.Random:
-						float[] levels = new float[6];
+						float[] typeWeights = new float[6];
 						if(spawnContainers[i].ranged)
-							levels[0] = 1;
+							typeWeights[0] = 1;
 						if(spawnContainers[i].melee)
-							levels[1] = 1;
+							typeWeights[1] = 1;
 						if(spawnContainers[i].magic)
 							if(Application.loadedLevel != Constants.JUNGLE_01)
-								levels[2]=1;
+								typeWeights[2]=1;
 							else
-								levels[2]=0;
+								typeWeights[2]=0;
 						if(spawnContainers[i].alpha)
-							levels[3]=0.2f;
-						levels[4]=0;
+							typeWeights[3]=0.2f;
+						typeWeights[4]=0;
 						if(spawnContainers[i].swarm)
-							levels[5]=1;
+							typeWeights[5]=1;
 							
-						typeToSpawn=(Enemy.EnemyType)(AI.FuzzyLogic.ChooseState(levels.Length,levels,true)+1);
+						typeToSpawn=(Enemy.EnemyType)(AI.FuzzyLogic.ChooseState(typeWeights.Length,typeWeights,true)+1);
 						break;
 					case SpawnType.Alpha:
 						typeToSpawn = Enemy.EnemyType.Alpha;

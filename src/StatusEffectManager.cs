@@ -347,12 +347,12 @@ using UnityEngine;
                 _affectedActors.Add(debuffToAdd.AffectedActorName, new StatusEffectContainer());
 
             //set when the new status effect should be thrown out instead of added
-            bool canAddStatusEffect = false;
+            bool discardNewEffect = false;
 
             //gather the container for this actor
             StatusEffectContainer debuffContainer = _affectedActors[debuffToAdd.AffectedActorName];
 
-            // True for canAddStatusEffect means the new debuff is discarded and only its particle
+            // True for discardNewEffect means the new debuff is discarded and only its particle
             // destroyed. False, the default, means it is appended and OnAdd runs. A debuff of a
             // type the actor doesn't have yet is always added.
             if (debuffContainer._activeDebuffs.Count > 0)
@@ -376,7 +376,7 @@ using UnityEngine;
                         {
                             // From here on the existing effect's response decides, not the new
                             // one's. A type match with a different name falls through and leaves
-                            // canAddStatusEffect unchanged.
+                            // discardNewEffect unchanged.
                             if (debuffContainer._activeDebuffs[i].DuplicateResponse == StatusEffect.DuplicateEffectResponse.REPLACE)
                             {
                                 //if it's LastsUntilCancelled or the current debuff lasts longer than the existing throw it out
@@ -386,25 +386,25 @@ using UnityEngine;
                                 }
                                 else //the existing one lasts longer, so the new one is thrown out
                                 {
-                                    canAddStatusEffect = true;
+                                    discardNewEffect = true;
                                 }
                             }
                             else if (debuffContainer._activeDebuffs[i].DuplicateResponse == StatusEffect.DuplicateEffectResponse.STACK)
                             {
-                                //add to stack of the existing debuff (canAddStatusEffect will thus be true but then not added to the effects changing the power)
+                                //add to stack of the existing debuff (discardNewEffect will thus be true but then not added to the effects changing the power)
                                 debuffContainer._activeDebuffs[i].AddToStack();
-                                canAddStatusEffect = true;
+                                discardNewEffect = true;
                             }
                             else if (debuffContainer._activeDebuffs[i].DuplicateResponse == StatusEffect.DuplicateEffectResponse.REFRESH)
                             {
                                 //take the new power and refresh the duration
                                 debuffContainer._activeDebuffs[i].Power = debuffToAdd.Power;
                                 debuffContainer._activeDebuffs[i].Refresh();
-                                canAddStatusEffect = true;
+                                discardNewEffect = true;
                             }
                             else if (debuffContainer._activeDebuffs[i].DuplicateResponse == StatusEffect.DuplicateEffectResponse.IGNORE)
                             {
-                                canAddStatusEffect = true; //it's not important due to the ignore rule, the existing one is left unaffected
+                                discardNewEffect = true; //it's not important due to the ignore rule, the existing one is left unaffected
                             }
                             // Only the newest matching name is handled, scanning from the end of
                             // the list. Any older duplicates stay untouched.
@@ -414,7 +414,7 @@ using UnityEngine;
                 }
             }
 
-            if (!canAddStatusEffect)
+            if (!discardNewEffect)
             {
                 debuffContainer._activeDebuffs.Add(debuffToAdd);
                 debuffToAdd.OnAdd();
@@ -623,7 +623,7 @@ using UnityEngine;
                 _affectedActors.Add(buffToAdd.AffectedActorName, new StatusEffectContainer());
 
             //set when the new status effect should be thrown out instead of added
-            bool canAddStatusEffect = false;
+            bool discardNewEffect = false;
 
             //gather the container for this actor
             StatusEffectContainer buffContainer = _affectedActors[buffToAdd.AffectedActorName];
@@ -655,32 +655,32 @@ using UnityEngine;
                                 }
                                 else //the existing one lasts longer, so the new one is thrown out
                                 {
-                                    canAddStatusEffect = true;
+                                    discardNewEffect = true;
                                 }
                             }
                             else if (buffContainer._activeBuffs[i].DuplicateResponse == StatusEffect.DuplicateEffectResponse.STACK)
                             {
-                                //add to stack of the existing buff (canAddStatusEffect will thus be true but then not added to the effects changing the power)
+                                //add to stack of the existing buff (discardNewEffect will thus be true but then not added to the effects changing the power)
                                 buffContainer._activeBuffs[i].AddToStack();
-                                canAddStatusEffect = true;
+                                discardNewEffect = true;
                             }
                             else if (buffContainer._activeBuffs[i].DuplicateResponse == StatusEffect.DuplicateEffectResponse.REFRESH)
                             {
                                 //take the new power and refresh the duration
                                 buffContainer._activeBuffs[i].Power = buffToAdd.Power;
                                 buffContainer._activeBuffs[i].Refresh();
-                                canAddStatusEffect = true;
+                                discardNewEffect = true;
                             }
                             else if (buffContainer._activeBuffs[i].DuplicateResponse == StatusEffect.DuplicateEffectResponse.IGNORE)
                             {
-                                canAddStatusEffect = true; //it's not important due to the ignore rule, the existing one is left unaffected
+                                discardNewEffect = true; //it's not important due to the ignore rule, the existing one is left unaffected
                             }
                         }
                     }
                 }
             }
 
-            if (!canAddStatusEffect)
+            if (!discardNewEffect)
             {
                 buffContainer._activeBuffs.Add(buffToAdd);
                 buffToAdd.OnAdd();
@@ -875,16 +875,16 @@ using UnityEngine;
             StatusEffectContainer container = _affectedActors[actor.name];
             if (container._activeDebuffs.Count > 0)
             {
-                List<Debuff> buffs = new List<Debuff>();
+                List<Debuff> debuffs = new List<Debuff>();
                 for (int i = 0; i < container._activeDebuffs.Count; i++)
                 {
                     if (container._activeDebuffs[i].TypeOfDebuff == debuffType)
                     {
-                        buffs.Add(container._activeDebuffs[i]);
+                        debuffs.Add(container._activeDebuffs[i]);
                     }
                 }
-                if (buffs.Count > 0)
-                    return buffs.ToArray();
+                if (debuffs.Count > 0)
+                    return debuffs.ToArray();
                 else
                     return null;
             }

@@ -244,19 +244,19 @@ public class VendorMenu_Blacksmith : VendorMenu_Base
 		{
 			for (int i = 0; i < widgets.Length; i++)
 			{
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(_reforgeWidgetResource);
-				vendorTable.children.Add(gameObject.transform);
-				gameObject.transform.parent = vendorTable.transform;
-				gameObject.transform.localPosition = Vector3.zero;
-				gameObject.transform.localScale = Vector3.one;
-				ReforgeWidget component = gameObject.GetComponent<ReforgeWidget>();
-				component.mainPanel.SetClipRangePartner(mainPanel);
-				component.Initialize(widgets[i].item, widgets[i].tier, widgets[i].slot, InvHeldEquipmentItem.HeldItemType.NONE);
+				GameObject widgetObj = (GameObject)UnityEngine.Object.Instantiate(_reforgeWidgetResource);
+				vendorTable.children.Add(widgetObj.transform);
+				widgetObj.transform.parent = vendorTable.transform;
+				widgetObj.transform.localPosition = Vector3.zero;
+				widgetObj.transform.localScale = Vector3.one;
+				ReforgeWidget widget = widgetObj.GetComponent<ReforgeWidget>();
+				widget.mainPanel.SetClipRangePartner(mainPanel);
+				widget.Initialize(widgets[i].item, widgets[i].tier, widgets[i].slot, InvHeldEquipmentItem.HeldItemType.NONE);
 				// The equipment list shows no gold cost on the row itself; the gem list keeps it.
-				component.goldIcon.gameObject.SetActive(value: false);
-				component.goldLabel.gameObject.SetActive(value: false);
-				component.mainHook.hookTo = BG;
-				SoldaTia.UpdateUIHooks(gameObject);
+				widget.goldIcon.gameObject.SetActive(value: false);
+				widget.goldLabel.gameObject.SetActive(value: false);
+				widget.mainHook.hookTo = BG;
+				SoldaTia.UpdateUIHooks(widgetObj);
 			}
 			vendorTable.repositionNow = true;
 		}
@@ -288,16 +288,16 @@ public class VendorMenu_Blacksmith : VendorMenu_Base
 		{
 			for (int j = 0; j < widgets.Length; j++)
 			{
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(_reforgeWidgetResource);
-				vendorTable.children.Add(gameObject.transform);
-				gameObject.transform.parent = vendorTable.transform;
-				gameObject.transform.localPosition = Vector3.zero;
-				gameObject.transform.localScale = Vector3.one;
-				ReforgeWidget component = gameObject.GetComponent<ReforgeWidget>();
-				component.mainPanel.SetClipRangePartner(mainPanel);
-				component.Initialize(widgets[j].item, widgets[j].tier, widgets[j].slot, InvHeldEquipmentItem.HeldItemType.NONE);
-				component.mainHook.hookTo = BG;
-				SoldaTia.UpdateUIHooks(gameObject);
+				GameObject widgetObj = (GameObject)UnityEngine.Object.Instantiate(_reforgeWidgetResource);
+				vendorTable.children.Add(widgetObj.transform);
+				widgetObj.transform.parent = vendorTable.transform;
+				widgetObj.transform.localPosition = Vector3.zero;
+				widgetObj.transform.localScale = Vector3.one;
+				ReforgeWidget widget = widgetObj.GetComponent<ReforgeWidget>();
+				widget.mainPanel.SetClipRangePartner(mainPanel);
+				widget.Initialize(widgets[j].item, widgets[j].tier, widgets[j].slot, InvHeldEquipmentItem.HeldItemType.NONE);
+				widget.mainHook.hookTo = BG;
+				SoldaTia.UpdateUIHooks(widgetObj);
 			}
 			vendorTable.repositionNow = true;
 		}
@@ -315,16 +315,16 @@ public class VendorMenu_Blacksmith : VendorMenu_Base
 		{
 			return null;
 		}
-		List<ReforgeWidgetContainer> list = new List<ReforgeWidgetContainer>();
+		List<ReforgeWidgetContainer> containers = new List<ReforgeWidgetContainer>();
 		for (int i = 0; i < equippedArray.Length; i++)
 		{
-			InvEquipmentItem invEquipmentItem = equippedArray[i];
-			if (invEquipmentItem != null && ((_currentSlotFilter == ReforgeType.Armor && !(invEquipmentItem is InvHeldEquipmentItem) && invEquipmentItem.Slot != LootManager.ItemSlot.Neck && invEquipmentItem.Slot != LootManager.ItemSlot.Ring) || (_currentSlotFilter == ReforgeType.Weapons && invEquipmentItem is InvHeldEquipmentItem)))
+			InvEquipmentItem item = equippedArray[i];
+			if (item != null && ((_currentSlotFilter == ReforgeType.Armor && !(item is InvHeldEquipmentItem) && item.Slot != LootManager.ItemSlot.Neck && item.Slot != LootManager.ItemSlot.Ring) || (_currentSlotFilter == ReforgeType.Weapons && item is InvHeldEquipmentItem)))
 			{
-				list.Add(new ReforgeWidgetContainer(invEquipmentItem, invEquipmentItem.tier, invEquipmentItem.Slot));
+				containers.Add(new ReforgeWidgetContainer(item, item.tier, item.Slot));
 			}
 		}
-		return list.ToArray();
+		return containers.ToArray();
 	}
 
 	/// <summary>
@@ -337,15 +337,15 @@ public class VendorMenu_Blacksmith : VendorMenu_Base
 		{
 			return null;
 		}
-		List<ReforgeWidgetContainer> list = new List<ReforgeWidgetContainer>();
+		List<ReforgeWidgetContainer> containers = new List<ReforgeWidgetContainer>();
 		for (int i = 0; i < gems.Length; i++)
 		{
 			if (gems[i].socketType == _gemFilter || gems[i].isPrismatic)
 			{
-				list.Add(new ReforgeWidgetContainer(gems[i]));
+				containers.Add(new ReforgeWidgetContainer(gems[i]));
 			}
 		}
-		return list.ToArray();
+		return containers.ToArray();
 	}
 
 	public void ShowReforgeOptionMenu(ReforgeWidget basedOn)
@@ -373,10 +373,10 @@ public class VendorMenu_Blacksmith : VendorMenu_Base
 		{
 			reforgeOptionMenu.Close();
 		}
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		dictionary.Add("armorSlot", item.Slot.ToString());
-		dictionary.Add("set", newTier.ToString());
-		FlurryAndroid.logEvent("reforge_Armor", dictionary);
+		Dictionary<string, string> flurryParameters = new Dictionary<string, string>();
+		flurryParameters.Add("armorSlot", item.Slot.ToString());
+		flurryParameters.Add("set", newTier.ToString());
+		FlurryAndroid.logEvent("reforge_Armor", flurryParameters);
 		ActorManager.Player.RemoveGold(cost);
 		playerGoldLabel.text = ActorManager.Player.GetGold().ToString("N0");
 		item.tier = newTier;
@@ -405,9 +405,9 @@ public class VendorMenu_Blacksmith : VendorMenu_Base
 		{
 			reforgeOptionMenu.Close();
 		}
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		dictionary.Add("gemType", gem.socketType.ToString());
-		FlurryAndroid.logEvent("reforge_Gem", dictionary);
+		Dictionary<string, string> flurryParameters = new Dictionary<string, string>();
+		flurryParameters.Add("gemType", gem.socketType.ToString());
+		FlurryAndroid.logEvent("reforge_Gem", flurryParameters);
 		ActorManager.Player.RemoveGold(cost);
 		playerGoldLabel.text = ActorManager.Player.GetGold().ToString("N0");
 		// The socket is saved before the reroll. The gem is taken out of it, rerolled and put
@@ -469,8 +469,8 @@ public class VendorMenu_Blacksmith : VendorMenu_Base
 			ActorManager.Player.equipment.Equip(item, LootManager.ItemSlot.MainHand);
 			if (item.RequiresTwoHands())
 			{
-				InvEquipmentItem itemFromSlot = ActorManager.Player.equipment.GetItemFromSlot(LootManager.ItemSlot.OffHand);
-				if (itemFromSlot != null)
+				InvEquipmentItem offHandItem = ActorManager.Player.equipment.GetItemFromSlot(LootManager.ItemSlot.OffHand);
+				if (offHandItem != null)
 				{
 					ActorManager.Player.equipment.Equip(null, LootManager.ItemSlot.OffHand);
 				}

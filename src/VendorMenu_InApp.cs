@@ -95,14 +95,14 @@ public class VendorMenu_InApp : VendorMenu_Base
   {
     royalCoinLabel.text = ActorManager.Player.GetRoyalCoins().ToString("N0");
 
-    Vector3 labelPosition = royalCoinLabel.transform.localPosition;
+    Vector3 iconPosition = royalCoinLabel.transform.localPosition;
     switch (royalCoinLabel.pivot)
     {
       case UIWidget.Pivot.Left:
       {
         // With a left pivot the text starts at the label's position, so the icon only needs half
         // its own width plus the gap.
-        labelPosition.x = royalCoinLabel.transform.localPosition.x - royalCoinIcon.transform.localScale.x / 2f - 2f;
+        iconPosition.x = royalCoinLabel.transform.localPosition.x - royalCoinIcon.transform.localScale.x / 2f - 2f;
         break;
       }
       case UIWidget.Pivot.Right:
@@ -110,19 +110,19 @@ public class VendorMenu_InApp : VendorMenu_Base
         // With a right pivot the text ends at the label's position, so its left edge is position
         // minus width times scale; e.g. x 100, width 40, scale 1 gives 60.
         float x = royalCoinLabel.transform.localPosition.x - royalCoinLabel.relativeSize.x * royalCoinLabel.transform.localScale.x;
-        labelPosition.x = x - royalCoinIcon.transform.localScale.x / 2f - 2f;
+        iconPosition.x = x - royalCoinIcon.transform.localScale.x / 2f - 2f;
         break;
       }
       default:
       {
         // Centered text reaches back half its scaled width; e.g. x 100, width 40, icon width 20
         // gives 100 - 20 - 10 - 2 = 68.
-        labelPosition.x = royalCoinLabel.transform.localPosition.x - royalCoinLabel.relativeSize.x * royalCoinLabel.transform.localScale.x / 2f - royalCoinIcon.transform.localScale.x / 2f - 2f;
+        iconPosition.x = royalCoinLabel.transform.localPosition.x - royalCoinLabel.relativeSize.x * royalCoinLabel.transform.localScale.x / 2f - royalCoinIcon.transform.localScale.x / 2f - 2f;
         break;
       }
     }
 
-    royalCoinIcon.transform.localPosition = labelPosition;
+    royalCoinIcon.transform.localPosition = iconPosition;
   }
 
   public void OnInAppPurchased(int rank)
@@ -219,13 +219,13 @@ public class VendorMenu_InApp : VendorMenu_Base
   private void OnPurchaseTreasureChest(LootManager.ItemQuality quality)
   {
     // Equal weights give each item type the same chance.
-    float ringChance = 1f;
-    float accChance = 1f;
+    float heldItemChance = 1f;
+    float armorChance = 1f;
     float gemChance = 1f;
 
     // Weight order is gem, armor, held item, so the returned index maps 0 to gem, 1 to armor and
     // anything else to a held item.
-    int itemType = AI.FuzzyLogic.ChooseState(3, new float[] { gemChance, accChance, ringChance }, true);
+    int itemType = AI.FuzzyLogic.ChooseState(3, new float[] { gemChance, armorChance, heldItemChance }, true);
     InvBaseItem item = null;
     if (itemType == 0)
     {

@@ -25,8 +25,7 @@ public class VendorWidget_Blacksmith : BaseWidget
 		{
 			descriptionLabel.text += " (Equipped)";
 		}
-		UILabel uILabel = descriptionLabel;
-		uILabel.text = uILabel.text + "\n[00FF00]" + item.Description + "[-]";
+		descriptionLabel.text += "\n[00FF00]" + item.Description + "[-]";
 	}
 
 	private void Reforge()
