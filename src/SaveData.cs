@@ -772,7 +772,7 @@ public static class SaveData {
 
 	private static IEnumerator CloudLoadRoutine()
 	{
-		float totalTimeMax = 1f * 60f;
+		float totalTimeMax = Constants.GOOGLE_PLAY_TIMEOUT;
 		float time = 0f;
 		while (time < totalTimeMax)
 		{

@@ -22,19 +22,19 @@ public abstract class VendorMenu_Base : BaseMenu
                 List<Transform> cards = table.children;
                 for (int i = 0; i < cards.Count; i++)
                 {
-                    UINavigableControl uinavigableControl = cards[i].GetComponent<T>().GetDefaultControl();
+                    UINavigableControl currentNavigable = cards[i].GetComponent<T>().GetDefaultControl();
                     // Spreads the scroll targets evenly from 0 to 1. With 5 cards, card 2 gets 2/4
                     // = 0.5. A single card gets 0, which avoids dividing by zero.
-                    uinavigableControl.Initialize(null, mainPanel.GetComponent<UIDraggablePanel>(), false, (cards.Count != 1) ? (i / (float)(cards.Count - 1)) : 0f);
+                    currentNavigable.Initialize(null, mainPanel.GetComponent<UIDraggablePanel>(), false, (cards.Count != 1) ? (i / (float)(cards.Count - 1)) : 0f);
                     // Builds a vertical chain. The first card has no up control, and each card
                     // becomes the down control of the card before it.
-                    uinavigableControl.OnUpControl = prevNavigable;
+                    currentNavigable.OnUpControl = prevNavigable;
                     if (prevNavigable != null)
                     {
-                        prevNavigable.OnDownControl = uinavigableControl;
+                        prevNavigable.OnDownControl = currentNavigable;
                     }
 
-                    prevNavigable = uinavigableControl;
+                    prevNavigable = currentNavigable;
                 }
 
                 InputManager.Instance.SetCurrentButton(cards[0].GetComponent<T>().GetDefaultControl());
@@ -151,15 +151,15 @@ public abstract class VendorMenu_Base : BaseMenu
             case UIWidget.Pivot.Left:
                 // Places the icon to the left of the label's left edge with a gap of 2. With label
                 // x 100 and icon scale 20, this gives 100 - 10 - 2 = 88.
-                localPosition.x = playerGoldLabel.transform.localPosition.x - this.goldIcon.transform.localScale.x / 2f - 2f;
+                localPosition.x = playerGoldLabel.transform.localPosition.x - this.goldIcon.transform.localScale.x / 2f - GOLD_ICON_OFFSET;
                 break;
 
             case UIWidget.Pivot.Right:
-                localPosition.x = playerGoldLabel.transform.localPosition.x - this.playerGoldLabel.relativeSize.x * this.playerGoldLabel.transform.localScale.x - this.goldIcon.transform.localScale.x / 2f - 2f;
+                localPosition.x = playerGoldLabel.transform.localPosition.x - this.playerGoldLabel.relativeSize.x * this.playerGoldLabel.transform.localScale.x - this.goldIcon.transform.localScale.x / 2f - GOLD_ICON_OFFSET;
                 break;
 
             default:
-                localPosition.x = playerGoldLabel.transform.localPosition.x - this.playerGoldLabel.relativeSize.x * this.playerGoldLabel.transform.localScale.x / 2f - this.goldIcon.transform.localScale.x / 2f - 2f;
+                localPosition.x = playerGoldLabel.transform.localPosition.x - this.playerGoldLabel.relativeSize.x * this.playerGoldLabel.transform.localScale.x / 2f - this.goldIcon.transform.localScale.x / 2f - GOLD_ICON_OFFSET;
                 break;
         };
 

@@ -129,15 +129,15 @@ public class GypsyWidget_PotionUpgrade : BaseWidget
 			// example, a label at x 100, 40 wide at scale 1, with an icon 10 wide, puts the icon
 			// at 100 - 20 - 5 - 2 = 73.
 			default:
-				localPosition.x = goldLabel.transform.localPosition.x - goldLabel.relativeSize.x * goldLabel.transform.localScale.x / 2f - goldIcon.transform.localScale.x / 2f - 2f;
+				localPosition.x = goldLabel.transform.localPosition.x - goldLabel.relativeSize.x * goldLabel.transform.localScale.x / 2f - goldIcon.transform.localScale.x / 2f - GOLD_ICON_OFFSET;
 				break;
 			// With a left pivot the label's x is its left edge, so no text width is subtracted.
 			case UIWidget.Pivot.Left:
-				localPosition.x = goldLabel.transform.localPosition.x - goldIcon.transform.localScale.x / 2f - 2f;
+				localPosition.x = goldLabel.transform.localPosition.x - goldIcon.transform.localScale.x / 2f - GOLD_ICON_OFFSET;
 				break;
 			// With a right pivot the whole scaled text width lies left of x.
 			case UIWidget.Pivot.Right:
-				localPosition.x = goldLabel.transform.localPosition.x - goldLabel.relativeSize.x * goldLabel.transform.localScale.x - goldIcon.transform.localScale.x / 2f - 2f;
+				localPosition.x = goldLabel.transform.localPosition.x - goldLabel.relativeSize.x * goldLabel.transform.localScale.x - goldIcon.transform.localScale.x / 2f - GOLD_ICON_OFFSET;
 				break;
 			}
 			goldIcon.transform.localPosition = localPosition;
@@ -298,13 +298,13 @@ public class GypsyWidget_Respec : BaseWidget
 			switch (goldLabel.pivot)
 			{
 			default:
-				localPosition.x = goldLabel.transform.localPosition.x - goldLabel.relativeSize.x * goldLabel.transform.localScale.x / 2f - goldIcon.transform.localScale.x / 2f - 2f;
+				localPosition.x = goldLabel.transform.localPosition.x - goldLabel.relativeSize.x * goldLabel.transform.localScale.x / 2f - goldIcon.transform.localScale.x / 2f - GOLD_ICON_OFFSET;
 				break;
 			case UIWidget.Pivot.Left:
-				localPosition.x = goldLabel.transform.localPosition.x - goldIcon.transform.localScale.x / 2f - 2f;
+				localPosition.x = goldLabel.transform.localPosition.x - goldIcon.transform.localScale.x / 2f - GOLD_ICON_OFFSET;
 				break;
 			case UIWidget.Pivot.Right:
-				localPosition.x = goldLabel.transform.localPosition.x - goldLabel.relativeSize.x * goldLabel.transform.localScale.x - goldIcon.transform.localScale.x / 2f - 2f;
+				localPosition.x = goldLabel.transform.localPosition.x - goldLabel.relativeSize.x * goldLabel.transform.localScale.x - goldIcon.transform.localScale.x / 2f - GOLD_ICON_OFFSET;
 				break;
 			}
 			goldIcon.transform.localPosition = localPosition;

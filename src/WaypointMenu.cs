@@ -168,7 +168,7 @@ public class WaypointMenu : BaseMenu
 		if( waypointArray != null && waypointArray.Length > 0 )
 		{
 			// Get the highest level waypoint found
-			highestLevelFound = 3;
+			highestLevelFound = Constants.TOWN_SCENE;
 			for( int i = 0; i < waypointArray.Length; i++ )
 			{
 				// The floor starts at 3, so level 3 is always unlocked and any found level above
@@ -177,7 +177,7 @@ public class WaypointMenu : BaseMenu
 			}
 			
 			// Cycle through waypoints list
-			for( int i = 3; i < 17; i++ )
+			for( int i = Constants.TOWN_SCENE; i < Constants.ARCTIC_01; i++ )
 			{
 				// Build/populate the waypoint widgets
 				GameObject newWidget = (GameObject) Instantiate( _widgetResource );
@@ -219,7 +219,7 @@ public class WaypointMenu : BaseMenu
 	private void UnlockAll()
 	{
 		// Add all levels to the waypoint list
-		for( int i = 3; i < 21; i++ )
+		for( int i = Constants.TOWN_SCENE; i < Constants.ARENA; i++ )
 		{
 			// Adds levels 3 to 20, which is wider than the 3 to 16 range shown in the table.
 			ActorManager.Player.AddLevelWaypoint( i );

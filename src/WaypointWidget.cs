@@ -21,7 +21,7 @@ public class WaypointWidget : BaseWidget
 		if( Application.loadedLevel == levelId ) titleLabel.text += " " + Localization.instance.Get( "currentWaypointLabel" );
 		
 		// Level 3 gets no monster level line.
-		if( levelId != 3 )
+		if( levelId != Constants.TOWN_SCENE )
 		{
 			int minLevel = Constants.GetEnemyMinLevel( levelId );
 			int maxLevel = Constants.GetEnemyMaxLevel( levelId );
@@ -63,7 +63,7 @@ public class WaypointWidget : BaseWidget
 		// Special locking when you get the newspaper, but haven't returned to town yet.
 		if( ( QuestManager.currentQuestObjective == QuestManager.QuestObjective.ENTER_JUNGLE_LVL_02 ||
 		      QuestManager.currentQuestObjective == QuestManager.QuestObjective.RETURN_TO_TOWN_02 ) &&
-			Application.loadedLevel == Constants.JUNGLE_02 && _levelId != 3 )
+			Application.loadedLevel == Constants.JUNGLE_02 && _levelId != Constants.TOWN_SCENE )
 		{
 			_isLocked = true;
 		}
@@ -82,7 +82,7 @@ public class WaypointWidget : BaseWidget
 		if ( !_isLocked && _levelId != Application.loadedLevel )
 		{
 			// Special allowance of the waypoint back to the real town prior to entering the Swamp (just for quest reasons)
-			if( _levelId == 3 && ( QuestManager.currentQuestObjective == QuestManager.QuestObjective.RETURN_TO_TOWN_01 || QuestManager.currentQuestObjective == QuestManager.QuestObjective.RETURN_TO_TOWN_02 ) )
+			if( _levelId == Constants.TOWN_SCENE && ( QuestManager.currentQuestObjective == QuestManager.QuestObjective.RETURN_TO_TOWN_01 || QuestManager.currentQuestObjective == QuestManager.QuestObjective.RETURN_TO_TOWN_02 ) )
 			{
 				ConfirmPort();
 				return;
