@@ -296,8 +296,7 @@ public static class MiniQuestManager
 	
 	private static void OnEnemyKilled(Enemy enemy)
 	{
-		// Cast to UnityEngine.Object so Unity's overloaded equality also treats destroyed objects
-		// as null.
+		// Unity's overloaded equality also treats destroyed objects as null.
 		if(enemy == null)
 			return;
 		

@@ -327,10 +327,9 @@ public class PlayerEnemyStats : CombatActorStats
     {
         get
         {
-            int x = _level;
             // Uses the same level-scaled conversion as the other ratings. For example, rating 50
             // at level 1 gives 5.
-            float result = (float)x * (float)_armorPenetrationRating.GetTotal_Int() * (Mathf.Pow((1.0f / (float)_level), 1.4365f)) * 0.1f;
+            float result = (float)_level * (float)_armorPenetrationRating.GetTotal_Int() * (Mathf.Pow((1.0f / (float)_level), 1.4365f)) * 0.1f;
 
             return result;
         }

@@ -68,7 +68,7 @@ public class ReforgeWidget : BaseWidget
             titleLabel.text = "[" + NGUITools.EncodeColor(item.color) + "]" + GetItemName(itemSlot) + "[-]";
         else titleLabel.text = "[" + NGUITools.EncodeColor(item.color) + "]" + _item.name + "[-]";
 
-        if ((bool)itemLevelLabel)
+        if (itemLevelLabel)
         {
             itemLevelLabel.text = "Level " + _item.itemLevel.ToString("N0");
         }

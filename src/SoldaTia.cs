@@ -596,21 +596,18 @@ public static partial class SoldaTia
 			return c*(7.5625f*t*t) + b;
 		else if(t < 0.727272f)
 		{
-			float t2 = t-0.545454f;
-			t = t2;
-			return c*(7.5625f*t2*t + .75f) + b;
+			t -= 0.545454f;
+			return c*(7.5625f*t*t + .75f) + b;
 		}
 		else if(t < 0.90909f)
 		{
-			float t2 = t-0.818181f;
-			t = t2;
-			return c*(7.5625f*t2*t + .9375f) + b;
+			t -= 0.818181f;
+			return c*(7.5625f*t*t + .9375f) + b;
 		}
 		else
 		{
-			float t2 = t-0.954545f;
-			t = t2;
-			return c*(7.5625f*t2*t + .984375f) + b;
+			t -= 0.954545f;
+			return c*(7.5625f*t*t + .984375f) + b;
 		}
 	}
 

@@ -54,7 +54,7 @@ public class UINavigableControl : MonoBehaviour
     /// </summary>
     public UINavigableControl GetControlInDirection(Vector3 dir)
     {
-        var retVal = (UINavigableControl)null;
+        UINavigableControl retVal = null;
         if (dir.x > 0.1f && OnLeftControl != null)
         {
             retVal = OnLeftControl;
