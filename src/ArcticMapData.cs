@@ -6,7 +6,7 @@ public class ArcticMapData : BaseMapData
 	/// Scene index of the arctic boss level; it has to match the build index
 	/// Application.loadedLevel reports for that scene.
 	/// </summary>
-	const int ArcticBossLevelNum = 20;
+	const int ArcticBossLevelNum = Constants.ARCTIC_04;
 
 	//====================================================================================================
 	// SINGLETON PATTERN

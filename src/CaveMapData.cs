@@ -6,7 +6,7 @@ public class CaveMapData : BaseMapData
 	/// Scene index of the cave boss level; it has to match the build index Application.loadedLevel
 	/// reports.
 	/// </summary>
-	const int CaveBossLevelNum = 15;
+	const int CaveBossLevelNum = Constants.CAVE_04;
 
 	//====================================================================================================
 	// SINGLETON PATTERN

@@ -6,7 +6,7 @@ public class DesertMapData : BaseMapData
 	/// Scene index of the desert boss level; it has to match the build index
 	/// Application.loadedLevel reports.
 	/// </summary>
-	const int DesertBossLevelNum = 11;
+	const int DesertBossLevelNum = Constants.DESERT_04;
 
 	//====================================================================================================
 	// SINGLETON PATTERN

@@ -36,9 +36,9 @@ public class DimensionalRiftData : BaseMapData {
 
 	public override void DiscardBossLevelItems()
 	{
-		if (mapDataDictionary.ContainsKey(16))
+		if (mapDataDictionary.ContainsKey(Constants.DR_01))
 		{
-			mapDataDictionary[16].DiscardItemData();
+			mapDataDictionary[Constants.DR_01].DiscardItemData();
 		}
 	}
 

@@ -1442,8 +1442,7 @@ public class InterfaceManager : MonoBehaviour
 	/// </summary>
 	private void AdjustScrollTextVertically(CombatTextContainer ctc)
 	{
-		int i = ctc.activeCombatText.Count - 2;
-		for (int j = i; j > -1; j--)
+		for (int j = ctc.activeCombatText.Count - 2; j > -1; j--)
 		{
 			ScrollingCombatText olderText = ctc.activeCombatText[j];
 			ScrollingCombatText newerText = ctc.activeCombatText[j + 1];
@@ -2251,8 +2250,7 @@ public class InterfaceManager : MonoBehaviour
 	/// </summary>
 	private void SetHooks(GameObject go, Transform trans)
 	{
-		UIHook[] hooks = null;
-		hooks = go.GetComponents<UIHook>();
+		UIHook[] hooks = go.GetComponents<UIHook>();
 		for (int i = 0; i < hooks.Length; i++)
 		{
 			hooks[i].hookTo = trans;

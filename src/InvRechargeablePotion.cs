@@ -27,8 +27,7 @@ public class InvRechargeablePotion : ISerializable
 	}
 
 	/// <summary>
-	/// Upper bound for every buff rank; CanUpgrade compares against the literal 6, so changing this
-	/// alone does not raise the cap.
+	/// Upper bound for every buff rank.
 	/// </summary>
 	public const int MAX_BUFF_RANK = 6;
 
@@ -46,7 +45,7 @@ public class InvRechargeablePotion : ISerializable
 
 	private float _chargesConsumedOnUse = 14f;
 
-	private float _rechargeRate = 2f;
+	private float _rechargeRate = POTION_RECHARGE_RATE;
 
 	/// <summary>
 	/// Extra charge capacity above _maxCharges granted by bonus uses; each bonus use adds one use's
@@ -220,29 +219,29 @@ public class InvRechargeablePotion : ISerializable
 		switch (buffType)
 		{
 		case PotionBuff.AoE:
-			return _aoeRank < 6;
+			return _aoeRank < MAX_BUFF_RANK;
 		case PotionBuff.Armor:
-			return _armorRank < 6;
+			return _armorRank < MAX_BUFF_RANK;
 		case PotionBuff.Cooldown:
-			return _cooldownRank < 6;
+			return _cooldownRank < MAX_BUFF_RANK;
 		case PotionBuff.Crit:
-			return _critRank < 6;
+			return _critRank < MAX_BUFF_RANK;
 		case PotionBuff.Dexterity:
-			return _dexRank < 6;
+			return _dexRank < MAX_BUFF_RANK;
 		case PotionBuff.Energy:
-			return _energyRank < 6;
+			return _energyRank < MAX_BUFF_RANK;
 		case PotionBuff.Evade:
-			return _evadeRank < 6;
+			return _evadeRank < MAX_BUFF_RANK;
 		case PotionBuff.Heal:
-			return _healRank < 6;
+			return _healRank < MAX_BUFF_RANK;
 		case PotionBuff.Intelligence:
-			return _intRank < 6;
+			return _intRank < MAX_BUFF_RANK;
 		case PotionBuff.Sprint:
-			return _sprintRank < 6;
+			return _sprintRank < MAX_BUFF_RANK;
 		case PotionBuff.Strength:
-			return _strRank < 6;
+			return _strRank < MAX_BUFF_RANK;
 		case PotionBuff.Stun:
-			return _stunRank < 6;
+			return _stunRank < MAX_BUFF_RANK;
 		default:
 			return false;
 		}
@@ -329,7 +328,7 @@ public class InvRechargeablePotion : ISerializable
 				AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, ResourceManager.GetResource("Sounds/Global/alll_action_sfx_potionReplenish") as AudioClip);
 			}
 		}
-		else if ((bool)InterfaceManager.GetInstance() && (bool)InterfaceManager.GetInstance().HUD)
+		else if (InterfaceManager.GetInstance() && InterfaceManager.GetInstance().HUD)
 		{
 			InterfaceManager.GetInstance().HUD.ShowPotionParticle();
 		}
@@ -350,7 +349,7 @@ public class InvRechargeablePotion : ISerializable
 				AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, ResourceManager.GetResource("Sounds/Global/alll_action_sfx_potionReplenish") as AudioClip);
 			}
 		}
-		else if ((bool)InterfaceManager.GetInstance() && (bool)InterfaceManager.GetInstance().HUD)
+		else if (InterfaceManager.GetInstance() && InterfaceManager.GetInstance().HUD)
 		{
 			InterfaceManager.GetInstance().HUD.ShowPotionParticle();
 		}

@@ -47,7 +47,7 @@ public class InventoryEquipmentWidget : UINavigableControl, UIInventoryWidget
 
         // Adds the drag helper only once, so re-initializing a pooled widget never stacks
         // components. Without it, swipes on the entry would not scroll the inventory list.
-        if (!(bool)gameObject.GetComponent<UIDragPanelContents>())
+        if (!gameObject.GetComponent<UIDragPanelContents>())
         {
             gameObject.AddComponent<UIDragPanelContents>().draggablePanel = InterfaceManager.GetInstance().equipmentMenu.inventoryScrollList;
         }

@@ -45,13 +45,13 @@ public class InventoryEquipment_InApp : InventoryEquipmentWidget
         switch (_attachedItem.quality)
         {
             case LootManager.ItemQuality.Magic:
-                return 2;
+                return Constants.MAGIC_ITEM_COST;
             case LootManager.ItemQuality.Rare:
-                return 4;
+                return Constants.RARE_ITEM_COST;
             case LootManager.ItemQuality.Epic:
-                return 7;
+                return Constants.EPIC_ITEM_COST;
             case LootManager.ItemQuality.Legendary:
-                return 10;
+                return Constants.LEGENDARY_ITEM_COST;
             default:
                 return 0;
         }

@@ -36,9 +36,9 @@ public class JungleMapData : BaseMapData {
 
 	public override void DiscardBossLevelItems()
 	{
-		if (mapDataDictionary.ContainsKey(7))
+		if (mapDataDictionary.ContainsKey(Constants.JUNGLE_04))
 		{
-			mapDataDictionary[7].DiscardItemData();
+			mapDataDictionary[Constants.JUNGLE_04].DiscardItemData();
 		}
 	}
 

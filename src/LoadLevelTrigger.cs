@@ -41,7 +41,7 @@ public class LoadLevelTrigger : MonoBehaviour {
 				} else {
 					// Level id 3 is treated as town; returning there during a return-to-town
 					// objective skips the prompt.
-					if(Constants.GetLevelId(levelToLoad) == 3 &&
+					if(Constants.GetLevelId(levelToLoad) == Constants.TOWN_SCENE &&
 					(QuestManager.currentQuestObjective == QuestManager.QuestObjective.RETURN_TO_TOWN_01 || 
 						QuestManager.currentQuestObjective == QuestManager.QuestObjective.RETURN_TO_TOWN_02)) {
 						ConfirmEnterArea();
@@ -85,7 +85,7 @@ public class LoadLevelTrigger : MonoBehaviour {
 	void ShowLeaveAreaMenu() {
 		string confirmationMessage = null;
 		int idToLoad = Constants.GetLevelId(levelToLoad);
-		if(idToLoad == 3) {
+		if(idToLoad == Constants.TOWN_SCENE) {
 			confirmationMessage = Localization.instance.Get("confirmation11");
 		} else {
 			string levelName = Constants.GetLevelName(idToLoad);

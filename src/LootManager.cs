@@ -848,7 +848,7 @@ public class LootManager : MonoBehaviour
 					continue;
 				}
 
-				if ( Vector3.Distance( ActorManager.Player.transform.position, goldDrop.Value.position ) <= 30f )
+				if ( Vector3.Distance( ActorManager.Player.transform.position, goldDrop.Value.position ) <= Constants.LOOT_VISIBLE_RANGE )
 				{
 					if ( ! goldDrop.Value.beingRendered )
 					{
@@ -1729,13 +1729,13 @@ public class LootManager : MonoBehaviour
             if ( !newGem.isPrismatic )
             {
                 affixType = RollForAffixType( newGem.socketType );
-                rolledAmount = Mathf.RoundToInt( (float) RollForAffixAmount( newGem.socketType, affixType, newGem.quality, newGem.itemLevel ) );
+                rolledAmount = Mathf.RoundToInt( RollForAffixAmount( newGem.socketType, affixType, newGem.quality, newGem.itemLevel ) );
             }
             else
             {
                 //prismatic
                 affixType = RollForAffixType();
-                rolledAmount = Mathf.RoundToInt( (float) RollForAffixAmount( affixType, newGem.quality, newGem.itemLevel ) );
+                rolledAmount = Mathf.RoundToInt( RollForAffixAmount( affixType, newGem.quality, newGem.itemLevel ) );
             }
             
             newGem.AddAffix( affixType, rolledAmount );
@@ -2451,7 +2451,7 @@ public class LootManager : MonoBehaviour
                 for ( int j = 0; j < numAffixes; ++j )
                 {
                     AffixType affixType = RollForAffixType();
-					int rolledAmount = Mathf.RoundToInt( (float) RollForAffixAmount( affixType, newEquipment.quality, newEquipment.itemLevel ) );
+					int rolledAmount = Mathf.RoundToInt( RollForAffixAmount( affixType, newEquipment.quality, newEquipment.itemLevel ) );
                     newEquipment.AddAffix( affixType, rolledAmount );
                 }
 
@@ -3736,13 +3736,13 @@ public class LootManager : MonoBehaviour
             if ( !gem.isPrismatic )
             {
                 affixType = RollForAffixType( gem.socketType );
-                rolledAmount = Mathf.RoundToInt( (float) RollForAffixAmount( gem.socketType, affixType, gem.quality, gem.itemLevel ) );
+                rolledAmount = Mathf.RoundToInt( RollForAffixAmount( gem.socketType, affixType, gem.quality, gem.itemLevel ) );
             }
             else
             {
                 //prismatic
                 affixType = RollForAffixType();
-                rolledAmount = Mathf.RoundToInt( (float) RollForAffixAmount( affixType, gem.quality, gem.itemLevel ) );
+                rolledAmount = Mathf.RoundToInt( RollForAffixAmount( affixType, gem.quality, gem.itemLevel ) );
             }
 
             gem.AddAffix( affixType, rolledAmount );

@@ -78,7 +78,7 @@ public class MiniQuestMenu : BaseMenu
 			UINavigableControl currentNavigable = cards[i].GetComponent<MiniQuestWidget>();
 			// Gives each card a scroll position from 0 to 1. With 4 cards that is 0, 1/3, 2/3 and
 			// 1. A single card gets 0, which avoids dividing by zero.
-			currentNavigable.Initialize(null, listPanel.GetComponent<UIDraggablePanel>(), false, cards.Count == 1 ? 0 : (float)i / (float)(cards.Count - 1f));
+			currentNavigable.Initialize(null, listPanel.GetComponent<UIDraggablePanel>(), false, cards.Count == 1 ? 0 : (float)i / (cards.Count - 1f));
 			
 			currentNavigable.OnUpControl = prevNavigable;
 			

@@ -14,17 +14,17 @@ public static class NotificationManager
 		{
 			// Zero means stamina is already full, so the stamina reminder is skipped while the two
 			// later reminders still go out.
-			System.TimeSpan staminaFull = ActorManager.Player.GetTimeUntilStaminaFull();
+			System.TimeSpan timeUntilStaminaFull = ActorManager.Player.GetTimeUntilStaminaFull();
 			
 			//Notify Max Stamina
-			if(staminaFull != System.TimeSpan.Zero) 
-				NotificationIDs.Add(EtceteraAndroid.scheduleNotification((long)staminaFull.TotalSeconds,"Jane's Stamina Full!","Continue the adventure!","Jane's stamina is full! Continue the adventure!",string.Empty));
+			if(timeUntilStaminaFull != System.TimeSpan.Zero) 
+				NotificationIDs.Add(EtceteraAndroid.scheduleNotification((long)timeUntilStaminaFull.TotalSeconds,"Jane's Stamina Full!","Continue the adventure!","Jane's stamina is full! Continue the adventure!",string.Empty));
 		
 			//Notify 21 1/2 hours after max stamina
-			NotificationIDs.Add(EtceteraAndroid.scheduleNotification((long)(staminaFull+System.TimeSpan.FromHours(21.5)).TotalSeconds,"Battle the hordes, retrieve the runes!","Continue the adventure!","Continue the adventure!",string.Empty));
+			NotificationIDs.Add(EtceteraAndroid.scheduleNotification((long)(timeUntilStaminaFull+System.TimeSpan.FromHours(21.5)).TotalSeconds,"Battle the hordes, retrieve the runes!","Continue the adventure!","Continue the adventure!",string.Empty));
 
 			//Notify 45 1/2 hours after max stamina
-			NotificationIDs.Add(EtceteraAndroid.scheduleNotification((long)(staminaFull+System.TimeSpan.FromHours(45.5)).TotalSeconds,"Battle the hordes, retrieve the runes!","Continue the adventure!","Continue the adventure!",string.Empty));
+			NotificationIDs.Add(EtceteraAndroid.scheduleNotification((long)(timeUntilStaminaFull+System.TimeSpan.FromHours(45.5)).TotalSeconds,"Battle the hordes, retrieve the runes!","Continue the adventure!","Continue the adventure!",string.Empty));
 		}
 	}
 	

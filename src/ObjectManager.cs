@@ -99,7 +99,7 @@ public class ObjectManager : MonoBehaviour
 	/// </summary>
 	public BaseObject[] GetAllObjectsInRange(Vector3 pos, float maxRange)
 	{
-		List<BaseObject> objectsInLineOfSight = new List<BaseObject>();
+		List<BaseObject> objectsInRange = new List<BaseObject>();
 		
 		for(int i=0; i<_activeObjects.Count; ++i)
 		{
@@ -109,17 +109,17 @@ public class ObjectManager : MonoBehaviour
 				
 				if(distance <= maxRange)
 				{
-					objectsInLineOfSight.Add(_activeObjects[i]);
+					objectsInRange.Add(_activeObjects[i]);
 				}
 			}
 		}
 		
-		return objectsInLineOfSight.ToArray();
+		return objectsInRange.ToArray();
 	}
 	
 	public BreakableObject[] GetAllBreakablesInRange(Vector3 pos, float maxRange)
 	{
-		List<BreakableObject> objectsInLineOfSight = new List<BreakableObject>();
+		List<BreakableObject> breakablesInRange = new List<BreakableObject>();
 		
 		for(int i=0; i<_activeObjects.Count; ++i)
 		{
@@ -129,12 +129,12 @@ public class ObjectManager : MonoBehaviour
 				
 				if(distance <= maxRange)
 				{
-					objectsInLineOfSight.Add((BreakableObject)_activeObjects[i]);
+					breakablesInRange.Add((BreakableObject)_activeObjects[i]);
 				}
 			}
 		}
 		
-		return objectsInLineOfSight.ToArray();
+		return breakablesInRange.ToArray();
 	}
 	
 	public BreakableObject[] GetAllBreakablesInLineOfSight(Vector3 pos, Vector3 direction, float minimumDotProduct, float maxRange)
