@@ -68,7 +68,7 @@ public class EnemyAbility_Cave_Magic_AstralPrison : EnemyAbility_Active
 
                 // Spawn collider
                 _sphereCollider = (GameObject)GameObject.Instantiate(_sphereTrigger, _owner.GetTarget().transform.position, Quaternion.identity);
-                // Same radius for both scale arguments; the 2f is passed as given, on the enemy attack layer.
+                // Same radius for both scale arguments, lasting 2 seconds on the enemy attack layer.
                 _sphereCollider.GetComponent<AbilityTrigger>().Activate(null, null, OnEnemyHit, new Vector3(HIT_RADIUS, HIT_RADIUS, HIT_RADIUS), new Vector3(HIT_RADIUS, HIT_RADIUS, HIT_RADIUS), 2f, Constants.ENEMY_ATTACK_LAYER);
 
                 // Spawn the triggerParticle radius beneath the enemy

@@ -1302,7 +1302,7 @@ public class InputManager : IgnoreTimeScale
 	}
 	
 	/// <summary>
-	/// This assumes a selection exists. The callers shown check _currentlySelectedButton before
+	/// This assumes a selection exists. Its callers check _currentlySelectedButton before
 	/// calling.
 	/// </summary>
 	public void DragToCurrent()

@@ -273,7 +273,7 @@ public class PlayerEnemyAbility_Active_Dex_PoisonDagger : PlayerEnemyAbility_Act
             {
                 _owner.OnDamageInflicted(actor, this, ref dmgAmount, wasCrit);
                 ParticleManager.GetInstance().SpawnBloodParticle(actor.chest.position);
-                // The extra 0.05 seconds on duration is kept as written; the poison strength grows
+                // The duration gets an extra 0.05 seconds; the poison strength grows
                 // with dexterity and magic damage, e.g. 0.5 + 30/100 + 20/100 = 1.0.
                 StatusEffectManager.GetInstance().AddDebuff(_owner, actor, Debuff.DebuffType.POISON, POISON_DURATION+0.05f, (0.5f+_owner.Stats.Dexterity/100.0f + _owner.PlayerEnemyStats.MagicDamage / 100.0f));
                 AudioManager.GetInstance().PlaySound(actor.transform, (AudioClip)ResourceManager.GetResource("Sounds/Jane/Dex Abilities/Jane_Ability_sfx_poisonDagger"));

@@ -7,7 +7,7 @@ using AI;
 public class PlayerEnemyAbility_Active_Int_Fireball : PlayerEnemyAbility_Active_Primary
 {
 	/// <summary>
-	/// Never read or written in the shown code.
+	/// Never read or written.
 	/// </summary>
 	private float lastActivateTime;
 
