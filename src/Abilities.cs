@@ -976,22 +976,22 @@ public class PlayerAbility_Active_Int_DeathVial : PlayerAbility_Active
 	//-------------------------------------------------
 	private void ThrowVial(Vector3 pos)
 	{
-        Vector3 orig2 = _owner.mainHand.position;
+        Vector3 flatHandPos = _owner.mainHand.position;
         // The hand is lowered to the target's height, so the distance used for the arc is
         // horizontal only.
-        orig2.y = pos.y;
+        flatHandPos.y = pos.y;
 
         // Distance is mapped from the 2–20 range to a peak height between hand height and 7 units
         // above it. The same mapping sets launch speed from 12 to 30, so a target 20 or more units
         // away gets the highest arc and the fastest throw.
-        float distRatio = AI.FuzzyLogic.Defuzzify(AI.FuzzyLogic.IsItMax(Vector3.Distance(orig2, pos), 2f, 20f, false), _owner.mainHand.position.y, _owner.mainHand.position.y + 7);
+        float arcHeight = AI.FuzzyLogic.Defuzzify(AI.FuzzyLogic.IsItMax(Vector3.Distance(flatHandPos, pos), 2f, 20f, false), _owner.mainHand.position.y, _owner.mainHand.position.y + 7);
 
         ProjectileManager.LaunchTargetProjectile_Arcing(	_triggerParticleReference,
                                                             _owner.mainHand.position,
                                                             Quaternion.LookRotation(_owner.transform.forward),
                                                             pos,
-                                                            AI.FuzzyLogic.Defuzzify(AI.FuzzyLogic.IsItMax(Vector3.Distance(orig2, pos), 2f, 20f, false), 12f, 30f),
-                                                            distRatio,
+                                                            AI.FuzzyLogic.Defuzzify(AI.FuzzyLogic.IsItMax(Vector3.Distance(flatHandPos, pos), 2f, 20f, false), 12f, 30f),
+                                                            arcHeight,
                                                             null,
                                                             OnVialBreak,
                                                             false);

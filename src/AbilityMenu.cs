@@ -91,7 +91,7 @@ public class AbilityMenu : BaseMenu
 
 	private AbilityIcon _selectedCard;
 
-	private UINavigableControl bControl;
+	private UINavigableControl _controlBeforeAssign;
 
 	public UINavigableControl prevCardControl;
 
@@ -161,24 +161,24 @@ public class AbilityMenu : BaseMenu
 	private void InitializeRespecLabel()
 	{
 		// Shows the cost with thousands grouping, so 500 appears as "500".
-		respecCostLabel.text = 500u.ToString("N0");
+		respecCostLabel.text = RESPEC_COST.ToString("N0");
 		Vector3 localPosition = respecCostLabel.transform.localPosition;
 		// The Y offset constant is -3, so the coin sits 3 units below the label.
-		localPosition.y += -3f;
+		localPosition.y += GOLD_ICON_OFFSET_Y;
 		switch (respecCostLabel.pivot)
 		{
 		case UIWidget.Pivot.Right:
 			// Centers the coin half its width beyond the left edge of the text, then shifts it by
 			// the X offset constant. The subtraction of -7 moves it 7 units right.
-			localPosition.x = respecCostLabel.transform.localPosition.x - respecCostLabel.relativeSize.x * respecCostLabel.transform.localScale.x - respecCoinIcon.transform.localScale.x / 2f - -7f;
+			localPosition.x = respecCostLabel.transform.localPosition.x - respecCostLabel.relativeSize.x * respecCostLabel.transform.localScale.x - respecCoinIcon.transform.localScale.x / 2f - GOLD_ICON_OFFSET_X;
 			break;
 		case UIWidget.Pivot.Left:
-			localPosition.x = respecCostLabel.transform.localPosition.x - respecCoinIcon.transform.localScale.x / 2f - -7f;
+			localPosition.x = respecCostLabel.transform.localPosition.x - respecCoinIcon.transform.localScale.x / 2f - GOLD_ICON_OFFSET_X;
 			break;
 		default:
 			// With a centered pivot the text's left edge is half its scaled width from the label
 			// position.
-			localPosition.x = respecCostLabel.transform.localPosition.x - respecCostLabel.relativeSize.x * respecCostLabel.transform.localScale.x / 2f - respecCoinIcon.transform.localScale.x / 2f - -7f;
+			localPosition.x = respecCostLabel.transform.localPosition.x - respecCostLabel.relativeSize.x * respecCostLabel.transform.localScale.x / 2f - respecCoinIcon.transform.localScale.x / 2f - GOLD_ICON_OFFSET_X;
 			break;
 		}
 		respecCoinIcon.transform.localPosition = localPosition;
@@ -552,17 +552,17 @@ public class AbilityMenu : BaseMenu
 			// Primaries are shown only on the BASE tab, so they are skipped here.
 			if (!(abilities[i] is PlayerAbility_Active_Primary))
 			{
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(_abilityCardRef);
+				GameObject cardObject = (GameObject)UnityEngine.Object.Instantiate(_abilityCardRef);
 				// Cards are added to children by hand so ClearAbilityTable and the navigation code
 				// see them at once, before the table repositions itself.
-				abilityTable.children.Add(gameObject.transform);
-				gameObject.transform.parent = abilityTable.transform;
-				gameObject.transform.localScale = Vector3.one;
-				gameObject.transform.localPosition = Vector3.zero;
-				AbilityIcon component = gameObject.GetComponent<AbilityIcon>();
-				component.Initialize(abilities[i]);
-				component.mainPanel.SetClipRangePartner(abilityPanel);
-				component.gameObject.AddComponent<UIDragPanelContents>().draggablePanel = _abilityDraggablePanel;
+				abilityTable.children.Add(cardObject.transform);
+				cardObject.transform.parent = abilityTable.transform;
+				cardObject.transform.localScale = Vector3.one;
+				cardObject.transform.localPosition = Vector3.zero;
+				AbilityIcon abilityCard = cardObject.GetComponent<AbilityIcon>();
+				abilityCard.Initialize(abilities[i]);
+				abilityCard.mainPanel.SetClipRangePartner(abilityPanel);
+				abilityCard.gameObject.AddComponent<UIDragPanelContents>().draggablePanel = _abilityDraggablePanel;
 			}
 		}
 		abilityTable.Reposition();
@@ -586,15 +586,15 @@ public class AbilityMenu : BaseMenu
 		abilityTable.Reposition();
 		for (int i = 0; i < primaries.Length; i++)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(_primaryCardRef);
-			abilityTable.children.Add(gameObject.transform);
-			gameObject.transform.parent = abilityTable.transform;
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.transform.localPosition = Vector3.zero;
-			AbilityIcon component = gameObject.GetComponent<AbilityIcon>();
-			component.Initialize(primaries[i]);
-			component.mainPanel.SetClipRangePartner(abilityPanel);
-			component.gameObject.AddComponent<UIDragPanelContents>().draggablePanel = _abilityDraggablePanel;
+			GameObject cardObject = (GameObject)UnityEngine.Object.Instantiate(_primaryCardRef);
+			abilityTable.children.Add(cardObject.transform);
+			cardObject.transform.parent = abilityTable.transform;
+			cardObject.transform.localScale = Vector3.one;
+			cardObject.transform.localPosition = Vector3.zero;
+			AbilityIcon abilityCard = cardObject.GetComponent<AbilityIcon>();
+			abilityCard.Initialize(primaries[i]);
+			abilityCard.mainPanel.SetClipRangePartner(abilityPanel);
+			abilityCard.gameObject.AddComponent<UIDragPanelContents>().draggablePanel = _abilityDraggablePanel;
 		}
 		abilityTable.Reposition();
 		ManagedCoroutine.Create(ResetDraggable());
@@ -609,7 +609,7 @@ public class AbilityMenu : BaseMenu
 			{
 				// Entries may already be destroyed, so each one is checked through Unity's bool
 				// conversion before Destroy is called.
-				if ((bool)abilityTable.children[i] && (bool)abilityTable.children[i].gameObject)
+				if (abilityTable.children[i] && abilityTable.children[i].gameObject)
 				{
 					UnityEngine.Object.Destroy(abilityTable.children[i].gameObject);
 				}
@@ -709,9 +709,9 @@ public class AbilityMenu : BaseMenu
 		{
 			InterfaceManager.GetInstance().ShowInformativeMenu(Localization.instance.Get("informative15"), null);
 		}
-		else if (ActorManager.Player.HasEnoughGold(500u))
+		else if (ActorManager.Player.HasEnoughGold(RESPEC_COST))
 		{
-			InterfaceManager.GetInstance().ShowConfirmationMenu(string.Format(Localization.instance.Get("confirmation15"), 500u), ConfirmRespec, null);
+			InterfaceManager.GetInstance().ShowConfirmationMenu(string.Format(Localization.instance.Get("confirmation15"), RESPEC_COST), ConfirmRespec, null);
 		}
 		else
 		{
@@ -725,7 +725,7 @@ public class AbilityMenu : BaseMenu
 	/// </summary>
 	private void ConfirmRespec()
 	{
-		ActorManager.Player.RemoveGold(500u);
+		ActorManager.Player.RemoveGold(RESPEC_COST);
 		ActorManager.Player.RespecAbilities();
 		Open();
 	}
@@ -754,7 +754,7 @@ public class AbilityMenu : BaseMenu
 		if (InputManager.hasInstance)
 		{
 			// Remembers the focused card control so focus can return to it once a slot is chosen.
-			bControl = InputManager.Instance.CurrentlySelectedButton;
+			_controlBeforeAssign = InputManager.Instance.CurrentlySelectedButton;
 			if (ability is PlayerAbility_Active)
 			{
 				InputManager.Instance.SetCurrentButton(activeAbilitySlotsParent.transform.FindChild("Active1").GetComponent<UINavigableControl>());
@@ -768,13 +768,13 @@ public class AbilityMenu : BaseMenu
 				// A pressed slot sends focus back to this button. A locked card and a fully
 				// upgraded card both use the center button, and any other card uses the right
 				// button.
-				UIButtonKeys component = ((!ability.IsUnlocked || ability.IsFullyUpgraded) ? _selectedCard.centerButton.GetComponent<UIButtonKeys>() : _selectedCard.rightButton.GetComponent<UIButtonKeys>());
-				activeButton1.GetComponent<UIButtonKeys>().selectOnClick = component;
-				activeButton2.GetComponent<UIButtonKeys>().selectOnClick = component;
-				activeButton3.GetComponent<UIButtonKeys>().selectOnClick = component;
-				passiveButton1.GetComponent<UIButtonKeys>().selectOnClick = component;
-				passiveButton2.GetComponent<UIButtonKeys>().selectOnClick = component;
-				passiveButton3.GetComponent<UIButtonKeys>().selectOnClick = component;
+				UIButtonKeys returnFocusKeys = ((!ability.IsUnlocked || ability.IsFullyUpgraded) ? _selectedCard.centerButton.GetComponent<UIButtonKeys>() : _selectedCard.rightButton.GetComponent<UIButtonKeys>());
+				activeButton1.GetComponent<UIButtonKeys>().selectOnClick = returnFocusKeys;
+				activeButton2.GetComponent<UIButtonKeys>().selectOnClick = returnFocusKeys;
+				activeButton3.GetComponent<UIButtonKeys>().selectOnClick = returnFocusKeys;
+				passiveButton1.GetComponent<UIButtonKeys>().selectOnClick = returnFocusKeys;
+				passiveButton2.GetComponent<UIButtonKeys>().selectOnClick = returnFocusKeys;
+				passiveButton3.GetComponent<UIButtonKeys>().selectOnClick = returnFocusKeys;
 			}
 		}
 	}
@@ -808,9 +808,9 @@ public class AbilityMenu : BaseMenu
 		// label is refreshed afterwards to show the new balance.
 		if (ActorManager.Player.PlayerStats.UnspentAbilityPoints >= 1)
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add("abilityName", abil.Key);
-			FlurryAndroid.logEvent("ability_Unlock", dictionary);
+			Dictionary<string, string> flurryParams = new Dictionary<string, string>();
+			flurryParams.Add("abilityName", abil.Key);
+			FlurryAndroid.logEvent("ability_Unlock", flurryParams);
 			abil.Unlock();
 			skillPointLabel.text = ActorManager.Player.PlayerStats.UnspentAbilityPoints.ToString("N0");
 			return true;
@@ -866,16 +866,16 @@ public class AbilityMenu : BaseMenu
 		}
 		if (InputManager.hasInstance)
 		{
-			InputManager.Instance.SetCurrentButton(bControl);
-			bControl = null;
+			InputManager.Instance.SetCurrentButton(_controlBeforeAssign);
+			_controlBeforeAssign = null;
 			InputManager.Instance.menuCloseAction = delegate
 			{
 				InterfaceManager.GetInstance().PopMenu();
 			};
 		}
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		dictionary.Add("abilityName", _pendingAbility.Key);
-		FlurryAndroid.logEvent("ability_Assign", dictionary);
+		Dictionary<string, string> flurryParams = new Dictionary<string, string>();
+		flurryParams.Add("abilityName", _pendingAbility.Key);
+		FlurryAndroid.logEvent("ability_Assign", flurryParams);
 		// The particle needs a slot position, so it is only played when both a card and a slot are
 		// known.
 		if (AbilityCardAssigning != null && slot != null)

@@ -156,7 +156,7 @@ public class ActorManager : MonoBehaviour {
 		InteractableActor foundActor = null;
 		if(_activeActors.Count > 0) {
 			// Only interactables closer than 5 units count; beyond that the result is null.
-			float minDistance = 5.0f;
+			float minDistance = Constants.INTERACT_RANGE;
 			for(int i = 0; i < _activeActors.Count; i++) {
 				if(_activeActors[i] is InteractableActor) {
 					float distance = Vector3.Distance(pos, _activeActors[i].transform.position);
@@ -270,7 +270,7 @@ public class ActorManager : MonoBehaviour {
 	}
 	
 	public CombatActor GetNearestEnemy(Vector3 pos) {
-		return GetNearestEnemy(pos, 25.0f);
+		return GetNearestEnemy(pos, Constants.MAX_SIGHT_RANGE);
 	}
 
 	public CombatActor GetNearestEnemy(Vector3 pos, float range) {

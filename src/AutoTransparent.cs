@@ -4,7 +4,7 @@ public class AutoTransparent : MonoBehaviour
 {
 	public Renderer attachedRenderer;
 
-	private float _targetTransparency;
+	private float _targetAlpha;
 	private Color _tintColor;
 	private bool _isOpaque;
 	private float _shiftTime;
@@ -26,7 +26,7 @@ public class AutoTransparent : MonoBehaviour
 	{
 		// Moves alpha part of the way to the target each tick, using Time.deltaTime rather than
 		// the deltaTime argument.
-		_tintColor.a = Mathf.Lerp( _tintColor.a, _targetTransparency, DAMPING * Time.deltaTime );
+		_tintColor.a = Mathf.Lerp( _tintColor.a, _targetAlpha, DAMPING * Time.deltaTime );
 		attachedRenderer.material.SetColor( "_Color", _tintColor );
 
 		if ( !_isOpaque )
@@ -42,14 +42,14 @@ public class AutoTransparent : MonoBehaviour
 	public void GoOpaque()
 	{
 		_isOpaque = true;
-		_targetTransparency = 1f;
+		_targetAlpha = 1f;
 	}
 	
 	public void GoTransparent()
 	{
 		_isOpaque = false;
 		// Faded alpha is 0.3; opaque alpha is 1.
-		_targetTransparency = 0.3f;
+		_targetAlpha = 0.3f;
 		_shiftTime = 0;
 	}
 

@@ -121,7 +121,7 @@ public class CameraManager : MonoBehaviour
         _masterPivot = new GameObject("Master Camera Pivot").transform;
         _camPivot = new GameObject("Camera Pivot").transform;
         _camPivot.parent = _masterPivot;
-        _camPivot.localRotation = Quaternion.Euler(DEFAULT_X_ROTATION, DEFAULT_Y_ROTATION, 0f);
+        _camPivot.localRotation = Quaternion.Euler(DEFAULT_X_ROTATION, DEFAULT_Y_ROTATION, DEFAULT_Z_ROTATION);
         _camPivot.localPosition = -_camPivot.forward * maxZoomDistance;
 
         transform.parent = _camPivot;

@@ -1286,7 +1286,7 @@ public class Constants : MonoBehaviour
 			// Blends between 0.1 and 0.55 according to how close the player's current level is to
 			// the bottom of the 1 to 40 range. This needs ActorManager.Player to exist, so reading
 			// it from the menu or loading scenes can fail.
-			return AI.FuzzyLogic.Defuzzify (AI.FuzzyLogic.IsItMin (ActorManager.Player.Stats.CurrentLevel, 1f, 40f, true), 0.1f, 0.55f);
+			return AI.FuzzyLogic.Defuzzify (AI.FuzzyLogic.IsItMin (ActorManager.Player.Stats.CurrentLevel, 1f, MAX_PLAYER_LEVEL, true), 0.1f, 0.55f);
 		}
 	}
 	

@@ -154,13 +154,13 @@ public class DeathMenu : BaseMenu
 
     InvBaseItem GetRandomItem()
     {
-        float equipmentWeight = 1f;
         float gemWeight = 1f;
-        float miscWeight = 1f;
+        float armorWeight = 1f;
+        float heldItemWeight = 1f;
 
         // Index 0 rolls a gem, 1 armor and 2 a held item; the three weights are equal, so each is
         // equally likely.
-        int rand = AI.FuzzyLogic.ChooseState(3, new[] { equipmentWeight, gemWeight, miscWeight }, true);
+        int rand = AI.FuzzyLogic.ChooseState(3, new[] { gemWeight, armorWeight, heldItemWeight }, true);
 
         // Items roll three levels above the player, capped at 40; for example level 38 gives 40,
         // not 41.

@@ -52,8 +52,8 @@ public class EliteAbility_Poison : EliteAbility {
             AoEEnter,
             AoEEnter,
             AoEExit,
-            new Vector3(5f, 5f, 5f),
-            new Vector3(5f, 5f, 5f),
+            new Vector3(_poisonPoolRadius, _poisonPoolRadius, _poisonPoolRadius),
+            new Vector3(_poisonPoolRadius, _poisonPoolRadius, _poisonPoolRadius),
             10f,
             Constants.ENEMY_ATTACK_LAYER
         );

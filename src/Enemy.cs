@@ -160,7 +160,7 @@ public abstract class Enemy : CombatActor
 		{
 			if (!_updatedTargetDirection)
 			{
-				if ((bool)_target)
+				if (_target)
 				{
 					_directionToTarget = Vector3.Normalize(_target.transform.position - base.transform.position);
 				}
@@ -178,7 +178,7 @@ public abstract class Enemy : CombatActor
 	{
 		get
 		{
-			if ((bool)_target)
+			if (_target)
 			{
 				return Vector3.Dot(base.transform.forward, Vector3.Normalize(_target.transform.position - base.transform.position));
 			}
@@ -341,7 +341,7 @@ public abstract class Enemy : CombatActor
 		}
 		_canAwardXp = true;
 		_canDropLoot = true;
-		if ((bool)minimapIcon)
+		if (minimapIcon)
 		{
 			minimapIcon.SetActive(false);
 		}
@@ -480,7 +480,7 @@ public abstract class Enemy : CombatActor
 
 	protected virtual void TickMovement(float deltaTime)
 	{
-		if ((bool)_target)
+		if (_target)
 		{
 			if (!_freezeMovement)
 			{
@@ -622,8 +622,7 @@ public abstract class Enemy : CombatActor
 		{
 			if (_equippedActives[i] != null && !_equippedActives[i].IsOffCooldown)
 			{
-				EnemyAbility_Active ability = _equippedActives[i];
-				ability.RemainingCooldown -= amount;
+				_equippedActives[i].RemainingCooldown -= amount;
 			}
 		}
 	}
@@ -744,7 +743,7 @@ public abstract class Enemy : CombatActor
 		{
 			StatusEffectManager.GetInstance().RemoveDebuff(this, Debuff.DebuffType.SLEEP);
 			float sleepBonus;
-			if ((bool)assailant)
+			if (assailant)
 			{
 				// A sleeping target wakes and takes extra damage: 50% plus 0.02% per point of
 				// assailant Dexterity. With 100 Dexterity the bonus is 0.52, so 100 raw damage
@@ -1140,10 +1139,10 @@ public abstract class Enemy : CombatActor
 
 	protected bool HasLineOfSight()
 	{
-		// Layer mask 133120 has bits 12 and 17 set; any hit on those layers between chest and
+		// The mask holds the architecture and vegetation layers; any hit on those between chest and
 		// target counts as blocked sight. The ray length is the cached target distance, so nothing
 		// past the target can block it.
-		if (Physics.Raycast(chest.position, DirectionToTarget, out _lastSightInfo, DistanceToTarget, 133120))
+		if (Physics.Raycast(chest.position, DirectionToTarget, out _lastSightInfo, DistanceToTarget, (1 << Constants.ARCHITECTURE_LAYER) | (1 << Constants.VEGETATION_LAYER)))
 		{
 			return false;
 		}
@@ -1176,7 +1175,7 @@ public abstract class Enemy : CombatActor
 	public virtual void IdleBeginState(string prevStateName)
 	{
 		SetTarget(null);
-		if ((bool)AnimationComponent)
+		if (AnimationComponent)
 		{
 			AnimationComponent.CrossFade(ANIM_IDLE, 0.2f);
 		}
@@ -1188,7 +1187,7 @@ public abstract class Enemy : CombatActor
 		// state uses it.
 		_navAgent.obstacleAvoidanceType = ObstacleAvoidanceType.NoObstacleAvoidance;
 		_navAgent.enabled = false;
-		if ((bool)minimapIcon)
+		if (minimapIcon)
 		{
 			minimapIcon.SetActive(false);
 		}
@@ -1196,8 +1195,8 @@ public abstract class Enemy : CombatActor
 
 	public virtual void IdleTick(float deltaTime)
 	{
-		// An idle enemy engages once it is on screen and the living player is within 20 units.
-		if (_isVisible && !ActorManager.Player.IsDead() && Vector3.Distance(base.transform.position, ActorManager.Player.transform.position) <= 20f)
+		// An idle enemy engages once it is on screen and the living player is within aggro range.
+		if (_isVisible && !ActorManager.Player.IsDead() && Vector3.Distance(base.transform.position, ActorManager.Player.transform.position) <= Constants.ENEMY_AGGRO_RANGE)
 		{
 			SetTarget(ActorManager.Player);
 			GoToState("combatIdle");
@@ -1208,7 +1207,7 @@ public abstract class Enemy : CombatActor
 	{
 		_navAgent.enabled = true;
 		_navAgent.obstacleAvoidanceType = ObstacleAvoidanceType.LowQualityObstacleAvoidance;
-		if ((bool)minimapIcon)
+		if (minimapIcon)
 		{
 			minimapIcon.SetActive(true);
 		}
@@ -1407,7 +1406,7 @@ public abstract class Enemy : CombatActor
 		{
 			GoToState("combatIdle");
 		}
-		else if ((bool)_target)
+		else if (_target)
 		{
 			SetNavAgentDestination(_target.transform.position);
 		}
@@ -1469,7 +1468,7 @@ public abstract class Enemy : CombatActor
 			}
 		}
 		StatusEffectManager.GetInstance().RemoveAffectedActor(this);
-		if ((bool)minimapIcon)
+		if (minimapIcon)
 		{
 			minimapIcon.SetActive(false);
 		}
@@ -1503,11 +1502,11 @@ public abstract class Enemy : CombatActor
 		}
 		// The rigidbody and collider are removed so the corpse stops blocking and being hit while
 		// it sinks.
-		if ((bool)rigidbody)
+		if (rigidbody)
 		{
 			Object.Destroy(rigidbody);
 		}
-		if ((bool)base.collider)
+		if (base.collider)
 		{
 			Object.Destroy(base.collider);
 		}
@@ -1549,7 +1548,7 @@ public abstract class Enemy : CombatActor
 
 	protected void AwardXP(PlayerActor player)
 	{
-		if (_canAwardXp && (bool)player)
+		if (_canAwardXp && player)
 		{
 			// _canAwardXp is cleared after use, so XP is granted at most once, even if this is
 			// called again.

@@ -89,7 +89,7 @@ public class EnemyAbility_Arctic_Boss_Charge : EnemyAbility_Active
 					// walls.
 					chestPos.y += 3f;
 					
-					if(Physics.Raycast(chestPos, _owner.transform.forward, 5f, 1073743872))
+					if(Physics.Raycast(chestPos, _owner.transform.forward, 5f, (1 << Constants.TERRAIN_LAYER) | (1 << Constants.ARCHITECTURE_LAYER)))
 					{
 						StatusEffectManager.GetInstance().AddDebuff(_owner, Debuff.DebuffType.STUN, 2f);
 						_isFinished = true;

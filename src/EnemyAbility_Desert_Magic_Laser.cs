@@ -240,7 +240,7 @@ public class EnemyAbility_Desert_Magic_Laser : EnemyAbility_Active
 				// Cast for hit
 				RaycastHit hitInfo;
 				// The raycast starts at the head, but the miss fallback starts at the chest.
-				if( Physics.Raycast( _owner.head.position, OwnerLookDir, out hitInfo, _maxDistance, 137216 ) )
+				if( Physics.Raycast( _owner.head.position, OwnerLookDir, out hitInfo, _maxDistance, 1 << Constants.VEGETATION_LAYER | 1 << Constants.PLAYER_LAYER | 1 << Constants.ARCHITECTURE_LAYER ) )
 				{
 					_laserHitLocation = hitInfo.point;
 

@@ -173,7 +173,7 @@ public class EnemyStatInitializer{
 	/// </summary>
 	public float CritDamage{
 		get{
-			return 175 * _critDmgMod;
+			return Constants.DEFAULT_CRIT_MULTIPLIER * _critDmgMod;
 		}
 	}
 
