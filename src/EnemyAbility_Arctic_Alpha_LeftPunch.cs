@@ -47,7 +47,7 @@ public class EnemyAbility_Arctic_Alpha_LeftPunch : EnemyAbility_Active
             // a half-played clip.
             _owner.AnimationComponent[_animationName].time = 0f;
         }
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 
         // The strike moment scales with the animation speed; at 1.5 it is 0.333 / 1.5, about 0.22
         // seconds.

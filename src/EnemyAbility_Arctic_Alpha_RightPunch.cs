@@ -49,7 +49,7 @@ public class EnemyAbility_Arctic_Alpha_RightPunch : EnemyAbility_Active
             _owner.AnimationComponent[_animationName].time =0;
         }
 		
-		_owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+		_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         // The delay is scaled by the same speed as the animation so the hit stays on the same
         // frame; 0.333 / 1.5 is about 0.22 seconds.
         _currentTriggerDelay = _triggerDelay / AbilitySpeed;

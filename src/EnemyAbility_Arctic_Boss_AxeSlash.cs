@@ -49,7 +49,7 @@ public class EnemyAbility_Arctic_Boss_AxeSlash : EnemyAbility_Active
 				_addedMixingTransform = false;
 			}
 		}
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         _currentTriggerDelay = _triggerDelay / AbilitySpeed;
         _isFinished = false;
     }

@@ -32,7 +32,7 @@ public class EnemyAbility_Arctic_Boss_Boomerang : EnemyAbility_Active
     {
         base.OnActivate();
         _owner.AnimationComponent[_animationName].speed = AbilitySpeed;
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         _currentTriggerDelay = _triggerDelay / AbilitySpeed;
         _isFinished = false;
     }

@@ -31,7 +31,7 @@ public class EnemyAbility_Arctic_Boss_Charge : EnemyAbility_Active
         base.OnActivate();
 		
         _owner.AnimationComponent[_animationName].speed = AbilitySpeed;
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         _currentTriggerDelay = _triggerDelay / AbilitySpeed;
 		
 		// Movement and rotation are frozen so the boss keeps the heading it had at activation; the

@@ -28,7 +28,7 @@ public class EnemyAbility_Arctic_Boss_Warcry : EnemyAbility_Active
     {
         base.OnActivate();
         _owner.AnimationComponent[_animationName].speed = AbilitySpeed;
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         _currentTriggerDelay = _triggerDelay / AbilitySpeed;
         ParticleManager.GetInstance().SpawnParticle(_triggerParticleReference, _owner.mainHand.position, Quaternion.identity, true, _owner.mainHand);
         ParticleManager.GetInstance().SpawnParticle(_triggerParticleReference, _owner.offHand.position, Quaternion.identity, true, _owner.offHand);

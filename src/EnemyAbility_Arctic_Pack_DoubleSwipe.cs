@@ -32,7 +32,7 @@ public class EnemyAbility_Arctic_Pack_DoubleSwipe : EnemyAbility_Active
 		{
 			_owner.AnimationComponent[_animationName].time = 0f;
 		}
-		_owner.AnimationComponent.CrossFade(_animationName, 0.2f, PlayMode.StopSameLayer);
+		_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME, PlayMode.StopSameLayer);
 		// Hit timing scales with speed; at AbilitySpeed 2 the 0.733 s delay becomes about 0.367 s.
 		_currentTriggerDelay = _triggerDelay / AbilitySpeed;
 		AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, (AudioClip)ResourceManager.GetResource("Sounds/Cave/Pack/cave_pack_sfx_clawSwipe"), 1f, 1f, 0f);
@@ -96,7 +96,7 @@ public class EnemyAbility_Arctic_Pack_DoubleSwipe : EnemyAbility_Active
 			if (!_firstHit)
 			{
 				_owner.AnimationComponent[_animationName].time = 0f;
-				_owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+				_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 				_currentTriggerDelay = _triggerDelay / AbilitySpeed;
 				_triggered = false;
 				_firstHit = true;

@@ -29,7 +29,7 @@ public class EnemyAbility_Arctic_Pack_Swipe : EnemyAbility_Active
 		{
 			_owner.AnimationComponent[_animationName].time = 0f;
 		}
-		_owner.AnimationComponent.CrossFade(_animationName, 0.2f, PlayMode.StopSameLayer);
+		_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME, PlayMode.StopSameLayer);
 		// At AbilitySpeed 1 the hit lands 0.733 s after activation; faster speeds shorten it
 		// proportionally.
 		_currentTriggerDelay = _triggerDelay / AbilitySpeed;

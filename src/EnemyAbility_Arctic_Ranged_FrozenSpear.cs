@@ -50,7 +50,7 @@ public class EnemyAbility_Arctic_Ranged_FrozenSpear : EnemyAbility_Active
 			_owner.AnimationComponent[_animationName].RemoveMixingTransform(_owner.chest);
 			_addedMixingTransform = false;
 		}
-		_owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+		_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 		// Unlike the other abilities, this delay uses the owner's attack speed stat rather than
 		// AbilitySpeed.
 		_currentTriggerDelay = _triggerDelay / _owner.Stats.AttackSpeed;
@@ -95,18 +95,18 @@ public class EnemyAbility_Arctic_Ranged_FrozenSpear : EnemyAbility_Active
 
 	protected void OnProjectileHit(GameObject obj)
 	{
-		CombatActor component = obj.GetComponent<CombatActor>();
-		if (component != null)
+		CombatActor victim = obj.GetComponent<CombatActor>();
+		if (victim != null)
 		{
 			bool isCritical = false;
 			int damage = CalculateDamage(out isCritical);
-			if (component.WillTakeDamage(_owner, damage, true, true))
+			if (victim.WillTakeDamage(_owner, damage, true, true))
 			{
-				component.TakeDamage(_owner, damage, _damageType, isCritical, false, 0f);
+				victim.TakeDamage(_owner, damage, _damageType, isCritical, false, 0f);
 				_owner.OnTargetHit();
 				// Freeze is applied only when damage goes through.
-				StatusEffectManager.GetInstance().AddDebuff(component, Debuff.DebuffType.FROZEN, 1f, null, null);
-				ParticleManager.GetInstance().SpawnParticle(_impactParticleReference, component.chest.position, Quaternion.identity, true, null, true);
+				StatusEffectManager.GetInstance().AddDebuff(victim, Debuff.DebuffType.FROZEN, 1f, null, null);
+				ParticleManager.GetInstance().SpawnParticle(_impactParticleReference, victim.chest.position, Quaternion.identity, true, null, true);
 			}
 		}
 	}

@@ -43,7 +43,7 @@ public class EnemyAbility_Arctic_Ranged_Spear : EnemyAbility_Active
 		}
 		else
 		{
-			_owner.AnimationComponent.CrossFade(_animationName, 0.2f, PlayMode.StopSameLayer);
+			_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME, PlayMode.StopSameLayer);
 		}
 		_currentTriggerDelay = _triggerDelay / AbilitySpeed;
 		// The sound is delayed to match the projectile's launch moment.
@@ -87,16 +87,16 @@ public class EnemyAbility_Arctic_Ranged_Spear : EnemyAbility_Active
 
 	protected void OnProjectileHit(GameObject obj)
 	{
-		CombatActor component = obj.GetComponent<CombatActor>();
-		if (component != null)
+		CombatActor victim = obj.GetComponent<CombatActor>();
+		if (victim != null)
 		{
 			bool isCritical = false;
 			int damage = CalculateDamage(out isCritical);
-			if (component.WillTakeDamage(_owner, damage, true, true))
+			if (victim.WillTakeDamage(_owner, damage, true, true))
 			{
-				component.TakeDamage(_owner, damage, _damageType, isCritical, false, 0f);
+				victim.TakeDamage(_owner, damage, _damageType, isCritical, false, 0f);
 				_owner.OnTargetHit();
-				ParticleManager.GetInstance().SpawnParticle(_impactParticleReference, component.chest.position, Quaternion.identity, true, null, true);
+				ParticleManager.GetInstance().SpawnParticle(_impactParticleReference, victim.chest.position, Quaternion.identity, true, null, true);
 			}
 		}
 	}

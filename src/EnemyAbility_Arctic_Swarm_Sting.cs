@@ -39,7 +39,7 @@ public class EnemyAbility_Arctic_Swarm_Sting : EnemyAbility_Active
 		}
 		else
 		{
-			_owner.AnimationComponent.CrossFade(_animationName, 0.2f, PlayMode.StopSameLayer);
+			_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME, PlayMode.StopSameLayer);
 		}
 		_currentTriggerDelay = _triggerDelay / AbilitySpeed;
 		_isFinished = false;

@@ -39,7 +39,7 @@ public class EnemyAbility_Arctic_Swarm_WindChill : EnemyAbility_Active
 	public override void OnActivate()
 	{
 		base.OnActivate();
-		_owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+		_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 		// This delay is not scaled by attack speed.
 		_currentTriggerDelay = _triggerDelay;
 		_isFinished = false;
@@ -60,7 +60,7 @@ public class EnemyAbility_Arctic_Swarm_WindChill : EnemyAbility_Active
 		else if (!_triggered)
 		{
 			_triggered = true;
-			if ((bool)_owner.GetTarget())
+			if (_owner.GetTarget())
 			{
 				CastBlizzard();
 			}
@@ -75,10 +75,10 @@ public class EnemyAbility_Arctic_Swarm_WindChill : EnemyAbility_Active
 	{
 		GameObject particle = ParticleManager.GetInstance().SpawnParticle(_triggerParticleReference, _owner.GetTarget().transform.position, Quaternion.LookRotation(_owner.transform.forward), true, null, true);
 		GameObject trigger = (GameObject)Object.Instantiate(_sphereTrigger, particle.transform.position, Quaternion.identity);
-		// The trigger's 5-unit size matches _aoeRadius and it lasts 3 seconds.
-		trigger.GetComponent<AbilityTrigger>().Activate(AoEEnter, null, AoEExit, new Vector3(5f, 5f, 5f), new Vector3(5f, 5f, 5f), 3f, Constants.ENEMY_ATTACK_LAYER);
+		// The trigger lasts 3 seconds.
+		trigger.GetComponent<AbilityTrigger>().Activate(AoEEnter, null, AoEExit, new Vector3(_aoeRadius, _aoeRadius, _aoeRadius), new Vector3(_aoeRadius, _aoeRadius, _aoeRadius), 3f, Constants.ENEMY_ATTACK_LAYER);
 		// Ticks every 0.5 s; each tick calls OnDotHit on every victim inside.
-		AoEManager.GetInstance().AddAoE(_aoeId, OnDotHit, 0.5f, true);
+		AoEManager.GetInstance().AddAoE(_aoeId, OnDotHit, _tickInterval, true);
 		AoEManager.GetInstance().AddColliderToAoE(_aoeId, trigger);
 	}
 
@@ -86,7 +86,7 @@ public class EnemyAbility_Arctic_Swarm_WindChill : EnemyAbility_Active
 	{
 		bool isCritical = false;
 		// Each tick deals half weapon damage and freezes for one second.
-		int damage = CalculateDamage(0.5f, out isCritical);
+		int damage = CalculateDamage(_dotWpnDmgMod, out isCritical);
 		if (actor.WillTakeDamage(_owner, damage, true, true))
 		{
 			actor.TakeDamage(_owner, damage, DmgType.MAGICAL, isCritical, false, 0f);
@@ -99,11 +99,11 @@ public class EnemyAbility_Arctic_Swarm_WindChill : EnemyAbility_Active
 	{
 		if (!(obj == null))
 		{
-			CombatActor component = obj.GetComponent<CombatActor>();
-			if ((bool)component)
+			CombatActor victim = obj.GetComponent<CombatActor>();
+			if (victim)
 			{
 				// Entering or leaving the sphere adds or removes the actor from the damage list.
-				AoEManager.GetInstance().AddVictimToAoE(_aoeId, component, true);
+				AoEManager.GetInstance().AddVictimToAoE(_aoeId, victim, true);
 			}
 		}
 	}
@@ -112,10 +112,10 @@ public class EnemyAbility_Arctic_Swarm_WindChill : EnemyAbility_Active
 	{
 		if (!(obj == null))
 		{
-			CombatActor component = obj.GetComponent<CombatActor>();
-			if ((bool)component)
+			CombatActor victim = obj.GetComponent<CombatActor>();
+			if (victim)
 			{
-				AoEManager.GetInstance().RemoveVictimFromAoE(_aoeId, component);
+				AoEManager.GetInstance().RemoveVictimFromAoE(_aoeId, victim);
 			}
 		}
 	}

@@ -28,7 +28,7 @@ public class EnemyAbility_Brontosaurus_ShieldBash : EnemyAbility_Active
         // Cooldown scales with ability speed, but the trigger delay below does not.
         _cooldown = 6.0f / AbilitySpeed;
 
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 
 	    // Unscaled, so a faster AbilitySpeed shortens the cooldown but not the windup.
 	    _currentTriggerDelay = _triggerDelay;

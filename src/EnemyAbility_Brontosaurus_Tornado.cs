@@ -50,7 +50,7 @@ public class EnemyAbility_Brontosaurus_Tornado : EnemyAbility_Active
         // owner stuck.
         _owner.FreezeMovement(true);
 
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 
 	    _currentTriggerDelay = _triggerDelay;
         _tornadosSummoned = 0;

@@ -31,7 +31,7 @@ public class EnemyAbility_Brontosaurus_WeaponSlam : EnemyAbility_Active
 
         _owner.FreezeMovement(true);
 
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 
 	    _currentTriggerDelay = _triggerDelay;
 		_isFinished = false;

@@ -70,7 +70,7 @@ public class EnemyAbility_Cave_Alpha_Punch : EnemyAbility_Active
 		}
 		else
 		{
-			_owner.AnimationComponent.CrossFade(_animationName, 0.2f, PlayMode.StopSameLayer);
+			_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME, PlayMode.StopSameLayer);
 		}
 		_currentTriggerDelay = _triggerDelay / AbilitySpeed;
 		AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, (AudioClip)ResourceManager.GetResource("Sounds/Cave/Alpha/cave_alpha_sfx_punch"), 1f, Random.Range(0.85f, 1.15f), 0f);

@@ -40,7 +40,7 @@ public class EnemyAbility_Cave_Alpha_Stomp : EnemyAbility_Active
 		}
 		else
 		{
-			_owner.AnimationComponent.CrossFade(_animationName, 0.2f, PlayMode.StopSameLayer);
+			_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME, PlayMode.StopSameLayer);
 		}
 		_currentTriggerDelay = _triggerDelay / AbilitySpeed;
 		_isFinished = false;
@@ -74,10 +74,10 @@ public class EnemyAbility_Cave_Alpha_Stomp : EnemyAbility_Active
 			// The slam centre is 4 units ahead of the owner, and the trigger is parented to the
 			// owner so it moves with it.
 			Vector3 position = _owner.transform.position + _owner.transform.forward * 4f;
-			GameObject gameObject = (GameObject)Object.Instantiate(_sphereTrigger, position, Quaternion.identity);
-			gameObject.transform.parent = _owner.transform;
+			GameObject trigger = (GameObject)Object.Instantiate(_sphereTrigger, position, Quaternion.identity);
+			trigger.transform.parent = _owner.transform;
 			// The trigger is 10 units across and lasts 0.2 s, shortened at higher speeds.
-			gameObject.GetComponent<AbilityTrigger>().Activate(OnEnemyHit, null, null, new Vector3(10f, 10f, 10f), new Vector3(10f, 10f, 10f), 0.2f / AbilitySpeed, Constants.ENEMY_ATTACK_LAYER);
+			trigger.GetComponent<AbilityTrigger>().Activate(OnEnemyHit, null, null, new Vector3(10f, 10f, 10f), new Vector3(10f, 10f, 10f), 0.2f / AbilitySpeed, Constants.ENEMY_ATTACK_LAYER);
 			ParticleManager.GetInstance().SpawnParticle(_triggerParticleReference, position, Quaternion.identity, true, null, true);
 			AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, (AudioClip)ResourceManager.GetResource("Sounds/Jungle/Alpha/jungle_alpha_sfx_groundSmash_01"), 1f, 1f, 0f);
 		}
@@ -91,19 +91,19 @@ public class EnemyAbility_Cave_Alpha_Stomp : EnemyAbility_Active
 	{
 		if (!(obj == null))
 		{
-			CombatActor component = obj.GetComponent<CombatActor>();
-			if (component != null)
+			CombatActor victim = obj.GetComponent<CombatActor>();
+			if (victim != null)
 			{
 				bool isCritical = false;
 				int damage = CalculateDamage(out isCritical);
-				if (component.WillTakeDamage(_owner, damage, true, true))
+				if (victim.WillTakeDamage(_owner, damage, true, true))
 				{
-					component.TakeDamage(_owner, damage, _damageType, isCritical, false, 0f);
-					ParticleManager.GetInstance().SpawnBloodParticle(component.chest.position);
+					victim.TakeDamage(_owner, damage, _damageType, isCritical, false, 0f);
+					ParticleManager.GetInstance().SpawnBloodParticle(victim.chest.position);
 					_owner.OnTargetHit();
 					// Knockback pushes the target away from the owner's position, not along the
 					// owner's facing.
-					component.Knockback(Vector3.Normalize(component.transform.position - _owner.transform.position), 10f, 0.3f, null, true);
+					victim.Knockback(Vector3.Normalize(victim.transform.position - _owner.transform.position), 10f, 0.3f, null, true);
 				}
 			}
 		}

@@ -49,7 +49,7 @@ public class EnemyAbility_Cave_Boss_Devour : EnemyAbility_Active
         }
         else
         {
-            _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+            _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         }
         _currentTriggerDelay = _triggerDelay;
         _triggered = false;
@@ -135,9 +135,9 @@ public class EnemyAbility_Cave_Boss_Devour : EnemyAbility_Active
     {
         if (actor != null)
         {
-            bool dmgOut;
-            int dmg = CalculateDamage(out dmgOut);
-            actor.TakeDamage(_owner, dmg, _damageType, dmgOut);
+            bool isCrit;
+            int dmg = CalculateDamage(out isCrit);
+            actor.TakeDamage(_owner, dmg, _damageType, isCrit);
 
             _owner.OnTargetHit();
         }

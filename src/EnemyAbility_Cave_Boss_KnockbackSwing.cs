@@ -33,7 +33,7 @@ public class EnemyAbility_Cave_Boss_KnockbackSwing : EnemyAbility_Active
         base.OnActivate();
         _owner.AnimationComponent[_animationName].time = 0f;
         _owner.AnimationComponent[_animationName].speed = 1.5f;
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         _currentTriggerDelay = _triggerDelay;
 
         AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, (AudioClip)ResourceManager.GetResource("Sounds/Cave/Boss/cave_boss_sfx_clubSwing"));
@@ -98,11 +98,11 @@ public class EnemyAbility_Cave_Boss_KnockbackSwing : EnemyAbility_Active
     {
         if (actor != null)
         {
-            bool dmgOut;
-            int dmg = CalculateDamage(out dmgOut);
+            bool isCrit;
+            int dmg = CalculateDamage(out isCrit);
             if (actor.WillTakeDamage(_owner, dmg))
             {
-                actor.TakeDamage(_owner, dmg, _damageType, dmgOut);
+                actor.TakeDamage(_owner, dmg, _damageType, isCrit);
                 // Pushes along the boss-to-target line, 8 units over 0.2 s.
                 actor.Knockback((actor.transform.position - _owner.transform.position).normalized, 8f, 0.2f);
                 ParticleManager.GetInstance().SpawnBloodParticle(actor.chest.position);

@@ -44,7 +44,7 @@ public class EnemyAbility_Cave_Boss_MeleeSwing : EnemyAbility_Active
         }
         else
         {
-            _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+            _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         }
 
         _currentTriggerDelay = _triggerDelay;
@@ -119,11 +119,11 @@ public class EnemyAbility_Cave_Boss_MeleeSwing : EnemyAbility_Active
     {
         if (actor != null)
         {
-            bool dmgOut;
-            int dmg = CalculateDamage(out dmgOut);
+            bool isCrit;
+            int dmg = CalculateDamage(out isCrit);
             if (actor.WillTakeDamage(_owner, dmg))
             {
-                actor.TakeDamage(_owner, dmg, _damageType, dmgOut);
+                actor.TakeDamage(_owner, dmg, _damageType, isCrit);
                 ParticleManager.GetInstance().SpawnBloodParticle(actor.chest.position);
                 _owner.OnTargetHit();
                 int selectScream = NGUITools.RandomRange(1, 2);

@@ -37,7 +37,7 @@ public class EnemyAbility_Cave_Boss_PukeFumes : EnemyAbility_Active
         base.OnActivate();
         _owner.AnimationComponent[_animationName].time = 0f;
         _owner.AnimationComponent[_animationName].speed = 1f;
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 
         _owner.FreezeMovement(true);
         _owner.SetStunImmunity(true);

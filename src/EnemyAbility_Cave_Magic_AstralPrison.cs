@@ -42,7 +42,7 @@ public class EnemyAbility_Cave_Magic_AstralPrison : EnemyAbility_Active
     {
         base.OnActivate();
 
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 
         // Make sure the time we are resetting this too accounts for speed changes
         _currentTriggerDelay = _triggerDelay / AbilitySpeed;

@@ -14,7 +14,7 @@ public class EnemyAbility_Cave_Magic_LightningShield : EnemyAbility_Active
 	/// The ability can't be used again while any orb still exists, so the cooldown in practice
 	/// starts only after the third orb is spent.
 	/// </summary>
-	public override bool IsOffCooldown => base.IsOffCooldown && !(bool)_orb1 && !(bool)_orb2 && !(bool)_orb3;
+	public override bool IsOffCooldown => base.IsOffCooldown && !_orb1 && !_orb2 && !_orb3;
 
 	public EnemyAbility_Cave_Magic_LightningShield(Enemy owner)
 	{
@@ -56,7 +56,7 @@ public class EnemyAbility_Cave_Magic_LightningShield : EnemyAbility_Active
 		_isFinished = false;
 		_triggered = false;
 		_currentTriggerDelay = _triggerDelay;
-		_owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+		_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 		AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, (AudioClip)ResourceManager.GetResource("Sounds/Cave/Magic/cave_magic_sfx_attackOrbGlow_01"), 0.2f);
 	}
 
@@ -109,7 +109,7 @@ public class EnemyAbility_Cave_Magic_LightningShield : EnemyAbility_Active
 	/// </summary>
 	private void OnDamageTaken(ref int dmg, bool isCrit)
 	{
-		if ((bool)_orb1)
+		if (_orb1)
 		{
 			// Unparenting first lets the stopped particle finish where it is instead of spinning
 			// with the owner.
@@ -119,7 +119,7 @@ public class EnemyAbility_Cave_Magic_LightningShield : EnemyAbility_Active
 			dmg = 0;
 			AudioManager.GetInstance().PlaySound(_owner.transform, (AudioClip)ResourceManager.GetResource("Sounds/Cave/Magic/cave_magic_sfx_attackAbsorb01"));
 		}
-		else if ((bool)_orb2)
+		else if (_orb2)
 		{
 			_orb2.transform.parent = null;
 			_orb2.GetComponent<ReuseableParticle>().Stop();
@@ -127,7 +127,7 @@ public class EnemyAbility_Cave_Magic_LightningShield : EnemyAbility_Active
 			dmg = 0;
 			AudioManager.GetInstance().PlaySound(_owner.transform, (AudioClip)ResourceManager.GetResource("Sounds/Cave/Magic/cave_magic_sfx_attackAbsorb01"));
 		}
-		else if ((bool)_orb3)
+		else if (_orb3)
 		{
 			_orb3.transform.parent = null;
 			_orb3.GetComponent<ReuseableParticle>().Stop();

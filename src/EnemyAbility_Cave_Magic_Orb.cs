@@ -63,7 +63,7 @@ public class EnemyAbility_Cave_Magic_Orb : EnemyAbility_Active
 		// The clip speed matches AbilitySpeed so the animation lines up with the scaled trigger
 		// delay.
 		_owner.AnimationComponent[_animationName].speed = AbilitySpeed;
-		_owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+		_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 		yield return new WaitForSeconds(0.2f);
 		// The routine fires one homing orb per orb point. It assumes the owner is a
 		// RangedEnemy_Cave_Magic; any other owner makes the cast throw.

@@ -48,7 +48,7 @@ public class EnemyAbility_Cave_Melee_Bite : EnemyAbility_Active
 		// clip.
 		_owner.AnimationComponent[_animationName].time = 0f;
 		_owner.AnimationComponent[_animationName].speed = AbilitySpeed;
-		_owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+		_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 		if (SoldaTia.RollForSuccess(0.5f))
 		{
 			AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, (AudioClip)ResourceManager.GetResource("Sounds/Cave/Melee/cave_melee_sfx_bite01"));

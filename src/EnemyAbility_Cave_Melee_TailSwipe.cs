@@ -24,7 +24,7 @@ public class EnemyAbility_Cave_Melee_TailSwipe : EnemyAbility_Active
 		// The cooldown scales with speed, e.g. 3 / 1.5 = 2 s.
 		_cooldown = 3f / AbilitySpeed;
 		_owner.AnimationComponent[_animationName].speed = AbilitySpeed;
-		_owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+		_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 		_currentTriggerDelay = _triggerDelay / AbilitySpeed;
 		ParticleManager.GetInstance().SpawnParticle(_triggerParticleReference, _owner.offHand.position, Quaternion.identity, doAutoRemove: true, _owner.offHand);
 		_isFinished = false;

@@ -38,7 +38,7 @@ public class EnemyAbility_Cave_Pack_Shred : EnemyAbility_Active
 			_owner.AnimationComponent[_animationName].RemoveMixingTransform(_owner.characterCenter);
 		}
 		_owner.AnimationComponent[_animationName].speed = AbilitySpeed;
-		_owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+		_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 		// At AbilitySpeed 1.1 the wind-up is 0.733 / 1.1 ≈ 0.667 s.
 		_currentTriggerDelay = _triggerDelay / AbilitySpeed;
 		AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, (AudioClip)ResourceManager.GetResource("Sounds/Cave/Pack/cave_pack_sfx_clawSwipe"));

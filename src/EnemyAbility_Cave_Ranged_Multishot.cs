@@ -26,7 +26,7 @@ public class EnemyAbility_Cave_Ranged_Multishot : EnemyAbility_Active
 	{
 		base.OnActivate();
 		_owner.AnimationComponent[_animationName].speed = AbilitySpeed;
-		_owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+		_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 		// The wind-up scales with the stat AttackSpeed, not AbilitySpeed as the animation does, so
 		// the throw may fall out of step with the clip.
 		_currentTriggerDelay = _triggerDelay / _owner.Stats.AttackSpeed;
@@ -66,9 +66,9 @@ public class EnemyAbility_Cave_Ranged_Multishot : EnemyAbility_Active
 				// forward fans the outer spears by roughly 9° each; the non-normalized direction
 				// is presumably handled by LaunchProjectile.
 				Vector3 side = Vector3.Cross(Vector3.up, direction);
-				ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.mainHand.position, Quaternion.LookRotation(direction), direction, 24f, OnProjectileCollide, legacyParticles: false, Constants.ENEMY_ATTACK_LAYER, isPenetratingShot: false, Constants.MAX_PROJECTILE_DISTANCE);
-				ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.mainHand.position, Quaternion.LookRotation(direction + (direction - side) * 0.2f), direction + (direction - side) * 0.2f, 24f, OnProjectileCollide, legacyParticles: false, Constants.ENEMY_ATTACK_LAYER, isPenetratingShot: false, Constants.MAX_PROJECTILE_DISTANCE);
-				ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.mainHand.position, Quaternion.LookRotation(direction + (direction + side) * 0.2f), direction + (direction + side) * 0.2f, 24f, OnProjectileCollide, legacyParticles: false, Constants.ENEMY_ATTACK_LAYER, isPenetratingShot: false, Constants.MAX_PROJECTILE_DISTANCE);
+				ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.mainHand.position, Quaternion.LookRotation(direction), direction, PROJECTILE_SPEED, OnProjectileCollide, legacyParticles: false, Constants.ENEMY_ATTACK_LAYER, isPenetratingShot: false, Constants.MAX_PROJECTILE_DISTANCE);
+				ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.mainHand.position, Quaternion.LookRotation(direction + (direction - side) * 0.2f), direction + (direction - side) * 0.2f, PROJECTILE_SPEED, OnProjectileCollide, legacyParticles: false, Constants.ENEMY_ATTACK_LAYER, isPenetratingShot: false, Constants.MAX_PROJECTILE_DISTANCE);
+				ProjectileManager.LaunchProjectile(_triggerParticleReference, _owner.mainHand.position, Quaternion.LookRotation(direction + (direction + side) * 0.2f), direction + (direction + side) * 0.2f, PROJECTILE_SPEED, OnProjectileCollide, legacyParticles: false, Constants.ENEMY_ATTACK_LAYER, isPenetratingShot: false, Constants.MAX_PROJECTILE_DISTANCE);
 			}
 			else if (!_owner.AnimationComponent.IsPlaying(_animationName))
 			{

@@ -40,7 +40,7 @@ public class EnemyAbility_Cave_Ranged_ThrowSpear : EnemyAbility_Active
 
 		_owner.AnimationComponent[this._animationName].speed = this.AbilitySpeed;
         _cooldown = 0.0f;
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         // Scaled by attack speed, so at attack speed 2 the spear leaves after about 0.63 s.
         _currentTriggerDelay = _triggerDelay / _owner.Stats.AttackSpeed;
         // The throw sound is delayed by the same scaled time so it lines up with the launch rather

@@ -49,7 +49,7 @@ public class EnemyAbility_Cave_Swarm_Glob : EnemyAbility_Active
 		if(_owner.AnimationComponent.IsPlaying(_animationName))
 			_owner.AnimationComponent[_animationName].time = 0;
 		else
-        	_owner.AnimationComponent.CrossFade(_animationName, 0.2f, PlayMode.StopAll);
+        	_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME, PlayMode.StopAll);
         _currentTriggerDelay = _triggerDelay;
     }
 

@@ -79,7 +79,7 @@ public class EnemyAbility_Desert_Alpha_Punch : EnemyAbility_Active
         if(_owner.AnimationComponent.IsPlaying(_animationName))
 			_owner.AnimationComponent[_animationName].time = 0;
 		else
-        	_owner.AnimationComponent.CrossFade(_animationName, 0.2f, PlayMode.StopAll);
+        	_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME, PlayMode.StopAll);
         // 10 frames at 30 fps is 0.33 s, divided by ability speed like the clip speed.
         _currentTriggerDelay = _triggerDelay / AbilitySpeed;
         AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, ResourceManager.GetResource("Sounds/Cave/Alpha/cave_alpha_sfx_punch") as AudioClip);

@@ -96,7 +96,7 @@ public class EnemyAbility_Desert_Boss_Leap : EnemyAbility_Active
         }
 		AudioManager.GetInstance().PlaySound(ActorManager.Player.transform, ResourceManager.GetResource("Sounds/Desert/desert_boss_sfx_jump") as AudioClip);
 
-		_owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+		_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
     }
 
 

@@ -32,7 +32,7 @@ public class EnemyAbility_Desert_Boss_PoisonSpit : EnemyAbility_Active
 	public override void OnActivate()
 	{
 		_isFinished = false;
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         _currentTriggerDelay = _triggerDelay;
 	}
 

@@ -94,8 +94,8 @@ public class EnemyAbility_Desert_Boss_Summon : EnemyAbility_Active
 			// Trigger summoning effect at the pack mobs spawn position
 			ParticleManager.GetInstance().SpawnParticle( _triggerParticleReference, summonPos, Quaternion.identity, true, null, true );
 
-			Object projectileReleaseResource = ResourceManager.GetResource( "Sounds/Desert/desert_boss_sfx_summon" );
-			AudioManager.GetInstance().PlaySound( ActorManager.Player.transform, (AudioClip)projectileReleaseResource, 1.0f, 1.0f, 0.0f );
+			Object summonSound = ResourceManager.GetResource( "Sounds/Desert/desert_boss_sfx_summon" );
+			AudioManager.GetInstance().PlaySound( ActorManager.Player.transform, (AudioClip)summonSound, 1.0f, 1.0f, 0.0f );
 		}
 	}
 

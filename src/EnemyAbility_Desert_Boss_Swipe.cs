@@ -142,8 +142,8 @@ public class EnemyAbility_Desert_Boss_Swipe : EnemyAbility_Active
 				_owner.OnTargetHit();
 
 				int soundIndex = NGUITools.RandomRange( 1, 2 );
-				Object floatTextResource = ResourceManager.GetResource( "Sounds/Global/all_action_sfx_bloodyHitSound_0" + soundIndex );
-				AudioManager.GetInstance().PlaySound( actor.transform, (AudioClip)floatTextResource, 1.0f, Random.Range( 0.85f, 1.15f ), 0.0f );
+				Object bloodyHitSound = ResourceManager.GetResource( "Sounds/Global/all_action_sfx_bloodyHitSound_0" + soundIndex );
+				AudioManager.GetInstance().PlaySound( actor.transform, (AudioClip)bloodyHitSound, 1.0f, Random.Range( 0.85f, 1.15f ), 0.0f );
 			}
 		}
 	}

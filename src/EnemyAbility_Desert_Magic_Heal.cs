@@ -82,8 +82,8 @@ public class EnemyAbility_Desert_Magic_Heal : EnemyAbility_Active
 					if( lowestRatio.GetCurrentHealth() < lowestRatio.Stats.MaxHealth )
 					{
 						OnAllyHit( lowestRatio );
-						Object spawnResource = ResourceManager.GetResource( "Sounds/Desert/desert_magic_sfx_heal_01" );
-						AudioManager.GetInstance().PlaySound( ActorManager.Player.transform, (AudioClip)spawnResource, 2.0f, 1.0f, 0.0f );
+						Object healSound = ResourceManager.GetResource( "Sounds/Desert/desert_magic_sfx_heal_01" );
+						AudioManager.GetInstance().PlaySound( ActorManager.Player.transform, (AudioClip)healSound, 2.0f, 1.0f, 0.0f );
 					}
 					else
 					{

@@ -39,8 +39,8 @@ public class EnemyAbility_Desert_Melee_Bite : EnemyAbility_Active
 		_currentTriggerDelay = _triggerDelay / AbilitySpeed;
 
 		// Play attack sound
-		Object bloodyHitResource = ResourceManager.GetResource( "Sounds/Cave/Melee/cave_melee_sfx_bite01" );
-		AudioManager.GetInstance().PlaySound( ActorManager.Player.transform, (AudioClip)bloodyHitResource, 1.0f, 1.0f, 0.0f );
+		Object biteSound = ResourceManager.GetResource( "Sounds/Cave/Melee/cave_melee_sfx_bite01" );
+		AudioManager.GetInstance().PlaySound( ActorManager.Player.transform, (AudioClip)biteSound, 1.0f, 1.0f, 0.0f );
 
 		_isFinished = false;
 	}
@@ -116,8 +116,8 @@ public class EnemyAbility_Desert_Melee_Bite : EnemyAbility_Active
 
 				// NGUITools.RandomRange includes both ends, so this picks clip 01 or 02.
 				int soundIndex = NGUITools.RandomRange( 1, 2 );
-				Object floatTextResource = ResourceManager.GetResource( "Sounds/Global/all_action_sfx_bloodyHitSound_0" + soundIndex );
-				AudioManager.GetInstance().PlaySound( actor.transform, (AudioClip)floatTextResource, 1.0f, Random.Range( 0.85f, 1.15f ), 0.0f );
+				Object bloodyHitSound = ResourceManager.GetResource( "Sounds/Global/all_action_sfx_bloodyHitSound_0" + soundIndex );
+				AudioManager.GetInstance().PlaySound( actor.transform, (AudioClip)bloodyHitSound, 1.0f, Random.Range( 0.85f, 1.15f ), 0.0f );
 			}
 		}
 	}

@@ -42,7 +42,7 @@ public class EnemyAbility_Desert_Melee_Dodge : EnemyAbility_Active
         base.OnActivate();
 
         _owner.AnimationComponent[_animationName].speed = 1.5f;
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         _isFinished = false;
         _triggered = false;
 

@@ -33,7 +33,7 @@ public class EnemyAbility_Desert_Melee_DoubleBite : EnemyAbility_Active
         _firstHit = false;
         _owner.AnimationComponent[_animationName].time = 0.0f;
         _owner.AnimationComponent[_animationName].speed = AbilitySpeed;
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         // The delay is scaled by ability speed, so at speed 2 a delay of 0.333 becomes about 0.167
         // seconds.
         _currentTriggerDelay = _triggerDelay / AbilitySpeed;
@@ -95,7 +95,7 @@ public class EnemyAbility_Desert_Melee_DoubleBite : EnemyAbility_Active
                     // Rewinding the clip and resetting the delay and trigger flag repeats the
                     // whole bite sequence once.
                     _owner.AnimationComponent[_animationName].time = 0.0f;
-                    _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+                    _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
                     _currentTriggerDelay = _triggerDelay / AbilitySpeed;
                     _triggered = false;
                     _firstHit = true;

@@ -34,7 +34,7 @@ public class EnemyAbility_Desert_Pack_Explode : EnemyAbility_Active
         // The clip plays at a fifth of normal speed so it fills the 1.5 second channel before the
         // blast.
         _owner.AnimationComponent[_animationName].speed = 0.2f;
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         _currentTriggerDelay = _triggerDelay;
         _isFinished = false;
 

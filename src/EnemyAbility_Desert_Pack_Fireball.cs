@@ -32,7 +32,7 @@ public class EnemyAbility_Desert_Pack_Fireball : EnemyAbility_Active
         _owner.AnimationComponent[_animationName].speed = AbilitySpeed;
         // Cooldown shrinks with ability speed; at speed 2 it becomes 0.25 seconds.
         _cooldown = (0.5f / AbilitySpeed);
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         // The launch waits the trigger delay divided by ability speed, matching the faster clip.
         _currentTriggerDelay = _triggerDelay / AbilitySpeed;
 

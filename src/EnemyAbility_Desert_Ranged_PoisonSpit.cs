@@ -55,7 +55,7 @@ public class EnemyAbility_Desert_Ranged_PoisonSpit : EnemyAbility_Active
                 _addedMixingTransform = false;
             }
         }
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         _currentTriggerDelay = _triggerDelay / AbilitySpeed;
 
         // The spit sound is timed to play when the projectile launches, using the same scaled

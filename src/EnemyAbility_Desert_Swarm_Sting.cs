@@ -41,7 +41,7 @@ public class EnemyAbility_Desert_Swarm_Sting : EnemyAbility_Active
         }
         else
         {
-            _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+            _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         }
         _currentTriggerDelay = _triggerDelay / AbilitySpeed;
         _isFinished = false;

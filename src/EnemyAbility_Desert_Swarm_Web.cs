@@ -29,7 +29,7 @@ public class EnemyAbility_Desert_Swarm_Web : EnemyAbility_Active
     {
         // Base OnActivate is not called here, unlike the other abilities.
         _isFinished = false;
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         _currentTriggerDelay = _triggerDelay;
     }
     public override void OnDeactivate()

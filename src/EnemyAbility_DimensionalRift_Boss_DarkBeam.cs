@@ -84,7 +84,7 @@ public class EnemyAbility_DimensionalRift_Boss_DarkBeam : EnemyAbility_Active
     public override void OnActivate()
     {
         base.OnActivate();
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         _currentTriggerDelay = _triggerDelay;
         _currentChannelTime = CHANNEL_TIME;
         AudioManager.GetInstance().PlaySound_Looping(ActorManager.Player.transform, (AudioClip)ResourceManager.GetResource("Sounds/DimensionalRift/Boss/dimensional_rift_boss_sfx_beamAttack"), 0.5f, 1f);

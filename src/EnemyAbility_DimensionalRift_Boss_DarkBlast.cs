@@ -46,7 +46,7 @@ public class EnemyAbility_DimensionalRift_Boss_DarkBlast : EnemyAbility_Active
         }
         else
         {
-            _owner.AnimationComponent.CrossFade(_animationName, 0.2f, PlayMode.StopSameLayer);
+            _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME, PlayMode.StopSameLayer);
         }
 
         // The delay scales with the animation speed, so the hit stays in sync with the clip: speed

@@ -51,7 +51,7 @@ public class EnemyAbility_DimensionalRift_Boss_DarkOrb : EnemyAbility_Active
         }
 
 
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         // Here the delay scales with Stats.AttackSpeed, unlike the animation and cooldown above,
         // which use AbilitySpeed.
         _currentTriggerDelay = _triggerDelay / _owner.Stats.AttackSpeed;

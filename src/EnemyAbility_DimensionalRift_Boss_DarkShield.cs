@@ -35,7 +35,7 @@ public class EnemyAbility_DimensionalRift_Boss_DarkShield : EnemyAbility_Active
         _isFinished = false;
         _currentTriggerDelay = _triggerDelay;
         
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         _owner.AnimationComponent.CrossFadeQueued("DarkShield_Idle", 0.2f);
         _owner.FreezeMovement(true);
         _owner.FreezeRotation(true);

@@ -42,7 +42,7 @@ public class EnemyAbility_DimensionalRift_Boss_StaffSwing : EnemyAbility_Active
         // start at normal speed.
         _owner.AnimationComponent[_animationName].time = 0;
         _owner.AnimationComponent[_animationName].speed = 1f;
-        _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+        _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         _currentTriggerDelay = _triggerDelay;
         // The trail persists across swings, parented to the staff tip, and is destroyed only in
         // Unequip.

@@ -40,7 +40,7 @@ public class EnemyAbility_Meleesaurus_Bite : EnemyAbility_Active
         }
         else
         {
-            _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+            _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         }
 	    _currentTriggerDelay = _triggerDelay / AbilitySpeed;
 		

@@ -59,7 +59,7 @@ public class EnemyAbility_Triceraboss_Punch : EnemyAbility_Active {
         if (_owner.AnimationComponent.IsPlaying(_animationName)) {
             _owner.AnimationComponent[_animationName].time = 0f;
         } else {
-            _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+            _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         }
 
         _currentTriggerDelay = _triggerDelay/AbilitySpeed;

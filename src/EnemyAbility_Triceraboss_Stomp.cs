@@ -47,7 +47,7 @@ public class EnemyAbility_Triceraboss_Stomp : EnemyAbility_Active
         }
         else
         {
-            _owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+            _owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
         }
 	    // Trigger delay is scaled like the clip speed so the hit still lines up with the same
 	    // animation frame.

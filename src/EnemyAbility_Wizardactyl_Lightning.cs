@@ -68,7 +68,7 @@ public class EnemyAbility_Wizardactyl_Lightning : EnemyAbility_Active
 		}
 		else
 		{
-			_owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+			_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 		}
 
 	    _currentTriggerDelay = _triggerDelay / AbilitySpeed;

@@ -30,7 +30,7 @@ public class EnemyAbility_Wizardactyl_Slow : EnemyAbility_Active
 		_cooldown = 0.5f / AbilitySpeed;
 
 		_owner.AnimationComponent[_animationName].speed = AbilitySpeed;
-		_owner.AnimationComponent.CrossFade(_animationName, 0.2f);
+		_owner.AnimationComponent.CrossFade(_animationName, ANIMATION_CROSSFADE_TIME);
 	    _currentTriggerDelay = _triggerDelay / AbilitySpeed;
 
 	    // The cast sound plays on activation at volume 0.6, before the projectile exists.

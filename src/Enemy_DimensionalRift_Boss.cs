@@ -379,7 +379,7 @@ public class Enemy_DimensionalRift_Boss : Enemy_DimensionalRift_Boss_Base
     {
         // Aims the beam once; the direction is not updated if the staff tip moves.
         beam.transform.rotation = Quaternion.LookRotation(Vector3.Normalize(beamEndLocation - staffTip.position));
-        const float MAX_TIME = 15;
+        const float MAX_BEAM_LENGTH = 15;
 
         // Initialize the points
         Vector3[] points = new Vector3[15];
@@ -390,7 +390,7 @@ public class Enemy_DimensionalRift_Boss : Enemy_DimensionalRift_Boss_Base
             beam.transform.position = staffTip.position;
             
             //move beam torwards beam end logic
-            laserJitter = FuzzyLogic.Defuzzify( FuzzyLogic.IsItMax(beam.transform.localScale.z, 0, MAX_TIME, false), .05f, .15f);
+            laserJitter = FuzzyLogic.Defuzzify( FuzzyLogic.IsItMax(beam.transform.localScale.z, 0, MAX_BEAM_LENGTH, false), .05f, .15f);
             for (int i = 0; i < points.Length; ++i)
             {
                 if (i == 0) // Set the first one equal to the beam's current position
