@@ -268,11 +268,11 @@ public class GameManager : IgnoreTimeScale
             // level load, so the exit handler list grows with each load.
             FlurryAndroidManager.onApplicationExitEvent += (a) =>
             {
-                ReportZoneAnalytics(JungleMapData.Instance, "jungle", 4, 7);
-                ReportZoneAnalytics(DesertMapData.Instance, "desert", 8, 11);
-                ReportZoneAnalytics(CaveMapData.Instance, "cave", 12, 15);
-                ReportZoneAnalytics(DimensionalRiftData.Instance, "dimensionalRift", 16, 16);
-                ReportZoneAnalytics(ArcticMapData.Instance, "arctic", 17, 20);
+                ReportZoneAnalytics(JungleMapData.Instance, "jungle", Constants.JUNGLE_01, Constants.JUNGLE_04);
+                ReportZoneAnalytics(DesertMapData.Instance, "desert", Constants.DESERT_01, Constants.DESERT_04);
+                ReportZoneAnalytics(CaveMapData.Instance, "cave", Constants.CAVE_01, Constants.CAVE_04);
+                ReportZoneAnalytics(DimensionalRiftData.Instance, "dimensionalRift", Constants.DR_01, Constants.DR_01);
+                ReportZoneAnalytics(ArcticMapData.Instance, "arctic", Constants.ARCTIC_01, Constants.ARCTIC_04);
 
                 if (JungleMapData.Instance)
                 {
@@ -549,11 +549,11 @@ public class GameManager : IgnoreTimeScale
         // pending notifications are cancelled and time is re-synced with the server.
         if (pause)
         {
-            ReportZoneAnalytics(JungleMapData.Instance, "jungle", 4, 7);
-            ReportZoneAnalytics(DesertMapData.Instance, "desert", 8, 11);
-            ReportZoneAnalytics(CaveMapData.Instance, "cave", 12, 15);
-            ReportZoneAnalytics(DimensionalRiftData.Instance, "dimensionalRift", 16, 16);
-            ReportZoneAnalytics(ArcticMapData.Instance, "arctic", 17, 20);
+            ReportZoneAnalytics(JungleMapData.Instance, "jungle", Constants.JUNGLE_01, Constants.JUNGLE_04);
+            ReportZoneAnalytics(DesertMapData.Instance, "desert", Constants.DESERT_01, Constants.DESERT_04);
+            ReportZoneAnalytics(CaveMapData.Instance, "cave", Constants.CAVE_01, Constants.CAVE_04);
+            ReportZoneAnalytics(DimensionalRiftData.Instance, "dimensionalRift", Constants.DR_01, Constants.DR_01);
+            ReportZoneAnalytics(ArcticMapData.Instance, "arctic", Constants.ARCTIC_01, Constants.ARCTIC_04);
 
             if (JungleMapData.Instance)
             {
@@ -787,7 +787,7 @@ public class GameManager : IgnoreTimeScale
 
         if (ArcticMapData.Instance)
         {
-            ReportZoneAnalytics(ArcticMapData.Instance, "arctic", 17, 20);
+            ReportZoneAnalytics(ArcticMapData.Instance, "arctic", Constants.ARCTIC_01, Constants.ARCTIC_04);
             ArcticMapData.Instance.DiscardAllData();
         }
     }

@@ -106,9 +106,9 @@ public partial class GemMenu : BaseMenu {
 		
 		// Counts new gems per category (stat, offensive, defensive) to fill the "new" badges on
 		// the filter buttons. Gems of any other type are not counted.
-		int count1 = 0;
-		int count2 = 0;
-		int count3 = 0;
+		int newStatGems = 0;
+		int newOffenseGems = 0;
+		int newDefenseGems = 0;
 		
 		InvGem[] gems = ActorManager.Player.storage.GetGemStorage();
 		if(gems != null && gems.Length > 0)
@@ -120,43 +120,43 @@ public partial class GemMenu : BaseMenu {
 					switch(gems[i].socketType)
 					{
 						case LootManager.SocketType.Stat:
-							count1++;
+							newStatGems++;
 						break;
 						case LootManager.SocketType.Offensive:
-							count2++;
+							newOffenseGems++;
 						break;
 						case LootManager.SocketType.Defensive:
-							count3++;
+							newDefenseGems++;
 						break;
 					}
 				}
 			}
 		}
 		
-		if(count1 > 0)
+		if(newStatGems > 0)
 		{
 			statGemNewItem.SetActive(true);
-			statGemNewItem.GetComponentInChildren<UILabel>().text = count1.ToString("N0");
+			statGemNewItem.GetComponentInChildren<UILabel>().text = newStatGems.ToString("N0");
 		}
 		else
 		{
 			statGemNewItem.SetActive(false);
 		}
 		
-		if(count2 > 0)
+		if(newOffenseGems > 0)
 		{
 			offenseGemNewItem.SetActive(true);
-			offenseGemNewItem.GetComponentInChildren<UILabel>().text = count2.ToString("N0");
+			offenseGemNewItem.GetComponentInChildren<UILabel>().text = newOffenseGems.ToString("N0");
 		}
 		else
 		{
 			offenseGemNewItem.SetActive(false);
 		}
 		
-		if(count3 > 0)
+		if(newDefenseGems > 0)
 		{
 			defenseGemNewItem.SetActive(true);
-			defenseGemNewItem.GetComponentInChildren<UILabel>().text = count3.ToString("N0");
+			defenseGemNewItem.GetComponentInChildren<UILabel>().text = newDefenseGems.ToString("N0");
 		}
 		else
 		{

@@ -357,13 +357,13 @@ public class GooglePlayMenu : BaseMenu
         // A save from another device always goes to the conflict menu so the player chooses.
         if(SaveData.uniqueDeviceID == SaveData.cloudDeviceID)
         {
-            System.DateTime localDoom;
-            if(System.DateTime.TryParse(SaveData.localDataTimestamp, out localDoom))
+            System.DateTime localSaveTime;
+            if(System.DateTime.TryParse(SaveData.localDataTimestamp, out localSaveTime))
             {
-                System.DateTime cloudDoom;
-                if(System.DateTime.TryParse(SaveData.cloudDataTimestamp, out cloudDoom))
+                System.DateTime cloudSaveTime;
+                if(System.DateTime.TryParse(SaveData.cloudDataTimestamp, out cloudSaveTime))
                 {
-                    int comparison = System.DateTime.Compare(localDoom, cloudDoom);
+                    int comparison = System.DateTime.Compare(localSaveTime, cloudSaveTime);
 
                     //local is older than cloud
                     if(comparison < 0)

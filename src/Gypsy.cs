@@ -17,7 +17,7 @@ public class Gypsy : InteractableActor {
 				
 		// Relies on the enum order: every objective declared before TALK_TO_TOWNSFOLK counts as too
 		// early for the shop.
-		if (CutSceneManager.HasActiveCutScene || IsGypsyQuest(QuestManager.currentQuestObjective) || (int)QuestManager.currentQuestObjective < (int)QuestManager.QuestObjective.TALK_TO_TOWNSFOLK) {
+		if (CutSceneManager.HasActiveCutScene || IsGypsyQuest(QuestManager.currentQuestObjective) || QuestManager.currentQuestObjective < QuestManager.QuestObjective.TALK_TO_TOWNSFOLK) {
 			DisableIcon();
 		} else {
 			EnableIcon();
@@ -30,7 +30,7 @@ public class Gypsy : InteractableActor {
 		if (gameObject.activeSelf) {
 			// From TALK_TO_TOWNSFOLK onward the shop icon shows; before that it is hidden, and a
 			// quest icon appears only on a gypsy talk objective.
-			if ((int)objective >= (int)QuestManager.QuestObjective.TALK_TO_TOWNSFOLK) {
+			if (objective >= QuestManager.QuestObjective.TALK_TO_TOWNSFOLK) {
 				EnableIcon();
 			}
 			else {
@@ -52,7 +52,7 @@ public class Gypsy : InteractableActor {
 		if (!CutSceneManager.HasActiveCutScene) {
 			// Once the shop unlocks, clicks always open it, even if a gypsy talk objective is
 			// current.
-			if ((int)QuestManager.currentQuestObjective >= (int)QuestManager.QuestObjective.TALK_TO_TOWNSFOLK) {
+			if (QuestManager.currentQuestObjective >= QuestManager.QuestObjective.TALK_TO_TOWNSFOLK) {
 				if (!IsInState("Interact")) {
 					GoToState("Interact");
 				}

@@ -1204,7 +1204,7 @@ public class HeadsUpDisplay : MonoBehaviour
     /// </summary>
     public void AddPlayerBuffIcon(Buff.BuffType buffType, string iconName, float duration, bool permanentBuff = false)
     {
-        bool newIcon = false;
+        bool foundExistingIcon = false;
         if (_playerStatusEffectIcons.Count > 0)
         {
             for (int i = _playerStatusEffectIcons.Count - 1; i > -1; i--)
@@ -1214,14 +1214,13 @@ public class HeadsUpDisplay : MonoBehaviour
                 if (_playerStatusEffectIcons[i].BuffType == buffType && _playerStatusEffectIcons[i].icon.spriteName == iconName)
                 {
                     _playerStatusEffectIcons[i].Duration = duration;
-                    // True here means an existing icon was found, not that one must be created.
-                    newIcon = true;
+                    foundExistingIcon = true;
                     break;
                 }
             }
         }
 
-        if (!newIcon)
+        if (!foundExistingIcon)
         {
             StatusEffectIcon_Buff buffIcon = null;
 
@@ -1268,7 +1267,7 @@ public class HeadsUpDisplay : MonoBehaviour
     /// </summary>
     public void AddPlayerDebuffIcon(Debuff.DebuffType debuffType, string iconName, float duration, bool permanentDebuff)
     {
-        bool newIcon = false;
+        bool foundExistingIcon = false;
         if (_playerStatusEffectIcons.Count > 0)
         {
             for (int i = _playerStatusEffectIcons.Count - 1; i > -1; i--)
@@ -1276,13 +1275,13 @@ public class HeadsUpDisplay : MonoBehaviour
                 if (_playerStatusEffectIcons[i].DebuffType == debuffType && _playerStatusEffectIcons[i].icon.spriteName == iconName)
                 {
                     _playerStatusEffectIcons[i].Duration = duration;
-                    newIcon = true;
+                    foundExistingIcon = true;
                     break;
                 }
             }
         }
 
-        if (!newIcon)
+        if (!foundExistingIcon)
         {
             StatusEffectIcon_Debuff debuffIcon = null;
 
@@ -1798,7 +1797,7 @@ public class HeadsUpDisplay : MonoBehaviour
     /// </summary>
     public void AddBossBuffIcon(Buff.BuffType buffType, string iconName, float duration, bool permanentBuff)
     {
-        bool newIcon = false;
+        bool foundExistingIcon = false;
         if (_bossStatusEffectIcons.Count > 0)
         {
             for (int i = _bossStatusEffectIcons.Count - 1; i > -1; i--)
@@ -1806,13 +1805,13 @@ public class HeadsUpDisplay : MonoBehaviour
                 if (_bossStatusEffectIcons[i].BuffType == buffType && _bossStatusEffectIcons[i].icon.spriteName == iconName)
                 {
                     _bossStatusEffectIcons[i].Duration = duration;
-                    newIcon = true;
+                    foundExistingIcon = true;
                     break;
                 }
             }
         }
 
-        if (!newIcon)
+        if (!foundExistingIcon)
         {
             StatusEffectIcon_Buff buffIcon = null;
 
@@ -1854,7 +1853,7 @@ public class HeadsUpDisplay : MonoBehaviour
     /// </summary>
     public void AddBossDebuffIcon(Debuff.DebuffType debuffType, string iconName, float duration, bool permanentDebuff)
     {
-        bool newIcon = false;
+        bool foundExistingIcon = false;
         if (_bossStatusEffectIcons.Count > 0)
         {
             for (int i = _bossStatusEffectIcons.Count - 1; i > -1; i--)
@@ -1862,13 +1861,13 @@ public class HeadsUpDisplay : MonoBehaviour
                 if (_bossStatusEffectIcons[i].DebuffType == debuffType && _bossStatusEffectIcons[i].icon.spriteName == iconName)
                 {
                     _bossStatusEffectIcons[i].Duration = duration;
-                    newIcon = true;
+                    foundExistingIcon = true;
                     break;
                 }
             }
         }
 
-        if (!newIcon)
+        if (!foundExistingIcon)
         {
             StatusEffectIcon_Debuff debuffIcon = null;
 

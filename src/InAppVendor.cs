@@ -15,7 +15,7 @@ public class InAppVendor : InteractableActor {
 		
 		// Before APPROACH_TOWN, or during a cut scene, the icon is hidden; the _hidingIcon checks
 		// keep SetActive from being called every frame.
-		if (CutSceneManager.HasActiveCutScene || (int)QuestManager.currentQuestObjective < (int)QuestManager.QuestObjective.APPROACH_TOWN) {
+		if (CutSceneManager.HasActiveCutScene || QuestManager.currentQuestObjective < QuestManager.QuestObjective.APPROACH_TOWN) {
 			if (_hidingIcon == false) {
 				DisableIcon();
 			}			
@@ -30,7 +30,7 @@ public class InAppVendor : InteractableActor {
 		base.OnQuestBegin (objective);
 		if (gameObject.activeSelf) {
 			// The shop unlocks only for objectives declared after TALK_TO_MERCHANT in the enum.
-			if ((int)objective > (int)QuestManager.QuestObjective.TALK_TO_MERCHANT) {
+			if (objective > QuestManager.QuestObjective.TALK_TO_MERCHANT) {
 				EnableIcon();
 			}
 			else {
@@ -43,7 +43,7 @@ public class InAppVendor : InteractableActor {
 	protected override void OnClick() {
 		// All three conditions are required: no cut scene, merchant talk passed, and not already
 		// interacting.
-		if (!CutSceneManager.HasActiveCutScene && (int)QuestManager.currentQuestObjective > (int)QuestManager.QuestObjective.TALK_TO_MERCHANT && !IsInState("Interact")) {
+		if (!CutSceneManager.HasActiveCutScene && QuestManager.currentQuestObjective > QuestManager.QuestObjective.TALK_TO_MERCHANT && !IsInState("Interact")) {
 			GoToState("Interact");
 		}
 	}

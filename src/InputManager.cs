@@ -158,7 +158,7 @@ public class InputManager : IgnoreTimeScale
 	/// </summary>
 	void OnLevelWasLoaded(int level)
 	{
-		if(level == 0)
+		if(level == Constants.SCENE_LOADER)
 		{
 			_gameStarted = false;
 		}
@@ -1023,12 +1023,12 @@ public class InputManager : IgnoreTimeScale
 		// _abilityButtonsDown keeps press order, so the last entry is the most recently pressed
 		// ability that is still held. For example, pressing X, then B while X is held, gives
 		// [1,2], and B (2) is queued. Letting go of B leaves [1], and X is queued again.
-		int lastIndex = _abilityButtonsDown.Count;
-		if(lastIndex > 0)
+		int heldCount = _abilityButtonsDown.Count;
+		if(heldCount > 0)
 		{
 			// The check avoids queuing the same ability again on every frame it stays held.
-			if(!ActorManager.Player.AbilityIsQueued(_abilityButtonsDown[lastIndex - 1]))
-				ActorManager.Player.QueueAbility(_abilityButtonsDown[lastIndex - 1]);
+			if(!ActorManager.Player.AbilityIsQueued(_abilityButtonsDown[heldCount - 1]))
+				ActorManager.Player.QueueAbility(_abilityButtonsDown[heldCount - 1]);
 		}
 		else
 		{
@@ -1694,17 +1694,17 @@ public class InputManager : IgnoreTimeScale
 			}
 			
 			string[] joystickNames = Input.GetJoystickNames(); 
-			// Despite its name, this flag is true when the name list is new or has changed. That
-			// is when the controller is identified again and buttons are remapped.
-			bool sameJoystick = false;
+			// When the name list is new or has changed, the controller is identified again and
+			// buttons are remapped.
+			bool joysticksChanged = false;
 			
 			if(_joystickNames == null)
 			{
-				sameJoystick = true;
+				joysticksChanged = true;
 			}
 			else if(joystickNames.Length != _joystickNames.Length)
 			{
-				sameJoystick = true;
+				joysticksChanged = true;
 			}
 			else
 			{
@@ -1712,13 +1712,13 @@ public class InputManager : IgnoreTimeScale
 				{
 					if(joystickNames[i] != _joystickNames[i])
 					{
-						sameJoystick = true;
+						joysticksChanged = true;
 						break;
 					}
 				}
 			}
 			
-			if(sameJoystick)
+			if(joysticksChanged)
 			{
 				_joystickNames = joystickNames;
 				if(_joystickNames != null && _joystickNames.Length > 0)
