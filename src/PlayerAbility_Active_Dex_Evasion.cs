@@ -370,7 +370,7 @@ public class PlayerAbility_Active_Dex_Evasion : PlayerAbility_Active
         _originalPos = _owner.transform.position;
         // The roll target is fixed at activation along the owner's facing; since the look
         // direction is locked, later turns do not change it.
-        _finalPos = _originalPos + _owner.transform.forward * 7f;
+        _finalPos = _originalPos + _owner.transform.forward * _rollDistance;
         _prevPos = _originalPos;
 
 
@@ -435,7 +435,7 @@ public class PlayerAbility_Active_Dex_Evasion : PlayerAbility_Active
     private void TriggerBuff()
     {
         // Example: Dexterity 200 gives 5 + 2 = 7 s for both buffs.
-        float duration = 5.0f + (_owner.Stats.Dexterity * _statCoefficient);
+        float duration = DURATION + (_owner.Stats.Dexterity * _statCoefficient);
 
         StatusEffectManager.GetInstance().AddBuff(_owner, Buff.BuffType.DODGE, duration, GetDodgeChance(CurrentLevel), null);
 

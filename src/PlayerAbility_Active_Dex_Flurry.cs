@@ -59,11 +59,11 @@ public class PlayerAbility_Active_Dex_Flurry : PlayerAbility_Active
         get 
         {
             if (CurrentLevel >= 4)
-                return 20f;
+                return DISTANCE_LONG;
             else if (CurrentLevel >= 2)
-                return 15f;
+                return DISTANCE_MEDIUM;
             else
-                return 10f;
+                return DISTANCE_SHORT;
         }
     }
 
@@ -71,10 +71,10 @@ public class PlayerAbility_Active_Dex_Flurry : PlayerAbility_Active
     {
         // Only requires half a second of drain up front; with level 0 cost 15 this means 7.5
         // energy to start.
-        get { return _owner.GetCurrentEnergy() >= _CostPerSecond; }
+        get { return _owner.GetCurrentEnergy() >= _CostPerTick; }
     }
 
-    private float _CostPerSecond
+    private float _CostPerTick
     {
         // Cost per second times the tick length, e.g. 15 * 0.5 = 7.5 at level 0.
         get { return GetEnergyCost(CurrentLevel) * _tickInterval; }

@@ -104,12 +104,12 @@ public class PlayerAbility_Active_Dex_PoisonDagger : PlayerAbility_Active
 
     public override string Header3_Current
     {
-        get { return _unlocked ? 5f.ToString("F1") : "---"; }
+        get { return _unlocked ? POISON_DURATION.ToString("F1") : "---"; }
     }
 
     public override string Header3_Upgrade
     {
-        get { return !IsFullyUpgraded ? 5f.ToString("F1") : "N/A"; }
+        get { return !IsFullyUpgraded ? POISON_DURATION.ToString("F1") : "N/A"; }
     }
 
     public override string Header4_Title

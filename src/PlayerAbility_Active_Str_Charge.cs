@@ -429,8 +429,7 @@ public class PlayerAbility_Active_Str_Charge : PlayerAbility_Active
                 {
                     CameraManager.GetInstance().ShakeCamera(4, .25F, 1f/10F);
                 }
-                // The stun lasts 1 second, the same value as STUN_DURATION.
-                StatusEffectManager.GetInstance().AddDebuff(actor, Debuff.DebuffType.STUN, 1, null, null);
+                StatusEffectManager.GetInstance().AddDebuff(actor, Debuff.DebuffType.STUN, STUN_DURATION, null, null);
                 // Picks one of the bloody hit sounds for each hit, with its pitch varied between
                 // 0.85 and 1.15.
                 int rand = NGUITools.RandomRange(1, 2);

@@ -284,15 +284,15 @@ public class PlayerAbility_Active_Str_Intimidate : PlayerAbility_Active
         {
             case 0:
             case 1:
-                return 10;
+                return DISTANCE_SHORT;
             case 2:
             case 3:
-                return 15;
+                return DISTANCE_MEDIUM;
             case 4:
             case 5:
-                return 20;
+                return DISTANCE_LONG;
         }
-        return 10;
+        return DISTANCE_SHORT;
     }
     
     //Behaviors

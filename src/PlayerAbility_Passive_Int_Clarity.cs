@@ -185,8 +185,8 @@ public class PlayerAbility_Passive_Int_Clarity : PlayerAbility_Passive {
 			if (ability.Cooldown > 0f) {
 				// Flat energy plus a share of intelligence, e.g. level 2 with 150 intelligence
 				// gives 7 + 150 * 0.02 = 10.
-				float i = GetEnergyRestored(CurrentLevel) + (_owner.Stats.Intelligence * _statCoefficient);
-				_owner.AddEnergy(i);
+				float energyRestored = GetEnergyRestored(CurrentLevel) + (_owner.Stats.Intelligence * _statCoefficient);
+				_owner.AddEnergy(energyRestored);
 				StatusEffectManager.GetInstance ().RemoveBuff (_owner, "Clarity_CD");
 				_buffAdded = false;
 			}

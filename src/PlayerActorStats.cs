@@ -992,7 +992,7 @@ public class PlayerActorStats : CombatActorStats
         }
         // Vitality's multiplier moves from 10 at level 1 toward 30 as the level nears 40, and is
         // recomputed from the level each time. It is not added to.
-        _vitalityMod = AI.FuzzyLogic.Defuzzify(AI.FuzzyLogic.IsItMax(this._level, 1f, 40f, true), 10f, 30f);
+        _vitalityMod = AI.FuzzyLogic.Defuzzify(AI.FuzzyLogic.IsItMax(this._level, 1f, Constants.MAX_PLAYER_LEVEL, true), 10f, 30f);
         
         //Update UI/stats
         _owner.OnStatChanged(LootManager.AffixType.Strength);

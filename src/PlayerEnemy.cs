@@ -2641,10 +2641,10 @@ public class PlayerEnemy : CombatActor
 		RollArmor(data.level, out data.helm, out data.chest, out data.gloves, out data.legs, out data.boots);
 		
 		// Gems
-		List<InvGem> vitGems;
+		List<InvGem> statGems;
 		List<InvGem> offensiveGems;
 		List<InvGem> defensiveGems;
-		RollGems(data.level, out vitGems, out offensiveGems, out defensiveGems);
+		RollGems(data.level, out statGems, out offensiveGems, out defensiveGems);
 		
 		// Gem assignment/Stat balance
 		int str = 0;
@@ -2664,28 +2664,28 @@ public class PlayerEnemy : CombatActor
 					switch(items[i].sockets[j].socketType)
 					{
 						case SocketType.Stat:
-							if(vitGems.Count > 0)
+							if(statGems.Count > 0)
 							{
-								for(int k = 0; k < vitGems[0].affixes.Count; ++k)
+								for(int k = 0; k < statGems[0].affixes.Count; ++k)
 								{
-									switch(vitGems[0].affixes[k].affixType)
+									switch(statGems[0].affixes[k].affixType)
 									{
 										case AffixType.Strength:
-											str += vitGems[0].affixes[k].rolledAmount;
+											str += statGems[0].affixes[k].rolledAmount;
 											break;
 										case AffixType.Dexterity:
-											dex += vitGems[0].affixes[k].rolledAmount;
+											dex += statGems[0].affixes[k].rolledAmount;
 											break;
 										case AffixType.Intelligence:
-											intel += vitGems[0].affixes[k].rolledAmount;
+											intel += statGems[0].affixes[k].rolledAmount;
 											break;
 									}
 								}
 								
-								items[i].sockets[j].socketedGem = vitGems[0];
+								items[i].sockets[j].socketedGem = statGems[0];
 								// Removing the head of the list keeps one gem from going into two
 								// sockets.
-								vitGems.RemoveAt(0);
+								statGems.RemoveAt(0);
 							}
 							break;
 						case SocketType.Offensive:
@@ -3567,9 +3567,9 @@ public class PlayerEnemy : CombatActor
 		float boon_dex = 0.5f;
 		float boon_int = 0.5f;
 		float boon_vit = 1.0f;
-		float boon_crit = 0.9f;
+		float boon_cr = 0.9f;
 		float boon_ls = 1.75f;
-		float boon_cr = 0.8f;
+		float boon_crit = 0.8f;
 		// The stun weight is re-rolled on every call. The same item can therefore rate differently
 		// between the two sides of a comparison.
 		float boon_stun = UnityEngine.Random.Range(0.5f, 1.0f);
@@ -3642,13 +3642,13 @@ public class PlayerEnemy : CombatActor
 						rating_vit += LootManager.GetNormalizedAffixValue(AffixType.Vitality, item.affixes[i].rolledAmount, item.itemLevel, item.quality) * boon_vit;
 					break;
 					case AffixType.HasteRating:
-						rating_cr += LootManager.GetNormalizedAffixValue(AffixType.HasteRating, item.affixes[i].rolledAmount, item.itemLevel, item.quality) * boon_crit;
+						rating_cr += LootManager.GetNormalizedAffixValue(AffixType.HasteRating, item.affixes[i].rolledAmount, item.itemLevel, item.quality) * boon_cr;
 					break;
 					case AffixType.Life_Steal:
 						rating_ls += LootManager.GetNormalizedAffixValue(AffixType.Life_Steal, item.affixes[i].rolledAmount, item.itemLevel, item.quality) * boon_ls;
 					break;
 					case AffixType.CritRating:
-						rating_crit += LootManager.GetNormalizedAffixValue(AffixType.CritRating, item.affixes[i].rolledAmount, item.itemLevel, item.quality) * boon_cr;
+						rating_crit += LootManager.GetNormalizedAffixValue(AffixType.CritRating, item.affixes[i].rolledAmount, item.itemLevel, item.quality) * boon_crit;
 					break;
 					case AffixType.Stun:
 						rating_stun += LootManager.GetNormalizedAffixValue(AffixType.Stun, item.affixes[i].rolledAmount, item.itemLevel, item.quality) * boon_stun;

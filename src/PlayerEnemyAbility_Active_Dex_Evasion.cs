@@ -168,9 +168,6 @@ public class PlayerEnemyAbility_Active_Dex_Evasion : PlayerEnemyAbility_Active {
 
 		_owner.DisableEnergyRegen(true);
 		
-		int breakpoint = Mathf.RoundToInt(_energyCost);
-		breakpoint = Mathf.Max(breakpoint, 0);
-		
 		
 		TriggerBuff();
 		
@@ -242,7 +239,7 @@ public class PlayerEnemyAbility_Active_Dex_Evasion : PlayerEnemyAbility_Active {
 	
 	private void TriggerBuff() {
 		// Buff duration grows with dexterity, for example 5 + 200 × 0.01 = 7 s.
-		float duration = 5.0f + _owner.Stats.Dexterity * _statCoefficient;
+		float duration = DURATION + _owner.Stats.Dexterity * _statCoefficient;
 
 		StatusEffectManager.GetInstance().AddBuff(_owner, Buff.BuffType.DODGE, duration, GetDodgeChance(CurrentLevel), null);
 		StatusEffectManager.GetInstance().AddBuff(_owner, Buff.BuffType.SPRINT, duration, GetMovementSpeed(CurrentLevel), null);

@@ -38,15 +38,15 @@ public class PlayerEnemyAbility_Active_Dex_Flurry : PlayerEnemyAbility_Active
             // and 5 reach 20.
             if (CurrentLevel >= 4)
             {
-                return 20.0f;
+                return DISTANCE_LONG;
             }
             else if (CurrentLevel >= 2)
             {
-                return 15.0f;
+                return DISTANCE_MEDIUM;
             }
             else
             {
-                return 10.0f;
+                return DISTANCE_SHORT;
             }
         }
     }
@@ -85,7 +85,7 @@ public class PlayerEnemyAbility_Active_Dex_Flurry : PlayerEnemyAbility_Active
             // The urge rises with how much energy the owner has relative to one tick's cost and
             // its max energy.
             if (OwnerHasEnoughEnergy && TargetIsInRange)
-                return FuzzyLogic.IsItMax(_owner.GetCurrentEnergy(), _CostPerSecond, _owner.PlayerEnemyStats.MaxEnergy, true);
+                return FuzzyLogic.IsItMax(_owner.GetCurrentEnergy(), _CostPerTick, _owner.PlayerEnemyStats.MaxEnergy, true);
             else
                 return 0.0f;
         }
@@ -97,11 +97,11 @@ public class PlayerEnemyAbility_Active_Dex_Flurry : PlayerEnemyAbility_Active
         {
             // Only one tick's worth of energy is required to start; the channel then drains per
             // frame until it fails.
-            return _owner.GetCurrentEnergy() >= _CostPerSecond;
+            return _owner.GetCurrentEnergy() >= _CostPerTick;
         }
     }
 
-    private float _CostPerSecond
+    private float _CostPerTick
     {
         get
         {
@@ -245,10 +245,10 @@ public class PlayerEnemyAbility_Active_Dex_Flurry : PlayerEnemyAbility_Active
         // Picks a random direction inside the cone by blending forward with the sideways vector.
         float dot = Random.Range(_minConeDot, 1.0f);
         Vector3 toLaunch = Vector3.zero;
-        Vector3 dotReduction = _owner.transform.right * (float)_posOrNeg;
-        toLaunch.x = FuzzyLogic.Defuzzify(dot, dotReduction.x, _owner.transform.forward.x);
-        toLaunch.y = FuzzyLogic.Defuzzify(dot, dotReduction.y, _owner.transform.forward.y);
-        toLaunch.z = FuzzyLogic.Defuzzify(dot, dotReduction.z, _owner.transform.forward.z);
+        Vector3 sideDir = _owner.transform.right * (float)_posOrNeg;
+        toLaunch.x = FuzzyLogic.Defuzzify(dot, sideDir.x, _owner.transform.forward.x);
+        toLaunch.y = FuzzyLogic.Defuzzify(dot, sideDir.y, _owner.transform.forward.y);
+        toLaunch.z = FuzzyLogic.Defuzzify(dot, sideDir.z, _owner.transform.forward.z);
         // The thrown daggers are visual only: no hit callback is passed and damage comes from
         // HitEnemies.
         ProjectileManager.LaunchProjectile(_triggerParticleReference, _SpawnPos, Quaternion.LookRotation(toLaunch), toLaunch, DAGGER_SPEED, null, legacyParticles: false, layer: Constants.PARTICLE_LAYER, isPenetratingShot: true, maxDistance: _hitRange);

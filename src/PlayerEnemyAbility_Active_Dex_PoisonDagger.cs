@@ -222,35 +222,35 @@ public class PlayerEnemyAbility_Active_Dex_PoisonDagger : PlayerEnemyAbility_Act
     private void Fire2Projectiles()
     {
         // Turns the dagger slightly right: forward*1.2 + right*0.2, about 9 degrees off forward.
-        Vector3 toTarget = _owner.transform.forward + ( _owner.transform.forward + _owner.transform.right)*0.2f;
+        Vector3 launchDir = _owner.transform.forward + ( _owner.transform.forward + _owner.transform.right)*0.2f;
         // Each dagger checks homing against its own launch direction, so a side dagger may home
         // while the other does not.
-        CombatActor _homingTarget = Vector3.Dot(toTarget, Vector3.Normalize(_owner.Target.transform.position - (SpawnPos))) >= 0.5f ? _owner.Target : null;
-        HomingProjectile proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(toTarget), _triggerParticleReference, toTarget, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
+        CombatActor _homingTarget = Vector3.Dot(launchDir, Vector3.Normalize(_owner.Target.transform.position - (SpawnPos))) >= 0.5f ? _owner.Target : null;
+        HomingProjectile proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(launchDir), _triggerParticleReference, launchDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
         proj.gameObject.layer = Constants.ENEMY_ATTACK_LAYER;
 
-        toTarget = _owner.transform.forward + (_owner.transform.forward - _owner.transform.right) * 0.2f;
-        _homingTarget = Vector3.Dot(toTarget, Vector3.Normalize(_owner.Target.transform.position - (SpawnPos))) >= 0.5f ? _owner.Target : null;
-        proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(toTarget), _triggerParticleReference, toTarget, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
+        launchDir = _owner.transform.forward + (_owner.transform.forward - _owner.transform.right) * 0.2f;
+        _homingTarget = Vector3.Dot(launchDir, Vector3.Normalize(_owner.Target.transform.position - (SpawnPos))) >= 0.5f ? _owner.Target : null;
+        proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(launchDir), _triggerParticleReference, launchDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
         proj.gameObject.layer = Constants.ENEMY_ATTACK_LAYER;
     }
     private void Fire3Projectiles()
     {
 
-        Vector3 toTarget = _owner.transform.forward + (_owner.transform.forward + _owner.transform.right) * 0.2f;
-        CombatActor _homingTarget = Vector3.Dot(toTarget, Vector3.Normalize(_owner.Target.transform.position - (SpawnPos))) >= 0.5f ? _owner.Target : null;
-        HomingProjectile proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(toTarget), _triggerParticleReference, toTarget, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
+        Vector3 launchDir = _owner.transform.forward + (_owner.transform.forward + _owner.transform.right) * 0.2f;
+        CombatActor _homingTarget = Vector3.Dot(launchDir, Vector3.Normalize(_owner.Target.transform.position - (SpawnPos))) >= 0.5f ? _owner.Target : null;
+        HomingProjectile proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(launchDir), _triggerParticleReference, launchDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
         proj.gameObject.layer = Constants.ENEMY_ATTACK_LAYER;
 
-        toTarget = _owner.transform.forward + (_owner.transform.forward - _owner.transform.right) * 0.2f;
-        _homingTarget = Vector3.Dot(toTarget, Vector3.Normalize(_owner.Target.transform.position - (SpawnPos))) >= 0.5f ? _owner.Target : null;
-        proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(toTarget), _triggerParticleReference, toTarget, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
+        launchDir = _owner.transform.forward + (_owner.transform.forward - _owner.transform.right) * 0.2f;
+        _homingTarget = Vector3.Dot(launchDir, Vector3.Normalize(_owner.Target.transform.position - (SpawnPos))) >= 0.5f ? _owner.Target : null;
+        proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(launchDir), _triggerParticleReference, launchDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
         proj.gameObject.layer = Constants.ENEMY_ATTACK_LAYER;
 
         // The third dagger flies straight ahead between the two angled ones.
-        toTarget = _owner.transform.forward;
-        _homingTarget = Vector3.Dot(toTarget, Vector3.Normalize(_owner.Target.transform.position - (SpawnPos))) >= 0.5f ? _owner.Target : null;
-        proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(toTarget), _triggerParticleReference, toTarget, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
+        launchDir = _owner.transform.forward;
+        _homingTarget = Vector3.Dot(launchDir, Vector3.Normalize(_owner.Target.transform.position - (SpawnPos))) >= 0.5f ? _owner.Target : null;
+        proj = ProjectileManager.LaunchHomingProjectile(_homingTarget, _homingFactor, SpawnPos, Quaternion.LookRotation(launchDir), _triggerParticleReference, launchDir, _speed, OnTriggerCollision, false, Constants.ENEMY_ATTACK_LAYER);
         proj.gameObject.layer = Constants.ENEMY_ATTACK_LAYER;
     }
 

@@ -43,11 +43,11 @@ public class PlayerEnemyAbility_Active_Int_Icicles : PlayerEnemyAbility_Active
   /// 0.3 when the target is already slowed, otherwise at 0.6, so fresh slows are preferred.
   /// </summary>
   public override float ShouldBeUsed                { get { if(_owner.GetCurrentEnergy() >= GetEnergyCost(CurrentLevel)) {
-      float dist = AI.FuzzyLogic.IsItMax(_owner.GetCurrentEnergy(), GetEnergyCost(CurrentLevel), _owner.PlayerEnemyStats.MaxEnergy);
+      float energyFraction = AI.FuzzyLogic.IsItMax(_owner.GetCurrentEnergy(), GetEnergyCost(CurrentLevel), _owner.PlayerEnemyStats.MaxEnergy);
       if (StatusEffectManager.GetInstance().ActorHasDebuff(_owner.Target, Debuff.DebuffType.SLOW)){
-				return AI.FuzzyLogic.Defuzzify(dist, 0.0f, 0.3f);
+				return AI.FuzzyLogic.Defuzzify(energyFraction, 0.0f, 0.3f);
 			} else {
-				return AI.FuzzyLogic.Defuzzify(dist, 0.0f, 0.6f);
+				return AI.FuzzyLogic.Defuzzify(energyFraction, 0.0f, 0.6f);
 			} }
 			return(0.0f); } }
 

@@ -255,20 +255,20 @@ public class PlayerEnemyAbility_Active_Str_Charge : PlayerEnemyAbility_Active
 		// Progress from 0 to 1 over the first 0.2 seconds, eased at both ends. Each frame moves
 		// only by the change since the last frame, so the nav agent travels exactly from
 		// _originalPos to _finalPos.
-		float canvasAlpha = FuzzyLogic.IsItMax( _chargeDuration, 0, .2f );
+		float alpha = FuzzyLogic.IsItMax( _chargeDuration, 0, .2f );
 		newPos.x = SoldaTia.Ease( SoldaTia.EasingMode.EaseInOutQuad, 
 									_originalPos.x, 
 									( _finalPos.x - _originalPos.x ), 
-									canvasAlpha );
+									alpha );
 		newPos.y = SoldaTia.Ease( SoldaTia.EasingMode.EaseInOutQuad, 
 									_originalPos.y, 
 									( _finalPos.y - _originalPos.y ), 
-									canvasAlpha );
+									alpha );
 		
 		newPos.z = SoldaTia.Ease( SoldaTia.EasingMode.EaseInOutQuad, 
 									_originalPos.z, 
 									( _finalPos.z - _originalPos.z ), 
-									canvasAlpha );
+									alpha );
         
         _owner.MoveNavAgent( newPos - _prevPos, false );
 

@@ -76,15 +76,15 @@ public class PlayerEnemyAbility_Active_Str_Intimidate : PlayerEnemyAbility_Activ
 		switch ( breakpoint ) {
 		case 0:
 		case 1:
-			return 10;
+			return DISTANCE_SHORT;
 		case 2:
 		case 3:
-			return 15;
+			return DISTANCE_MEDIUM;
 		case 4:
 		case 5:
-			return 20;
+			return DISTANCE_LONG;
 		default:
-			return 10;
+			return DISTANCE_SHORT;
 		}
 	}
 	
@@ -166,13 +166,13 @@ public class PlayerEnemyAbility_Active_Str_Intimidate : PlayerEnemyAbility_Activ
 		AudioManager.GetInstance().PlaySound( _owner.transform, (AudioClip)ResourceManager.GetResource( "Sounds/Jane/Str Abilities/Jane_Ability_sfx_roar" ) );
 				
 		// Create Range Display Sphere
-		GameObject rangeDisplaySphere = (GameObject)Object.Instantiate( _sphereTrigger, _owner.transform.position, Quaternion.identity );
+		GameObject trigger = (GameObject)Object.Instantiate( _sphereTrigger, _owner.transform.position, Quaternion.identity );
 		
-		rangeDisplaySphere.transform.parent = _owner.transform;
+		trigger.transform.parent = _owner.transform;
 		
 		// The same handler is used for both enter and stay callbacks, so an actor that stays
 		// inside may be debuffed more than once while the sphere grows over 0.4 seconds.
-		rangeDisplaySphere.GetComponent<AbilityTrigger>().Activate( OnTriggerCollision, null, OnTriggerCollision, 
+		trigger.GetComponent<AbilityTrigger>().Activate( OnTriggerCollision, null, OnTriggerCollision, 
 														new Vector3( 0.1f, 0.1f, 0.1f ), 
 														new Vector3( GetRange_Internal(CurrentLevel) * 2 ,
 																		GetRange_Internal(CurrentLevel) * 2,
@@ -237,7 +237,7 @@ public class PlayerEnemyAbility_Active_Str_Intimidate : PlayerEnemyAbility_Activ
 		{
 			// Five seconds plus 1% per Strength point: 40 Strength gives 5.4 seconds. Both debuffs
 			// use this duration.
-			float slowTime = 5f + _owner.Stats.Strength * _statCoefficient;
+			float slowTime = DURATION + _owner.Stats.Strength * _statCoefficient;
 			
 			StatusEffectManager.GetInstance().AddDebuff( _owner, 
 				actor, 

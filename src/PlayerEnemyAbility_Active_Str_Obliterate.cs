@@ -195,23 +195,23 @@ public class PlayerEnemyAbility_Active_Str_Obliterate : PlayerEnemyAbility_Activ
         _owner.DisableEnergyRegen(true);
         _owner.FreezeMovement(true);
 
-        float yo = 0;
+        float particleDist = 0;
         if (_owner.PlayerEnemyStats.IsDualWielding)
         {
-            yo = 1.2f;
+            particleDist = 1.2f;
             _hitRadius = 5.0f;
         }
         else if (_owner.PlayerEnemyStats.IsUsingSwordAndShield)
         {
-            yo = 1.43f;
+            particleDist = 1.43f;
             _hitRadius = 5.0f;
         }
         else if (_owner.PlayerEnemyStats.IsUsingTwoHander)
         {
-            yo = 1.5f;
+            particleDist = 1.5f;
             _hitRadius = 7.5f;
         }
-        _particleSpawnDist = yo;
+        _particleSpawnDist = particleDist;
 
         // The landing point sits _particleSpawnDist short of the target, on the owner's side. For
         // example, a target at (0,0,0), an owner at (10,0,0) and a distance of 1.5 give a landing
@@ -249,17 +249,17 @@ public class PlayerEnemyAbility_Active_Str_Obliterate : PlayerEnemyAbility_Activ
         }
 
         // Lerp Core Movement
-        Vector3 moveDist = Vector3.zero;
+        Vector3 dest = Vector3.zero;
 
         // Normalized 0 to 1 progress through the jump. Moving by the change since the last tick
         // keeps the nav agent on the interpolated path.
         float time = FuzzyLogic.IsItMax(_jumpDuration, 0.0f, JUMP_DURATION);
-        moveDist.x = FuzzyLogic.Defuzzify(time, _originalPos.x, _finalPos.x);
-        moveDist.y = FuzzyLogic.Defuzzify(time, _originalPos.y, _finalPos.y);
-        moveDist.z = FuzzyLogic.Defuzzify(time, _originalPos.z, _finalPos.z);
+        dest.x = FuzzyLogic.Defuzzify(time, _originalPos.x, _finalPos.x);
+        dest.y = FuzzyLogic.Defuzzify(time, _originalPos.y, _finalPos.y);
+        dest.z = FuzzyLogic.Defuzzify(time, _originalPos.z, _finalPos.z);
 
-        _owner.MoveNavAgent(moveDist - _prevPos, true);
-        _prevPos = moveDist;
+        _owner.MoveNavAgent(dest - _prevPos, true);
+        _prevPos = dest;
 
         _jumpDuration += deltaTime;
 

@@ -208,12 +208,12 @@ public class PlayerEnemyAbility_Active_Str_Whirlwind : PlayerEnemyAbility_Active
 
 	protected void OnEnemyHit( CombatActor actor ) {
 		if ( actor != null && !actor.IsDead() ) {
-			bool dummyCrit = false;
+			bool wasCrit = false;
 			// Per-tick damage is divided by the tick coefficient because hits come 1.5 times as
 			// often as the base interval.
-			int dmg = CalculateDamage(GetDamageAmount(CurrentLevel) / _tickIntervalCoefficient, out dummyCrit);
+			int dmg = CalculateDamage(GetDamageAmount(CurrentLevel) / _tickIntervalCoefficient, out wasCrit);
 			if(actor.WillTakeDamage(_owner, dmg, true)) {
-				_owner.OnDamageInflicted(actor, this, ref dmg, dummyCrit);
+				_owner.OnDamageInflicted(actor, this, ref dmg, wasCrit);
 				ParticleManager.GetInstance().SpawnBloodParticle(actor.chest.position);
 			}
 		}
