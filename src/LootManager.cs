@@ -1283,19 +1283,19 @@ public class LootManager : MonoBehaviour
         {
             drop.gameObject.SetActive(true);
             
-            DroppedGoldContainer newItem = new DroppedGoldContainer{ drop = drop, beingRendered = true, amount = amount, position = spawnPos, rotation = Quaternion.identity };
+            DroppedGoldContainer newGoldDrop = new DroppedGoldContainer{ drop = drop, beingRendered = true, amount = amount, position = spawnPos, rotation = Quaternion.identity };
             // This step has the same id contract as item drops: Initialize must run before
             // AddGoldDrop advances the counter.
-            newItem.drop.Initialize( newItem.amount, newItem.position, newItem.rotation, _instance._lootId, true );
+            newGoldDrop.drop.Initialize( newGoldDrop.amount, newGoldDrop.position, newGoldDrop.rotation, _instance._lootId, true );
             // Add dropped loot to the dictionary
-            AddGoldDrop( newItem );
+            AddGoldDrop( newGoldDrop );
             _instance._lootId ++;
 
             BaseMapData.MapDataContainer mapContainer = GameManager.GetCurrentMapDataContainer();
             // The uint amount is cast to int when added to the map total.
             if(mapContainer != null) { mapContainer.goldDropped += (int) amount; }
 
-            return newItem;
+            return newGoldDrop;
         }
 
         return null;

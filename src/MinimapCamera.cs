@@ -51,9 +51,8 @@ public class MinimapCamera : MonoBehaviour
 	public void Initalize()
 	{
 		_cam = camera;
-		// The two added values are single layer bits, so the mask renders exactly those two
-		// layers.
-		_cam.cullingMask = 33554432 + 16777216; // minimap + UI
+		// The mask renders exactly the minimap icon and minimap layers.
+		_cam.cullingMask = (1 << Constants.MINIMAP_ICONS_LAYER) + (1 << Constants.MINIMAP_LAYER);
 		_cam.orthographicSize = Constants.MinimapOrthoSize;
 
 		_followPlayer = true;
