@@ -28,6 +28,11 @@ public class NonCombatActor : BaseActor {
 		// Forced false first so SetVisible runs its layer setup instead of returning early.
 		_isVisible = false;
 		SetVisible();
+		// The story may not have reached this actor yet when the level loads.
+		if ((int)QuestManager.currentQuestObjective < (int)this.minimumQuestBeforeVisible) {
+			SetInvisible();
+			DisableNavAgent();
+		}
 		
 		// Wandering needs two or more points, since the current point is never picked again.
 		if (wanderLocations != null && wanderLocations.Length > 1) {

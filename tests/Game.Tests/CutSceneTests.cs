@@ -193,6 +193,8 @@ public class CutSceneTests : GameTest
 	public void RepeatableCutScenesStartOverAndANewOneCutsTheActiveOneShort()
 	{
 		Transform fire = null;
+		QuestManager.Initialize();
+		QuestManager.currentQuestObjective = Objective.FIND_PLANT;
 		BuildLevel(Constants.TOWN_SCENE, "town_01_01", () =>
 		{
 			fire = Point("Fire", -3f, 3f);
@@ -262,6 +264,36 @@ public class CutSceneTests : GameTest
 		EngineLoop.RunFor(1f);
 		Assert.Equal(playerAt.position, player.transform.position);
 		Assert.False(CutSceneManager.HasActiveCutScene);
+		AssertNoErrors();
+	}
+
+	// A cut scene trigger entered before the story reaches its objective stays, and plays its scene once it has.
+	[Fact]
+	public void ACutSceneTriggerWaitsForItsObjective()
+	{
+		Transform playerAt = null;
+		PlayCutSceneTrigger trigger = null;
+		PlayerActor player = BuildLevel(Constants.TOWN_SCENE, "town_01_01", () =>
+		{
+			playerAt = Point("PlayerAt", 4f, 4f);
+			Scene("Gate", false, new CutSceneSegment_SetPlayerPosition { moveLocation = playerAt });
+			trigger = new GameObject("GateTrigger").AddComponent<PlayCutSceneTrigger>();
+			trigger.cutSceneId = "Gate";
+			trigger.requiresQuest = Objective.APPROACH_TOWN;
+		});
+		GameManager.CreateInstance();
+		QuestManager.currentQuestObjective = Objective.FIRST_PLAY;
+
+		trigger.SendMessage("OnTriggerEnter", player.collider);
+		EngineLoop.RunFor(1f);
+		Assert.True(trigger);
+		Assert.NotEqual(playerAt.position, player.transform.position);
+
+		QuestManager.currentQuestObjective = Objective.APPROACH_TOWN;
+		trigger.SendMessage("OnTriggerEnter", player.collider);
+		EngineLoop.RunFor(1f);
+		Assert.Equal(playerAt.position, player.transform.position);
+		Assert.False(trigger);
 		AssertNoErrors();
 	}
 

@@ -138,13 +138,31 @@ public class NpcTests : GameTest
 	[Fact]
 	public void NeznarfIsGoneFromTownOnceHisCampIsReached()
 	{
-		Town(Objective.APPROACH_NEZNARFS_CAMP, run: false);
+		Town(Objective.FIND_PLANT, run: false);
 		Assert.NotNull(Npc<Neznarf>("Neznarf"));
 
 		Town(Objective.APPROACH_NEZNARFS_CAMP);
 		EngineLoop.RunFrame();
 		Assert.Null(ActorManager.GetInstance().GetActorByName("Neznarf"));
 		Assert.Empty(Object.FindObjectsOfType(typeof(Neznarf)));
+		AssertNoErrors();
+	}
+
+	// Rule: a person the story has not reached yet is culled, without his nav agent, when the town loads.
+	[Fact]
+	public void APersonTheStoryHasNotReachedIsHiddenWhenTheTownLoads()
+	{
+		QuestManager.Initialize();
+		QuestManager.currentQuestObjective = Objective.APPROACH_TOWN;
+		Gypsy gypsy = null;
+		World.EnterLevel(Constants.TOWN_SCENE, "town_01_01", () =>
+		{
+			gypsy = Person<Gypsy>("Gypsy", new Vector3(-5f, 0f, 5f));
+			gypsy.minimumQuestBeforeVisible = Objective.TALK_TO_MERCHANT;
+		});
+		World.CreateCoreWorld();
+		Assert.Equal(Constants.CULLED_LAYER, gypsy.gameObject.layer);
+		Assert.False(gypsy.NavAgent.enabled);
 		AssertNoErrors();
 	}
 
@@ -165,8 +183,9 @@ public class NpcTests : GameTest
 				new GameObject(cutScene).AddComponent<CutScene>().id = cutScene;
 			}
 		});
-		PlayerActor player = World.CreateCoreWorld();
+		QuestManager.Initialize();
 		QuestManager.currentQuestObjective = objective;
+		PlayerActor player = World.CreateCoreWorld();
 		if (run)
 		{
 			GameManager.CreateInstance();
@@ -176,13 +195,13 @@ public class NpcTests : GameTest
 
 	/// <summary>A town person: the actor with its nav agent, model (Animation), icon, quest icon anchor,
 	/// minimap icon, blob shadow and camera zoom target.</summary>
-	private static void Person<T>(string name, Vector3 position) where T : InteractableActor
+	private static T Person<T>(string name, Vector3 position) where T : InteractableActor
 	{
 		GameObject go = new GameObject(name);
 		go.AddComponent<NavMeshAgent>();
 		World.Child(go, "Model").AddComponent<Animation>();
-		World.AutoWire<T>(go);
 		go.transform.position = position;
+		return World.AutoWire<T>(go);
 	}
 
 	private static T Npc<T>(string name) where T : InteractableActor
