@@ -8,9 +8,8 @@ public class PlayCutSceneTrigger : MonoBehaviour {
 	void OnTriggerEnter (Collider other) {
 		if (requiresQuest == QuestManager.QuestObjective.NOTHING || QuestManager.currentQuestObjective == requiresQuest) {
 			CutSceneManager.GetInstance().PlayCutScene(cutSceneId, null);
+			// The trigger is destroyed once it has played, so it fires at most once.
+			MonoBehaviour.Destroy(gameObject);
 		}
-		// The trigger is destroyed on the first collider entry even when the quest does not match,
-		// so it fires at most once.
-		MonoBehaviour.Destroy(gameObject);
 	}
 }
