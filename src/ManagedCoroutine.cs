@@ -257,9 +257,8 @@ public class ManagedCoroutine
 	/// <param name="routine">Routine.</param>
 	public ManagedCoroutine CreateAndAddChildRoutine (IEnumerator routine)
 	{
-		// The child starts on its own right away, then is run again from the child list when the
-		// parent finishes.
-		ManagedCoroutine child = new ManagedCoroutine (routine);
+		// The child is not started here; it runs from the child list when the parent finishes.
+		ManagedCoroutine child = new ManagedCoroutine (routine, false);
 		AddChildRoutine (child);
 		return child;
 	}
