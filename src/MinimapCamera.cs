@@ -141,7 +141,7 @@ public class MinimapCamera : MonoBehaviour
 			InterfaceManager.GetInstance().mapMenu.mapPlane.gameObject.SetActive( false );
 		}
 		// A zero drag clamps or centres the camera for the new ortho size before the map shows.
-		DragCamera( Vector2.zero, false );
+		DragCamera( Vector2.zero, true );
 		
 		_followPlayer = false;
 		_canZoom = false;

@@ -76,8 +76,8 @@ public class UIStick : MonoBehaviour
 		if(!alterSizeInsteadOfPosition) {
 			transform.localPosition = new Vector3(pos.x, pos.y, transform.localPosition.z);
 		}
-		else {
-			// The distance the element would have moved is added to the clip width and height, and
+		else if(thisPan != null) {
+			// With a panel, the distance the element would have moved is added to the clip width and height, and
 			// the position is left as is.
 			thisPan.clipRange = new Vector4(
 				thisPan.clipRange.x, 

@@ -154,6 +154,40 @@ public class InterfaceTests : GameTest
 		AssertNoErrors();
 	}
 
+	// A map that doesn't scroll still has its camera centred on the map bounds when the map opens, not left
+	// over the player.
+	[Fact]
+	public void OpeningAMapThatDoesNotScrollCentresItsCamera()
+	{
+		World.RegisterMenuPrefab<MapMenu>("GUI/Menus/MapMenu");
+		InterfaceManager ui = BuildWorld();
+		MinimapCamera minimap = MinimapCamera.GetInstance();
+		minimap.cachedCamera.orthographic = true;
+		minimap.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+		minimap.mapIsScrollable = false;
+		ActorManager.Player.transform.position = new Vector3(30f, 0f, 20f);
+		EngineLoop.RunFrame();
+		Assert.Equal(30f, minimap.transform.position.x);
+
+		ui.PushMenu(MenuType.Map);
+		Assert.Equal(0f, minimap.transform.position.x);
+		Assert.Equal(0f, minimap.transform.position.z);
+		AssertNoErrors();
+	}
+
+	// An element set to grow instead of move, on an object without a panel, is left as it is.
+	[Fact]
+	public void AStickThatGrowsWithoutAPanelIsLeftAlone()
+	{
+		UIStick stick = new GameObject("Stick").AddComponent<UIStick>();
+		stick.padding = new RectOffset();
+		stick.side = UIAnchor.Side.Right;
+		stick.alterSizeInsteadOfPosition = true;
+		EngineLoop.RunFrame();
+		Assert.Equal(Vector3.zero, stick.transform.localPosition);
+		AssertNoErrors();
+	}
+
 	/// <summary>The label (of the alert) that shows this text.</summary>
 	private static UILabel LabelShowing(string text)
 	{
