@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// This is used in scenes where it is DISABLED by default, but will be set to
-/// active when the quest begins.
+/// This is placed ACTIVE in scenes: Awake disables it at once outside its quests, and it
+/// will be set to active when the quest begins.
 /// </summary>
 public class QuestRequired_GameObject : MonoBehaviour {
 
